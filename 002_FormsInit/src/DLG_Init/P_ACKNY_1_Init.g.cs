@@ -1,0 +1,8 @@
+namespace DLG_Init {
+	using System.Windows;
+	using System.Windows.Controls;
+	using System.Windows.Markup;
+	
+	public partial class P_ACKNY_1_Init : ResourceDictionary {
+	}
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Windows.Media.Animation;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows;
+using CoreMainModel;
+using CoreMainForm;
+using CoreFormModel;
+using CoreXml;
+using CoreCommonTypes;
+using CoreInfo;
+using CoreUtilities;
+using CoreXmlUtilities;
+using CoreSharedResources;
+using CoreMain;
+using CoreSkatt;
+using CoreEventManager;
+using CoreWarningManager;
+using CoreTableModel;
+using CorePrintEngine;
+using CoreImportExport;
+using CoreFormMode;
+using CoreMainFormMode;
+using CoreHelpManager;
+using WorksheetInit;
+using Forms;
+using WinSkatt.Guides.VerktygInstallningar;
+
+namespace FormsInit
+{
+    public class P_1110R_1_Init : ResourceDictionary
+    {
+        static CoreFormModel.FormModel model;
+        static P_1110R_1 form = null;
+
+        public P_1110R_1_Init()
+        {
+
+        }
+
+        /// <summary>
+        /// Acts only when the current sub tab's Tag parses to 515000, so this handler does nothing
+        /// for other pages that share the resource. The parse throws if subTabItem or its Tag is
+        /// null.
+        /// </summary>
+        public void CanvasLoaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            TabItem rootTabItem = WinSkattMainClass.WinSkattMain.Instance.GetRootTabItem();
+            TabItem subTabItem = WinSkattMainClass.WinSkattMain.Instance.GetSubTabItem();
+
+
+            if (rootTabItem != null && Int64.Parse(subTabItem.Tag.ToString()) == 515000)
+            {
+                Int64 worksheetNoOld = ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
+                // The page's worksheet number is the tab's worksheet number times 1000. For
+                // example, 515 becomes 515000.
+                Int64 worksheetNo = worksheetNoOld * 1000;
+                Int64 multiple = rootTabItem.Tag != null ? (Int64)rootTabItem.Tag : 0;
+                Int64 element = CoreEventManager.EventManager.Instance.GetLastFocusedElement(worksheetNoOld, multiple, worksheetNo);
+
+                // The form instance is static, so it is shared by every load of this page.
+                // OnLoaded runs only when an instance is available.
+                form = GeneralFunctions.OnLoadedCreateInstance(worksheetNo, multiple, form, sender) as P_1110R_1;
+                if (form != null)
+                {
+                    form = GeneralFunctions.OnLoaded(worksheetNo, multiple, element, form, sender, e) as P_1110R_1;
+                }
+            }
+        }
+
+        public void CanvasUnloaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // Unloading is skipped while the settings dialog is open, so that form keeps its
+            // instance.
+            if (GuideInstallningar.isDialogOpen) return;
+            form = GeneralFunctions.OnUnloaded(form) as P_1110R_1;
+        }
+
+        public P_1110R_1 ActiveForm
+        {
+            get { return form; }
+            set { form = value; }
+        }
+
+        public CoreFormModel.FormModel Model
+        {
+            get { return model; }
+            set { model = value; }
+        }
+    }
+}

@@ -1,0 +1,86 @@
+#pragma warning disable 1591
+
+namespace FormsInit
+{
+    using System.Windows;
+    using System.Windows.Automation;
+    using System.Windows.Controls;
+    using System.Windows.Controls.Primitives;
+    using System.Windows.Ink;
+    using System.Windows.Markup;
+    using System.Windows.Media.Animation;
+    
+
+    /// <summary>
+    /// Interaction logic for P_BNE_1
+    /// </summary>
+    public partial class P_BNE_1_Init : ResourceDictionary
+    {
+        /// <summary>
+        /// Static and shared across instances, the same as in the other page handlers.
+        /// </summary>
+        private static CoreFormModel.FormModel model;
+        private static Forms.P_BNE_1 form;
+        public P_BNE_1_Init()
+        {
+        }
+        #region Events
+
+        ///Sker på siden sker när den laddas.
+        public void CanvasLoaded(object sender, RoutedEventArgs e)
+        {
+            System.Windows.Controls.TabItem rootTabItem = WinSkattMainClass.WinSkattMain.Instance.GetRootTabItem();
+            TabItem subTabItem = WinSkattMainClass.WinSkattMain.Instance.GetSubTabItem();
+
+            if (rootTabItem != null)
+            {
+                // The page acts only when the sub tab tag is 647000. A null or non-numeric tag
+                // throws here.
+                if (long.Parse(subTabItem.Tag.ToString()) == 647000)
+                {
+                    long formID = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
+                    // Page offset 0: worksheet number 647 gives key 647000.
+                    long formPageKey = formID * 1000;
+                    long worksheetKey = rootTabItem.Tag != null ? (long)rootTabItem.Tag : 0;
+                    long lastFocusedKey = CoreEventManager.EventManager.Instance.GetLastFocusedElement(formID, worksheetKey, formPageKey);
+
+                    // An instance of another type comes back as null, and then focus is not
+                    // restored.
+                    form = WorksheetInit.GeneralFunctions.OnLoadedCreateInstance(formPageKey, worksheetKey, form, sender) as Forms.P_BNE_1;
+
+                    if (form != null)
+                    {
+                        form = WorksheetInit.GeneralFunctions.OnLoaded(formPageKey, worksheetKey, lastFocusedKey, form, sender, e) as Forms.P_BNE_1;
+                    }
+                }
+            }
+        }
+
+        public void CanvasUnloaded(object sender, RoutedEventArgs e)
+        {
+            // The form is kept while the settings dialog is open.
+            if (WinSkatt.Guides.VerktygInstallningar.GuideInstallningar.isDialogOpen)
+            {
+                return;
+            }
+
+            form = WorksheetInit.GeneralFunctions.OnUnloaded(form) as Forms.P_BNE_1;
+        }
+
+        #endregion
+        public Forms.P_BNE_1 ActiveForm
+        {
+            get { return form; }
+            set { form = value; }
+        }
+        public CoreFormModel.FormModel Model
+        {
+            get { return model; }
+            set { model = value; }
+        }
+
+
+    }    
+}
+
+#pragma warning restore 1591

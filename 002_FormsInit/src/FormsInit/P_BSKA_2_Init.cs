@@ -1,0 +1,76 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+using CoreCommonTypes.Models;
+using CoreFormModel;
+using CoreEventManager;
+using CoreHelpManager;
+using CoreInfo;
+using CoreTableModel;
+using WinSkattMainClass;
+using VerktygInstallningar = WinSkatt.Guides.VerktygInstallningar;
+
+namespace FormsInit
+{
+    public partial class P_BSKA_2_Init : System.Windows.ResourceDictionary
+    {
+        private static FormModel model;
+
+        /// <summary>
+        /// The form is static, so it is shared by every instance of this dictionary and survives
+        /// between Loaded and Unloaded.
+        /// </summary>
+        private static Forms.P_BSKA_2 form;
+
+        public P_BSKA_2_Init()
+        {
+        }
+
+        public void CanvasLoaded(object sender, RoutedEventArgs e)
+        {
+            TabItem rootTabItem = WinSkattMain.Instance.GetRootTabItem();
+            TabItem activeTabItem = WinSkattMain.Instance.GetSubTabItem();
+
+            // Acts only when the active sub-tab's Tag parses to 970005; the Tag must be non-null
+            // and numeric or the parse throws.
+            if (rootTabItem != null && long.Parse(activeTabItem.Tag.ToString()) == 970005)
+            {
+                long worksheetNo = ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
+                // Sub-form offset 5: worksheet 970 gives 970005, which keeps it apart from the
+                // P_BSKA_1 hooks at 970000.
+                long rootWorksheetNo = (worksheetNo * 1000) + 5;
+                // A null root Tag gives id 0.
+                long rootId = (rootTabItem.Tag != null) ? (Int64)rootTabItem.Tag : 0;
+                long formKey = EventManager.Instance.GetLastFocusedElement(worksheetNo, rootId, rootWorksheetNo);
+
+                form = WorksheetInit.GeneralFunctions.OnLoadedCreateInstance(rootWorksheetNo, rootId, form, sender) as Forms.P_BSKA_2;
+                // Focus is restored only when a form instance exists.
+                if (form != null)
+                    form = WorksheetInit.GeneralFunctions.OnLoaded(rootWorksheetNo, rootId, formKey, form, sender, e) as Forms.P_BSKA_2;
+
+            }
+        }
+
+        public void CanvasUnloaded(object sender, RoutedEventArgs e)
+        {
+            // While a settings dialog is open the form is kept, not released.
+            if (VerktygInstallningar.GuideInstallningar.isDialogOpen == true) return;
+
+            form = WorksheetInit.GeneralFunctions.OnUnloaded(form) as Forms.P_BSKA_2;
+        }
+
+
+        public Forms.P_BSKA_2 ActiveForm
+        {
+            set { form = value; }
+            get { return form; }
+        }
+
+        public FormModel Model
+        {
+            set { model = value; }
+            get { return model; }
+        }
+    }
+}

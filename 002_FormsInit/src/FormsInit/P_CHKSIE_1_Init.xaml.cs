@@ -1,0 +1,64 @@
+using CoreFormModel;
+using System.Windows;
+using System.Windows.Controls;
+using Forms;
+using WorksheetInit;
+using CoreEventManager;
+using CoreInfo;
+using WinSkattMainClass;
+
+namespace FormsInit
+{
+    public partial class P_CHKSIE_1_Init : ResourceDictionary
+    {
+        /// <summary>
+        /// The static fields are shared by every instance of this dictionary, so every canvas built
+        /// from the template sees the same form.
+        /// </summary>
+        private static FormModel _model;
+        private static P_CHKSIE_1 _form;
+
+        public void CanvasLoaded(object sender, RoutedEventArgs e)
+        {
+            var wsTabItem = WinSkattMain.Instance.GetRootTabItem();
+            var wsSubTabItem = WinSkattMain.Instance.GetSubTabItem();
+
+            // Only the sub-tab tagged 802000 builds this page. A null root tab stops here, but a
+            // null sub-tab or its Tag is not checked first.
+            if (wsTabItem == null || long.Parse(wsSubTabItem.Tag.ToString()) != 802000) return;
+
+            var mainForm = (long)ApplicationInfo.FormInfo.GetWorksheetNo(wsTabItem.Name);
+            // No offset is added here, so worksheet 802 gives key 802000.
+            var mainRuta = mainForm * 1000;
+            var mainFileNo = wsTabItem.Tag != null ? (long)wsTabItem.Tag : 0;
+            var lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(mainForm, mainFileNo, mainRuta);
+
+            // The current form is passed in, so a form that already exists can be reused rather
+            // than created again.
+            _form = GeneralFunctions.OnLoadedCreateInstance(mainRuta, mainFileNo, _form, sender) as P_CHKSIE_1;
+            if (_form != null)
+                _form = GeneralFunctions.OnLoaded(mainRuta, mainFileNo, lastFocusedElement, _form, sender, e) as P_CHKSIE_1;
+        }
+
+        public void CanvasUnloaded(object sender, RoutedEventArgs e)
+        {
+            // While the settings dialog is open, the form is kept so it survives the canvas
+            // unloading.
+            if (WinSkatt.Guides.VerktygInstallningar.GuideInstallningar.isDialogOpen) return;
+
+            _form = GeneralFunctions.OnUnloaded(_form) as P_CHKSIE_1;
+        }
+
+        public P_CHKSIE_1 ActiveForm
+        {
+            get { return _form; }
+            set { _form = value; }
+        }
+
+        public FormModel Model
+        {
+            get { return _model; }
+            set { _model = value; }
+        }
+    }
+}

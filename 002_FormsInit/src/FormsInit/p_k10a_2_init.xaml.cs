@@ -1,0 +1,115 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using CoreEventManager;
+using CoreEventManager.Events;
+using CoreFormModel;
+using CoreInfo;
+using Forms;
+using WorksheetInit;
+using WinSkattMainClass;
+
+using Microsoft.Win32;
+using ActiproSoftware.Windows.Controls.Ribbon;
+using CoreUtilities;
+using WorksheetInit.Tools;
+using WinSkattDatabaseMod;
+using CoreFileSerializer;
+using CoreCommonTypes.Common;
+using CoreConversionManager;
+using CorePrintEngine;
+using ExcellentExtender;
+using WinSkatt.Guides.Rutor.ClickEvents;
+using WinSkatt.Guides.VerktygInstallningar;
+
+namespace FormsInit
+{
+    /// <summary>
+    /// Interaction logic for p_k10a_2.xaml
+    /// </summary>
+    public partial class P_K10A_2_Init : ResourceDictionary
+    {
+        #region Members declaration
+
+        /// <summary>
+        /// Static, so every instance of this dictionary shares one model and one bound form;
+        /// whichever page loaded last owns them.
+        /// </summary>
+        private static FormModel model;
+        private static P_K10A_2 form;
+
+		#endregion
+
+		#region Properties
+		/// <summary>
+		/// Reads and writes the shared static form, so setting it through any instance changes it
+		/// for all instances.
+		/// </summary>
+		public P_K10A_2 ActiveForm
+        {
+            set{ form = value; }
+            get { return form; }
+
+
+        }
+        public FormModel Model
+        {
+            set { model = value; }
+            get { return model; }
+        }
+
+		#endregion
+		#region Constructor
+
+		public P_K10A_2_Init()
+        {
+            
+        }
+       
+
+        #endregion
+        #region Events
+        public void CanvasLoaded(object sender, RoutedEventArgs e)
+        {
+            TabItem pTabItem = WinSkattMain.Instance.GetRootTabItem();
+            TabItem sTabItem = WinSkattMain.Instance.GetSubTabItem();
+
+            if (pTabItem != null)
+            {
+                long formId = Int64.Parse(sTabItem.Tag.ToString());
+                // The template can load under any sub-tab. Binding happens only when the selected
+                // sub-tab's Tag carries form number 207005.
+                if (formId != 207005) { return; }
+
+                long worksheetId = ApplicationInfo.FormInfo.GetWorksheetNo(pTabItem.Name);
+                // Page offset 5 within the worksheet, for example worksheet 7 gives gui id 7005.
+                // The same id keys the focus lookup and the binding calls.
+                long guiId = worksheetId * 1000 + 5;
+                // A root tab with no Tag falls back to record 0.
+                long recordId = pTabItem.Tag != null ? (long)pTabItem.Tag : 0;
+                long lastFocusedElement = EventManager.Instance.GetLastFocusedElement(worksheetId, recordId, guiId);
+
+                // The current form is passed in so it can be reused. Binding runs only if an
+                // instance comes back.
+                form = GeneralFunctions.OnLoadedCreateInstance(guiId, recordId, form, sender) as P_K10A_2;
+                if (form != null)
+                {
+                    form = GeneralFunctions.OnLoaded(guiId, recordId, lastFocusedElement, form, sender, e) as P_K10A_2;
+                }
+
+            }
+        }
+
+        #endregion
+
+        #region Events
+        public void CanvasUnloaded(object sender, RoutedEventArgs e)
+        {
+            // While a settings dialog is open the page can unload temporarily, so the form is kept
+            // bound for when it reappears.
+            if (GuideInstallningar.isDialogOpen) { return; };
+		    form = GeneralFunctions.OnUnloaded(form) as P_K10A_2;
+		}
+        #endregion
+    }
+}

@@ -1,0 +1,23 @@
+using CoreConversionManager;
+using CoreTableModel;
+using ObdeLin.FunctionLibrary.Blanketter;
+using ObdeLin.Shared;
+using WorksheetInit;
+
+namespace ObdeLin.Forms
+{
+    /// <summary>
+    /// Summary description for P_SBNYD_3.
+    /// </summary>
+    public class P_SBNYD_3 : Shared.BaseForm
+    {
+
+        /// <summary>
+        /// Takes no arguments; all behaviour comes from BaseForm, and P_SBNYD_3_Init builds the
+        /// instance.
+        /// </summary>
+        public P_SBNYD_3()
+        {
+        }
+    }
+}
