@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using CoreFileSerializer.FileSerializer;
+using static CoreFileSerializer.FileSerializer;
 
 namespace CoreInfo
 {

@@ -57,8 +57,8 @@ namespace CoreUtilities
         public static Stream DecryptFile(string path)
         {
             DESCryptoServiceProvider cryproProvider = new DESCryptoServiceProvider();
-            cryproProvider.Key = Encoding.ASCII.GetBytes("²ÚUkþ·1?]");
-            cryproProvider.IV = Encoding.ASCII.GetBytes("²ÚUkþ·1?]");
+            cryproProvider.Key = Encoding.ASCII.GetBytes("²ÚUkþ·1?");
+            cryproProvider.IV = Encoding.ASCII.GetBytes("²ÚUkþ·1?");
             FileStream fileStreamInput = new FileStream(path, FileMode.Open, FileAccess.Read);
             ICryptoTransform decryptor = cryproProvider.CreateDecryptor();
             CryptoStream cryptStream = new CryptoStream(fileStreamInput, decryptor, CryptoStreamMode.Read);
@@ -66,7 +66,7 @@ namespace CoreUtilities
         }
         public static bool EncryptFile(string sInputFilename, string sOutputFilename)
         {
-            string sKey = "²ÚUkþ·1?]";
+            string sKey = "²ÚUkþ·1?";
            
             if (File.Exists(sInputFilename))
             {
