@@ -29,7 +29,7 @@ namespace WinSkatt
             clientUserName = "<client-user-name>";
             clientPassword = "<client-password>";
             service = "BLS_CLOUD";
-            client = new BLSClient(NORTAVEL.API.Common.Config.Environment.Production, clientUserName, clientPassword);
+            client = new Client(NORTAVEL.API.Common.Config.Environment.Production, clientUserName, clientPassword);
             base.SetAutoSave(true, 5d, true);
         }
 
@@ -41,7 +41,7 @@ namespace WinSkatt
         public bool ExportBasUppgifterCloud(string filNamn)
         {
             Mouse.SetCursor(Cursors.Wait);
-            List<CloudManager.FileFromCloud> list = Instance.GetAllBLSkattFiles(true);
+            List<CloudManager.FileFromCloud> list = Instance.GetAllFenraRexFiles(true);
             if (list.Count == 0)
             {
                 Mouse.SetCursor(Cursors.Arrow);
@@ -677,7 +677,7 @@ namespace WinSkatt
             return true;
         }
 
-        public List<CloudManager.FileFromCloud> GetAllBLSkattFiles(bool innevarandeAr = true)
+        public List<CloudManager.FileFromCloud> GetAllFenraRexFiles(bool innevarandeAr = true)
         {
             CloudManager.GetAllFilesFromCloudReturn retStatus = CloudManager.GetAllFilesFromCloudReturn.OK;
             List<CloudManager.FileFromCloud> allFilesFromCloud = Instance.GetAllFilesFromCloud(ref retStatus);
