@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CoreCommonTypes;
 using static CoreFileSerializer.FileSerializer;
 
 namespace CoreInfo

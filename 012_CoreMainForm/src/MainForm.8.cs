@@ -1,6 +1,5 @@
 using ActiproSoftware.Windows.Controls.Calendar;
 using CoreCommonTypes;
-using CoreCommonTypes.FormObjects;
 using CoreEventManager;
 using CoreFormModel;
 using CoreMain;

@@ -34,7 +34,6 @@ using WinSkattMainClass;
 using DataGrid = System.Windows.Controls.DataGrid;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using MessageBox = CoreSharedResources.Dialogs.MessageBox;
-using Parameter = CoreCommonTypes.Parameter;
 using TabControl = System.Windows.Controls.TabControl;
 using TextBox = System.Windows.Controls.TextBox;
 

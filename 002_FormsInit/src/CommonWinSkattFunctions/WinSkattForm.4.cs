@@ -10,8 +10,6 @@ using Microsoft.Win32;
 using CoreSharedResources;
 using CoreCommonTypes;
 using CoreSharedResources.Dialogs;
-using CoreCommonTypes.Enums;
-using CoreCommonTypes.Enums.Attributes;
 using CoreDataBase;
 using CoreConversionManager;
 using CoreMain;

@@ -20,12 +20,9 @@ using CoreMain;
 using CoreFormMode;
 using CoreFormModel;
 using CoreCommonTypes;
-using CoreCommonTypes.CoreCommonTypes;
 using CommonWinSkattFunctions;
 using NeoDynamic.WPF;
 using System.Printing;
-using CoreCommonTypes.MainMenuExtensions;
-using CoreCommonTypes.BL_API_helpers;
 using CoreInfo;
 using MaintRequestTasks;
 

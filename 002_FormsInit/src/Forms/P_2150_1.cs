@@ -2,7 +2,6 @@ using BLAPIClients.BolagsverketAPI;
 using CommonWinSkattFunctions;
 using System;
 using CoreCommonTypes;
-using CoreCommonTypes.Dialogs;
 using CoreConversionManager;
 using CoreFileSerializer;
 using CoreFormManager;

@@ -10,7 +10,6 @@ using CorePrintEngine;
 using CoreSharedResources.Dialogs;
 using SkatteberakningMain;
 using static CoreCommonTypes.FormatString;
-using static CoreCommonTypes.CommonFunctions;
 using static CoreSharedResources.Dialogs.QuickMessage;
 using WinSkattMainClass;
 

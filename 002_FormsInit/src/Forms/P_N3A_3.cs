@@ -15,7 +15,6 @@ using System.Xml.Serialization;
 using CoreConversionManager;
 using Microsoft.Win32;
 using CoreFileSerializer;
-using CoreCommonTypes.Dialogs;
 using CoreFormManager;
 using CoreWarningManager;
 using CoreMain;

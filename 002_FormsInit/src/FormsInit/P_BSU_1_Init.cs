@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using CoreCommonTypes.Models;
 using CoreFormModel;
 using CoreEventManager;
 using CoreHelpManager;

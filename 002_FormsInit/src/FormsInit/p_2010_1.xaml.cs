@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input.Manipulations;
 using Forms;
 using WinSkatt.Guides.VerktygInstallningar;
-using CoreCommonTypes.Common;
 using WorksheetInit;
 using WinSkattMainClass;
 using ImportIZippedCsv;

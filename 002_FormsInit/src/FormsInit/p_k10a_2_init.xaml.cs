@@ -15,7 +15,6 @@ using CoreUtilities;
 using WorksheetInit.Tools;
 using WinSkattDatabaseMod;
 using CoreFileSerializer;
-using CoreCommonTypes.Common;
 using CoreConversionManager;
 using CorePrintEngine;
 using ExcellentExtender;

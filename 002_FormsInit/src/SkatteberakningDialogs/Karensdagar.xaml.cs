@@ -9,7 +9,6 @@ namespace SkatteberakningDialogs
 	using WinSkattDialogs;
 	using WinSkattMainClass;
 	using CoreCommonTypes;
-	using CoreCommonTypes.ErrorManager;
 	using CoreSharedResources.Dialogs;
 	using CommonWinSkattFunctions;
 

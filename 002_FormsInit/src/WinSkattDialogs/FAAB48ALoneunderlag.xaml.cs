@@ -4,7 +4,6 @@ using System.Windows.Input;
 using WinSkattMainClass;
 using CoreFormModel;
 using CoreSharedResources.Dialogs;
-using CoreCommonTypes.Managers;
 using CoreCommonTypes;
 
 namespace WinSkattDialogs

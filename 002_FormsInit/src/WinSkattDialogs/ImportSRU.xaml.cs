@@ -18,7 +18,6 @@ using WinSkattMainClass;
 using System.Collections;
 using System.ComponentModel;
 using System.Linq;
-using CoreCommonTypes.Dialogs;
 
 namespace WinSkattDialogs
 {

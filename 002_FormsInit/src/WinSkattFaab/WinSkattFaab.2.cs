@@ -6,11 +6,7 @@ namespace WinSkattFaab
     using System.Linq;
     using System.Data;
 
-    using CTS = CoreCommonTypes.CTString;
-    using CTY = CoreCommonTypes.CTYear;
     using CTM = CoreCommonTypes.CTMath;
-    using CTA = CoreCommonTypes.CTArray;
-    using CU = CoreCommonTypes.Utils;
     using CD = CoreCommonTypes.Date;
     using CW = CoreWarningManager.TranslateCore;
 

@@ -1,4 +1,3 @@
-using CoreCommonTypes.Files;
 using CoreFormModel;
 using CoreTableModel;
 using WinSkattMainClass;

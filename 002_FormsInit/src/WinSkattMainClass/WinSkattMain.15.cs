@@ -18,7 +18,6 @@ using CommonWinSkattFunctions;
 using CoreBotManager;
 using CoreCloudManager;
 using CoreCommonTypes;
-using CoreCommonTypes.Enums;
 using CoreDataBase;
 using CoreFileSerializer;
 using CoreInfo;

@@ -1,6 +1,4 @@
 using ObdeLin;
-using CoreCommonTypes.SKV;
-using CoreCommonTypes.xml;
 using CoreFileSerializer;
 using CoreFileSerializer.SKV;
 using CoreInfo;

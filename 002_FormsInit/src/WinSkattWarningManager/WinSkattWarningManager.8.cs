@@ -26,7 +26,6 @@ using CoreEventManager;
 using BotWebServiceClient.TaxBot;
 using ActiproSoftware.Windows.Controls.Navigation;
 using CoreFileSerializer.UI.Tabs;
-using CoreCommonTypes.Interfaces;
 using CoreHelpManager.Help;
 using ActiproSoftware.Windows.Shapes;
 using CoreCloudManager;
