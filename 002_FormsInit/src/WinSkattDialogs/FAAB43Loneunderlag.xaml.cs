@@ -279,7 +279,7 @@ namespace WinSkattDialogs
                 }
                 // Each year sets its own value for LonPageToPrint. The 2010 branch is last, so it
                 // needs no return.
-                WinSkattMain.Instance.AppData.LonPageToPrint = "12";
+                ((WinSkattInfo.WinSkattAppData)WinSkattMain.Instance.AppData).LonPageToPrint = "12";
                 return;
             }
 
@@ -352,7 +352,7 @@ namespace WinSkattDialogs
                 {
                     WinSkattMain.Instance.AnyForm.SetField(774065900, WinSkattMain.Instance.ActiveForetagFAAB.Namn, Mult);
                 }
-                WinSkattMain.Instance.AppData.LonPageToPrint = "13";
+                ((WinSkattInfo.WinSkattAppData)WinSkattMain.Instance.AppData).LonPageToPrint = "13";
                 return;
             }
 
@@ -421,7 +421,7 @@ namespace WinSkattDialogs
                 {
                     WinSkattMain.Instance.AnyForm.SetField(774070900, WinSkattMain.Instance.ActiveForetagFAAB.Namn, Mult);
                 }
-                WinSkattMain.Instance.AppData.LonPageToPrint = "14";
+                ((WinSkattInfo.WinSkattAppData)WinSkattMain.Instance.AppData).LonPageToPrint = "14";
                 return;
             }
 
@@ -491,7 +491,7 @@ namespace WinSkattDialogs
                 {
                     WinSkattMain.Instance.AnyForm.SetField(774075900, WinSkattMain.Instance.ActiveForetagFAAB.Namn, Mult);
                 }
-                WinSkattMain.Instance.AppData.LonPageToPrint = "15";
+                ((WinSkattInfo.WinSkattAppData)WinSkattMain.Instance.AppData).LonPageToPrint = "15";
                 return;
             }
 
@@ -559,7 +559,7 @@ namespace WinSkattDialogs
                 {
                     WinSkattMain.Instance.AnyForm.SetField(774080900, WinSkattMain.Instance.ActiveForetagFAAB.Namn, Mult);
                 }
-                WinSkattMain.Instance.AppData.LonPageToPrint = "16";
+                ((WinSkattInfo.WinSkattAppData)WinSkattMain.Instance.AppData).LonPageToPrint = "16";
                 return;
             }
 
@@ -628,7 +628,7 @@ namespace WinSkattDialogs
                 {
                     WinSkattMain.Instance.AnyForm.SetField(774085900, WinSkattMain.Instance.ActiveForetagFAAB.Namn, Mult);
                 }
-                WinSkattMain.Instance.AppData.LonPageToPrint = "17";
+                ((WinSkattInfo.WinSkattAppData)WinSkattMain.Instance.AppData).LonPageToPrint = "17";
             }
         }
 

@@ -9,18 +9,16 @@ using System.Windows.Input;
 using Forms = System.Windows.Forms;
 using Shapes = System.Windows.Shapes;
 using Media = System.Windows.Media;
-using CommonTableFunctions;
 
-using GeneralDialogFunctions;
+using DialogZoomManager = WinSkattDialogs.GeneralDialogFunctions.DialogZoomManager;
 using CoreCommonTypes;
 using CoreDataBase;
 using CoreTableModel;
-using WinSkattBankDataBase;
 using WinSkattInfo;
 using CoreBotManager;
 using WinSkattMainClass;
 using Microsoft.Win32;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using Shapes2 = System.Windows.Media;
 
 namespace WinSkattDialogs

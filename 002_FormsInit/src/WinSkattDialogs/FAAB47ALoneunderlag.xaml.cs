@@ -5,14 +5,11 @@ namespace WinSkattDialogs
 	using System.Windows.Controls;
 	using System.Windows.Input;
 	using CoreMain;
-	using CoreMainCommonFunctions;
 	using CoreHelpManager;
 	using CoreCommonTypes;
 	using CoreFormModel;
-	using CoreProgramProperties;
-	using CoreSharedResources.Dialogs.CoreDialogFunctions;
+	using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 	using WinSkattMainClass;
-	using WinSkattCommonClass;
 	
 	public partial class FAAB47ALoneunderlag: Window
 	{

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using CoreSharedResources;
 using CoreSharedResources.Dialogs;
-using CoreMainWindowManager;
 using CoreCommonTypes;
 using CoreFormModel;
 using WinSkattMainClass;

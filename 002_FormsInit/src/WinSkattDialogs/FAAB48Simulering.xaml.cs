@@ -1,4 +1,3 @@
-using BLGuideFaabSkatt;
 using CoreCloudManager;
 using CoreCommonTypes;
 using CoreConversionManager;
@@ -9,7 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using ActiproSoftware.Windows.Controls.Ribbon;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 
 namespace WinSkattDialogs
 {

@@ -8,7 +8,6 @@ namespace WinSkattFaab
 
     using CTM = CoreCommonTypes.CTMath;
     using CD = CoreCommonTypes.Date;
-    using CW = CoreWarningManager.TranslateCore;
 
 
     public partial class WinSkattFaab

@@ -17,7 +17,7 @@ namespace WinSkattFaab
     /// Holds a per-year calculation for each income year. All state lives in
     /// WinSkattMain.Instance.AnyForm, and the methods only read and write its fields.
     /// </summary>
-    public class WinSkattFaab
+    public partial class WinSkattFaab
 
     {
 

@@ -4,7 +4,7 @@ using CoreCommonTypes;
 
 namespace WinSkattFaab
 {
-    public class WinSkattFaab
+    public partial class WinSkattFaab
     {
         /// <summary>
         /// Maps an income year to the field holding the company's allowance. Years outside 1993 to

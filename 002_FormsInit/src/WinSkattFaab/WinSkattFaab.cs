@@ -18,7 +18,6 @@ using CoreTableModel;
 using CoreHelpManager;
 using CorePrintEngine;
 using CoreConversionManager;
-using BellaRa;
 
 namespace WinSkattFaab
 {

@@ -194,6 +194,16 @@ namespace WinSkattMainClass
 		}
 
 		/// <summary>
+		/// Takes one FAAB form of a company (774, 772, 775 or 785, told apart by multNo) out of
+		/// the document; the tab, if any, is removed by the caller.
+		/// </summary>
+		public void DeleteFormFAAB(long formNo, long multNo)
+		{
+			FormModel.DeleteForm(formNo, multNo);
+			IsDirty = true;
+		}
+
+		/// <summary>
 		/// Builds "percent_depot" entries from the Depa table and sorts them as plain strings. The
 		/// table is created first if it is missing.
 		/// </summary>

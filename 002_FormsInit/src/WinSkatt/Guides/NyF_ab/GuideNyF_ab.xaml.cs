@@ -484,7 +484,7 @@ namespace WinSkatt.Guides.NyFåab
             while ((Keyboard.FocusedElement as UIElement).GetType() != typeof(TextBox));
 
             if (selectAll)
-                (((TextBox)(object)(Keyboard.FocusedElement as UIElement)) as UIElement).SelectAll();
+                ((TextBox)(object)(Keyboard.FocusedElement as UIElement)).SelectAll();
 
         }
         
