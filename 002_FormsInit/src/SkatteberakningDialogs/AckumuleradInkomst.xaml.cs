@@ -8,7 +8,7 @@ using System.Windows.Input;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using CoreFormModel;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using SkatteberakningMain;
 using WinSkattDialogs;
 using WinSkattMainClass;

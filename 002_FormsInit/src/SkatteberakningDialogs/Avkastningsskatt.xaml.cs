@@ -1,6 +1,6 @@
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using WinSkattDialogs;
 using WinSkattMainClass;
 using System;

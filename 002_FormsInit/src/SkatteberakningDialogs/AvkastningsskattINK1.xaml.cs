@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CoreCommonTypes;
 using WinSkattDialogs;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using WinSkattMainClass;
 using CommonWinSkattFunctions;
 

@@ -8,7 +8,7 @@ using CoreCommonTypes;
 using CommonWinSkattFunctions;
 using CoreFormModel;
 using CoreMainForm;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using WinSkattMainClass;
 
 namespace SkatteberakningDialogs

@@ -7,7 +7,7 @@ using WinSkattMainClass;
 using WinSkattDialogs;
 using static CoreCommonTypes.FormatString;
 using CommonWinSkattFunctions;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 
 namespace SkatteberakningDialogs
 {

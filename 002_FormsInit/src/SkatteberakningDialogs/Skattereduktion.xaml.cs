@@ -3,14 +3,12 @@ using System.Dynamic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CommonClasses;
 using CommonWinSkattFunctions;
 using CoreSharedResources.Dialogs;
 using SkatteberakningMain;
 using WinSkattMainClass;
 
 using CoreCommonTypes;
-using CommonMainFunctions;
 
 namespace SkatteberakningDialogs
 {

@@ -16,7 +16,7 @@ namespace SkatteberakningDialogs
     using FocusNavigationDirection = System.Windows.Input.FocusNavigationDirection;
     using Orientation = System.Windows.Controls.Orientation;
     using SkatteberakningMain;
-    using CoreSharedResources.Dialogs.CoreDialogFunctions;
+    using static CoreSharedResources.Dialogs.CoreDialogFunctions;
     using TextBox = System.Windows.Controls.TextBox;
     using Window = System.Windows.Window;
 

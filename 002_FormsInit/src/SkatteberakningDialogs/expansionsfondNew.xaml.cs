@@ -7,20 +7,17 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using WinSkattDialogs;
 using CommonWinSkattFunctions;
-using RedovisningCommon;
 using CoreCommonTypes;
 using CoreFormModel;
 using CoreFormMode;
 using CoreTableModel;
 using CoreImportExport;
 
-using Ribbon;
-using CoreTableModel.TableObjects;
 
 using CoreMain;
 using WinSkattMainClass;
 using SkatteberakningMain;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 
 namespace SkatteberakningDialogs 
 {

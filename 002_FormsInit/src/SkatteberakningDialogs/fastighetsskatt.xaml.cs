@@ -5,7 +5,6 @@ using System;
 using System.Windows;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using CoreSharedResources.DialogWindows;
 
 namespace SkatteberakningDialogs
 {

@@ -7,7 +7,7 @@ using WinSkattDialogs;
 using WinSkattMainClass;
 using SkatteberakningMain;
 using CommonWinSkattFunctions;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 
 namespace SkatteberakningDialogs
 {

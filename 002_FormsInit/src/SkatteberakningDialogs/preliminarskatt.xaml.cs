@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using static WinSkattDialogs.GeneralDialogFunctions;
 using WinSkattMainClass;
 

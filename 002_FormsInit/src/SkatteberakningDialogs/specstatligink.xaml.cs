@@ -1,5 +1,5 @@
 using System;
-using WinSkattDialogs.GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using WinSkattMainClass;
 using CommonWinSkattFunctions;
 using System.Windows;

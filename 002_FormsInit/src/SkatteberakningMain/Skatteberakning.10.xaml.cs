@@ -3,20 +3,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Data.SqlClient;
 #region CoreDLL
-using Input;
 using WinSkattMainClass;
 using CoreMainForm;
 using CoreMain;
-using CoreFile;
 using CoreCommonTypes;
 using CoreFormMode;
 using CoreHelpManager;
 using CoreInfo;
 using CoreFormModel;
 using CoreEventManager;
-using BLAPIClients;
 using CoreCloudManager;
-using Skatteberakningsprogrammet;
 using System.Windows.Threading;
 #endregion CoreDLL
 
@@ -243,7 +239,6 @@ namespace SkatteberakningMain
                     WinSkattMain.Instance.ActiveForm.UpdateCtrls();
                 }
             }
-        public enum TypeOfBerakning { Aktiebolag, Fysiker, FysikerNY, Handelsbolag, HandelsbolagNY, Stiftelse, StiftelseNY, AktiebolagNY, Null }
         /// <summary>
         /// Rendering hook that consumes the pending flags. Each flag is cleared before its work
         /// runs, so a request raised during that work is handled on a later frame instead of being

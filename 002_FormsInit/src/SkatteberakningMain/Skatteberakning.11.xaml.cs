@@ -7,10 +7,7 @@ using ActiproSoftware.Windows.Themes;
 
 using CoreFormModel;
 using CoreTableModel;
-using CoreXmlFunctions;
 
-using SkatteberakningFunctions;
-using SkatteberakningInterface;
 using WinSkattMainClass;
 
 namespace SkatteberakningMain

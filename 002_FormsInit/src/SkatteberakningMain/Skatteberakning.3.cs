@@ -4,20 +4,16 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using CoreCommonTypes;
-using CoreProcessHandler;
-using CoreStartHandling;
 using System.Timers;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using WinSkattMainClass;
 using CoreTableModel;
-using CoreConnectionBank;
 using CommonWinSkattFunctions;
 using CoreMainForm;
 using CoreFormModel;
 using CoreFormMode;
 using System.Windows.Documents;
-using SkatteberakningBase;
 using ActiproSoftware.Windows.Documents;
 
 namespace SkatteberakningMain
@@ -27,6 +23,11 @@ namespace SkatteberakningMain
     /// </summary>
     public partial class Skatteberakning : Window
     {
+        /// <summary>
+        /// The program's main object, as the company summary below reads and writes the forms through it.
+        /// </summary>
+        WinSkattMain winSkattMain { get { return WinSkattMain.Instance; } }
+
         /// <summary>
         /// Builds the company tax input from form 905, runs Aktiebolag.Compute, writes the results
         /// back to 905, fills the display blocks and copies the inputs back to 935. aChoice is

@@ -1,4 +1,3 @@
-using CommonWinSkattExtentions;
 using CommonWinSkattFunctions;
 using CoreBotManager.Update;
 using CoreMain;

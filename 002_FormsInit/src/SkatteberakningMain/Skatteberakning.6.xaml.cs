@@ -5,7 +5,6 @@ using System.Windows.Input;
 using CoreConversionManager;
 using CoreHelpManager;
 using CoreMainForm;
-using WinSkattAPIClients;
 using WinSkattMainClass;
 using WinSkattDialogs;
 using System.Data;

@@ -6,23 +6,16 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using ActiproSoftware.Windows.Controls.Docking;
 using CommonWinSkattFunctions;
-using CommonWinSkattFunctions.FormTypeClasses;
 using CoreFileSerializer;
 using CoreFormModel;
 using CoreHelpManager;
-using CoreHelpManagerInterface;
 using CoreInfo;
 using CoreMain;
 using CorePrintEngine;
 using CoreTableModel;
-using CoreTableModel.FormTemplates;
 using CoreUtilities;
-using CustomMessageBox;
-using DockingForm;
 using Microsoft.Win32;
-using UtilityLibraries.TaxConstants;
 using WinSkattMainClass;
-using SkatteberakningMain.FormTypeClasses;
 
 namespace SkatteberakningMain
 {

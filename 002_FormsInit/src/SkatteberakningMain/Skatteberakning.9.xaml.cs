@@ -6,7 +6,6 @@ using CommonWinSkattFunctions;
 using WinSkattMainClass;
 using CoreFormModel;
 using Neodynamic.WPF.Barcode;
-using ExcelPrint;
 using CoreMainForm;
 using System.Linq;
 using CoreHelpManager;

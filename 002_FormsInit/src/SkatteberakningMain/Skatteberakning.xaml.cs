@@ -3,7 +3,7 @@ using WinSkattMainClass;
 using System;
 using System.Windows;
 using System.Windows.Media;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using System.ComponentModel;
 using CoreMain;
 
@@ -17,24 +17,6 @@ namespace SkatteberakningMain
     {       
         bool CanChangefocus;
         
-        public enum TypeOfBerakning
-        {
-            None,
-            Fysiker,
-            FysikerNY,
-            Aktiebolag,
-            Aktiebolag_NY,
-            Stiftelse,
-            StiftelseNY,
-            Handelsbolag,
-            HandelsbolagNY
-        }
-
-        public enum DebiteringsForteckning
-        {
-            None,
-            Debiteringsforteckning
-        }
 
         public static Skatteberakning Instance;
         public TypeOfBerakning typeOfBerakning = TypeOfBerakning.None;

@@ -6,15 +6,11 @@ using System.Windows.Documents;
 using System.Windows.Forms;
 using System.Windows.Documents.Serialization;
 using System.Printing;
-using CommonWinSkattFunctions.API;
 using System.Data;
-using AktiebolagV2_2012;
-using SkatteBeraWinSkattAPIInterface;
 using CoreMainForm;
+using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using UpTabLib;
 using WinSkattMainClass;
-using skatteberakningcommonV2_2012;
 namespace SkatteberakningMain
 {
 	/// <summary>

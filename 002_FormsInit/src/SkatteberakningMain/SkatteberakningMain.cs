@@ -16,7 +16,6 @@ using WinSkattMainClass;
 using CoreFormModel;
 using CoreMain;
 using CoreBotManager;
-using WinReadSRUCodes;
 using ObdeLin;
 using CoreFormMode;
 
@@ -29,7 +28,7 @@ namespace SkatteberakningMain
         /// set, it either moves to another tab or selects the attachment that matches the stored
         /// form field. year1 is checked only by the older types and year2 only by the NY types.
         /// </summary>
-        private void SetVisibleElements(long year1, long year2, bool prelxist, bool focus)
+        private void SetVisibleElements(long year1, long year2, bool prelxist, bool focus = false)
         {
             switch (typeOfBerakning)
             {
@@ -791,10 +790,10 @@ namespace SkatteberakningMain
 
         private void LoneskattINK1_Click(object sender, RoutedEventArgs e)
         {
-            SkatteberakningDialogs.LoneskattINK1 loneskattEdit = new SkatteberakningDialogs.LoneskattINK1(this);
+            SkatteberakningDialogs.LoneskattINK1NY loneskattEdit = new SkatteberakningDialogs.LoneskattINK1NY(this);
             loneskattEdit.Initialize((int)typeOfBerakning, GetIfEnableControls());
             loneskattEdit.ShowDialog();
-            if (!SkatteberakningDialogs.LoneskattINK1.Cancel)
+            if (!SkatteberakningDialogs.LoneskattINK1NY.Cancel)
             {
                 loneskattEdit.ProcessDialog((int)typeOfBerakning);
                 SumCurrentBerakning(false);

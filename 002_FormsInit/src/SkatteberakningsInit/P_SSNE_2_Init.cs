@@ -8,7 +8,6 @@ namespace SkatteberakningsInit
     using ActiproSoftware.Windows.Controls.Ribbon;
     using CoreMainForm;
     using CoreFormModel;
-    using Forms = WinSkattMainClass.View_model.Forms;
 
     /// <summary>
     /// Interaction logic for P_SSNE_2.xaml

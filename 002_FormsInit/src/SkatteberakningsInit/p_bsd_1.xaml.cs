@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Forms = SkatteberForms;
-using Skatt = Skatteberakning;
 using WorksheetInit;
 using CoreInfo;
-using CoreInfo.ApplicationInfo;
+using static CoreInfo.ApplicationInfo;
 using CoreSharedResources;
 using CoreFormModel;
 using CoreImportExport;

@@ -1,8 +1,4 @@
 using System.Windows;
-using Spreadsheet=BaseControlLibrary.Spreadsheet;
-using CoreInfo=CoreInfo;
-using CoreEventManager=CoreEventManager;
-using Fill=BaseControlLibrary.Fill;
 using ApplicationInfo=CoreInfo.ApplicationInfo;
 using System.Windows.Controls;
 using CoreCommonTypes;

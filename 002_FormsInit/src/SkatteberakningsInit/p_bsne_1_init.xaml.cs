@@ -1,7 +1,4 @@
 using System.Windows;
-using BaseControlLibrary;
-using CoreInfo=CoreInfo;
-using CoreEventManager=CoreEventManager;
 using CoreCommonTypes;
 using ApplicationInfo=CoreInfo.ApplicationInfo;
 using System.Windows.Controls;

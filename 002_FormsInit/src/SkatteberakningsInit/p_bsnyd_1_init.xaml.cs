@@ -1,8 +1,5 @@
 using System.Windows;
-using CoreInfo = CoreInfo;
 using System.Windows.Controls;
-using BaseControlLibrary;
-using CoreEventManager=CoreEventManager;
 using CoreCommonTypes;
 using ApplicationInfo=CoreInfo.ApplicationInfo;
 namespace SkatteberakningsInit

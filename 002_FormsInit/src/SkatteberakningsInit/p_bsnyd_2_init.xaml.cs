@@ -1,7 +1,4 @@
 using System.Windows;
-using BaseControlLibrary;
-using CoreInfo=CoreInfo;
-using CoreEventManager=CoreEventManager;
 using CoreCommonTypes;
 using System.Windows.Controls;
 using ApplicationInfo=CoreInfo.ApplicationInfo;

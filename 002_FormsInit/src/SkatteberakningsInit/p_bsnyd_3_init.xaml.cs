@@ -1,9 +1,6 @@
 using System.Windows;
-using CoreInfo=CoreInfo;
-using CoreEventManager=CoreEventManager;
 using CoreCommonTypes;
 using System.Windows.Controls;
-using BaseControlLibrary;
 using ApplicationInfo=CoreInfo.ApplicationInfo;
 namespace SkatteberakningsInit
 {

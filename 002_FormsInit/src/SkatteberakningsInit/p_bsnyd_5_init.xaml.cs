@@ -1,8 +1,5 @@
 using System.Windows;
-using CoreInfo=CoreInfo;
-using CoreEventManager=CoreEventManager;
 using CoreCommonTypes;
-using BaseControlLibrary;
 using System.Windows.Controls;
 using ApplicationInfo=CoreInfo.ApplicationInfo;
 namespace SkatteberakningsInit

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using CommonWinSkattFunctions;
 using CoreInfo;
 using WinSkattMainClass;
-using Forms = ObdeLin.Forms;
 using WorksheetInit;
 
 namespace SkatteberakningsInit
