@@ -511,6 +511,10 @@ namespace CoreSharedResources.Dialogs
             public const string exportSRU2017_7 = "exportSRU2017_7";
         }
 
+        /// <summary>
+        /// The callers' other names for the images are kept beside the image they mean: there is
+        /// no image of its own for Information (the MessageBox asterisk), it shows Exclamation.
+        /// </summary>
         public enum Image
         {
             None,
@@ -518,7 +522,14 @@ namespace CoreSharedResources.Dialogs
             Error,
             Warning,
             Exclamation,
-            OK
+            OK,
+            Blank = None,
+            QUESTION = Question, question = Question, JustQuestion = Question, HELP = Question, Help = Question,
+            ERROR = Error, Stop = Error, stop = Error, STOP = Error, Failed = Error, CANCEL = Error,
+            WARNING = Warning, warning = Warning, WarningBlank = Warning, Alert = Warning, Attention = Warning,
+            EXCLAMATION = Exclamation, ExclamationMark = Exclamation,
+            Information = Exclamation, INFORMATION = Exclamation, Info = Exclamation, Asterisk = Exclamation, Icon = Exclamation,
+            Accept = OK
         }
 
         public enum ReturnValue
@@ -530,15 +541,30 @@ namespace CoreSharedResources.Dialogs
             /// <summary>
             /// Returned when the dialog was suppressed and the user never saw it.
             /// </summary>
-            NeverShown
+            NeverShown,
+            // The callers' other names: ABORT and Retry are the affirmative button of the
+            // ABORTRETRYIGNORE and AbortRetry prompts, Button1 the OK button.
+            YES = Yes, ABORT = Yes, Retry = Yes,
+            NO = No, NoClicked = No,
+            CANCEL = Cancel,
+            OK = Ok, Button1 = Ok
         }
 
+        /// <summary>
+        /// The callers' other names for the button sets are kept beside the set they mean.
+        /// Question is answered with Ok (Ok_Cancel); ABORTRETRYIGNORE and AbortRetry are yes/no
+        /// prompts.
+        /// </summary>
         public enum Type
         {
             Ok,
             Ok_Cancel,
             Yes_No,
-            Yes_No_Cancel
+            Yes_No_Cancel,
+            OK = Ok, MessageBoxOK = Ok, OK_OPTIONAL = Ok, Information = Ok, INFORMATION = Ok, Alert = Ok, Settings = Ok, Err = Ok, Warning = Ok,
+            OKCancel = Ok_Cancel, OkCancel = Ok_Cancel, OKCANCEL = Ok_Cancel, Question = Ok_Cancel,
+            YesNo = Yes_No, YESNO = Yes_No, Yesno = Yes_No, YesOrNo = Yes_No, YES_NO = Yes_No, YesAndNo = Yes_No, ABORTRETRYIGNORE = Yes_No, AbortRetry = Yes_No,
+            YesNoCancel = Yes_No_Cancel, YESNOCANCEL = Yes_No_Cancel
         }
 
         #endregion
