@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows;
 
-using ActiproSoftware.Windows.Controls.Ribbon.Controls.Galleries;
 using ActiproSoftware.Windows.Controls.Navigation;
 
 using WinSkattInfo;

@@ -22,7 +22,6 @@ using System.Windows.Threading;
 using CoreDataBase;
 using CoreInfo.Helpers;
 using CoreMain.Helpers.Files;
-using ActiproSoftware.Utilities;
 
 using BLAPIClients.BLCompany.BLForms.IncomeForms.Base;
 using BLAPIClients.BLCompany.CompanyProperties;

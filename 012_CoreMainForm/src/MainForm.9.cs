@@ -229,7 +229,7 @@ namespace CoreMainForm
             /// Adds one item per registered target matching this text box, in registration order;
             /// an empty list leaves the menu as it is.
             /// </summary>
-            public void AddToContextMenu(TextBox target, ContextMenu contextMenu)
+            public void AddToContextMenu(TextBox target, System.Windows.Controls.ContextMenu contextMenu)
             {
                 for (int i = 0; i < targets.Count; i++)
                 {

@@ -3,10 +3,6 @@ using System.Windows;
 using System.Windows.Ink;
 using ActiproSoftware.Windows.Controls.Navigation;
 using ActiproSoftware.Windows;
-using ActiproSoftware.Windows.Controls.Schedule;
-using ActiproSoftware.Windows.Data;
-using ActiproSoftware.Windows.Media.Animation;
-using ActiproSoftware.Windows.Extensions;
 
 using CoreConversionManager;
 using CoreCommonTypes;

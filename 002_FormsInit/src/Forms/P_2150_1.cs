@@ -15,7 +15,6 @@ using CoreTableModel;
 using CoreTableRichPresentation;
 using CoreWarningManager;
 using Microsoft.Win32;
-using Neodynamic.SDK.Printing;
 using System.Printing;
 using System.Windows;
 using System.Windows.Controls;

@@ -25,7 +25,6 @@ using CoreTableModel;
 using CoreTablePreview;
 using CoreTableSelector;
 using CoreWarningManager;
-using Neodynamic.Windows.Controls;
 using WinSkattMainClass;
 using System.Windows;
 

@@ -26,7 +26,6 @@ using CoreTableModel;
 using CoreTablePreview;
 using CoreTableSelector;
 using CoreWarningManager;
-using Neodynamic.Windows.Controls;
 using WinSkattMainClass;
 using System.Windows;
 

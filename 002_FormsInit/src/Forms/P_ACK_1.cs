@@ -12,7 +12,6 @@ using CoreUtilities;
 using CoreMainForm;
 using CoreMain;
 using CommonWinSkattFunctions;
-using Neodynamic.WPF.Barcode;
 
 namespace Forms
 {

@@ -1,4 +1,3 @@
-using Neodynamic.WPF.Barcode;
 using System.Windows.Controls;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;

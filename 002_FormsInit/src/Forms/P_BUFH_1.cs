@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows.Controls;
-using ActiproSoftware.Windows.Input;
 
 using CoreCommonTypes;
 using CoreContainer;

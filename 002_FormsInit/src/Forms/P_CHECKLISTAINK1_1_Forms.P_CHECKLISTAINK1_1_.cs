@@ -3,11 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using ActiproSoftware.Windows.Controls.Ribbon;
-using ActiproSoftware.Windows.Controls.Ribbon.Primitives;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using ActiproSoftware.Windows.Controls.Ribbon.Controls.Panels;
-using ActiproSoftware.Windows.Controls.Ribbon.Controls.Keyboarding;
-using ActiproSoftware.Windows.Media;
 
 using CoreCommonTypes;
 using CoreFormModel;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using ActiproSoftware.Wpf.Ribbon.Controls;
 using CommonRibbonUtilities;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;

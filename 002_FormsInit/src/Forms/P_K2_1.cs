@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using ActiproSoftware.Wpf.Ribbon.Controls;
 using CommonRibbonUtilities;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;

@@ -1,5 +1,3 @@
-using ActiproSoftware.Windows.Controls.Grids;
-using ActiproSoftware.Windows.Controls.ProgressBar;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using CommonWinSkattFunctions;

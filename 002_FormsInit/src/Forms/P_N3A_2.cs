@@ -21,7 +21,6 @@ using CoreWarningManager;
 using CoreMain;
 using CoreImportExport;
 using CoreInfo;
-using Neodynamic.SDK.Printing;
 using System.Printing;
 using System.Windows.Threading;
 

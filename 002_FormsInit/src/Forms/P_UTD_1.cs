@@ -105,7 +105,7 @@ namespace Forms
         {
             // Writes the checkbox state into column 14 of the stored table as "1" or "0", then
             // re-sums and rebuilds the whole form.
-            CheckBox cb = sender as CheckBox;
+            System.Windows.Controls.CheckBox cb = sender as System.Windows.Controls.CheckBox;
             DataTable dt = WinSkattMain.Instance.ActiveForetagFAAB.TableModel.GetTable("FaabUtdelningsBerakning");
             // Row lookup by Find needs a primary key; column 0 is used as the key, so its values
             // must be unique.

@@ -4,7 +4,6 @@ using System.Printing;
 using System.Windows.Forms;
 using CoreTableModel;
 using CoreFormModel;
-using Neodynamic.WPF.Barcode;
 using CoreSharedResources;
 using CommonFunctions;
 using WinSkattFunctions=CommonWinSkattFunctions.WinSkattFormWorksheet;

@@ -5,9 +5,6 @@ namespace SkatteberakningMain
     using System.Windows.Media.Effects;
     using System.Xml.XPath;
     using ActiproSoftware.Windows.Controls.Navigation;
-    using ActiproSoftware.Windows.Controls.Wizard.Core;
-    using ActiproSoftware.Windows.Controls.Wizard.Theming;
-    using ActiproSoftware.Windows.Media;
     using CommonWinSkattFunctions;
     using CoreCommonTypes;
     using static CoreFileSerializer.FileSerializer;

@@ -14,7 +14,6 @@ using CoreMainForm;
 using CoreFormModel;
 using CoreFormMode;
 using System.Windows.Documents;
-using ActiproSoftware.Windows.Documents;
 
 namespace SkatteberakningMain
 {

@@ -9,7 +9,6 @@ using WinSkattMainClass;
 using WinSkattDialogs;
 using System.Data;
 using ActiproSoftware.Windows.Controls;
-using ActiproSoftware.Products;
 using CoreCommonTypes;
 
 

@@ -4,7 +4,6 @@ using System.Printing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using ActiproSoftware.Windows.Controls.Docking;
 using CommonWinSkattFunctions;
 using CoreFileSerializer;
 using CoreFormModel;

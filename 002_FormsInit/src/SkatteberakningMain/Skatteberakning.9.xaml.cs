@@ -5,7 +5,6 @@ using System.Windows.Documents;
 using CommonWinSkattFunctions;
 using WinSkattMainClass;
 using CoreFormModel;
-using Neodynamic.WPF.Barcode;
 using CoreMainForm;
 using System.Linq;
 using CoreHelpManager;

@@ -42,7 +42,6 @@ using System.Diagnostics;
 using System.ServiceModel;
 using ActiproSoftware.Windows.Controls;
 using System.Windows.Media.Imaging;
-using Neodynamic.WPF.Barcode;
 
 namespace WinSkatt
 {
@@ -92,13 +91,10 @@ namespace WinSkatt
   using BLStockHelperManager;
   using Guides.Ny;
   using System.Windows.Forms;
-  using ActiproSoftware.Windows.Controls.SyntaxEditor;
   using WinSkatt.Guides.Ny;
-  using PropertyChanged;
   using WinSkattDataBase;
   using CoreFileSerializer;
   using WinSkattContextHelp;
-  using Neodynamic.WPF.Barcode;
   #region class WinSkattMainWindow
   /// <summary>
   // Interaction logic for WinSkattMainWindow.xaml

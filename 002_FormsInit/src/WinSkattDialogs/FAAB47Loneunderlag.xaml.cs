@@ -12,7 +12,6 @@ using WinSkattMainClass;
 using WinSkattFaab;
 using WinSkattInfo;
 
-using ActiproSoftware.Windows.Controls.Ribbon.Primitives;
 
 namespace WinSkattDialogs
 {

@@ -406,7 +406,7 @@ namespace WinSkattDialogs
                 outputFixedPage.Children.Add(canvas);
             }
 
-            var thumbnailPanel = (StackPanel)ThumbnailListBox.Items[pageNumber - 1];
+            var thumbnailPanel = (System.Windows.Controls.StackPanel)ThumbnailListBox.Items[pageNumber - 1];
             var image = (Image)((Border)thumbnailPanel.Children[thumbnailPanel.Children.Count - 1]).Child;
             var renderedBitmap = (RenderTargetBitmap)image.Source;
 
@@ -480,7 +480,7 @@ namespace WinSkattDialogs
             border.Uid = "";
             border.Child = image;
 
-            StackPanel stackPanel = new StackPanel();
+            System.Windows.Controls.StackPanel stackPanel = new System.Windows.Controls.StackPanel();
             stackPanel.VerticalAlignment = VerticalAlignment.Top;
             stackPanel.Orientation = Orientation.Vertical;
             stackPanel.Children.Add(pageNumberTextBlock);
@@ -516,7 +516,7 @@ namespace WinSkattDialogs
                 itemIndex < ThumbnailListBox.Items.Count;
                 itemIndex++)
             {
-                var stackPanel = (StackPanel)ThumbnailListBox.Items[itemIndex];
+                var stackPanel = (System.Windows.Controls.StackPanel)ThumbnailListBox.Items[itemIndex];
                 // Assumes the layout built in SetupPageThumbnail: the text block at index 0 and
                 // the border at index 1.
                 var border = (Border)stackPanel.Children[1];
@@ -695,7 +695,7 @@ namespace WinSkattDialogs
             {
                 for (int itemIndex = 0; itemIndex < ThumbnailListBox.Items.Count; itemIndex++)
                 {
-                    var thumbnailPanel = ThumbnailListBox.Items[itemIndex] as StackPanel;
+                    var thumbnailPanel = ThumbnailListBox.Items[itemIndex] as System.Windows.Controls.StackPanel;
                     var thumbnailBorder = thumbnailPanel.Children[thumbnailPanel.Children.Count - 1] as Border;
 
                     // GetCanvasPageNumber is called for every thumbnail, so a hover costs time

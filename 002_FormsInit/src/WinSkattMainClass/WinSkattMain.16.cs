@@ -27,7 +27,6 @@ using WinSkattDialogs;
 using WinSkattInfo;
 using System.Linq;
 using WinSkattMainClass;
-using Neodynamic.WPF.Barcode;
 using System.Windows.Controls.Primitives;
 using Button = ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
 using PopupButton = ActiproSoftware.Windows.Controls.Ribbon.Controls.PopupButton;

@@ -2,7 +2,6 @@ using ActiproSoftware.Windows.Controls.Navigation;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
-using ActiproSoftware.Windows.Controls.TreeView;
 using FenraRexBaseClass;
 using CommonTypesLib;
 using CoreInfo;

@@ -32,7 +32,6 @@ namespace WinSkattMainClass {
     using System.Net;
     using CoreInfo;
     using FTPLib;
-    using ActiproSoftware.Ribbon.Wpf;
     using CoreUtilities;
 
     public partial class WinSkattMain : MainCore {

@@ -21,7 +21,6 @@ using CoreSharedResources;
 using CoreTableModel;
 using CoreUtilities;
 using CoreWarningManager;
-using Neodynamic.WPF.Barcode;
 using WinSkattMainClass;
 using GlobalManager;
 using WinSkattExport;

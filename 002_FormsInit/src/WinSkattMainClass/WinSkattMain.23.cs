@@ -59,14 +59,14 @@ namespace WinSkattMainClass
             private void SetupCustomDictionaryInformation()
             {
                 // Capture resource dictionaries
-                CustomResourceDictionaryList.Add(ThemeManager.GetResourceDictionary(CustomDictionaryName, "Ribbon"));
+                CustomResourceDictionaryList.Add(ActiproSoftware.Windows.Themes.ThemeManager.GetResourceDictionary(CustomDictionaryName, "Ribbon"));
                 // Each theme dictionary is fetched from the same custom dictionary name, so all
                 // four groups edit the same named theme. The order of these calls sets each
                 // dictionary's index in CustomResourceDictionaryList, and that order differs from
                 // the order the key groups are built below.
-                CustomResourceDictionaryList.Add(ThemeManager.GetResourceDictionary(CustomDictionaryName, "Wizard"));
-                CustomResourceDictionaryList.Add(ThemeManager.GetResourceDictionary(CustomDictionaryName, "ExplorerBar"));
-                CustomResourceDictionaryList.Add(ThemeManager.GetResourceDictionary(CustomDictionaryName, "NavigationBar"));
+                CustomResourceDictionaryList.Add(ActiproSoftware.Windows.Themes.ThemeManager.GetResourceDictionary(CustomDictionaryName, "Wizard"));
+                CustomResourceDictionaryList.Add(ActiproSoftware.Windows.Themes.ThemeManager.GetResourceDictionary(CustomDictionaryName, "ExplorerBar"));
+                CustomResourceDictionaryList.Add(ActiproSoftware.Windows.Themes.ThemeManager.GetResourceDictionary(CustomDictionaryName, "NavigationBar"));
 
                 // Capture resource keys and their names for display to the end-user
                 ResourceKeysRibbon.Add(RibbonCommonDictionary.ApplicationButtonForegroundNormalBrushKey);

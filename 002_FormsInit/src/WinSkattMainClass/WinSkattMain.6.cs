@@ -47,7 +47,6 @@ using CorePDFConvert.Entities.Service.BLDsTerms.Generic;
 using CorePatrullen.Entities.Native.BankGiro;
 using CorePatrullen.Entities.Native.PayNow;
 using DalvoDor.WinSkatt.WinSkattForms.WinSkattSpecialForms;
-using Neodynamic.SDK.Barcode;
 using System.Windows.Media.Effects;
 using CorePrintEngine.SkewedCoords;
 

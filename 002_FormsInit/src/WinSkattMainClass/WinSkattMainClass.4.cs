@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using ActiproSoftware.Windows.Extensions;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using CoreEventManager;

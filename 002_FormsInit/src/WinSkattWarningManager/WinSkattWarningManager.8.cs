@@ -27,7 +27,6 @@ using BotWebServiceClient.TaxBot;
 using ActiproSoftware.Windows.Controls.Navigation;
 using CoreFileSerializer.UI.Tabs;
 using CoreHelpManager.Help;
-using ActiproSoftware.Windows.Shapes;
 using CoreCloudManager;
 using CoreCloudManager.Interfaces;
 using CoreImportExport;
