@@ -9,7 +9,6 @@ using CoreTableModel;
 using CoreSharedResources.Dialogs;
 using CoreFormModel;
 using WinSkattMainClass;
-using static CommonWinSkattFunctions.CommonFunctions;
 
 public class P_1150 : WinSkattFormWorksheet
 {

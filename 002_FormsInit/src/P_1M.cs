@@ -10,7 +10,6 @@ using CommonWinSkattFunctions;
 using CoreHelpManager;
 using CoreFileSerializer;
 using CoreBotManager;
-using BLAPIClients;
 
 
 /// <summary>

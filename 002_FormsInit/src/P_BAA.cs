@@ -10,7 +10,6 @@ using CoreSharedResources;
 using CoreSharedResources.Dialogs;
 using WinSkattDialogs;
 using WinSkattMainClass;
-using WinSkattMainForm;
 
 public class P_BAA : WinSkattFormWorksheet
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using CoreConversionManager;
-using CoreEventHandling;
 using CoreEventManager;
 using CoreFileSerializer;
 using CoreFormModel;

@@ -6,10 +6,8 @@ using System.Windows;
 using ActiproSoftware.Windows.Controls.Navigation;
 
 using WinSkattInfo;
-using ValidationResults;
 using WinSkattConstants;
 using WinSkattMainClass;
-using BriraDex;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 

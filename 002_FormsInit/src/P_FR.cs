@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Controls;
-using CommonWinSkattDialogs;
 using CommonWinSkattFunctions;
 using CoreWarningManager;
 using CoreFormModel;

@@ -1,10 +1,8 @@
 using System;
 using CoreBotManager;
-using BLAPIClients;
 using BLAPIClients.BLCompany;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using CoreCommonWinFunctions;
 using CoreFormModel;
 using CoreSharedResources.Dialogs;
 using CoreTableModel;

@@ -1,12 +1,10 @@
 using System;
 using CoreBotManager;
-using BLAPIClients;
 using BLAPIClients.BLCompany;
 using BLAPIClients.BLCompany.BLForms.AssetForms.Base;
 using BLAPIClients.BLCompany.BLForms.SalaryForms.Base;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using CoreCommonWinFunctions;
 using CoreFileSerializer;
 using CoreFormModel;
 using CoreFormMode;
@@ -20,8 +18,6 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 
 using CoreDataBase;
-using CoreInfo.Helpers;
-using CoreMain.Helpers.Files;
 
 using BLAPIClients.BLCompany.BLForms.IncomeForms.Base;
 using BLAPIClients.BLCompany.CompanyProperties;

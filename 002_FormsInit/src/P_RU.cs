@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Controls;
-using CommonWinSkattDialogs;
 using CommonWinSkattFunctions;
 using CoreEventManager;
 using CoreWarningManager;

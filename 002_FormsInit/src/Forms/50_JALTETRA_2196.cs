@@ -1,11 +1,11 @@
 using CoreFormModel;
 using CoreSharedResources.Dialogs;
 using WinSkattMainClass;
-using WinSkattBusiness;
 using CommonWinSkattFunctions;
 using CoreMainForm;
 using static CoreCommonTypes.CTMath;
 using static CoreCommonTypes.FormatString;
+using Skatt2013_2196;
 
 namespace Forms {
   /// <summary>

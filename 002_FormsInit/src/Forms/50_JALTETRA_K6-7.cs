@@ -1,12 +1,12 @@
 using CoreFormModel;
 using WinSkattMainClass;
-using WinSkattBusiness;
 using CommonWinSkattFunctions;
 using CoreMainForm;
 using CoreSharedResources.Dialogs;
 using static CoreInfo.ApplicationInfo;
 using static CoreCommonTypes.CTMath;
 using static CoreCommonTypes.FormatString;
+using Skatt2017_2197;
 
 namespace Forms {
   /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using ObdeLin;
 
 namespace Forms {
 #region P_NE_1

@@ -1,8 +1,6 @@
-using Forms.Besk_Sv;
 using CoreFormModel;
 using CoreMainForm;
 using CommonWinSkattFunctions;
-using SharedResources;
 using WinSkattMainClass;
 using SkatteberakningMain;
 

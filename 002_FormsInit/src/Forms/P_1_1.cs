@@ -10,6 +10,7 @@ using CoreWarningManager;
 using CoreSharedResources.Dialogs;
 using SkatteberakningMain;
 using SkatteberakningDialogs;
+using WinSkatt;
 
 namespace Forms
 {

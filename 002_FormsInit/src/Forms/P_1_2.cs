@@ -8,6 +8,7 @@ using WinSkattMainClass;
 using WinSkattInfo;
 using SkatteberakningMain;
 using SkatteberakningDialogs;
+using WinSkatt;
 
 namespace Forms
 {

@@ -12,6 +12,7 @@ using CoreCloudManager;
 using CoreBotManager;
 using CoreHelpManager;
 using CoreEventManager;
+using ObdeLin;
 
 namespace Forms
 {

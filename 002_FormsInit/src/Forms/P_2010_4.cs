@@ -14,6 +14,7 @@ using CoreBotManager;
 using CoreHelpManager;
 using CoreEventManager;
 using WinSkattMainClass;
+using ObdeLin;
 
 namespace Forms
 {

@@ -1,10 +1,8 @@
-using BLAPIClients.BolagsverketAPI;
 using CommonWinSkattFunctions;
 using System;
 using CoreCommonTypes;
 using CoreConversionManager;
 using CoreFileSerializer;
-using CoreFormManager;
 using CoreFormModel;
 using CoreImportExport;
 using CoreInfo;
@@ -12,7 +10,6 @@ using CoreMain;
 using CoreMainForm;
 using CoreSharedResources;
 using CoreTableModel;
-using CoreTableRichPresentation;
 using CoreWarningManager;
 using Microsoft.Win32;
 using System.Printing;

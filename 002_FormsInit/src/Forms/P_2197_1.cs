@@ -1,17 +1,5 @@
 using System.Windows;
 using System.Data.SqlClient;
-using WinSkattCommon.Dialogs;
-using CoreInfo.Enums;
-using WinSkattCommon;
-using BLMainCommon;
-using RennoNex.StorageAPI;
-using RennoNex.StorageAPI.WebAPI;
-using RennoNex.SharedDataAPI.APIObjects;
-using RennoNex.SharedDataAPI.SharedDataClient;
-using RennoNex.SharedDataAPI.WebAPI.ViewModel;
-using BLAPIClients;
-using BLMainCommon.BL_API_helpers;
-using RennoNex.StorageAPI.Supporting.Classes;
 using CoreMainForm;
 using CoreMain;
 using CoreFormMode;
@@ -20,7 +8,6 @@ using CoreCommonTypes;
 using CommonWinSkattFunctions;
 using System.Printing;
 using CoreInfo;
-using MaintRequestTasks;
 
 using WinSkattMainClass;
 using CoreFileSerializer;
@@ -28,13 +15,11 @@ using CoreEventManager;
 using CoreBotManager;
 using CoreCloudManager;
 using CoreSharedResources.Dialogs;
-using MessageBoxClass;
-using CoreQuickMessageManager;
 
 
 namespace Forms 
 {
-    public class P_2197_1 : Forms.P_2197
+    public class P_2197_1 : P_2197
     {
 
         public P_2197_1(long pageNo, long multNo) :

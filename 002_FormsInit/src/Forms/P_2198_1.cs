@@ -2,18 +2,6 @@ using System;
 using System.Windows;
 using System.Data;
 using System.Data.SqlClient;
-using WinSkattCommon.Dialogs;
-using CoreInfo.Enums;
-using WinSkattCommon;
-using BLMainCommon;
-using RennoNex.StorageAPI;
-using RennoNex.StorageAPI.WebAPI;
-using RennoNex.SharedDataAPI.APIObjects;
-using RennoNex.SharedDataAPI.SharedDataClient;
-using RennoNex.SharedDataAPI.WebAPI.ViewModel;
-using BLAPIClients;
-using BLMainCommon.BL_API_helpers;
-using RennoNex.StorageAPI.Supporting.Classes;
 using CoreMainForm;
 using CoreMain;
 using CoreFormMode;
@@ -22,7 +10,6 @@ using CoreCommonTypes;
 using CommonWinSkattFunctions;
 using System.Printing;
 using CoreInfo;
-using MaintRequestTasks;
 
 using WinSkattMainClass;
 using CoreFileSerializer;
@@ -30,8 +17,6 @@ using CoreEventManager;
 using CoreBotManager;
 using CoreCloudManager;
 using CoreSharedResources.Dialogs;
-using MessageBoxClass;
-using CoreQuickMessageManager;
 
 
 namespace Forms 

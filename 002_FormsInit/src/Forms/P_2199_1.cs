@@ -4,14 +4,10 @@ using CommonWinSkattFunctions;
 using WinSkattMainClass;
 using CoreCommonTypes;
 using CoreInfo;
-using CoreTooltipManager;
-using CoreElements;
 using CoreSharedResources.Dialogs;
-using DocConverter;
 using CoreMainForm;
 using CoreWarningManager;
 using CoreFormModel;
-using CoreConverterModel;
 using CoreCloudManager;
 using System.Windows.Media.Animation;
 

@@ -7,7 +7,6 @@ using CoreImportExport;
 using CoreInfo;
 using CommonWinSkattFunctions;
 using WinSkattMainClass;
-using ObdeLin.Classes;
 using CoreWarningManager;
 using System.Media;
 using CoreSharedResources;
@@ -16,9 +15,7 @@ using CoreTableModel;
 using CoreMain;
 using CoreMainForm;
 using SkatteberakningMain;
-using NBarcodeControlNS;
 using CoreCloudManager;
-using CoreRibbonManager;
 
 
 namespace Forms

@@ -1,13 +1,7 @@
 using System;
 using System.Windows.Forms;
-using CommonTableCalculus;
 using CommonWinSkattFunctions;
-using CoreAppXmlHelper;
-using CoreCryptography;
 using CoreDataBase;
-using CoreFastDataEngine;
-using CoreFileCheck;
-using CoreFileHandling;
 using CoreFileSerializer;
 using CoreFormModel;
 using CoreFormMode;

@@ -7,7 +7,6 @@ using CoreImportExport;
 using CoreInfo;
 using CommonWinSkattFunctions;
 using WinSkattMainClass;
-using ObdeLin.Classes;
 using CoreWarningManager;
 using System.Media;
 using CoreSharedResources;

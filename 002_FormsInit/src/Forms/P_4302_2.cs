@@ -2,7 +2,7 @@ using WinSkattMainClass;
 using CoreCommonTypes;
 using CoreFormModel;
 using CoreInfo;
-using WinSkattHelp;
+using ObdeLin;
 
 namespace Forms
 {

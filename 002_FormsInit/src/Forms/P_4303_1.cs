@@ -4,7 +4,6 @@ using CoreInfo;
 using CoreSharedResources;
 using CoreSharedResources.Dialogs;
 using CommonWinSkattFunctions;
-using WinSkattHelp;
 using WinSkattMainClass;
 using WinSkattDialogs;
 

@@ -4,7 +4,6 @@ using CoreFormModel;
 using CoreInfo;
 using CoreSharedResources.Dialogs;
 using CommonWinSkattFunctions;
-using WinSkattHelp;
 using WinSkattMainClass;
 using WinSkattDialogs;
 

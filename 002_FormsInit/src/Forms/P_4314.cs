@@ -3,7 +3,6 @@ using CoreCommonTypes;
 using CoreFormModel;
 using CoreInfo;
 using CommonWinSkattFunctions;
-using WinSkattHelp;
 using WinSkattMainClass;
 
 namespace Forms

@@ -4,7 +4,6 @@ using CoreInfo;
 using CoreSharedResources.Dialogs;
 using CoreCommonTypes;
 using CommonWinSkattFunctions;
-using WinSkattHelp;
 using WinSkattMainClass;
 using WinSkattDialogs;
 

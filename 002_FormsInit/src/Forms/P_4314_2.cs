@@ -3,7 +3,6 @@ using CoreFormModel;
 using CoreInfo;
 using CoreSharedResources.Dialogs;
 using CommonWinSkattFunctions;
-using WinSkattHelp;
 using WinSkattMainClass;
 using WinSkattDialogs;
 

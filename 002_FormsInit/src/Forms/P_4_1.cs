@@ -4,8 +4,6 @@ using CoreEventManager;
 using CoreFormModel;
 using CoreInfo;
 using CoreMain;
-using CoreMainForm.Built_In_Functions;
-using CoreMainForm.Fields;
 using CorePrintEngine;
 using CoreSharedResources.Dialogs;
 using SkatteberakningMain;

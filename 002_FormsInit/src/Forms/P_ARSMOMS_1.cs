@@ -3,10 +3,7 @@ using CoreMainForm;
 using Forms;
 using CoreCommonTypes;
 using CoreInfo;
-using BLAPIClients;
-using BLAPIObjects;
 using System.Web.Extensions;
-using CoreUtilities.Data;
 
 namespace Forms
 {

@@ -6,7 +6,7 @@ namespace Forms {
     /// <summary>
     /// P_BAAB_1
     /// </summary>
-    public class P_BAAB_1 : global::Forms.P_BAAB {
+    public class P_BAAB_1 : global::ObdeLin.P_BAAB {
         
         /// <summary>
         /// Page and multiple numbers go straight to the base form, which owns the field store this

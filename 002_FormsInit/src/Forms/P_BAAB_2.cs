@@ -15,6 +15,7 @@ namespace Forms
     using CoreSharedResources.Dialogs;
 
     using Forms;
+    using ObdeLin;
 
     public class P_BAAB_2 : P_BAAB
     {

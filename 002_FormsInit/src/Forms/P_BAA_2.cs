@@ -1,21 +1,16 @@
 using System;
 using CoreBotManager;
 using CoreCommonTypes;
-using CoreCompressedFile;
 using CoreEventManager;
 using CoreFileSerializer;
 using CoreFormModel;
 using CoreFormMode;
-using CoreFormServices;
 using CoreHelpManager;
 using CoreImportExport;
 using CoreInfo;
 using CoreMain;
 using CoreMainForm;
 using CorePrintEngine;
-using CorePrintManager;
-using CoreSharedResources.Enums;
-using CoreSharedResources.Extensions;
 using CoreTableModel;
 using CoreConversionManager;
 using System.Windows;
@@ -25,7 +20,7 @@ using CoreUtilities;
 using CommonWinSkattFunctions;
 
 namespace Forms {
-  public class P_BAA_2 : Forms.P_BAA {
+  public class P_BAA_2 : P_BAA {
     public P_BAA_2(long pageNo, long multNo) : base(pageNo, multNo) {
     }
 

@@ -12,7 +12,6 @@ using CoreFileSerializer;
 using CoreCommonTypes;
 using CoreSharedResources.Dialogs;
 using CoreFormModel;
-using CoreForms;
 using WinSkattMainClass;
 
 

@@ -11,14 +11,13 @@ using CoreFileSerializer;
 using CoreCommonTypes;
 using CoreSharedResources.Dialogs;
 using CoreFormModel;
-using CoreForms;
 using WinSkattMainClass;
 
 using CoreInfo;
 using CoreTableModel;
 using CoreUtilities;
-using WinSkattDialogs.Regler;
 using Microsoft.Win32;
+using WinSkatt;
 
 
 namespace Forms

@@ -22,7 +22,6 @@ namespace Forms
 	using CoreFileSerializer;
 	using CoreFormModel;
 	using CoreHelpManager;
-	using CoreHistoryManager;
 	using CoreImportExport;
 	using CoreInfo;
 	using CoreMainForm;
@@ -31,15 +30,8 @@ namespace Forms
 	using CoreTableModel;
 	using CoreUtilities;
 	using CoreWarningManager;
-	using WinSkattCloudWorksheetDatabase;
-	using SyneZo;
-	using CommonWinSkattClasses;
-	using CommonWinSkattDialogs;
 	using CommonWinSkattFunctions;
-	using SkatteberakningDatabase;
-	using SkatteberakningEngine;
 	using SkatteberakningMain;
-	using SkatteberakningFileSerializer;
 	using WinSkattMainClass;
 
 		/*<summary>Class for Form P_Bilagehanterare_1</summary>*/

@@ -16,7 +16,6 @@ using CoreMain;
 using CoreInfo;
 using GeneralFormsInit;
 using Forms;
-using WinSkattHelper;
 using WinSkattMainClass;
 using CommonWinSkattFunctions;
 using CoreFormModel;
@@ -26,8 +25,6 @@ using WinSkattEventManager;
 using CoreSharedResources;
 using CoreSharedResources.Dialogs;
 using WinSkattFaab;
-using CoreUtilities.Databases;
-using CoreUtilities.General;
 
 namespace Forms
 {

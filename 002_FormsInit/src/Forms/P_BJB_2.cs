@@ -3,17 +3,9 @@ using CoreCommonTypes;
 using CoreSharedResources;
 using CoreSharedResources.Dialogs;
 using CoreDataBase;
-using CoreErrorMessageProvider.DatabaseInformation;
-using CoreExternDatabase.Classes.Database.DataExchangeBase;
-using CoreExternDatabase.Classes.Database.Extern;
-using CoreFormModel.CommonTypes;
-using CoreFormModel.Methods;
-using CoreInfo.Common;
 using CoreMainForm;
-using CoreUtilities.Dialogs;
 using System.Windows;
 using ActiproSoftware.Windows.Controls.Ribbon;
-using BLAPIClients.BelteraDB.Entities.core;
 using BLAPIClients.BelteraDB.Entities.preregistered.client;
 using BLAPIClients.BelteraDB.Entities.preregistered.owner;
 

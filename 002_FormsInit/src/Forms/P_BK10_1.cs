@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using CoreCommonTypes;
 using CoreSharedResources;
-using Datainlasning;
 using WinSkattMainClass;
 
 namespace Forms

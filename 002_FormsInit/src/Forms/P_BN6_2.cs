@@ -1,11 +1,8 @@
 using CoreInfo;
-using CommonTableFunctions;
 using CommonWinSkattFunctions;
 using CoreFormModel;
 using CoreMainForm;
-using CommonTableDbFunctions;
 
-using WinWindowManager;
 using WinSkattMainClass;
 
 namespace Forms

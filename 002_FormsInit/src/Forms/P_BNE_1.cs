@@ -2,13 +2,10 @@ using System;
 using System.Windows;
 using CoreInfo;
 using CoreCommonTypes;
-using CommonTableFunctions;
 using CommonWinSkattFunctions;
 using CoreFormModel;
 using CoreMainForm;
-using CommonTableDbFunctions;
 
-using WinWindowManager;
 using WinSkattDialogs;
 
 using WinSkattMainClass;

@@ -1,12 +1,9 @@
 using CoreInfo;
 using CoreCommonTypes;
-using CommonTableFunctions;
 using CommonWinSkattFunctions;
 using CoreFormModel;
 using CoreMainForm;
-using CommonTableDbFunctions;
 
-using WinWindowManager;
 
 namespace Forms
 {

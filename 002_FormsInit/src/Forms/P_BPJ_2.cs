@@ -5,17 +5,13 @@ namespace Forms {
     using Forms;
     using CommonWinSkattFunctions;
     using WinSkattMainClass;    
-    using WinSkattRegisteredForms;
-    using AlriVioClasses;
     using CoreWarningManager;
     using CoreHelpManager;
     using CoreConversionManager;
     using CoreMainForm;
     using CoreFormModel;
-    using CoreSharedResources.Attributes;
     using CoreBotManager;
     using CoreTableModel;
-    using CommonWinSkattTableModels;
     using System.Xml.Serialization;
     using System.Windows.Controls.Primitives;
     using CoreSharedResources.Dialogs;

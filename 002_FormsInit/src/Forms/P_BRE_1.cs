@@ -5,7 +5,6 @@ using CoreMainForm;
 using CoreInfo;
 using WinSkattMainClass;
 using CommonWinSkattFunctions;
-using CommonWinSkattSharedFunctions;
 using System.Windows.Controls;
 using CoreCommonTypes;
 

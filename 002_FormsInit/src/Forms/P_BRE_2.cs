@@ -6,7 +6,6 @@ using WinSkattMainClass;
 using CommonWinSkattFunctions;
 using System.Windows.Controls;
 using CoreInfo;
-using CommonWinSkattSharedFunctions;
 using CoreWarningManager;
 using CoreCommonTypes;
 

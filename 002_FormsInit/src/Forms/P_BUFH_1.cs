@@ -4,14 +4,11 @@ using System.Windows.Forms;
 using System.Windows.Controls;
 
 using CoreCommonTypes;
-using CoreContainer;
 using CoreFormModel;
-using CoreForms;
 using CoreDataBase;
 using CoreInfo;
 using CoreCloudManager;
 using CoreMainForm;
-using CorePrintServices;
 using CoreSharedResources.Dialogs;
 using CoreTableModel;
 using CommonWinSkattFunctions;

@@ -1,23 +1,18 @@
 namespace Forms
 {
     using System.Windows.Controls;
-    using EpForms;
     using WinSkattMainClass;
     using CommonWinSkattFunctions;
-    using CoreMethodsNET;
     using CoreMainForm;
     using CoreFormModel;
     using CoreInfo;
     using CoreEventManager;
     using CoreSharedResources.Dialogs;
-    using CoreValidate;
-    using CoreUtilitiesNET;
     using CoreUtilities;
     using CoreCommonTypes;
     using CoreTableModel;
     using CoreHelpManager;
     using System.Runtime.CompilerServices;
-    using CoreEventManagerDefinitions;
     
     public partial class P_BUFL_1 : WinSkattFormWorksheet
     {

@@ -4,7 +4,6 @@ using CoreSharedResources.Dialogs;
 using CoreCommonTypes;
 using CoreMainForm;
 using CoreEventManager;
-using CoreUtilities.Right;
 using CommonWinSkattFunctions;
 using CoreFormModel;
 using CoreInfo;

@@ -8,9 +8,7 @@ using CoreMainForm;
 using WinSkattMainClass;
 using CoreFormModel;
 using CoreWarningManager;
-using CoreCoreShared.cs;//CoreShared.FormNames, FormNames.P_SERVICE
 using CommonWinSkattFunctions;
-using BLDialogs;
 using WinSkattDialogs;
 
 namespace Forms

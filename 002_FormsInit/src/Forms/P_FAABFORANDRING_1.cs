@@ -8,7 +8,6 @@ using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using CoreFormModel;
 using CoreMainForm;
-using CoreSharedResources.BaseClasses;
 using CoreSharedResources.Dialogs;
 
 

@@ -1,13 +1,10 @@
 using System;
-using Controls;
 using CoreCommonTypes;
 using CoreFileSerializer;
 using CoreFormModel;
 using CoreInfo;
 using CoreMainForm;
 using WinSkattMainClass;
-using static DataBaseHandler.DataBaseHandler;
-using static WinSkattMainClass.WinSkattUtil;
 
 namespace Forms
 {

@@ -1,5 +1,4 @@
 using System;
-using Controls;
 using CoreCommonTypes;
 using CoreFileSerializer;
 using CoreFormModel;
@@ -7,7 +6,6 @@ using CoreInfo;
 using CoreMainForm;
 using System.Drawing.Drawing2D;
 using WinSkattMainClass;
-using static DataBaseHandler.DataBaseHandler;
 using CommonWinSkattFunctions;
 
 namespace Forms

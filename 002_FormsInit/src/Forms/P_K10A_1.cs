@@ -4,17 +4,13 @@ using CommonWinSkattFunctions;
 using WinSkattMainClass;
 using CoreCommonTypes;
 using CoreInfo;
-using CoreTooltipManager;
 using CoreMainForm;
 using CoreSharedResources.Dialogs;
-using CoreElements;
 using CoreFormModel;
 using CoreCloudManager;
 using System.Net.NetworkInformation;
 using System.Web.Script.Serialization;
 using System.Security.Cryptography;
-using CoreConvertManager;
-using CoreConverterModel;
 using CoreWarningManager;
 using System.Timers;
 

@@ -4,13 +4,10 @@ using WinSkattMainClass;
 using CoreCommonTypes;
 using CommonWinSkattFunctions;
 using CoreInfo;
-using CoreTooltipManager;
 using CoreMainForm;
 using CoreSharedResources.Dialogs;
-using CoreElements;
 using System.Web.Script.Serialization;
 using CoreFormModel;
-using CoreConverterModel;
 using System.Net.NetworkInformation;
 using CoreCloudManager;
 

@@ -5,13 +5,10 @@ using WinSkattMainClass;
 using CoreCommonTypes;
 using CommonWinSkattFunctions;
 using CoreInfo;
-using CoreTooltipManager;
 using CoreMainForm;
 using CoreSharedResources.Dialogs;
-using CoreElements;
 using CoreWarningManager;
 using CoreFormModel;
-using CoreConverterModel;
 
 namespace Forms
 {

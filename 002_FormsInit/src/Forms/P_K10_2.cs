@@ -5,12 +5,9 @@ using CoreCommonTypes;
 using CommonWinSkattFunctions;
 using CoreInfo;
 using CoreMainForm;
-using CoreTooltipManager;
 using CoreSharedResources.Dialogs;
-using CoreElements;
 using CoreWarningManager;
 using CoreFormModel;
-using CoreConverterModel;
 
 namespace Forms
 {

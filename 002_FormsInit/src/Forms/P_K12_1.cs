@@ -4,12 +4,9 @@ using WinSkattMainClass;
 using CoreCommonTypes;
 using CommonWinSkattFunctions;
 using CoreInfo;
-using CoreTooltipManager;
 using CoreMainForm;
 using CoreSharedResources.Dialogs;
-using CoreElements;
 using CoreFormModel;
-using CoreConverterModel;
 using CoreWarningManager;
 
 

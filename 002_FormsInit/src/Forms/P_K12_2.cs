@@ -5,7 +5,6 @@ using CoreMainForm;
 using CoreTableModel;
 using CoreSharedResources;
 using CommonWinSkattFunctions;
-using NTaxAPIWrap;
 using WinSkattMainClass;
 
 namespace Forms

@@ -4,7 +4,6 @@ using CoreInfo;
 using CoreMainForm;
 using CoreTableModel;
 using CoreSharedResources;
-using NTaxAPIWrap;
 using WinSkattMainClass;
 using CommonWinSkattFunctions;
 

@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using CommonRibbonUtilities;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using CoreCompletions;
 using CoreFormModel;
 using CoreInfo;
 using CoreMainForm;
@@ -14,7 +12,7 @@ namespace Forms
     /// <summary>
     /// Extends P_K2; page 1 of form 240 with two barcodes, one for each page.
     /// </summary>
-    public class P_K2_1 : Forms.P_K2
+    public class P_K2_1 : P_K2
     {
         public P_K2_1(long pageNo, long multNo) : base(pageNo, multNo) { }
 

@@ -4,10 +4,7 @@ using CoreMain;
 using System.Data;
 using CoreCommonTypes;
 using CoreInfo;
-using BLAPIClients;
-using BLAPIObjects;
 using System.Web.Extensions;
-using CoreUtilities.Data;
 
 namespace Forms
 {

@@ -4,10 +4,7 @@ using System.Data;
 using Forms;
 using CoreCommonTypes;
 using CoreInfo;
-using BLAPIClients;
-using BLAPIObjects;
 using System.Web.Extensions;
-using CoreUtilities.Data;
 
 namespace Forms
 {
@@ -15,7 +12,7 @@ namespace Forms
     /// Page 2 of the K4 form. It has fifteen rows with no standard deduction: eight rows starting
     /// at 226005169 and seven more starting at 226005278, each seven controls wide.
     /// </summary>
-    public class P_K4DIALOG_2 : Forms.P_K4DIALOG
+    public class P_K4DIALOG_2 : P_K4DIALOG
     {
         public P_K4DIALOG_2(long pageNo, long multNo)
             : base(pageNo, multNo)

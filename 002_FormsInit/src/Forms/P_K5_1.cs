@@ -3,6 +3,7 @@ using WinSkattMainClass;
 using CoreFormModel;
 using CommonWinSkattFunctions;
 using CoreMainForm;
+using Skatt2017_2197;
 
 namespace Forms
 {

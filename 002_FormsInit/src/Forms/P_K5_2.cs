@@ -1,6 +1,7 @@
 using System.Windows;
 using WinSkattMainClass;
 using CoreFormModel;
+using Skatt2017_2197;
 
 namespace Forms
 {

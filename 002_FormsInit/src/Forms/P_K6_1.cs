@@ -2,6 +2,7 @@ using CoreWarningManager;
 using WinSkattMainClass;
 using CoreMainForm;
 using CommonWinSkattFunctions;
+using Skatt2017_2197;
 
 namespace Forms
 {

@@ -1,12 +1,9 @@
 using System;
-using Controls;
 using CoreCommonTypes;
 using CoreFormModel;
 using CoreInfo;
 using CoreMainForm;
 using WinSkattMainClass;
-using static DataBaseHandler.DataBaseHandler;
-using static WinSkattMainClass.WinSkattUtil;
 using CoreFileSerializer;
 using CommonWinSkattFunctions;
 

@@ -4,11 +4,9 @@ using System;
 using System.Windows;
 using WinSkattMainClass;
 using CoreTableModel;
-using CoreTableRichPresentation;
 using CoreFormModel;
 using CoreCommonTypes;
 using CoreSharedResources;
-using CoreTabListFlik;
 
 
 using CoreMainForm;
@@ -17,7 +15,6 @@ using CoreConversionManager;
 using Microsoft.Win32;
 using CoreFileSerializer;
 using CoreSharedResources.Dialogs;
-using CoreFormManager;
 using CoreWarningManager;
 using CoreMain;
 using CoreImportExport;

@@ -3,11 +3,9 @@ using CommonWinSkattFunctions;
 using System.Windows;
 using WinSkattMainClass;
 using CoreTableModel;
-using CoreTableRichPresentation;
 using CoreFormModel;
 using CoreCommonTypes;
 using CoreSharedResources;
-using CoreTabListFlik;
 
 
 using CoreMainForm;
@@ -16,7 +14,6 @@ using CoreConversionManager;
 using Microsoft.Win32;
 using CoreFileSerializer;
 using CoreSharedResources.Dialogs;
-using CoreFormManager;
 using CoreWarningManager;
 using CoreMain;
 using CoreImportExport;

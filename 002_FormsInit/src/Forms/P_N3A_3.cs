@@ -3,11 +3,9 @@ using CommonWinSkattFunctions;
 using System.Windows;
 using WinSkattMainClass;
 using CoreTableModel;
-using CoreTableRichPresentation;
 using CoreFormModel;
 using CoreCommonTypes;
 using CoreSharedResources;
-using CoreTabListFlik;
 
 
 using CoreMainForm;
@@ -15,7 +13,6 @@ using System.Xml.Serialization;
 using CoreConversionManager;
 using Microsoft.Win32;
 using CoreFileSerializer;
-using CoreFormManager;
 using CoreWarningManager;
 using CoreMain;
 using CoreImportExport;

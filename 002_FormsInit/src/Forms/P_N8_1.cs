@@ -1,6 +1,5 @@
 namespace Forms {
     using System;
-    using Core.Enums;
     using CoreBotManager;
     using CoreCommonTypes;
     using CoreConversionManager;

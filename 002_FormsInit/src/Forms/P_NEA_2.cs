@@ -1,5 +1,4 @@
 namespace Forms {
-    using Core.Enums;
     using CoreBotManager;
     using CoreCommonTypes;
     using CoreConversionManager;

@@ -1,10 +1,8 @@
 using System;
 using CommonWinSkattFunctions;
-using CoreMainForm.Built_In_Functions;
 using CorePrintEngine;
 using SkatteberakningMain;
 using WinSkattMainClass;
-using static CoreMainForm.Built_In_Functions.Form;
 
 namespace Forms
 {

@@ -1,5 +1,4 @@
 using CommonWinSkattFunctions;
-using CoreMainForm.Built_In_Functions;
 using CorePrintEngine;
 using SkatteberakningMain;
 using WinSkattMainClass;

@@ -1,6 +1,5 @@
 using System;
 using CommonWinSkattFunctions;
-using CoreMainForm.Built_In_Functions;
 using CorePrintEngine;
 using SkatteberakningMain;
 using WinSkattMainClass;

@@ -1,8 +1,6 @@
 using CommonWinSkattFunctions;
-using CoreMainForm.Built_In_Functions;
 using CorePrintEngine;
 using WinSkattMainClass;
-using static CoreMainForm.Built_In_Functions.Form;
 
 namespace Forms
 {

@@ -1,14 +1,10 @@
 using System;
-using Controls;
 using CoreCommonTypes;
 using CoreFileSerializer;
 using CoreFormModel;
 using CoreInfo;
 using CoreMainForm;
-using CoreWarningManagerCommon;
 using WinSkattMainClass;
-using static DataBaseHandler.DataBaseHandler;
-using static WinSkattMainClass.WinSkattUtil;
 
 namespace Forms
 {

@@ -1,15 +1,11 @@
 using System;
-using Controls;
 using CoreCommonTypes;
 using CoreFileSerializer;
 using CoreFormModel;
 using CoreInfo;
 using CoreMainForm;
 using WinSkattMainClass;
-using static DataBaseHandler.DataBaseHandler;
-using static WinSkattMainClass.WinSkattUtil;
 using CommonWinSkattFunctions;
-using WinSkattData;
 
 namespace Forms
 {

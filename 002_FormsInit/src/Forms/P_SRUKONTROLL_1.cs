@@ -14,7 +14,6 @@ using System.Data;
 
 using CoreCommonTypes;
 using CoreFormModel;
-using TableModel;
 using CoreImportExport.SIE;
 using CoreSharedResources;
 

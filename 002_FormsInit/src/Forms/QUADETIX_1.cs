@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Windows;
 
-using Datainlasning;
 using CoreCommonTypes;
 using WinSkattMainClass;
 using CoreSharedResources.Dialogs;

@@ -1,4 +1,3 @@
-using Datainlasning;
 using CoreCommonTypes;
 using WinSkattMainClass;
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using CoreTableModel;
 using CoreFormModel;
 using CoreSharedResources;
-using CommonFunctions;
 using WinSkattFunctions=CommonWinSkattFunctions.WinSkattFormWorksheet;
 
 namespace Forms

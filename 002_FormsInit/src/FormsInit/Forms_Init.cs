@@ -5,17 +5,11 @@ using Forms;
 
 using CoreFormModel;
 using WorksheetInit;
-using Tables;
-using Field = CoreFormModel.FieldWrapper;
-using FieldCollection = CoreFormModel.FieldWrapperCollection;
-using Fields = CoreFormModel.FieldWrapperDictionary;
 using CoreInfo.ApplicationInfo;
 using CoreConversionManager;
 using CoreTableModel;
-using CoreInfo.Brottsbalken;
 using CoreCommonTypes;
 using CoreEventManager;
-using CoreCommonUtils;
 using CoreMain;
 using WinSkatt.Guides.VerktygInstallningar;
 

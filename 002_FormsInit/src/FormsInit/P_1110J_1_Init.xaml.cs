@@ -3,24 +3,19 @@ using System.Windows.Media.Animation;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows;
-using CoreMainModel;
 using CoreMainForm;
 using CoreFormModel;
-using CoreXml;
 using CoreCommonTypes;
 using CoreInfo;
 using CoreUtilities;
-using CoreXmlUtilities;
 using CoreSharedResources;
 using CoreMain;
-using CoreSkatt;
 using CoreEventManager;
 using CoreWarningManager;
 using CoreTableModel;
 using CorePrintEngine;
 using CoreImportExport;
 using CoreFormMode;
-using CoreMainFormMode;
 using CoreHelpManager;
 using WorksheetInit;
 using Forms;
@@ -28,7 +23,7 @@ using WinSkatt.Guides.VerktygInstallningar;
 
 namespace FormsInit
 {
-    public class P_1110J_1_Init : ResourceDictionary
+    public partial class P_1110J_1_Init : ResourceDictionary
     {
         static CoreFormModel.FormModel model;
         static P_1110J_1 form = null;

@@ -2,7 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using BLAPIClients; using CoreInfo; using CoreEventManager; using CoreFormModel;
+using CoreInfo; using CoreEventManager; using CoreFormModel;
+using EventManager = CoreEventManager.EventManager;
 using WorksheetInit;
 
 namespace FormsInit

@@ -1,6 +1,7 @@
 namespace FormsInit
 {
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
     using Forms;
@@ -19,11 +20,10 @@ namespace FormsInit
     /// Connects this form's canvas to the tab workspace. The form and model are static and are
     /// shared by all instances.
     /// </summary>
-    public class P_2600_1_Init : ResourceDictionary, IComponentConnector, IStyleConnector
+    public partial class P_2600_1_Init : ResourceDictionary
     {
         private static FormModel model;
         private static P_2600_1 form;
-        private bool _contentLoaded;
 
         public P_2600_1_Init()
         {
@@ -62,33 +62,6 @@ namespace FormsInit
             {
                 // Storing the result keeps the static field in step with the release.
                 form = GeneralFunctions.OnUnloaded(form) as P_2600_1;
-            }
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (!this._contentLoaded)
-            {
-                this._contentLoaded = true;
-                Uri resourceLocator = new Uri("/ObdeLin;component/1.%20forms%20xaml/%c3%96vriga/p_2600_1.xaml", UriKind.Relative);
-                Application.LoadComponent(this, resourceLocator);
-            }
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never), DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            this._contentLoaded = true;
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never), DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        void IStyleConnector.Connect(int connectionId, object target)
-        {
-            if (connectionId == 1)
-            {
-                ((Canvas) target).Loaded += new RoutedEventHandler(this.CanvasLoaded);
-                ((Canvas) target).Unloaded += new RoutedEventHandler(this.CanvasUnloaded);
             }
         }
 

@@ -1,6 +1,7 @@
 namespace FormsInit
 {
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
     using Forms;
@@ -19,11 +20,10 @@ namespace FormsInit
     /// Connects this form's canvas to the tab workspace. Its static form and model are shared by
     /// every instance.
     /// </summary>
-    public class P_2604_1_Init : ResourceDictionary, IComponentConnector, IStyleConnector
+    public partial class P_2604_1_Init : ResourceDictionary
     {
         private static FormModel model;
         private static P_2604_1 form;
-        private bool _contentLoaded;
 
         public P_2604_1_Init()
         {
@@ -60,33 +60,6 @@ namespace FormsInit
             {
                 // Assigns the result so the static field reflects the release.
                 form = GeneralFunctions.OnUnloaded(form) as P_2604_1;
-            }
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (!this._contentLoaded)
-            {
-                this._contentLoaded = true;
-                Uri resourceLocator = new Uri("/ObdeLin;component/1.%20forms%20xaml/%c3%96vriga/p_2604_1.xaml", UriKind.Relative);
-                Application.LoadComponent(this, resourceLocator);
-            }
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never), GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            this._contentLoaded = true;
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never), GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-        void IStyleConnector.Connect(int connectionId, object target)
-        {
-            if (connectionId == 1)
-            {
-                ((Canvas) target).Loaded += new RoutedEventHandler(this.CanvasLoaded);
-                ((Canvas) target).Unloaded += new RoutedEventHandler(this.CanvasUnloaded);
             }
         }
 

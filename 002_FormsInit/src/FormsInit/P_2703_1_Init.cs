@@ -1,6 +1,7 @@
 namespace FormsInit
 {
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
     using Forms;
@@ -15,11 +16,10 @@ namespace FormsInit
     using WinSkattMainClass;
     using WorksheetInit;
 
-    public class P_2703_1_Init : ResourceDictionary, IComponentConnector, IStyleConnector
+    public partial class P_2703_1_Init : ResourceDictionary
     {
         private static FormModel model;
         private static P_2703_1 form;
-        private bool _contentLoaded;
 
         public P_2703_1_Init()
         {
@@ -48,33 +48,6 @@ namespace FormsInit
             if (!GuideInstallningar.isDialogOpen)
             {
                 form = GeneralFunctions.OnUnloaded(form) as P_2703_1;
-            }
-        }
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-        public void InitializeComponent()
-        {
-            if (!this._contentLoaded)
-            {
-                this._contentLoaded = true;
-                Uri resourceLocator = new Uri("/ObdeLin;component/1.%20forms%20xaml/%c3%96vriga/p_2703_1.xaml", UriKind.Relative);
-                Application.LoadComponent(this, resourceLocator);
-            }
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0"), EditorBrowsable(EditorBrowsableState.Never)]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            this._contentLoaded = true;
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never), DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        void IStyleConnector.Connect(int connectionId, object target)
-        {
-            if (connectionId == 1)
-            {
-                ((Canvas) target).Loaded += new RoutedEventHandler(this.CanvasLoaded);
-                ((Canvas) target).Unloaded += new RoutedEventHandler(this.CanvasUnloaded);
             }
         }
 

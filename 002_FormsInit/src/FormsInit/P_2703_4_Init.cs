@@ -1,6 +1,7 @@
 namespace FormsInit
 {
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
     using Forms;
@@ -19,11 +20,10 @@ namespace FormsInit
     /// This is the fourth page of its form group. It shares a static form and model across all
     /// instances.
     /// </summary>
-    public class P_2703_4_Init : ResourceDictionary, IComponentConnector, IStyleConnector
+    public partial class P_2703_4_Init : ResourceDictionary
     {
         private static FormModel model;
         private static P_2703_4 form;
-        private bool _contentLoaded;
 
         public P_2703_4_Init()
         {
@@ -60,33 +60,6 @@ namespace FormsInit
             {
                 // The result replaces the static field.
                 form = GeneralFunctions.OnUnloaded(form) as P_2703_4;
-            }
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (!this._contentLoaded)
-            {
-                this._contentLoaded = true;
-                Uri resourceLocator = new Uri("/ObdeLin;component/1.%20forms%20xaml/%c3%96vriga/p_2703_4.xaml", UriKind.Relative);
-                Application.LoadComponent(this, resourceLocator);
-            }
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0"), EditorBrowsable(EditorBrowsableState.Never)]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            this._contentLoaded = true;
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never), GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-        void IStyleConnector.Connect(int connectionId, object target)
-        {
-            if (connectionId == 1)
-            {
-                ((Canvas) target).Loaded += new RoutedEventHandler(this.CanvasLoaded);
-                ((Canvas) target).Unloaded += new RoutedEventHandler(this.CanvasUnloaded);
             }
         }
 

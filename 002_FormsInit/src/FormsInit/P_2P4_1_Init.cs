@@ -4,6 +4,7 @@ namespace FormsInit
     using System.Windows.Controls;
 
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
 

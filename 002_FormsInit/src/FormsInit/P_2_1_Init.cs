@@ -4,11 +4,10 @@ namespace FormsInit
     using System.Windows.Controls;
 
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
 
-    using CoreMain.ChangeListener;
-    using CoreMain.Instances.MyHandlers.UpdateEvents.Updatables;
 
     using WinSkattMainClass;
     using Forms;

@@ -8,18 +8,13 @@ using CoreInfo;
 using System.CodeDom.Compiler;
 using System.Windows.Markup;
 using CoreUtilities;
-using CommandManager;
 using CoreFormMode;
 using CoreImportExport;
-using CommandExecution;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using Forms;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using Commands;
-using Persistence.Application;
 using CoreSharedResources;
 using CoreImportExport;
-using CoreMainForm.Interface;
 using WorksheetInit;
 using WinSkatt.Guides.VerktygInstallningar;
 

@@ -1,6 +1,7 @@
 namespace FormsInit
 {
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
     using Forms;
@@ -19,11 +20,10 @@ namespace FormsInit
     /// Connects one form's page canvas to the tab workspace. The form and model are static, so
     /// every instance of this class shares them.
     /// </summary>
-    public class P_4639_1_Init : ResourceDictionary, IComponentConnector, IStyleConnector
+    public partial class P_4639_1_Init : ResourceDictionary
     {
         private static FormModel model;
         private static P_4639_1 form;
-        private bool _contentLoaded;
 
         public P_4639_1_Init()
         {
@@ -63,33 +63,6 @@ namespace FormsInit
             {
                 // The result is stored back, so the static field reflects the release.
                 form = GeneralFunctions.OnUnloaded(form) as P_4639_1;
-            }
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (!this._contentLoaded)
-            {
-                this._contentLoaded = true;
-                Uri resourceLocator = new Uri("/ObdeLin;component/1.%20forms%20xaml/%c3%96vriga/p_4639_1.xaml", UriKind.Relative);
-                Application.LoadComponent(this, resourceLocator);
-            }
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never), DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            this._contentLoaded = true;
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never), DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        void IStyleConnector.Connect(int connectionId, object target)
-        {
-            if (connectionId == 1)
-            {
-                ((Canvas) target).Loaded += new RoutedEventHandler(this.CanvasLoaded);
-                ((Canvas) target).Unloaded += new RoutedEventHandler(this.CanvasUnloaded);
             }
         }
 

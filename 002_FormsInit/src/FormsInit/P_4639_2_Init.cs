@@ -1,6 +1,7 @@
 namespace FormsInit
 {
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
     using Forms;
@@ -15,14 +16,13 @@ namespace FormsInit
     using WinSkattMainClass;
     using WorksheetInit;
 
-    public class P_4639_2_Init : ResourceDictionary, IComponentConnector, IStyleConnector
+    public partial class P_4639_2_Init : ResourceDictionary
     {
         private static FormModel model;
         /// <summary>
         /// This is static, so the same form is seen by every instance of this class.
         /// </summary>
         private static P_4639_2 form;
-        private bool _contentLoaded;
 
         public P_4639_2_Init()
         {
@@ -61,33 +61,6 @@ namespace FormsInit
             {
                 // The returned value replaces the static field.
                 form = GeneralFunctions.OnUnloaded(form) as P_4639_2;
-            }
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (!this._contentLoaded)
-            {
-                this._contentLoaded = true;
-                Uri resourceLocator = new Uri("/ObdeLin;component/1.%20forms%20xaml/%c3%96vriga/p_4639_2.xaml", UriKind.Relative);
-                Application.LoadComponent(this, resourceLocator);
-            }
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never), DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            this._contentLoaded = true;
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0"), EditorBrowsable(EditorBrowsableState.Never)]
-        void IStyleConnector.Connect(int connectionId, object target)
-        {
-            if (connectionId == 1)
-            {
-                ((Canvas) target).Loaded += new RoutedEventHandler(this.CanvasLoaded);
-                ((Canvas) target).Unloaded += new RoutedEventHandler(this.CanvasUnloaded);
             }
         }
 

@@ -2,7 +2,6 @@ using Forms;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using FormMode;
 using CoreFormModel;
 
 namespace FormsInit

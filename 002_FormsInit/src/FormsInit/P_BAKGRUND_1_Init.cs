@@ -9,9 +9,6 @@ namespace FormsInit
   using CoreInfo;
   using System.Windows;
   using CoreCommonTypes;
-  using CoreReopenManager;
-  using CorePKM;
-  using GeneralFormsLogicForms;
   using WorksheetInit;
   using Forms;
 

@@ -1,4 +1,5 @@
 using CoreEventManager;
+using EventManager = CoreEventManager.EventManager;
 using CoreFormModel;
 using CoreInfo;
 using FormsInit;

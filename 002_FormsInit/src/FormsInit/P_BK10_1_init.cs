@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Forms;
 using CoreEventManager;
+using EventManager = CoreEventManager.EventManager;
 using CoreFormModel;
 using CoreInfo;
 using WorksheetInit;

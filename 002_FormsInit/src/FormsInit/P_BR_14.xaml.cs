@@ -4,6 +4,7 @@ namespace FormsInit
     using System.Windows.Controls;
     using System.Windows.Media.Animation;
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
     using CoreTableModel;

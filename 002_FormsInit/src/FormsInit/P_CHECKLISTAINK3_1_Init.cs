@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using CoreFormModel;
 using CoreEventManager;
+using EventManager = CoreEventManager.EventManager;
 using WinSkatt.Guides.VerktygInstallningar;
 
 namespace FormsInit {

@@ -7,7 +7,6 @@ namespace FormsInit
     using CoreInfo;
     using WorksheetInit;
     using WinSkattMainClass;
-    using GeneralFormsLogicForms;
     using Forms;
 
     /// <summary>

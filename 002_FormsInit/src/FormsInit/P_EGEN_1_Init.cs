@@ -7,7 +7,6 @@ namespace FormsInit
   using Forms;
   using CoreEventManager;
   using CoreInfo;
-  using GeneralFormsLogicForms;
   using WorksheetInit;
 
   /// <summary>

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 
 using CoreFormModel;
 using CoreEventManager;
+using EventManager = CoreEventManager.EventManager;
 using CoreHelpManager;
 using CoreInfo;
 using CoreTableModel;

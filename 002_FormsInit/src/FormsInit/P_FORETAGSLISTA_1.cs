@@ -5,14 +5,11 @@ namespace FormsInit
   using System.Data;
   using WinSkattMainClass;
   using System.Windows;
-  using BLAPI;
   using Forms;
   using System.Windows.Input;
-  using TableModelHandling;
   using CoreEventManager;
   using CoreInfo;
   using System;
-  using GeneralFormsLogicForms;
   using WorksheetInit;
 
   /// <summary>

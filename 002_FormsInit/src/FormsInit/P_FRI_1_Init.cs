@@ -5,7 +5,6 @@ namespace FormsInit
   using WinSkattMainClass;
   using CoreEventManager;
   using CoreInfo;
-  using GeneralFormsLogicForms;
   using WorksheetInit;
   using Forms;
   using System.Windows;

@@ -14,7 +14,7 @@ namespace FormsInit
     /// Handlers for the first K2 page; the page is static and shared across instances of this
     /// class.
     /// </summary>
-    public class P_K2_1_Init : ResourceDictionary
+    public partial class P_K2_1_Init : ResourceDictionary
     {
         // Variabler
         private static FormModel model;

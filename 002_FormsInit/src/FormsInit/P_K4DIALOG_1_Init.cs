@@ -14,7 +14,7 @@ namespace FormsInit
     /// CanvasUnloaded in XAML. All state is static, so every instance of this class shares one
     /// page.
     /// </summary>
-    public class P_K4DIALOG_1_Init : ResourceDictionary
+    public partial class P_K4DIALOG_1_Init : ResourceDictionary
     {
         // Variabler
         private static long multNo;

@@ -12,7 +12,7 @@ namespace FormsInit
     /// <summary>
     /// Handlers for the second K4 dialog page; all state is static and shared across instances.
     /// </summary>
-    public class P_K4DIALOG_2_Init : ResourceDictionary
+    public partial class P_K4DIALOG_2_Init : ResourceDictionary
     {
         // Variabler
         private static long multNo;

@@ -13,7 +13,7 @@ namespace FormsInit
     /// <summary>
     /// Handlers for the K6 page; the page is static and shared across instances.
     /// </summary>
-    public class P_K6_1_Init : ResourceDictionary
+    public partial class P_K6_1_Init : ResourceDictionary
     {
         // Variabler
         private static FormModel model;

@@ -2,10 +2,10 @@ namespace FormsInit
 {
 	using System.Windows;
 	using System.Windows.Controls;
-	using ObteRex.Instance;
 	using CoreFormModel;
 	using CoreInfo;
 	using CoreEventManager;
+	using EventManager = CoreEventManager.EventManager;
 	using WinSkattMainClass;
 	using WorksheetInit;
 

@@ -6,11 +6,11 @@ namespace FormsInit
     using System.Windows.Controls;
     using CoreFormModel;
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using WinSkattMainClass;
     using CoreInfo;
     using WorksheetInit;
 
-    using Forms = ObdeLin.Forms;
     using WinSkatt.Guides.VerktygInstallningar;
     using System.Web.Script.Serialization;
     #endregion

@@ -1,9 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using CoreEventManager;
-using ExtractCommon;
+using EventManager = CoreEventManager.EventManager;
 using CoreFormModel;
-using GlobalSettings;
 using CoreMain;
 using CoreSharedResources;
 using System.Windows.Media.Animation;

@@ -4,6 +4,7 @@ namespace FormsInit
     using System.Windows.Controls;
     using System.Windows.Markup;
     using CoreEventManager;
+    using EventManager = CoreEventManager.EventManager;
     using CoreFormModel;
     using CoreInfo;
     using WinSkattMainClass;

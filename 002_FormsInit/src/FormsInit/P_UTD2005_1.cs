@@ -9,8 +9,6 @@ namespace FormsInit
   using CoreEventManager;
   using System.Windows.Input;
   using System;
-  using TableModelHandling;
-  using GeneralFormsLogicForms;
   using Forms;
 
   /// <summary>

@@ -5,7 +5,6 @@ namespace FormsInit
   using System.Windows.Controls;
   using System.Windows.Input;
   using System.Windows.Threading;
-  using TableModelHandling;
 
   /// <summary>
   /// The override drops the base DataGrid key handling, so keys pressed in this grid get no

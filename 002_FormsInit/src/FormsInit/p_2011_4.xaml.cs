@@ -1,13 +1,9 @@
-using Csv;
-using SharedWorksheetCode;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input.Manipulations;
 using Forms;
 using WinSkatt.Guides.VerktygInstallningar;
 using WorksheetInit;
 using WinSkattMainClass;
-using ImportIZippedCsv;
 
 namespace FormsInit
 {

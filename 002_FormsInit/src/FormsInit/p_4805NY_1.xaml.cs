@@ -12,7 +12,6 @@ namespace FormsInit
     using CoreMain;
     using WinSkattMainClass;
     using CoreEventManager;
-    using BellaRa;
     using WorksheetInit;
     #endregion
 

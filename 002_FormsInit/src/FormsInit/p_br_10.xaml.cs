@@ -14,7 +14,7 @@ namespace FormsInit
     /// Backs one balance sheet page. The form and model are static, so every instance of this class
     /// shares them, and the form outlives a canvas reload.
     /// </summary>
-    public class P_BR_10_Init : ResourceDictionary
+    public partial class P_BR_10_Init : ResourceDictionary
     {
         private static FormModel model = null;
         private static Forms.P_BR_10 form = null;

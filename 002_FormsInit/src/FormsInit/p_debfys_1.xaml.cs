@@ -5,9 +5,8 @@ using CoreFormModel;
 using CoreInfo;
 using WorksheetInit;
 using CoreEventManager;
+using EventManager = CoreEventManager.EventManager;
 using CoreTableModel;
-using WinSkatt.ChildWindows;
-using SharedResources;
 using WinSkatt.Guides.VerktygInstallningar;
 
 namespace FormsInit

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using CoreEventManager;
-using CoreEventManager.Events;
+using EventManager = CoreEventManager.EventManager;
 using CoreFormModel;
 using CoreInfo;
 using Forms;
@@ -12,13 +12,9 @@ using WinSkattMainClass;
 using Microsoft.Win32;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using CoreUtilities;
-using WorksheetInit.Tools;
-using WinSkattDatabaseMod;
 using CoreFileSerializer;
 using CoreConversionManager;
 using CorePrintEngine;
-using ExcellentExtender;
-using WinSkatt.Guides.Rutor.ClickEvents;
 using WinSkatt.Guides.VerktygInstallningar;
 
 namespace FormsInit

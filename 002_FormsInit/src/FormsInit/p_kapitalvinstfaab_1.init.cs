@@ -1,17 +1,9 @@
-using SelmeTia;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
-using ElbeTra;
-using Models.Structs;
-using FenraRex;
-using InformationalUnits.CommonRecordType1Version2014.Common;
-using BusinessTypes.CommonTypes;
-using CytaRex;
 using CoreFormModel;
 using CoreTableModel;
 using CoreCommonTypes;
-using ZaldaNor;
 using CoreSharedResources;
 using CoreInfo.ApplicationInfo;
 using CoreEventManager;
@@ -24,7 +16,7 @@ namespace FormsInit
     /// Resource-dictionary code-behind for P_KAPITALVINSTFAAB_1. The form and model are static and
     /// shared by all instances.
     /// </summary>
-    public class P_KAPITALVINSTFAAB_1_Init : ResourceDictionary
+    public partial class P_KAPITALVINSTFAAB_1_Init : ResourceDictionary
     {
 
         public P_KAPITALVINSTFAAB_1_Init()

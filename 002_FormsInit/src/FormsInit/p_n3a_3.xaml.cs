@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using CoreInfo;
 using CoreMain;
-using ExtensionMethods;
 using WorksheetInit;
 using WinSkattMainClass;
 using WinSkatt;

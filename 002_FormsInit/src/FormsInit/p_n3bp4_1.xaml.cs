@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using CoreInfo;
-using ExtensionMethods;
 using WorksheetInit;
 using WinSkattMainClass;
 using WinSkatt;

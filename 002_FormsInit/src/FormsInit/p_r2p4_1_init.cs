@@ -1,5 +1,6 @@
 using CoreFormModel;
 using CoreEventManager;
+using EventManager = CoreEventManager.EventManager;
 using CoreInfo;
 using Forms;
 using WinSkatt.Guides.VerktygInstallningar;

@@ -1,24 +1,15 @@
-using SelmeTia;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
-using ElbeTra;
-using Models.Structs;
-using FenraRex;
 using System.Windows.Input;
-using InformationalUnits.CommonRecordType1Version2014.Common;
-using BusinessTypes.CommonTypes;
-using CytaRex;
 using CoreFormModel;
 using CoreTableModel;
 using CoreCommonTypes;
-using ZaldaNor;
 using CoreSharedResources;
 using CoreInfo.ApplicationInfo;
 using CoreEventManager;
 using WorksheetInit;
 using Forms;
-using WinSkatt.Common;
 
 namespace FormsInit
 {
@@ -50,7 +41,7 @@ namespace FormsInit
     /// Resource-dictionary code-behind for P_UTD2_1. The form and model are static, so all
     /// instances share one form.
     /// </summary>
-    public class P_UTD2_1_Init : ResourceDictionary
+    public partial class P_UTD2_1_Init : ResourceDictionary
     {
 
         public P_UTD2_1_Init()

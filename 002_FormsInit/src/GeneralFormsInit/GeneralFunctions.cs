@@ -5,8 +5,6 @@ using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using RenroVik;
-using ObneBex;
 using CommonWinSkattFunctions;
 using CoreInfo;
 using WinSkattMainClass;

@@ -7,7 +7,7 @@ using System.Windows.Markup;
 namespace GeneralFormsInit
 {
     //C#-koden
-    public class P_FAABFORANDRING_1_Init : ResourceDictionary
+    public partial class P_FAABFORANDRING_1_Init : ResourceDictionary
     {
         //Privat och friend deklarationer
         ///Formens gemensamma data
@@ -251,7 +251,7 @@ namespace GeneralFormsInit
     /// Code behind for the company list. The form and the skip flag are static and shared with
     /// P_FORETAGSLISTA_1_DataGrid.
     /// </summary>
-    public class P_FORETAGSLISTA_1_Init : ResourceDictionary
+    public partial class P_FORETAGSLISTA_1_Init : ResourceDictionary
     {
         //Privat och friend deklarationer
         ///Formens gemensamma data
@@ -500,7 +500,7 @@ namespace GeneralFormsInit
         }
     }
 
-    public class P_ANVANDARINFO_1_Init : ResourceDictionary
+    public partial class P_ANVANDARINFO_1_Init : ResourceDictionary
     {
         //Privat och friend deklarationer
         ///Formens gemensamma data
@@ -580,7 +580,7 @@ namespace GeneralFormsInit
     {
     }
 
-    public class P_BILAGEHANTERARE_1_Init : ResourceDictionary
+    public partial class P_BILAGEHANTERARE_1_Init : ResourceDictionary
     {
         //Privat och friend deklarationer
         ///Formens gemensamma data

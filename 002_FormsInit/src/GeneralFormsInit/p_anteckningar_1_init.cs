@@ -24,7 +24,7 @@ namespace GeneralFormsInit
     /// Loads and unloads the notes worksheet when its tab opens or closes; the form is held in a
     /// static field shared by all instances.
     /// </summary>
-    public class P_ANTECKNINGAR_1_Init : ResourceDictionary
+    public partial class P_ANTECKNINGAR_1_Init : ResourceDictionary
     {
         #region Fields
         static FormModel model;

@@ -130,7 +130,7 @@ namespace GeneralFormsInit
 
 
 
-    public class P_SRUKONTROLL_1_Init : ResourceDictionary
+    public partial class P_SRUKONTROLL_1_Init : ResourceDictionary
     {
         #region Fields
 

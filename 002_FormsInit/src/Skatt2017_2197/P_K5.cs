@@ -10,7 +10,6 @@ namespace Skatt2017_2197
 	using CoreCommonTypes;
 	using CoreInfo;
 	using CommonWinSkattFunctions;
-	using BLAPIClients;
 	using CoreSharedResources;
 	using CoreSharedResources.Dialogs;
 	using CoreMain;

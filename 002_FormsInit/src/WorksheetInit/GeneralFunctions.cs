@@ -4,7 +4,6 @@ namespace WorksheetInit
     using CoreMainForm;
     using CorePrintEngine;
     using CoreSharedResources.Dialogs;
-    using Dialogs;
     using System.Collections.Generic;
     using System.Windows;
     using System.Windows.Controls;

@@ -4,7 +4,6 @@ using ObdeLin.Shared;
 using WorksheetInit;
 using System.Windows;
 using Neodynamic.WPF;
-using CoreMainForm.ZOrder;
 using System.Windows.Controls;
 
 namespace ObdeLin.Forms

@@ -1,6 +1,5 @@
 using CoreConversionManager;
 using CoreTableModel;
-using ObdeLin.FunctionLibrary.Blanketter;
 using ObdeLin.Shared;
 using WorksheetInit;
 

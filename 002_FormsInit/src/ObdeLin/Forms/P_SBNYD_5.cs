@@ -4,8 +4,6 @@ using ObdeLin.Shared;
 using System.Windows;
 using System.Windows.Controls;
 using WorksheetInit;
-using CoreMainForm.WorksheetGeometry;
-using CoreMainForm.ZOrder;
 
 namespace ObdeLin.Forms
 {
