@@ -8,7 +8,7 @@ namespace WinSkattDialogs
     using CoreSharedResources.Dialogs;
     using CoreUtilities;
     using DocumentSettings;
-    using Forms.P_BILAGEHANTERARE;
+    using static Forms.P_BILAGEHANTERARE;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -1,7 +1,7 @@
 using CoreMain;
 using CoreFormModel;
 using CoreSharedResources.Dialogs;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using CoreUtilities;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Wizard;

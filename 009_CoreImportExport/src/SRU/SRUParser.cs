@@ -291,11 +291,12 @@ namespace CoreImportExport.SRU
 				}
                 else if (line.Contains("#IDENTITET"))
 				{
-					identNoString = words[1];
+					identNoString = words[1].Replace("-", "");
 					s = identNoString;
 					s2 = "";
-					// For longer identities, the date part is taken starting 10 characters from
-					// the end. The last four characters always form the serial part. For example,
+					// A hyphen is dropped first, so "19750101-1234" reads as "197501011234". For
+					// longer identities, the date part is taken starting 10 characters from the end.
+					// The last four characters always form the serial part. For example,
 					// "197501011234" gives "7501011234" (assuming length 12) and serial "1234". A
 					// shorter identity leaves s unchanged and s2 empty.
 					if(identNoString.Length > 10)
