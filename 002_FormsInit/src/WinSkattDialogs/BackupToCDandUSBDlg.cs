@@ -13,7 +13,7 @@ using System.ComponentModel;
 using System.Data.SqlClient;
 using CoreUtilities;
 using CoreSharedResources.Dialogs;
-using GeneralDialogFunctions;
+using DialogZoomManager = WinSkattDialogs.GeneralDialogFunctions.DialogZoomManager;
 
 namespace  WinSkattDialogs
 {

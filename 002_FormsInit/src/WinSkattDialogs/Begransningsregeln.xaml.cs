@@ -7,7 +7,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using CoreCommonTypes;
 using CoreSharedResources.Dialogs;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using SkatteberakningDialogs;
 using SkatteberakningMain;
 using WinSkattMainClass;

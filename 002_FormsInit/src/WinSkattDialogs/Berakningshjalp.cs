@@ -7,7 +7,7 @@ namespace WinSkattDialogs
     using CoreMain;
     using CoreMainForm;
     using CoreSharedResources.Dialogs;
-    using GeneralDialogFunctions;
+    using static WinSkattDialogs.GeneralDialogFunctions;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -269,7 +269,7 @@ namespace WinSkattDialogs
             // Opens the dialog modally, and each call replaces the static instance.
             instance = new Berakningshjalp();
             instance.Initialize(target);
-            GeneralDialogFunctions.GeneralDialogFunctions.UpdateWindowFromRegistry(GeneralDialogFunctions.GeneralDialogFunctions.Registry.BERAKNINGSHJALP, instance, false);
+            GeneralDialogFunctions.UpdateWindowFromRegistry(GeneralDialogFunctions.Registry.BERAKNINGSHJALP, instance, false);
             instance.ShowDialog();
         }
 
@@ -349,15 +349,15 @@ namespace WinSkattDialogs
                 case Key.Return:
                     // Return, Up and Down move focus between the canvas controls, and the key is
                     // consumed so the TextBox does not act on it.
-                    GeneralDialogFunctions.GeneralDialogFunctions.FocusNextCtrl(this.Main_Canvas.Children);
+                    GeneralDialogFunctions.FocusNextCtrl(this.Main_Canvas.Children);
                     e.Handled = true;
                     return;
                 case Key.Up:
-                    GeneralDialogFunctions.GeneralDialogFunctions.FocusNextCtrl_Limited(this.Main_Canvas.Children, System.Windows.Input.FocusNavigationDirection.Previous);
+                    GeneralDialogFunctions.FocusNextCtrl_Limited(this.Main_Canvas.Children, System.Windows.Input.FocusNavigationDirection.Previous);
                     e.Handled = true;
                     return;
                 case Key.Down:
-                    GeneralDialogFunctions.GeneralDialogFunctions.FocusNextCtrl_Limited(this.Main_Canvas.Children);
+                    GeneralDialogFunctions.FocusNextCtrl_Limited(this.Main_Canvas.Children);
                     e.Handled = true;
                     return;
             }
@@ -539,7 +539,7 @@ namespace WinSkattDialogs
             // The static instance is cleared because InsertRow and FocusInsertedRow read the grid
             // through it.
             instance = null;
-            GeneralDialogFunctions.GeneralDialogFunctions.UpdateWindowToRegistry(GeneralDialogFunctions.GeneralDialogFunctions.Registry.BERAKNINGSHJALP, this);
+            GeneralDialogFunctions.UpdateWindowToRegistry(GeneralDialogFunctions.Registry.BERAKNINGSHJALP, this);
             CoreSharedResources.Dialogs.CoreDialogFunctions.DialogInitializeManager.Add(this);
         }
 

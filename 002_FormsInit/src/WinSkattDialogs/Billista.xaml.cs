@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CoreSharedResources.Dialogs;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using WinSkattMainClass;
 
 // Dialog for Billistan

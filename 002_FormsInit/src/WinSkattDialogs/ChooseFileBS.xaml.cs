@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 
 using CoreSharedResources.Dialogs;
-using GeneralDialogFunctions;
 using CoreUtilities;
 using CoreFormModel;
 using CoreFileSerializer;

@@ -1,6 +1,6 @@
 using CoreFormModel;
 using CoreSharedResources.Dialogs;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using System;
 using System.Collections.Generic;
 using System.Windows;

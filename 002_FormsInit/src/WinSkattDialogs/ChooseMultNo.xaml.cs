@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using CoreSharedResources.Dialogs;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 
 
 namespace WinSkattDialogs 

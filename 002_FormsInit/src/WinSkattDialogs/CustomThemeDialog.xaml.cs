@@ -2,7 +2,7 @@ using ActiproSoftware.Windows;
 using ActiproSoftware.Windows.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using CoreSharedResources.Dialogs;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using System;
 using System.Collections.Generic;
 using System.Windows;

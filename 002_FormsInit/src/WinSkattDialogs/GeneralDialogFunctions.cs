@@ -5,7 +5,6 @@ namespace WinSkattDialogs
     using CoreCommonTypes;
     using CoreSharedResources.Dialogs;
     using CoreUtilities;
-    using FormUtilities;
     using System;
     using System.Collections.Generic;
     using System.Windows;

@@ -1,5 +1,3 @@
-#pragma checksum "..\..\..\WinSkattDialogs\HUSavdrag.xaml" "{8829d00f-11b8-4213-878b-770e8597ac16}" "06A7C0FD23CC8A62E03E82D11B9751B9"
-
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using System;
@@ -22,27 +20,6 @@ namespace WinSkattDialogs {
     /// </summary>
     public partial class HUSavdrag : System.Windows.Window, System.Windows.Markup.IComponentConnector {
         
-        #pragma warning disable 1591
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1006:DoNotNestGenericTypesInMemberSignatures", Justification="This is an automatically generated code.")]
-        internal System.Windows.Controls.Canvas LayoutRoot;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1006:DoNotNestGenericTypesInMemberSignatures", Justification="This is an automatically generated code.")]
-        internal System.Windows.Controls.TextBox Text1;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1006:DoNotNestGenericTypesInMemberSignatures", Justification="This is an automatically generated code.")]
-        internal System.Windows.Controls.TextBox Text2;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1006:DoNotNestGenericTypesInMemberSignatures", Justification="This is an automatically generated code.")]
-        internal System.Windows.Controls.TextBox Text3;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1006:DoNotNestGenericTypesInMemberSignatures", Justification="This is an automatically generated code.")]
-        internal System.Windows.Controls.TextBox Text4;
-        
-        #pragma warning restore 1591
-        
-        private bool _contentLoaded;
-
         /// <summary>
         /// HUSavdrag
         /// </summary>
@@ -127,65 +104,6 @@ namespace WinSkattDialogs {
         
         private void Ok(object sender, System.Windows.RoutedEventArgs e) {
             this.Close();
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/ObdeLin;component/winskattdialogs/husavdrag.xaml", System.UriKind.Relative);
-
-            #line 1 "..\..\..\WinSkattDialogs\HUSavdrag.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            ((HUSavdrag)(target)).Loaded += new System.Windows.RoutedEventHandler(this.WindowLoaded);
-            ((HUSavdrag)(target)).Initialized += new System.EventHandler(this.WindowInitialized);
-            ((HUSavdrag)(target)).Closed += new System.EventHandler(this.WindowClosed);
-            return;
-            // Unlike GrunddataK10, no textbox here gets key or focus handlers. Only the Ok button
-            // is wired.
-            case 2:
-            this.LayoutRoot = ((System.Windows.Controls.Canvas)(target));
-            return;
-            case 3:
-            this.Text1 = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 4:
-            this.Text2 = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 5:
-            this.Text3 = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 6:
-            this.Text4 = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 7:
-            
-            #line 41 "..\..\..\WinSkattDialogs\HUSavdrag.xaml"
-            ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.Ok);
-            
-            #line default
-            #line hidden
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

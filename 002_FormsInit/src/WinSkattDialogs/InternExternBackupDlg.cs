@@ -16,7 +16,7 @@ using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using WinSkatt;
 using WinSkatt.Guides.VerktygInstallningar;
 using System.Windows.Forms;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
 

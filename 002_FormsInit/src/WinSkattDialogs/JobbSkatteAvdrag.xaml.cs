@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using WinSkattMainClass;
 
 namespace WinSkattDialogs
@@ -340,15 +340,15 @@ namespace WinSkattDialogs
             switch (e.Key)
             {
                 case Key.Enter:
-                    LayoutRoot.Children.FocusNextCtrl();
+                    GeneralDialogFunctions.FocusNextCtrl(LayoutRoot.Children);
                     e.Handled = true;
                     break;
                 case Key.Up:
-                    LayoutRoot.Children.FocusNextCtrl_Limited(FocusNavigationDirection.Previous);
+                    GeneralDialogFunctions.FocusNextCtrl_Limited(LayoutRoot.Children, FocusNavigationDirection.Previous);
                     e.Handled = true;
                     break;
                 case Key.Down:
-                    LayoutRoot.Children.FocusNextCtrl_Limited();
+                    GeneralDialogFunctions.FocusNextCtrl_Limited(LayoutRoot.Children);
                     e.Handled = true;
                     break;
             }

@@ -31,7 +31,7 @@ using WinSkattMainClass;
 using WinSkatt;
 using WinSkatt.Guides.ImportKlientlista;
 using CoreSharedResources;
-using GeneralDialogFunctions;
+using DialogZoomManager = WinSkattDialogs.GeneralDialogFunctions.DialogZoomManager;
 
 
 namespace WinSkattDialogs

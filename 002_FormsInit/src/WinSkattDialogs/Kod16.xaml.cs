@@ -7,7 +7,7 @@ namespace WinSkattDialogs
 	using CommonWinSkattFunctions;
 	using CoreCommonTypes;
 	using CoreSharedResources.Dialogs;
-	using GeneralDialogFunctions;
+	using static WinSkattDialogs.GeneralDialogFunctions;
 	using System.Windows.Input;
 	using WinSkattMainClass;
 

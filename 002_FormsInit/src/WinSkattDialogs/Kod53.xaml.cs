@@ -8,7 +8,7 @@ using WinSkattMainClass;
 using WinSkattDialogs;
 using CoreMain;
 using CoreCommonTypes;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 
 namespace WinSkattDialogs
 {

@@ -4,8 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
-using GeneralDialogFunctions;
+using DialogInitializeManager = CoreSharedResources.Dialogs.CoreDialogFunctions.DialogInitializeManager;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using WinSkattMainClass;
 
 namespace WinSkattDialogs {

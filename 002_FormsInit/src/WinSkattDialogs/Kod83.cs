@@ -8,7 +8,7 @@ namespace WinSkattDialogs
     using System.Windows.Input;
     using CommonWinSkattFunctions;
     using CoreCommonTypes;
-    using CoreSharedResources.Dialogs.CoreDialogFunctions;
+    using static CoreSharedResources.Dialogs.CoreDialogFunctions;
     using WinSkattMainClass;
 
     /// <summary>

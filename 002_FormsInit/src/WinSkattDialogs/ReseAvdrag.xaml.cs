@@ -18,7 +18,7 @@ using System.Windows.Xps.Packaging;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using WinSkattMainClass;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 
 namespace WinSkattDialogs
 {

@@ -1,9 +1,7 @@
-using CommonTableFunctions;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using CoreSharedResources;
 using CoreSharedResources.Dialogs;
-using CoreSharedResources.PLL;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -6,7 +6,7 @@ using CoreCommonTypes;
 using CoreFileSerializer;
 using CoreFormModel;
 using CoreSharedResources.Dialogs;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using GeneralFormsInit;
 using System.Windows;
 using System.Windows.Controls;
@@ -14,7 +14,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using WinSkattMainClass;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using DialogInitializeManager = CoreSharedResources.Dialogs.CoreDialogFunctions.DialogInitializeManager;
 
 namespace WinSkattDialogs
 {

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Reflection;
 using CoreSharedResources.Dialogs;
 using CommonWinSkattFunctions;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using CoreFormModel;
 using CoreCommonTypes;
 

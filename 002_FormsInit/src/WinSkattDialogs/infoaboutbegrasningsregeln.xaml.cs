@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using CoreSharedResources.Dialogs;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 
 namespace WinSkattDialogs
 {

@@ -1,7 +1,7 @@
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
-using GeneralDialogFunctions;
+using DialogInitializeManager = CoreSharedResources.Dialogs.CoreDialogFunctions.DialogInitializeManager;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -14,7 +14,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 	using ActiproSoftware.Windows.Controls.Ribbon;
 	using ActiproSoftware.Windows.Controls.Wizard;
 	using ScreenTip = ActiproSoftware.Windows.Controls.Ribbon.Controls.ScreenTip;
-	using CorePrintEngine.WPFContent;
+	using static CorePrintEngine.WPFContent;
 	using WinSkatt.Guides;
 	using WinSkattMainClass;
 	using CoreMainForm;

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using CoreCloudManager;
+using CoreSharedResources.Dialogs;
+using WinSkattMainClass;
+
+namespace WinSkattDialogs
+{
+    /// <summary>
+    /// The declaration files in the cloud: opens the chosen one, removes it, or only hands its
+    /// name back (getFileNameOnly) in selectedFileName.
+    /// </summary>
+    public partial class CloudHandler : Window
+    {
+        /// <summary>
+        /// Last year's files (.sk6) are listed instead of this year's (.sk7).
+        /// </summary>
+        public static bool isPrevYear = false;
+        public static bool getFileNameOnly = false;
+        public static string selectedFileName = "";
+
+        private bool remove;
+        private List<CloudManager.FileFromCloud> files;
+
+        public CloudHandler()
+        {
+            InitializeComponent();
+            GeneralDialogFunctions.DialogZoomManager.Instance.Initialize(this);
+        }
+
+        private void WindowLoaded(object sender, RoutedEventArgs e)
+        {
+            CoreDialogFunctions.DialogInitializeManager.Add(this);
+        }
+
+        private void WindowInitialized(object sender, EventArgs e)
+        {
+            if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
+                this.Owner = WinSkattMain.Instance.MainWindow;
+            else
+                this.Owner = WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
+        }
+
+        private void WindowClosed(object sender, EventArgs e)
+        {
+            GeneralDialogFunctions.DialogZoomManager.Instance.Deinitialize(this);
+        }
+
+        /// <summary>
+        /// open: a file is chosen to be opened (or only named); remove: the chosen file is removed
+        /// from the cloud; neither: the cloud files are browsed and the chosen one is opened.
+        /// </summary>
+        public static void Open(bool open, bool remove = false)
+        {
+            CloudHandler wnd = new CloudHandler();
+            wnd.Initialize(remove && !open);
+            wnd.ShowDialog();
+        }
+
+        private void Initialize(bool remove)
+        {
+            this.remove = remove;
+            if (remove)
+            {
+                Title = "Ta bort fil i molnet";
+                Ok.Content = "Ta bort";
+            }
+            else if (getFileNameOnly)
+            {
+                Ok.Content = "Välj";
+            }
+            files = WinSkatt.WinSkattCloudManager.Instance.GetAllFenraRexFiles(!isPrevYear);
+            listViewFiles.ItemsSource = files.Select(f => new { f.name, f.lastModified }).ToList();
+        }
+
+        private void Ok_Click(object sender, RoutedEventArgs e)
+        {
+            if (listViewFiles.SelectedIndex < 0)
+                return;
+            string fileName = files[listViewFiles.SelectedIndex].name;
+
+            if (getFileNameOnly)
+            {
+                selectedFileName = fileName;
+            }
+            else if (remove)
+            {
+                if (QuickMessage.Show("Vill du ta bort " + fileName + " från molnet?", "Ta bort fil", QuickMessage.Type.YesNo, QuickMessage.Image.Question) != QuickMessage.ReturnValue.Yes)
+                    return;
+                if (!WinSkatt.WinSkattCloudManager.Instance.DeleteFileOnCloud(fileName))
+                {
+                    QuickMessage.Show("Det gick inte att ta bort filen." + CloudManager.genericConnectionErrorSuffix, "Ta bort fil", QuickMessage.Type.OK, QuickMessage.Image.Error);
+                    return;
+                }
+            }
+            else
+            {
+                Close();
+                WinSkatt.WinSkattCloudManager.Instance.OpenCompanyFromCloud(fileName, isPrevYear ? ".sk6" : ".sk7");
+                return;
+            }
+            Close();
+        }
+
+        private void Avbryt_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+    }
+}
