@@ -7,13 +7,11 @@ using System.Windows.Input;
 using System.IO;
 using System.Data;
 using Microsoft.Win32;
-using WinSkattDialogs.Properties;
-using CoreSharedResources.Controls;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using WinSkattMainClass;
 using CoreSharedResources.Dialogs;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
-using UserFormFunctions.ControlsHelper;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
+using DialogZoomManager = WinSkattDialogs.GeneralDialogFunctions.DialogZoomManager;
 
 namespace WinSkattDialogs
 {

@@ -5,8 +5,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 
-using CoreSharedResources.TableModel;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 
 using WinSkattMainClass;
 using CoreMainForm;

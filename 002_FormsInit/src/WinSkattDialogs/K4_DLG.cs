@@ -2,7 +2,7 @@ using CoreSharedResources.Dialogs;
 using CoreCommonTypes;
 using CoreInfo;
 using CoreMain;
-using CoreSharedResources.Dialogs.CoreDialogFunctions;
+using static CoreSharedResources.Dialogs.CoreDialogFunctions;
 using CoreCloudManager;
 using System;
 using System.Collections.Generic;

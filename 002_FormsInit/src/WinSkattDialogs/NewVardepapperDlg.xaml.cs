@@ -4,7 +4,7 @@ using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 
 namespace WinSkattDialogs
 {
