@@ -130,7 +130,13 @@ namespace CorePrintEngine
         EXCEL,
         PAPER,
         XPS,
-        PDFMAIL
+        PDFMAIL,
+        Printer = PAPER,
+        Print = PAPER,
+        Default = PAPER,
+        Pdf = PDF,
+        Excel = EXCEL,
+        Xps = XPS
     }
 
 
@@ -676,6 +682,38 @@ namespace CorePrintEngine
                 // sequence.
                 xpsdw.WriteAsync(doc, doc.PrintTicket);
             }
+        }
+
+        /// <summary>
+        /// Converter jobs report progress to the loading dialog and, when written, open or mail
+        /// the converted file; paper jobs only report completion.
+        /// </summary>
+        private void PrintSingleFixedContentDocumentAsync(XpsDocumentWriter xpsdw, FixedDocument fd)
+        {
+            _xpsdwActive = xpsdw;
+
+            if (printChoice == PrintChoice.PAPER)
+                xpsdw.WritingCompleted += new WritingCompletedEventHandler(AsyncPrintCompleted);
+            else
+            {
+                xpsdw.WritingProgressChanged += new WritingProgressChangedEventHandler(PrintSingleFixedContentDocumentWritingProgressChanged);
+                xpsdw.WritingCancelled += new WritingCancelledEventHandler(PrintSingleFixedContentDocumentWritingProgressCanceled);
+
+                if (printChoice == PrintChoice.PDFMAIL)
+                    xpsdw.WritingCompleted += new WritingCompletedEventHandler(AsyncPrintCompletedToFileMail);
+                else
+                    xpsdw.WritingCompleted += new WritingCompletedEventHandler(AsyncPrintCompletedToFile);
+            }
+
+            xpsdw.WriteAsync(fd, fd.PrintTicket as PrintTicket);
+        }
+
+        /// <summary>
+        /// Writes the document to the writer's queue and returns when it is spooled.
+        /// </summary>
+        private void PrintSingleFixedContentDocument(XpsDocumentWriter xpsdw, FixedDocument fd)
+        {
+            xpsdw.Write(fd, fd.PrintTicket as PrintTicket);
         }
 
         public void CancelAsync()

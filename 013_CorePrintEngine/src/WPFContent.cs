@@ -440,7 +440,7 @@ namespace CorePrintEngine
             ElementProperties props = null;
 
             // Element properties override the template only where set: -1 for numbers, "" for
-            // strings, None for enums and a zero Thickness mean "keep the template value".
+            // strings, NULL for enums and a zero Thickness mean "keep the template value".
             if (field.ElementInfo != null)
             {
 
@@ -449,27 +449,27 @@ namespace CorePrintEngine
             if (props.Height != -1)
                textBox.Height = props.Height;
 
-            if (props.TextAlignment != BL_TextAlignment.None)
+            if (props.TextAlignment != BL_TextAlignment.NULL)
             {
-               if (props.TextAlignment == BL_TextAlignment.Left)
+               if (props.TextAlignment == BL_TextAlignment.LEFT)
                   textBox.TextAlignment = TextAlignment.Left;
-               else if (props.TextAlignment == BL_TextAlignment.Right)
+               else if (props.TextAlignment == BL_TextAlignment.RIGHT)
                   textBox.TextAlignment = TextAlignment.Right;
-               else if (props.TextAlignment == BL_TextAlignment.Center)
+               else if (props.TextAlignment == BL_TextAlignment.CENTER)
                   textBox.TextAlignment = TextAlignment.Center;
-               else if (props.TextAlignment == BL_TextAlignment.Justify)
+               else if (props.TextAlignment == BL_TextAlignment.JUSTIFY)
                   textBox.TextAlignment = TextAlignment.Justify;
             }
 
-            if (props.VerticalContentAlignment != BL_VerticalAlignment.None)
+            if (props.VerticalContentAlignment != BL_VerticalAlignment.NULL)
             {
-               if (props.VerticalContentAlignment == BL_VerticalAlignment.Top)
+               if (props.VerticalContentAlignment == BL_VerticalAlignment.TOP)
                   textBox.VerticalContentAlignment = System.Windows.VerticalAlignment.Top;
-               else if (props.VerticalContentAlignment == BL_VerticalAlignment.Center)
+               else if (props.VerticalContentAlignment == BL_VerticalAlignment.CENTER)
                   textBox.VerticalContentAlignment = System.Windows.VerticalAlignment.Center;
-               else if (props.VerticalContentAlignment == BL_VerticalAlignment.Bottom)
+               else if (props.VerticalContentAlignment == BL_VerticalAlignment.BOTTOM)
                   textBox.VerticalContentAlignment = System.Windows.VerticalAlignment.Bottom;
-               else if (props.VerticalContentAlignment == BL_VerticalAlignment.Stretch)
+               else if (props.VerticalContentAlignment == BL_VerticalAlignment.STRETCH)
                   textBox.VerticalContentAlignment = System.Windows.VerticalAlignment.Stretch;
             }
 
@@ -479,9 +479,9 @@ namespace CorePrintEngine
             if (props.FontName != "")
                textBox.FontFamily = new FontFamily(props.FontName);
 
-            if (props.FontStyle != BL_FontStyle.None)
+            if (props.FontStyle != BL_FontStyle.NULL)
             {
-               if (props.FontStyle == BL_FontStyle.Bold)
+               if (props.FontStyle == BL_FontStyle.ITALIC)
                   textBox.FontStyle = FontStyles.Italic;
                else
                   textBox.FontStyle = FontStyles.Normal;
@@ -493,13 +493,13 @@ namespace CorePrintEngine
             if (props.TextDecoration != null)
                textBox.TextDecorations = props.TextDecoration;
 
-            if (props.TextWrapping != BL_TextWrapping.None)
+            if (props.TextWrapping != BL_TextWrapping.NULL)
             {
-               if (props.TextWrapping == BL_TextWrapping.NoWrap)
+               if (props.TextWrapping == BL_TextWrapping.NOWRAP)
                   textBox.TextWrapping = TextWrapping.NoWrap;
-               if (props.TextWrapping == BL_TextWrapping.Wrap)
+               if (props.TextWrapping == BL_TextWrapping.WRAP)
                   textBox.TextWrapping = TextWrapping.Wrap;
-               if (props.TextWrapping == BL_TextWrapping.WrapWithOverflow)
+               if (props.TextWrapping == BL_TextWrapping.WRAPWITHOVERFLOW)
                   textBox.TextWrapping = TextWrapping.WrapWithOverflow;
             }
 

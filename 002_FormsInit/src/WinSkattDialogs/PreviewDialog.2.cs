@@ -17,17 +17,13 @@ using System.Windows.Input;
 
 
 using WinSkattMainClass;
-using WinSkattTableModel;
 using CoreWarningManager;
 using CorePrintEngine;
-using CorePrintEngine.Qr;
 using CoreFormModel;
-using WinSkattData;
 using CoreEventManager;
 using CoreFormMode;
 using System.Reflection;
 using CoreSharedResources.Dialogs;
-using SelreNix2017besk.Printing;
 using System.ComponentModel.Design.Serialization;
 
 namespace WinSkattDialogs

@@ -10,14 +10,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using WinSkattMainClass;
 using CoreSharedResources.Dialogs;
-using FenrarexMainClass;
-using Fenrarex.GeneratedServices.SkatteverketGateway.RutinanmalanSkapaService;
-using WinSkattBaseClass;
-using FenrarexClasses;
-using Skatteverket.WinSkatt;
-using FenraRex.Common;
 using System.Windows.Media;
-using Fenrarex.GeneratedServices.SkatteverketGateway.KostnadsersattningForILSkapaService;
 using WinSkattDialogs;
 using Microsoft.Win32;
 

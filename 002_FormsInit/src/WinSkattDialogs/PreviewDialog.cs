@@ -19,7 +19,6 @@ using CoreSharedResources.Dialogs;
 using CoreSharedResources;
 using CoreUtilities;
 using CoreWarningManager;
-using FormTags;
 using Control = System.Windows.Controls.Control;
 using Rectangle = System.Windows.Shapes.Rectangle;
 using Button = ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
@@ -305,7 +304,7 @@ namespace WinSkattDialogs
             }
             catch (Exception)
             {
-                CoreSharedResources.Dialogs.QuickMessage.Show("Fel i utskrift.", "Fel", Dialogs.QuickMessage.Type.OK, Dialogs.QuickMessage.Image.ExclamationMark);
+                CoreSharedResources.Dialogs.QuickMessage.Show("Fel i utskrift.", "Fel", QuickMessage.Type.OK, QuickMessage.Image.ExclamationMark);
             }
         }
 

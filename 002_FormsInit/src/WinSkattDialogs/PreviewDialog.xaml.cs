@@ -1,5 +1,3 @@
-using BLAPI;
-using blwinform;
 using CommonWinSkattFunctions;
 using CorePrintEngine;
 using CoreSharedResources.Dialogs;
@@ -20,6 +18,8 @@ using CoreFormModel;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using System.Xml.Xsl;
 using WPFContent = CorePrintEngine.WPFContent;
+using Page = CoreFormModel.Page;
+using CoreMainForm;
 namespace WinSkattDialogs
 {
     /// <summary>
@@ -691,6 +691,14 @@ namespace WinSkattDialogs
                 {
                     SetDefaultFooter();
                 }
+            }
+
+            /// <summary>
+            /// Builds fixedDocument from the rows in dataList.
+            /// </summary>
+            public void Initialize()
+            {
+                SetupUI();
             }
 
         }

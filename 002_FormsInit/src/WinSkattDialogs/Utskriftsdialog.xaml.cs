@@ -10,7 +10,7 @@ using CoreInfo;
 using CorePrintEngine;
 using CoreMainForm;
 using CoreCommonTypes;
-using Forms.P_BILAGEHANTERARE;
+using static Forms.P_BILAGEHANTERARE;
 
 namespace WinSkattDialogs
 {

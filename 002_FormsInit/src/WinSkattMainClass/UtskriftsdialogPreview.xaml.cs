@@ -1,6 +1,6 @@
 using CommonWinSkattFunctions;
 using CoreMain;
-using CorePrintEngine.WPFContent;
+using static CorePrintEngine.WPFContent;
 using CoreUtilities;
 using System.Collections;
 using System.Collections.Generic;
