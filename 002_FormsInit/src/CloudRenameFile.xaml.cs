@@ -4,11 +4,8 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using NORTAVEL.API.Common.Interface;
-using NORTAVEL.API.RestUtils;
 using CoreFileSerializer;
 using CoreMain;
-using NORTAVEL.API.Common.Enum;
 using WinSkatt;
 
 using WinSkattMainClass;namespace WinSkattDialogs

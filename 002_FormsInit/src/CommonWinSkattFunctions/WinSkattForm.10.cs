@@ -6,6 +6,7 @@ using CoreCommonTypes;
 using System;
 using System.Runtime;
 using WinSkattMainClass;
+using WinSkattInfo;
 
 namespace CommonWinSkattFunctions
 {
@@ -26,11 +27,11 @@ namespace CommonWinSkattFunctions
 			sPno = WinSkattMain.Instance.BasInfo.PersonNo;
 			sAddress = WinSkattMain.Instance.BasInfo.StreetAdress;
 			sZipcode = WinSkattMain.Instance.BasInfo.ZipCode;
-			sKommun = WinSkattMain.Instance.AppData.Kommun;
-			sForsamling = WinSkattMain.Instance.AppData.Forsamling;
-			sLkfKod = WinSkattMain.Instance.AppData.LkfKod;
-			doGultBarn = WinSkattMain.Instance.AppData.UseEgenKommunalSkatt == true ? 1 : 0;
-			oSwKyrkan = WinSkattMain.Instance.AppData.MedlemISvenskaKyrkan;
+			sKommun = ((WinSkattAppData)WinSkattMain.Instance.AppData).Kommun;
+			sForsamling = ((WinSkattAppData)WinSkattMain.Instance.AppData).Forsamling;
+			sLkfKod = ((WinSkattAppData)WinSkattMain.Instance.AppData).LkfKod;
+			doGultBarn = ((WinSkattAppData)WinSkattMain.Instance.AppData).UseEgenKommunalSkatt == true ? 1 : 0;
+			oSwKyrkan = ((WinSkattAppData)WinSkattMain.Instance.AppData).MedlemISvenskaKyrkan;
 
 			raken = WinSkattMain.Instance.AppData.RakenAr; // beräkningsår i omvandlad basuppg
 			switch (aPageNo)
@@ -68,9 +69,9 @@ namespace CommonWinSkattFunctions
 						SetField(900000092, dYGultBarn, 1);
 						SetField(900000031, deceased, 1);
 
-						SetField(900000008, WinSkattMain.Instance.AppData.KommunSkatt, 1);
-						SetField(900000105, WinSkattMain.Instance.AppData.ForsamlingsSkatt, 1);
-						SetField(900000104, WinSkattMain.Instance.AppData.BegravningsSkatt, 1);
+						SetField(900000008, ((WinSkattAppData)WinSkattMain.Instance.AppData).KommunSkatt, 1);
+						SetField(900000105, ((WinSkattAppData)WinSkattMain.Instance.AppData).ForsamlingsSkatt, 1);
+						SetField(900000104, ((WinSkattAppData)WinSkattMain.Instance.AppData).BegravningsSkatt, 1);
 					}
 					break;
 
@@ -111,12 +112,12 @@ namespace CommonWinSkattFunctions
 
 							// The stored LKF code is mapped to its current code first, so outdated
 							// parish codes can still match the municipality table.
-							string lkfKod = CheckValidLkfKod(WinSkattMain.Instance.AppData.LkfKod);
+							string lkfKod = CheckValidLkfKod(((WinSkattAppData)WinSkattMain.Instance.AppData).LkfKod);
 							// The warning is skipped when no LKF code is stored at all, since then
 							// there is nothing to look up.
 							if (!WinSkattDialogs.KommunSkatt.SearchDataTable(sKommun, "", lkfKod,
 								true, true, false, true) &&
-								WinSkattMain.Instance.AppData.LkfKod.Length != 0)
+								((WinSkattAppData)WinSkattMain.Instance.AppData).LkfKod.Length != 0)
 								QuickMessage.Show(
 										"LKF-kod kan inte hämtas från Basuppgifterna till dialogen för Kommun och grunddata för inkomstår 2018 " +
 										"Det kan bero på att församlingen delats upp i flera. Du måste välja ny kommun och församling under knappen Kommun/Grunddata",
@@ -138,9 +139,9 @@ namespace CommonWinSkattFunctions
 							}
 							else
 							{
-								SetField(910000008, WinSkattMain.Instance.AppData.KommunSkatt, 1);
-								SetField(910000105, WinSkattMain.Instance.AppData.ForsamlingsSkatt, 1);
-								SetField(910000104, WinSkattMain.Instance.AppData.BegravningsSkatt, 1);
+								SetField(910000008, ((WinSkattAppData)WinSkattMain.Instance.AppData).KommunSkatt, 1);
+								SetField(910000105, ((WinSkattAppData)WinSkattMain.Instance.AppData).ForsamlingsSkatt, 1);
+								SetField(910000104, ((WinSkattAppData)WinSkattMain.Instance.AppData).BegravningsSkatt, 1);
 							}
 						}
 					}

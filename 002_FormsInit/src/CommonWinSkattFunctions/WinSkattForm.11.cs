@@ -27,30 +27,17 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Forms;
 using WinSkatt;
-using WinSkattClient;
 using WinSkattDialogs;
-using WinSkattLedtext;
 using WinSkattMainClass;
 using DataGrid = System.Windows.Controls.DataGrid;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
-using MessageBox = CoreSharedResources.Dialogs.MessageBox;
 using TabControl = System.Windows.Controls.TabControl;
 using TextBox = System.Windows.Controls.TextBox;
 
 namespace CommonWinSkattFunctions
 {
-	public class WinSkattForm : MainForm
+	public partial class WinSkattForm : MainForm
 	{
-		public TableModel TableModel
-		{
-			get;
-		}
-
-		public override FormModel FormModel
-		{
-			get;
-		}
-
 		public void GetValuesFromINK1()
 		{
 			QuickMessage.Show("Vid hämtningen så förs inga uppgifter över beträffande schablonintäkter och skattereduktioner för Rot-/rutarbete. " +
@@ -437,7 +424,7 @@ namespace CommonWinSkattFunctions
 				return "";
 		}
 
-		public override List<long> SaveTabItem_GetFormNosToIgnore()
+		public List<long> SaveTabItem_GetFormNosToIgnore()
 		{
 			return new List<long>();
 		}

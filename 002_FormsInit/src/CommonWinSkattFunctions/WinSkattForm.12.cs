@@ -9,7 +9,7 @@ using System.Windows;
 
 namespace CommonWinSkattFunctions
 {
-    public class WinSkattForm : CoreMainForm.MainForm
+    public partial class WinSkattForm : CoreMainForm.MainForm
     {
         public CoreTableModel.TableModel TableModel
         {

@@ -14,7 +14,7 @@ namespace CommonWinSkattFunctions
     /// <summary>
     /// The Skatt-application main-class for forms
     /// </summary>
-    public class WinSkattForm : MainForm
+    public partial class WinSkattForm : MainForm
     {
         /// <summary>
         /// Set header for the various forms

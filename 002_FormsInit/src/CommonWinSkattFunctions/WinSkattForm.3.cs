@@ -1,34 +1,19 @@
-using CommonMainForm;
 using CommonWinSkattFunctions;
-using CoreControls;
-using CoreMainUserControls;
 using CoreSharedResources.Dialogs;
 using CoreCommonTypes;
 using CoreWarningManager;
 using CoreInfo;
 using CoreMainForm;
 using CoreMain;
-using CoreWorkspace;
-using CoreSharedResources.Helpers;
-using CoreFormNew;
 using CoreFormModel;
 using System.Linq;
 
 using System.Windows;
-using CoreControls.CoreControls6;
 
 
 using CoreTableModel;
-using WinSkattPO;
 using System.Data.SqlClient;
-using CoreFormsSharedResources.x0702.Model;
-using CoreMonotypeEditor;
-using CoreSharedTypes;
-using CoreWarningManager.model;
 using WinSkattMainClass;
-using CoreSharedTypes.InformationService;
-using CoreCECalculationHandler;
-using CoreCommonExperties;
 using System;
 
 namespace CommonWinSkattFunctions

@@ -28,7 +28,7 @@ namespace CommonWinSkattFunctions
     /// Form base class that adds shared field checks on top of MainForm. Methods here read and
     /// write controls by their numeric control id through the inherited field helpers.
     /// </summary>
-    public class WinSkattForm : MainForm
+    public partial class WinSkattForm : MainForm
     {  
         #region Methods
         /// <summary>

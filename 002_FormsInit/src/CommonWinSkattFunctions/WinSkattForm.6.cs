@@ -7,7 +7,6 @@ using CoreTableModel;
 using CoreFormModel;
 using CoreUtilities;
 using System.Windows.Threading;
-using FCDeclarationFormFunctions;
 
 
 namespace CommonWinSkattFunctions

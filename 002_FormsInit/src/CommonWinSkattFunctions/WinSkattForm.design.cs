@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
 using CoreCommonTypes;
-using CoreCommonUtilities;
 using CoreDataBase;
 using CoreFileSerializer;
 using CoreFormModel;
@@ -12,10 +11,7 @@ using CoreMainForm;
 using CorePrintEngine;
 using CoreTableModel;
 using CoreWarningManager;
-using WinSkattConstant;
-using WinSkattHelp.Dialogs;
 using WinSkattInfo;
-using WinSkattListManager;
 using WinSkattMainClass;
 
 namespace CommonWinSkattFunctions

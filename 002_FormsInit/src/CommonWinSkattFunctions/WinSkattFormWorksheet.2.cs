@@ -540,7 +540,7 @@ namespace CommonWinSkattFunctions
                     // ToArray gives one step per control. 545000160 has step 1, while the others
                     // move 7 per row.
                     WinSkattMain.Instance.InitializePopupMenu(
-                        ToArray(7, 7, 1, 7, 7, 7, 7), 
+                        ToArray<long>(7, 7, 1, 7, 7, 7, 7), 
                         545000141,
                         defaultPopupStrings, 
                         new long[] {545000008, 545000009, 545000160, 545000010, 545000011, 545000013, 545000014});
@@ -569,7 +569,7 @@ namespace CommonWinSkattFunctions
                 if (pageNo == 547000)
                 {
                     WinSkattMain.Instance.InitializePopupMenu(
-                        ToArray(7, 7, 1, 7, 7, 7, 7), 
+                        ToArray<long>(7, 7, 1, 7, 7, 7, 7), 
                         547000141, 
                         defaultPopupStrings, 
                         new long[] {547000008, 547000009, 547000160, 547000010, 547000011, 547000013, 547000014});
@@ -577,7 +577,7 @@ namespace CommonWinSkattFunctions
                 else if (pageNo == 547005)
                 {
                     WinSkattMain.Instance.InitializePopupMenu(
-                        ToArray(8, 8, 8, 8, 8, 8, 8, 8), 
+                        ToArray<long>(8, 8, 8, 8, 8, 8, 8, 8), 
                         547005209, 
                         defaultPopupStrings, 
                         new long[] {547005001, 547005002, 547005003, 547005004, 547005005, 547005006, 547005007, 547005008});
@@ -588,14 +588,14 @@ namespace CommonWinSkattFunctions
                 if (pageNo == 548000)
                 {
                     WinSkattMain.Instance.InitializePopupMenu(
-                        ToArray(7, 7, 1, 7, 7, 7, 7), 
+                        ToArray<long>(7, 7, 1, 7, 7, 7, 7), 
                         548000064, 
                         defaultPopupStrings, 
                         new long[] {548000008, 548000009, 548000160, 548000010, 548000011, 548000013, 548000014});
 
                     // This page has two separate row blocks, and each one registers its own menu.
                     WinSkattMain.Instance.InitializePopupMenu(
-                        ToArray(7, 7, 1, 7, 7, 7, 7), 
+                        ToArray<long>(7, 7, 1, 7, 7, 7, 7), 
                         548000106, 
                         defaultPopupStrings, 
                         new long[] {548000071, 548000072, 548000169, 548000073, 548000074, 548000076, 548000077});
@@ -616,7 +616,7 @@ namespace CommonWinSkattFunctions
             else if (formNo == 505)
             {    //010
                 WinSkattMain.Instance.InitializePopupMenu(
-                    ToArray(7, 7, 7, 7, 7, 7, 1, 7), 
+                    ToArray<long>(7, 7, 7, 7, 7, 7, 1, 7), 
                     505000136, 
                     defaultPopupStrings, 
                     new long[] {505000010, 505000011, 505000012, 505000013, 505000014, 505000015, 505000160, 505000016});

@@ -1,19 +1,14 @@
 using System;
 using System.Linq;
-using CoreCommonInterfaces;
 using CoreTableModel;
 using CoreFormModel;
 using WinSkattMainClass;
 using CoreWarningManager;
 using CoreMainForm;
-using CommonTypes;
 
 
 
-using CommonForms;
-using GlobalSettings;
 
-using WinSkattWindows;
 
 using CoreMain;
 
@@ -21,7 +16,6 @@ using CorePrintEngine;
 using CoreFileSerializer;
 
 using WinSkattInfo;
-using CoreMainForm.PersistenceServices;
 
 namespace CommonWinSkattFunctions
 {

@@ -52,6 +52,14 @@ namespace FormInformation
         }
 
         /// <summary>
+        /// Nothing in this program asks for it, and no form is marked as a shortcut.
+        /// </summary>
+        public override bool IsShortcutValid(long formNo)
+        {
+            return false;
+        }
+
+        /// <summary>
         /// Gives the label shown to the user. Listed numbers have fixed labels; the P4 variants
         /// reuse their base label (182 gives "2"). Other names drop their first two characters
         /// ("P_K10" gives "K10"), and names of two characters or fewer give "".

@@ -1,4 +1,3 @@
-using BLAPIClients;
 using CoreFileSerializer;
 using CoreMain;
 using CoreTableModel;

@@ -1,24 +1,16 @@
+using System.Reflection;
 using System.Windows;
 using System.Xml.Serialization;
 using System.Windows.Controls;
-using BLAPIClients;
 using ActiproSoftware.Windows.Controls.Navigation;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using System.Xml.XPath;
 using System.Windows.Shapes;
 using System.Windows.Documents;
-using Wpf.ExLib.Help;
-using BLAPI;
-using CoreForm;
-using CoreShared;
 using CoreMain;
-using CoreSICloudUploader;
-using CoreBlockedUI;
-using CorePrint;
 using CoreEventManager;
 using CoreInfo;
 using CoreDataBase;
-using CoreToolTip;
 using CoreMainForm;
 using CoreCommonTypes;
 using CoreHelpManager;
@@ -386,8 +378,9 @@ namespace WinSkatt
 		internal RadioButton rpbWorksheetAppearanceRadioButton_Höger = new RadioButton();
 
 		/// <summary>
-		/// Wires every event handler for the window and its controls. All controls are created by
-		/// the field initializers above, so they already exist when this runs. Each call adds a
+		/// Names and places the controls and wires every event handler for the window and its
+		/// controls. The constructor runs it once, before InitializeComponent. All controls are
+		/// created by the field initializers above, so they already exist when this runs. Each call adds a
 		/// handler with +=, so running this method a second time would attach every handler twice
 		/// and each click would fire twice.
 		/// </summary>
@@ -396,6 +389,78 @@ namespace WinSkatt
 			// Window-level subscriptions below go through this self-reference. It points to the
 			// same instance, so they behave exactly as subscriptions on this window.
 			WinSkatt = this;
+
+			// The controls are named after their fields and registered in the window's name scope,
+			// as the window's layout would do: FindName and the handlers that read sender.Name
+			// look them up by these names.
+			NameScope.SetNameScope(this, new NameScope());
+			foreach (FieldInfo field in typeof(WinSkattMainWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+			{
+				object control = field.GetValue(this);
+				if (!field.IsAssembly || control == this)
+					continue;
+				if (control is FrameworkElement element)
+					element.Name = field.Name;
+				else if (control is FrameworkContentElement contentElement)
+					contentElement.Name = field.Name;
+				else
+					continue;
+				RegisterName(field.Name, control);
+			}
+
+			// The controls in plain order: the ribbon with its tabs and groups on top, below it the
+			// left navigation, the form area and the right navigation.
+			AddGroup(rtBasuppgifter, rgForetagsuppgifter, rbShowDialog, rbStatus);
+			AddGroup(rtBasuppgifter, rgOvrigt, rbAnteckningar);
+			AddGroup(rtBasuppgifter, rTabGroupInstallningar, themeComboBox);
+			AddGroup(rtBasuppgifter, rgAnstandt, rpbAnstand);
+			AddGroup(rtBlanketter, rgBlanketthanterare1, rbBlanketthanterare1);
+			AddGroup(rtBlanketter, rgBlanketter, rpbForberedandeDeklaration, rbHuvudBlanketter, rpbKapital, rpbNaringsverksamhet, rpbTjanst, rpbAvskrivningsbilagor, rpbBerakningsbilagor, rpbOvrigaBilagor);
+			AddGroup(rtBlanketter, rgSamlingsbilagor, rpbPrelInkomstDekl);
+			AddGroup(rtBerakningar, rgSkatteberakning, rbSkatteberakning);
+			AddGroup(rtBerakningar, rgSkatteanalys, rbSkatteanalys);
+			AddGroup(rtBerakningar, rgKontoberakning, rbKontoberakning);
+			AddGroup(rtBerakningar, rgBil, rbBil);
+			AddGroup(rtVärdepapper, rgInnehav, rbInnehav);
+			AddGroup(rtVärdepapper, rgVardepapper, rbTransaktioner);
+			AddGroup(rtVärdepapper, rgVardepapperRapporter, rpbRapporter);
+			AddGroup(rtVärdepapper, rgVardepapperAktielista, rbVardepapperAktielista);
+			AddGroup(rtFaab, rgFoab, rbNyttForetagFAAB, rbValjFAAB);
+			AddGroup(rtFaab, rgFaabBerakningar, rbBasuppgifterFAAB, rpbUtdelningFAAB, rpbKapitalvinstFAAB, rpbFramtidaBerakningFAAB);
+			AddGroup(rtFaab, rgFaabSimulering, EnkelSimulering);
+			AddGroup(rtReko, rgReko, rbRekoForm, rbCheckList);
+			AddGroup(rtReko, rgUserInfo, rbUserInfoForm);
+			AddGroup(rtHjalp, rgHjalp, rbManual, rbVersionsnytt, rbGuides, rbFjarrsupport, rbMailSupport, rbAbout, rbPdfeBöcker, rbFaktabanken, rbMinaSidor, rbOnline, rbHamtaNyVersion);
+			foreach (RibbonControls.Tab tab in new[] { rtBasuppgifter, rtBlanketter, rtBerakningar, rtVärdepapper, rtFaab, rtReko, rtHjalp })
+				ribbonPanel.Tabs.Add(tab);
+
+			nnbLeft.Items.Add(nnpSnabbstart);
+			nnbLeft.Items.Add(nnpArbetsgang);
+			nnbLeft.Items.Add(nnpShortCut);
+
+			START.Content = start_tab;
+			start_tab.Items.Add(StartPage);
+			GENERAL.Content = general_tab;
+			FORM.Content = form_tab;
+			OVRIGA.Content = ovriga_tab;
+			foreach (TabItem tabItem in new[] { START, GENERAL, FORM, OVRIGA })
+				mainTabCtrl.Items.Add(tabItem);
+			tabGrid.Children.Add(mainTabCtrl);
+
+			mainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+			mainGrid.ColumnDefinitions.Add(new ColumnDefinition());
+			mainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+			Grid.SetColumn(tabGrid, 1);
+			Grid.SetColumn(nnbRight, 2);
+			mainGrid.Children.Add(nnbLeft);
+			mainGrid.Children.Add(tabGrid);
+			mainGrid.Children.Add(nnbRight);
+			DockPanel.SetDock(ribbonPanel, Dock.Top);
+			DockPanel root = new DockPanel();
+			root.Children.Add(ribbonPanel);
+			root.Children.Add(mainGrid);
+			this.Content = root;
+
 			// WPF raises Initialized only once, when the element finishes initializing. A handler
 			// attached after that point never runs, so this method has to run before
 			// initialization ends.
@@ -668,6 +733,16 @@ namespace WinSkatt
 			rpbWorksheetAppearanceRadioButton_Center.Checked += WorksheetAppearance_Changed;
 			rpbWorksheetAppearanceRadioButton_Vänster.Checked += WorksheetAppearance_Changed;
 			rpbWorksheetAppearanceRadioButton_Höger.Checked += WorksheetAppearance_Changed;
+		}
+
+		/// <summary>
+		/// Puts a ribbon group with its controls into a ribbon tab.
+		/// </summary>
+		private static void AddGroup(RibbonControls.Tab tab, RibbonControls.Group group, params UIElement[] controls)
+		{
+			foreach (UIElement control in controls)
+				group.Items.Add(control);
+			tab.Items.Add(group);
 		}
 	}
 }

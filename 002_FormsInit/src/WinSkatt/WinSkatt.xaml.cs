@@ -130,7 +130,7 @@ namespace WinSkatt
 			long formNo = WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo;
 			// Only worksheets numbered above 2 print, plus the three special numbers listed. 750
 			// is sent to the preview dialog instead of the normal page print.
-			if ((ApplicationInfo.FormInfo.GetSerie(formNo) == Series.Worksheet && formNo > 2) || formNo == 750 || formNo == 840 || formNo == 846) { 
+			if (((FormInformation.FormInfo.Serie)ApplicationInfo.FormInfo.GetSerie(formNo) == FormInformation.FormInfo.Serie.FORMS && formNo > 2) || formNo == 750 || formNo == 840 || formNo == 846) { 
 				if (formNo != 750) {
 				WinSkattMainClass.WinSkattMain.Instance.PrintCurrentForm(false, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PageNo);
 				} else {
@@ -670,13 +670,13 @@ namespace WinSkatt
 			// WorksheetAppearance_Changed writes.
 			WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance = (CoreMain.MainCore.WorksheetAppearanceEnum)Int32.Parse(value);
 
-			if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.Bredd) {
+			if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.BREDD) {
 				rpbWorksheetAppearanceRadioButton_Bredd.IsChecked = true;
-			} else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.Center) {
+			} else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.CENTER) {
 				rpbWorksheetAppearanceRadioButton_Center.IsChecked = true;
-			} else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.Vänster) {
+			} else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.VÄNSTER) {
 				rpbWorksheetAppearanceRadioButton_Vänster.IsChecked = true;
-			} else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.Höger) {
+			} else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.HÖGER) {
 				rpbWorksheetAppearanceRadioButton_Höger.IsChecked = true;
 			}
 

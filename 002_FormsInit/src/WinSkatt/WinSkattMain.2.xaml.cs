@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CoreSharedResources.Components;
 using System.Windows;
 using System.Windows.Controls;
 using System.IO;
@@ -719,7 +718,7 @@ namespace WinSkatt
             long formNo = WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo;
             // The menu appears on attachment forms numbered above 2 and on forms 750, 840 and 846;
             // those three get only the print item.
-            if ((CoreInfo.ApplicationInfo.FormInfo.GetSerie(formNo) == CoreInfo.FormInfo.Serie.BILAGA &&
+            if (((FormInformation.FormInfo.Serie)CoreInfo.ApplicationInfo.FormInfo.GetSerie(formNo) == FormInformation.FormInfo.Serie.FORMS &&
                 formNo > 2) || (formNo == 750 || formNo == 840 || formNo == 846))
             {
                 if (tabGrid.ContextMenu == null)

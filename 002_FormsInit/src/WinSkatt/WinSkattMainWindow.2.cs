@@ -9,44 +9,28 @@ using System.Windows.Input;
 using ActiproSoftware.Windows.Controls.Navigation;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using BLMessageServer;
-using BLStockHelper;
-using CommonForms;
 using CommonWinSkattFunctions;
 using CoreConversionManager;
 using CoreFormModel;
 using CoreMain;
-using CoreManager;
 using CoreMainForm;
 using CoreSharedResources;
 using CoreTableModel;
-using CoreTimer;
 using CoreUtilities;
 using CoreWarningManager;
-using HelpWinSkatt;
-using InfoWinSkatt;
 using WinSkatt;
-using WinSkattAutomaticDeclaration;
-using WinSkattDataBase;
 using WinSkattDialogs;
 using WinSkattEventManager;
-using WinSkattPrintImportExport;
-using WinSkattPrintSettings;
-using WinSkattTestImportExport;
-using WinSkattWarningChecker;
 using WinSkattWarningManager;
-using WinSkattSwitch;
 using System.Linq;
 using CoreCloudManager;
 using System.Diagnostics;
-using System.ServiceModel;
 using ActiproSoftware.Windows.Controls;
 using System.Windows.Media.Imaging;
 
 namespace WinSkatt
 {
   using CommonWinSkattFunctions;
-  using InfoWinSkatt;
   using System;
   using System.Collections.Generic;
   using System.Data;
@@ -61,46 +45,40 @@ namespace WinSkatt
   using CoreConversionManager;
   using CoreTableModel;
   using CoreMainForm;
-  using CoreManager;
   using CoreMain;
   using CoreWarningManager;
   using CoreUtilities;
-  using CoreTimer;
-  using CommonForms;
-  using BLMessageServer;
-  using System.ServiceModel;
   using WinSkattMainClass;
   using WinSkattDialogs;
-  using WinSkattPrintSettings;
-  using WinSkattPrintImportExport;
   using WinSkattEventManager;
   using WinSkattWarningManager;
-  using WinSkattWarningChecker;
-  using WinSkattTestImportExport;
-  using WinSkattAutomaticDeclaration;
   using CoreSharedResources;
   using CoreSharedResources.Dialogs;
   using System.Printing;
-  using CommonPrintEngine;
   using CoreCloudManager;
-  using WinSkattCloudManager;
+  using static WinSkatt.WinSkattCloudManager;
   using System.Windows.Markup;
   using System.Net.Mail;
   using System.Windows.Media.Effects;
   using CoreEventManager;
-  using BLStockHelperManager;
   using Guides.Ny;
   using System.Windows.Forms;
   using WinSkatt.Guides.Ny;
-  using WinSkattDataBase;
   using CoreFileSerializer;
-  using WinSkattContextHelp;
   #region class WinSkattMainWindow
   /// <summary>
   // Interaction logic for WinSkattMainWindow.xaml
   /// </summary>
     public partial class WinSkattMainWindow : ActiproSoftware.Windows.Controls.Ribbon.RibbonWindow
   {
+    /// <summary>
+    /// The main class that opens forms and dialogs for this window.
+    /// </summary>
+    private WinSkattMainClass.WinSkattMain FormManager
+    {
+      get { return WinSkattMainClass.WinSkattMain.Instance; }
+    }
+
     #region Callback functions
     //---------------Call Back Functions ---------------------
 
@@ -223,7 +201,7 @@ namespace WinSkatt
           FormNo = CoreInfo.ApplicationInfo.FormInfo.GetPeriodFormNo(FormNo, "P4");
         }
         // A first multiple index of 0 is treated as "none yet", and index 1 is used instead.
-        int nFormIndex = FormManager.FormModel.GetFirstMultNo(FormNo) == 0 ? 1 : FormManager.FormModel.GetFirstMultNo(FormNo);
+        long nFormIndex = FormManager.FormModel.GetFirstMultNo(FormNo) == 0 ? 1 : FormManager.FormModel.GetFirstMultNo(FormNo);
 
         // Form 750 is blocked once the demo check reports it as expired.
         if (FormNo == 750 && CheckVPDemoExpired())
@@ -325,12 +303,12 @@ namespace WinSkatt
                 FormManager.CreateGUIForm(604);
                 if(FormManager.AnyForm.FormExist(216))
                 {
-                    FormManager.FormModel.DeleteForm(216);
+                    FormManager.FormModel.DeleteForm(216, 1);
                     FormManager.DeleteTabItemToWorksheet(216);
                 }
                 if (FormManager.AnyForm.FormExist(183))
                 {
-                    FormManager.FormModel.DeleteForm(183);
+                    FormManager.FormModel.DeleteForm(183, 1);
                     FormManager.DeleteTabItemToWorksheet(183);
                 }
             }
@@ -344,12 +322,12 @@ namespace WinSkatt
                 FormManager.CreateGUIForm(604);
                 if (FormManager.AnyForm.FormExist(137))
                 {
-                    FormManager.FormModel.DeleteForm(137);
+                    FormManager.FormModel.DeleteForm(137, 1);
                     FormManager.DeleteTabItemToWorksheet(137);
                 }
                 if (FormManager.AnyForm.FormExist(136))
                 {
-                    FormManager.FormModel.DeleteForm(136);
+                    FormManager.FormModel.DeleteForm(136, 1);
                     FormManager.DeleteTabItemToWorksheet(136);
                 }
             }

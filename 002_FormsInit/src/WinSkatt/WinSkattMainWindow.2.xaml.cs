@@ -10,7 +10,6 @@ using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.UI;
 using CoreDataBase;
 using CoreFormModel;
-using CoreFormModel.Interfaces;
 using CoreSharedResources;
 using CoreConversionManager;
 using CoreEventManager;
@@ -18,9 +17,7 @@ using CoreImportExport;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using WinSkatt;
-using WinSkatt.UI.Menu;
 using CoreFileSerializer;
-using CoreEventManager.Base;
 using WinSkattEventManager;
 using WinSkattWarningManager;
 using System.Diagnostics;
@@ -121,6 +118,8 @@ namespace WinSkatt
                 WinSkattMain.Instance.SetApplicationRoot(this);
 
                 WinSkattMain.Instance.SetRibbonWindow(this);
+
+                BuildLayout();
 
                 InitializeComponent();
 
@@ -461,7 +460,7 @@ namespace WinSkatt
                 long webversion = latestversion != "" ? long.Parse(latestversion.Replace(".", "")) : 0;
                 if (WinSkattMain.Instance.CheckIfNewVersionExist(long.Parse("2017.7.103".Replace(".", "")), webversion))
                 {
-                    if (VersionDlg.Show() == QuickMessage.ReturnValue.YES)
+                    if (VersionDlg.Show() == VersionDlg.ReturnValue.Yes)
                     {
                         AutoUpdateProgram.Open(false);
                         if (!AutoUpdateProgram.Cancel)

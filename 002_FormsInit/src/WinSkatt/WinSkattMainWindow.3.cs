@@ -32,11 +32,6 @@ namespace WinSkatt
             }
         }
 
-        private void Button_Loaded(object sender, RoutedEventArgs e)
-        {
-
-        }
-
         public class GUIInitializer
         {
             public Ribbon ribbonPanel;

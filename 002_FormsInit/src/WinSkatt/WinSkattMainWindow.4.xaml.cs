@@ -6,7 +6,7 @@ namespace WinSkatt {
     /// <summary>
     /// WinSkattMainWindow
     /// </summary>
-    public partial class WinSkattMainWindow : ActiproSoftware.Windows.Controls.Ribbon.RibbonWindow, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
+    public partial class WinSkattMainWindow : ActiproSoftware.Windows.Controls.Ribbon.RibbonWindow {
 
         public static void WorksheetAppearance_UpdateFromCurrentStatus() {
             // The flag stays true for the whole update, so code that reads it can tell these
@@ -24,38 +24,38 @@ namespace WinSkatt {
             rbCenter.IsChecked = false;
             rbVanster.IsChecked = false;
             rbHoger.IsChecked = false;
-            if(WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.Fullscreen){
+            if(WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.BREDD){
                 rbBredd.IsChecked = true;
             }
-            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.WithStatusBar) {
+            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.CENTER) {
                 rbCenter.IsChecked = true;
             }
-            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.WithMenuTree) {
+            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.VÄNSTER) {
                 rbVanster.IsChecked = true;
             }
-            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.Windows) {
+            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.HÖGER) {
                 rbHoger.IsChecked = true;
             }
             // The enum value is mapped to the text "0" to "3", and the same text is written to the
-            // registry and cast back at the end. For example, WithMenuTree gives "2", which is
+            // registry and cast back at the end. For example, VÄNSTER gives "2", which is
             // stored and then read back as enum value 2. The round trip keeps the setting
             // unchanged only while the enum's numeric values match these strings.
             string appearanceText = "";   
-            if(WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.Fullscreen){
+            if(WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.BREDD){
                 appearanceText = "0";
             }
-            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.WithStatusBar) {
+            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.CENTER) {
                 appearanceText = "1";
             }
-            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.WithMenuTree) {
+            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.VÄNSTER) {
                 appearanceText = "2";
             }
-            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.Windows) {
+            else if (WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.HÖGER) {
                 appearanceText = "3";
             }
             CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar");
             // A value that matched none of the four cases falls back to "1". That is the same text
-            // WithStatusBar maps to above. Writing it back keeps the registry and the instance in
+            // CENTER maps to above. Writing it back keeps the registry and the instance in
             // agreement.
             if (appearanceText == ""){
                 appearanceText = "1";

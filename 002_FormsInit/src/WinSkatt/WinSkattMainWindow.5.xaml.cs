@@ -13,7 +13,6 @@ using NORTAVEL.API.Common.Dto;
 using CoreCloudManager;
 using CoreSharedResources.Dialogs;
 using CoreUtilities;
-using CoreUtilities.ListViewDragDrop;
 using WinSkattMainClass;
 using CoreSharedResources;
 using WinSkattDialogs;

@@ -10,7 +10,6 @@ using CoreInfo;
 using CoreMain;
 using CoreEventManager;
 using CoreUtilities;
-using CoreXml;
 using Forms;
 
 namespace WinSkattEventManager
@@ -173,7 +172,7 @@ namespace WinSkattEventManager
             P_BILAGEHANTERARE.CanDeleteHistory= false;
             switch (formAction.actions[formAction.currentAction].type)
             {
-                case ActionType.FORM:
+                case ActionType.SET_FIELD:
                     SetField_Value setValue = formAction.actions[formAction.currentAction].value as SetField_Value;
                     // The multiple number is looked up again through the internal enclosure
                     // number. The attachment may have been renumbered since the edit was recorded,
@@ -186,7 +185,7 @@ namespace WinSkattEventManager
                     WinSkattMainClass.WinSkattMain.Instance.ActiveForm.SetFocusOnField(setValue.controlNo);
                     break;
 
-                case ActionType.TREE_FORM_CHANGE:
+                case ActionType.FORM_TREE_CHANGE:
                     FormTreeChange_Value formValue = formAction.actions[formAction.currentAction].value as FormTreeChange_Value;
                     for (int index = 0; index < WinSkattMainClass.WinSkattMain.Instance.FormModel.Formlist.Count; index++)
                     {
@@ -244,7 +243,7 @@ namespace WinSkattEventManager
                     }
                     break;
 
-                case ActionType.TREE_DELETE:
+                case ActionType.FORM_TREE_DELETE:
                     TreeDelete_Value delValue = formAction.actions[formAction.currentAction].value as TreeDelete_Value;
                     FormTree_Object previous_form = delValue.previous_object as FormTree_Object;
                     List<SavedPageOfForm> previous_page_forms = delValue.previous_values as List<SavedPageOfForm>;
@@ -301,7 +300,7 @@ namespace WinSkattEventManager
             P_BILAGEHANTERARE.CanDeleteHistory = false;
             switch (formAction.actions[formAction.currentAction].type)
             {
-                case ActionType.FORM:
+                case ActionType.SET_FIELD:
                     SetField_Value setValue = formAction.actions[formAction.currentAction].value as SetField_Value;
                     // Same as undo, but new_value is applied. GetControlObject is called and its
                     // result is not used.
@@ -312,7 +311,7 @@ namespace WinSkattEventManager
                     WinSkattMainClass.WinSkattMain.Instance.ActiveForm.SetFocusOnField(setValue.controlNo);
                     break;
 
-                case ActionType.TREE_FORM_CHANGE:
+                case ActionType.FORM_TREE_CHANGE:
                     FormTreeChange_Value formValue = formAction.actions[formAction.currentAction].value as FormTreeChange_Value;
                     for (int index = 0; index < WinSkattMainClass.WinSkattMain.Instance.FormModel.Formlist.Count; index++)
                     {
@@ -354,7 +353,7 @@ namespace WinSkattEventManager
                     }
                     break;
 
-                case ActionType.TREE_DELETE:
+                case ActionType.FORM_TREE_DELETE:
                     TreeDelete_Value delValue = formAction.actions[formAction.currentAction].value as TreeDelete_Value;
                     FormTree_Object form_ = delValue.previous_object as FormTree_Object;
                     // When the form has only one multiple left, its worksheet tab is removed

@@ -1,51 +1,30 @@
 using System.Windows.Shell;
-using CoreMenuManager;
-using CoreMenuManager.Button;
 using CoreInfo;
 using CoreMain;
-using CoreMobilizeManager;
 using CoreMainForm;
 using CoreTableModel;
 using CoreSharedResources.Dialogs;
 using CoreHelpManager;
 using CoreFormModel;
-using CommonTableModelBase;
 using CoreFormMode;
-using CoreTableSearch;
 using CoreFileSerializer;
-using CoreDateTime;
-using CorePrintEngine.PdfUnite;
 using CoreWarningManager;
 using CommonWinSkattFunctions;
-using CoreConst;
 using System.Resources;
 using CoreSharedResources.Dialogs;
-using WinSkattBillMN;
-using WinSkattBillSTI;
-using WinSkattBillNM;
-using WinSkattBillTELE;
-using CoreProcessManager;
-using CoreProcessManager.ProcessManager;
-using CoreCloudManager.DownloadResult;
 using CoreUtilities;
-using CoreUtilities.Common;
 using CoreCloudManager;
 using CorePrintEngine;
 using CoreImportExport.SIE;
 using WinSkattDialogs;
-using CommonTableModelBase.Const;
-using CommonTableModelBase.MetaData;
 using System.Windows.Interop;
 using System.Windows;
 using CoreBotManager;
-using CoreEvent;
 using CoreEventManager;
-using CoreProcessManager.GuidedProcess;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using CoreHelpManager.HelpDeskIssue;
 using ActiproSoftware.Windows.Themes;
 using System.Windows.Media.Imaging;
 using System.IO;
@@ -53,7 +32,6 @@ using System.IO;
 
 namespace WinSkattMainClass
 {
-    using Enums = CommonTableModelBase.Enums;
 
     /// <summary>
     /// Klass som redigerar deklarationer.
@@ -399,9 +377,9 @@ namespace WinSkattMainClass
                     // Once all forms are added, field values are converted between periods, since
                     // imported forms may come from a return in a different period.
                     if (WinSkattMain.Instance.Period == "P4")
-                        this.HandleConversionBetweenPeriods("P1", "P4");
+                        HandleConversionBetweenPeriods("P1", "P4");
                     else
-                        this.HandleConversionBetweenPeriods("P4", WinSkattMain.Instance.Period);
+                        HandleConversionBetweenPeriods("P4", WinSkattMain.Instance.Period);
                 }
             }
         }

@@ -9,7 +9,6 @@ using CoreHelpManager;
 using CoreInfo;
 using CoreMain;
 using CoreMainForm;
-using CorePrinterManager;
 using CorePrintEngine;
 using CoreSharedResources.Dialogs;
 using CoreTableModel;
@@ -548,6 +547,14 @@ namespace WinSkattMainClass
             TextBlock temp = MainWindow.FindName("TBFileName") as TextBlock;
             temp.Text = FileName;
             MainCore.UpdateFootNoteTextVisibility(temp);
+        }
+
+        /// <summary>
+        /// Sets the visibility of one named button on the context panel.
+        /// </summary>
+        public void UpdateContextPanelButtonVisibility(string control, bool show)
+        {
+            UpdateContextPanelButtonsVisibility(new[] { control }, new[] { show });
         }
 
         /// <summary>

@@ -2,14 +2,11 @@ using ActiproSoftware.Windows.Controls.Navigation;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
-using FenraRexBaseClass;
-using CommonTypesLib;
 using CoreInfo;
 using CoreMain;
 using CoreUtilities;
 using CoreWarningManager;
-using FileSerializer;
-using FormDictionaryClasses;
+using static CoreFileSerializer.FileSerializer;
 using System.Data;
 using System.Windows;
 

@@ -2,8 +2,6 @@ using ActiproSoftware.Windows.Controls.Navigation;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using CommonWinSkattFunctions;
-using CoreBaseInfo;
-using CoreCacheManager;
 using CoreCommonTypes;
 using CoreDataBase;
 using CoreFileSerializer;
@@ -15,7 +13,6 @@ using CoreMainForm;
 using CorePrintEngine;
 using CoreSharedConstants;
 using CoreSharedResources;
-using CoreSharedResources.Autofunctions;
 using CoreSharedResources.Dialogs;
 using CoreUtilities;
 using CoreWarningManager;
@@ -29,16 +26,10 @@ using System.Threading;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
-using WinSkattDataBase;
 using WinSkattDialogs;
-using BLArch;
 using Microsoft.Win32;
 using System.Windows.Threading;
 using System.Windows.Forms;
-using MessageDlgResult = CoreSharedResources.Dialogs.MessageDlgResult;
-using MessageDlgImage = CoreSharedResources.Dialogs.MessageDlgImage;
-using MessageDlgType = CoreSharedResources.Dialogs.MessageDlgType;
-using MessageDlgCheckboxResult = CoreSharedResources.Dialogs.MessageDlgCheckboxResult;
 using StackPanel = ActiproSoftware.Windows.Controls.Ribbon.Controls.StackPanel;
 using Form = CoreFormModel.Form;
 using Page = CoreFormModel.Page;
@@ -47,8 +38,6 @@ using Menu = ActiproSoftware.Windows.Controls.Ribbon.Controls.Menu;
 using Button = ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
 using WrapPanel = System.Windows.Controls.WrapPanel;
 using Path = System.IO.Path;
-using BLDataBase;
-using CoreSchrollList;
 using System.Windows.Shapes;
 using System.Linq;
 using WinSkatt;
@@ -840,14 +829,14 @@ namespace WinSkattMainClass
                     // otherwise. A failed save cancels the backup.
                     if (WinSkattCloudManager.Instance.IsConnected())
                     {
-                        if (!SaveCloud(result, null))
+                        if (!SaveCloud(result, null, false))
                         {
                             return;
                         }
                     }
                     else
                     {
-                        if (!Save(result))
+                        if (!Save(result, null, false))
                         {
                             return;
                         }

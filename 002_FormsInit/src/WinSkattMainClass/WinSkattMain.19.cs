@@ -110,7 +110,7 @@ namespace WinSkattMainClass {
         /// </summary>
         public override void UpdateTabItemToWorksheetStatus(long formNo, long multNo) {
             string serie = "";
-            switch (ApplicationInfo.FormInfo.GetSerie(formNo)) {
+            switch ((FormInformation.FormInfo.Serie)ApplicationInfo.FormInfo.GetSerie(formNo)) {
                 case FormInformation.FormInfo.Serie.FORMS:
                     serie = "form_tab";
                     break;
@@ -137,7 +137,7 @@ namespace WinSkattMainClass {
         /// </summary>
         /// <returns>True if contain</returns>
         public override bool CanvasContainPathParam(long formNo) {
-            switch (ApplicationInfo.FormInfo.GetSerie(formNo)) {
+            switch ((FormInformation.FormInfo.Serie)ApplicationInfo.FormInfo.GetSerie(formNo)) {
                 case FormInformation.FormInfo.Serie.FORMS:
                     return true;
                 default:
@@ -394,7 +394,7 @@ namespace WinSkattMainClass {
         /// </summary>
         /// <param name="aMainWindow">The main window</param>
         public void SetRibbonWindow(ActiproSoftware.Windows.Controls.Ribbon.RibbonWindow aMainWindow) {
-            CoreBotManager.CoreBotManager.MainWindow = aMainWindow;
+            global::CoreBotManager.CoreBotManager.MainWindow = aMainWindow;
 
             CoreSharedResources.ApplicationRoot.MainWindow = aMainWindow;
 
@@ -447,7 +447,7 @@ namespace WinSkattMainClass {
             QuickMessage.ReturnValue ret = QuickMessage.ReturnValue.No;
             bool reportSent = true;
 
-            if (!CoreBotManager.CoreBotManager.IsSilentBotDisabled()) {
+            if (!global::CoreBotManager.CoreBotManager.IsSilentBotDisabled()) {
                 try {
                     List<Window> windows = new List<Window>();
                     // Open message boxes, and plain Windows owned by the topmost owned window, are
@@ -559,7 +559,7 @@ namespace WinSkattMainClass {
 
             msg = "Programmet kommer nu att avslutas, vill du att programmet skall startas om?";
 
-            if (CoreBotManager.CoreBotManager.IsSilentBotDisabled()) {
+            if (global::CoreBotManager.CoreBotManager.IsSilentBotDisabled()) {
                 msg = "Programmet har stött på ett problem och måste avslutas.\nVill du att programmet skall startas om?";
             }
             // reportSent starts as true and is cleared on every path that does not reach the end

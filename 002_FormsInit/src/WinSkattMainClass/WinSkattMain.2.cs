@@ -1,6 +1,5 @@
 using ObdeLin;
 using CoreFileSerializer;
-using CoreFileSerializer.SKV;
 using CoreInfo;
 using CoreUtilities;
 using System;

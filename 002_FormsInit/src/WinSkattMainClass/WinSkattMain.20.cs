@@ -8,17 +8,13 @@ using System.Windows.Controls.Primitives;
 using System.Printing;
 using System.Reflection;
 using Microsoft.Win32;
-using CommonTable = CoreTableModel.CommonTable;
 using CoreInfo;
 using CommonWinSkattFunctions;
 using WinSkattInfo;
 
 
-using CoreProvider = CoreMain.Provider;
-using TableDataType = CoreTableModel.TableDataType;
 
 using MainCore = CoreMain.MainCore;
-using Report = CoreMainForm.Report;
 
 
 namespace WinSkattMainClass

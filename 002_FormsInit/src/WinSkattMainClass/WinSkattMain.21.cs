@@ -8,7 +8,6 @@ using System.Windows;
 using Microsoft.Win32;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using BLAPIClients;
 using CommonWinSkattFunctions;
 using CoreCloudManager;
 using CoreCommonTypes;
@@ -23,23 +22,19 @@ using CoreInfo;
 using CoreMain;
 using CoreMainForm;
 using CorePrintEngine;
-using CoreSharedResources.ControlLibraryServices;
 using CoreSharedResources.Dialogs;
 using CoreSharedResources;
 using CoreTableModel;
 using CoreUtilities;
 using CoreWarningManager;
 using DocumentSettings;
-using Forms.K10;
-using Forms.P_BILAGEHANTERARE;
+using static Forms.P_BILAGEHANTERARE;
 using WinSkatt;
 using WinSkattDialogs;
-using WinSkattDocFieldList;
-using WinSkattExportK4;
 using WinSkattExportSRU;
 using WinSkattFaab;
 using WinSkattInfo;
-using WinSkattMain;
+using static WinSkattMainClass.WinSkattMain;
 #endregion Usings
 namespace WinSkattMainClass
 {

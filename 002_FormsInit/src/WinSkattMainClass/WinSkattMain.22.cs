@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Collections.Generic;
-using BLDialogsResource;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using CoreDataBase;
@@ -22,8 +21,6 @@ using CoreTableModel;
 using CoreUtilities;
 using CoreWarningManager;
 using WinSkattMainClass;
-using GlobalManager;
-using WinSkattExport;
 using DocumentSettings;
 using System.Diagnostics;
 using System.Windows.Controls;
@@ -34,10 +31,7 @@ using WinSkattDialogs;
 using CoreFileSerializer;
 using WinSkattFaab;
 using CoreCloudManager;
-using CoreWinSkattCloudResource;
 using WinSkatt;
-using WinSkattUtilities;
-using EventManagerResource;
 
 namespace WinSkattMainClass {
     /// <summary>
@@ -446,7 +440,7 @@ namespace WinSkattMainClass {
             }
             catch (Exception ex)
             {
-                this.LogException(ex);
+                LogException(ex);
                 QuickMessage.Show("Programmet misslyckades att skriva till exportfilen, loggfil över felet har skapats. Kontakta programvaruleverantören");
                 result = false;
             }
@@ -473,7 +467,7 @@ namespace WinSkattMainClass {
                 }
                 catch (Exception ex2)
                 {
-                    this.LogException(ex2);
+                    LogException(ex2);
                     QuickMessage.Show("Programmet misslyckades att skriva till exportfilen, loggfil över felet har skapats. Kontakta programvaruleverantören");
                     result = false;
                 }

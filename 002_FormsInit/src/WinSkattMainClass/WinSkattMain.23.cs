@@ -30,17 +30,8 @@ using System.Windows.Controls;
 
 using System.IO.Ports;
 
-using WinSkattResource;
-using WinSkattMainClass.Help;
-using OfficeOpenXml;
-using OfficeOpenXml.Drawing.Chart;
 
 
-using BLAPIClients;
-using BLAPIClients._2017.Skatteskrue.SkattDokument;
-using BLAPIClients._2017.Skatteskrue.Skatt;
-using BLAPIClients.Skatteskrue;
-using BLAPIClients.Skatteskrue.SkattDokument;
 
 
 

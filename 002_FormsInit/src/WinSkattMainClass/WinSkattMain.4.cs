@@ -12,42 +12,6 @@ namespace WinSkattMainClass
     /// </summary>
     public partial class WinSkattMain : MainCore
     {
-        #region public static WinSkattMain Instance
-
-        public static WinSkattMain Instance { get; }
-
-        #endregion
-
-        #region public WinSkatt.WinSkattMainWindow MainWindow
-
-        public WinSkatt.WinSkattMainWindow MainWindow { get; set; }
-
-        #endregion
-
-        #region public ArrayList _arrayBerakningsbilagor { get; set; }
-
-        public ArrayList _arrayBerakningsbilagor { get; set; }
-        public ArrayList _arrayForberedandeDeklaration { get; set; }
-
-        #region  Iteration 5
-
-        public ArrayList _arrayBerakningsbilagor1 { get; set; }
-        public ArrayList _arrayBerakningsbilagor2 { get; set; }
-        public ArrayList _arrayBerakningsbilagor3 { get; set; }
-        public ArrayList _arrayBerakningsbilagor4 { get; set; }
-        public ArrayList _arrayBerakningsbilagor5 { get; set; }
-        public ArrayList _arrayBerakningsbilagor6 { get; set; }
-        public ArrayList _arrayBerakningsbilagor7 { get; set; }
-        public ArrayList _arrayBerakningsbilagor8 { get; set; }
-        public ArrayList _arrayBerakningsbilagor9 { get; set; }
-        public ArrayList _arrayForberedandeDeklaration1 { get; set; }
-
-        #endregion
-
-        #endregion
-
-        public bool LicensePrivat { get; set; }
-
         /// <summary>
         /// Rebuilds the calculation-attachment menu model from scratch for the current kind of
         /// return. Every list is replaced with a new instance, so calling this again discards

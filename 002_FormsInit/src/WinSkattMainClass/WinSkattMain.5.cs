@@ -729,7 +729,7 @@ namespace WinSkattMainClass
         public static void Print()
         {
             // Printing is stopped when the declaration check reports an error.
-            var error = Instance.ShowDeklarationControl(false, true);
+            var error = Instance.ShowDeklarationControl(false, true, false);
             if (error)
                 return;
             Utskriftsdialog.Open(Utskriftsdialog.Type.NORMAL);

@@ -14,16 +14,13 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using Microsoft.Win32;
 using System.Windows.Media;
-using SelviDor.Containers;
 using CoreCommonTypes;
 using CoreConversionManager;
 using CoreFileSerializer;
 using CoreImportExport;
 using CoreInfo;
 using CorePrintEngine;
-using CorePrintEngine.WPFContent;
-using CorePrintEngine.Wpf;
-using CoreSharedResources.ColorPicker;
+using static CorePrintEngine.WPFContent;
 using CoreSharedResources.Dialogs;
 using CoreTableModel;
 using CoreUtilities;
@@ -31,9 +28,6 @@ using CoreWarningManager;
 using CoreBotManager;
 using static WinSkattMainClass.WinSkattMain;
 using CoreSharedResources;
-using LoadingDlginterface;
-using CoreSharedResources.Tools;
-using SelviDor.Containers.CloudData;
 using WinSkattFaab;
 using WinSkattDialogs;
 
@@ -83,7 +77,7 @@ namespace WinSkattMainClass
                         {
                             if (dlg.PrintQueue.FullName.Contains("BL Information"))
                             {
-                                XpsPrintHelper.printChoice = PrintChoice.Pdf;
+                                XpsPrintHelper.printChoice = PrintChoice.PDF;
                             }
                             else
                             {
@@ -380,17 +374,17 @@ namespace WinSkattMainClass
             regInst.BaseRegistryKey = Microsoft.Win32.Registry.CurrentUser;
             string registryFilePath = "";
             string fileNameTyp = "Document Files(*.rtf)|*.rtf";
-            if (XpsPrintHelper.printChoice == PrintChoice.Pdf)
+            if (XpsPrintHelper.printChoice == PrintChoice.PDF)
             {
                 regInst.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\pdf";
                 registryFilePath = regInst.Read("pdf");
                 fileNameTyp = "Document Files(*.pdf)|*.pdf";
             }
-            if (XpsPrintHelper.printChoice == PrintChoice.Excel)
+            if (XpsPrintHelper.printChoice == PrintChoice.EXCEL)
             {
                 fileNameTyp = "Document Files(*.xlsx)|*.xlsx";
             }
-            if (XpsPrintHelper.printChoice == PrintChoice.Xps)
+            if (XpsPrintHelper.printChoice == PrintChoice.XPS)
             {
                 fileNameTyp = "XPS Files(*.xps)|*.xps";
             }
@@ -433,14 +427,14 @@ namespace WinSkattMainClass
                         }
                     }
                     string tempFilename = psd.FileName;
-                    if (XpsPrintHelper.printChoice == PrintChoice.Pdf)
+                    if (XpsPrintHelper.printChoice == PrintChoice.PDF)
                     {
                         if (tempFilename.EndsWith(".pdf") == false)
                         {
                             tempFilename += ".pdf";
                         }
                     }
-                    else if (XpsPrintHelper.printChoice == PrintChoice.Xps)
+                    else if (XpsPrintHelper.printChoice == PrintChoice.XPS)
                     {
                         if (tempFilename.EndsWith(".xps") == false)
                         {
@@ -449,7 +443,7 @@ namespace WinSkattMainClass
                     }
                     else
                     {
-                        if (XpsPrintHelper.printChoice == PrintChoice.Excel && tempFilename.EndsWith(".xlsx") == false)
+                        if (XpsPrintHelper.printChoice == PrintChoice.EXCEL && tempFilename.EndsWith(".xlsx") == false)
                         {
                             tempFilename += ".xlsx";
                         }

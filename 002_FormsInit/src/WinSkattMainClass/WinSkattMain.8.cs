@@ -310,6 +310,29 @@ namespace WinSkattMainClass
 
     #region IIntlMain Members
 
+    /// <summary>
+    /// The one-number calls below work on the first multiple (multNo 1) of the form.
+    /// </summary>
+    public CoreFormModel.Form CreateForm(long formNo)
+    {
+      return CreateForm(formNo, 1);
+    }
+
+    public bool CreateGUIForm(long formNo)
+    {
+      return CreateGUIForm(formNo, 0, 0, 1);
+    }
+
+    public bool ShowForm(long formNo)
+    {
+      return ShowForm(formNo, 1);
+    }
+
+    public void DeleteTabItemToWorksheet(long formNo)
+    {
+      DeleteTabItemToWorksheet(formNo, 1);
+    }
+
     public new CoreFormModel.Form CreateForm(long formNo, long multNo)
     {
       return CreateForm(formNo, multNo, true, true);

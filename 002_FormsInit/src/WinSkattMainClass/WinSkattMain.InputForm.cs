@@ -5,14 +5,12 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using CoreBotManager;
-using CommonMainModule;
 using CoreMain;
 using CoreMainForm;
 using CoreFormModel;
 using CommonWinSkattFunctions;
 
 using System.Windows.Shapes;
-using CommonWinSkattFunctions.CommonWinSkattForm;
 
 using CoreImportExport;
 

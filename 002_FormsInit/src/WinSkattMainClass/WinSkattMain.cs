@@ -11,7 +11,7 @@ namespace WinSkattMainClass {
     /// Extends CoreMain.MainCore with the page factory for this program. Every page class it can
     /// build is listed in CreateTemplateForm below.
     /// </summary>
-    public class WinSkattMain : CoreMain.MainCore {
+    public partial class WinSkattMain : CoreMain.MainCore {
 
         /// <summary>
         /// Used to create a new template form

@@ -469,7 +469,7 @@ namespace WinSkattMainClass
             regExtern.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar";
             if (regExtern.Read("backupFileOnClose") == "1")
             {
-                WinSkattDialogs.InternExternBackupDlg internDialog = new WinSkattDialogs.InternExternBackupDlg(true);
+                WinSkattDialogs.InternExternBackupDlg internDialog = new WinSkattDialogs.InternExternBackupDlg(true, false);
                 if (internDialog.unitIsAvaliable)
                     internDialog.NewCopyClicked(null, null);
                 internDialog.Close();
@@ -544,7 +544,7 @@ namespace WinSkattMainClass
                     // "Ingen kopiering" in the registry disables interval copies.
                     if (timeIntervalInternation != "Ingen kopiering")
                     {
-                        WinSkattDialogs.InternExternBackupDlg internDialog = new WinSkattDialogs.InternExternBackupDlg(true);
+                        WinSkattDialogs.InternExternBackupDlg internDialog = new WinSkattDialogs.InternExternBackupDlg(true, false);
                         if (internDialog.unitIsAvaliable)
                             internDialog.NewCopyClicked(null, null);
                         internDialog.Close();
@@ -654,13 +654,13 @@ namespace WinSkattMainClass
                             CheckConnection();
                             if (WinSkattCloudManager.Instance.IsConnected())
                             {
-                                if (!SaveCloud())
+                                if (!SaveCloud(null, null, false))
                                     return false;
                                 IsDirty = false;
                             }
                             else
                             {
-                                if (!Save())
+                                if (!Save(null, null, false))
                                     return false;
                                 IsDirty = false;
                             }
@@ -680,7 +680,7 @@ namespace WinSkattMainClass
                             return false;
                         if (returnValue == QuickMessage.ReturnValue.Yes)
                         {
-                            if (!Save())
+                            if (!Save(null, null, false))
                                 return false;
 
                             WinSkattDialogs.StatusChangeDialog.IsExit = true;
@@ -692,7 +692,7 @@ namespace WinSkattMainClass
                     }
                 }
                 // Everything from here on runs only once quitting is decided.
-                KillTimer();
+                KillTimer("");
 
                 IsInFile = false;
                 IsDirty = false;
@@ -813,7 +813,7 @@ namespace WinSkattMainClass
                 InitApplicationGUI();
                 InitApplicationMenu();
                 SetApplicationMenu();
-                LoadSruIndelning();
+                LoadSruIndelning("");
 
                 // Building the GUI can mark the document dirty, and a freshly opened file counts
                 // as unchanged.

@@ -17,9 +17,6 @@ using CoreTableModel;
 using CoreHelpManager;
 
 using WinSkatt;
-using WinSkatt.Pages;
-using WinSkatt.Pages.PS;
-using WinSkatt.Popups;
 
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 

@@ -442,15 +442,15 @@ namespace WinSkattWarningManager
 				shortString = "Korrigera i basuppgiftsdialogen";
 				messageList.Add(new FormMessage(titleString, longString, shortString, null, -1));
 			}
-			else if (WinSkattMain.Instance.AnyForm.GetMainForm((ShowProgressDelegate)null) != 0 && WinSkattMain.Instance.BasInfo.PersonNo.Length == 0)
+			else if (WinSkattMain.Instance.AnyForm.GetMainForm() != 0 && WinSkattMain.Instance.BasInfo.PersonNo.Length == 0)
 			{
 				titleString = "Fel";
 				longString = "Personnummer/Organisationsnummer saknas på huvudblanketten";
 				shortString = "Fyll i personnummer/organisationsnummer i basuppgiftsdialogen";
 				messageList.Add(new FormMessage(titleString, longString, shortString, null, -1));
 			}
-			else if (WinSkattMain.Instance.AnyForm.GetMainForm((ShowProgressDelegate)null) != 135
-				&& WinSkattMain.Instance.AnyForm.GetMainForm((ShowProgressDelegate)null) != 182
+			else if (WinSkattMain.Instance.AnyForm.GetMainForm() != 135
+				&& WinSkattMain.Instance.AnyForm.GetMainForm() != 182
 				&& WinSkattForm.IsBolag(WinSkattMain.Instance.BasInfo.PersonNo))
 			{
 				titleString = "Fel";
@@ -533,7 +533,7 @@ namespace WinSkattWarningManager
 			string huvudKommun = ((WinSkattAppData)WinSkattMain.Instance.AppData).Kommun.ToUpper(CultureInfo.InvariantCulture);
 			string delKommun = ((WinSkattAppData)WinSkattMain.Instance.AppData).Forsamling.ToUpper(CultureInfo.CurrentCulture);
 
-			long formNo = WinSkattMain.Instance.AnyForm.GetMainForm((ShowProgressDelegate)null);
+			long formNo = WinSkattMain.Instance.AnyForm.GetMainForm();
 
 			if ((huvudKommun == "") && formNo == 102) // Bara huvudblankett 102
 			{

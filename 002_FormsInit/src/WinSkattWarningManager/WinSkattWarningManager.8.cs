@@ -5,30 +5,21 @@ using System.Xml.XPath;
 using System.Reflection;
 using System.Resources;
 
-using CoreMainForm.UI;
-using CoreUtilities.Printing;
 using CoreUtilities;
 using CoreMainForm;
-using WinSkattForm;
+using static CommonWinSkattFunctions.WinSkattForm;
 using System.Windows.Documents;
 using CoreFormModel;
-using WinSkattForm.UI;
 using CoreCommonTypes;
 using CoreFileSerializer;
 using WinSkattMainClass;
 using CoreWarningManager;
 using CoreTableModel;
 using CoreMain;
-using CoreMainForm.Dialogs;
 using System.Data;
-using CoreUtilities.Math;
 using CoreEventManager;
-using BotWebServiceClient.TaxBot;
 using ActiproSoftware.Windows.Controls.Navigation;
-using CoreFileSerializer.UI.Tabs;
-using CoreHelpManager.Help;
 using CoreCloudManager;
-using CoreCloudManager.Interfaces;
 using CoreImportExport;
 using ObdeLin;
 
@@ -39,7 +30,7 @@ namespace WinSkattWarningManager
 	/// appends to the shared list and never clears it, so messages from every check accumulate in
 	/// the order the checks run.
 	/// </summary>
-	public class WinSkattWarningManager : WarningManager
+	public partial class WinSkattWarningManager : WarningManager
 	{
 		/// <summary>
 		/// One warning or error in the list. In the checks here, type is "Varning" or "Fel". A null
@@ -491,7 +482,7 @@ namespace WinSkattWarningManager
 		/// then kept in the inherited instance field. An access through the base type alone does
 		/// not reach this code.
 		/// </summary>
-		public new static CoreWarningManager.WarningManager Instance
+		public new static WinSkattWarningManager Instance
 		{
 			get
 			{
@@ -499,7 +490,7 @@ namespace WinSkattWarningManager
 				{
 					instance = new WinSkattWarningManager();
 				}
-				return ( instance );
+				return ( WinSkattWarningManager )instance;
 			}
 		}
 

@@ -10,24 +10,7 @@ namespace WinSkattWarningManager
 {
 	public partial class WinSkattWarningManager : WarningManager
 	{
-		private DataTable avsnittsMallAr;
-		private static WarningManager m_cm;
 		private List<FormMessage> Form_MessageList = new List<FormMessage>();
-		/// <summary>
-		/// This is a lazy singleton with no locking, so the first access must happen on one thread;
-		/// the UI thread is where it is used.
-		/// </summary>
-		public static WarningManager Instance
-		{
-			get
-			{
-				if (WinSkattWarningManager.m_cm == null)
-				{
-					WinSkattWarningManager.m_cm = new WinSkattWarningManager();
-				}
-				return WinSkattWarningManager.m_cm;
-			}
-		}
 		public WinSkattWarningManager()
 		{
 		}
@@ -136,13 +119,13 @@ namespace WinSkattWarningManager
 			}
 			if (flag2)
 			{
-				return WarningManager.FormWarningType.RED;
+				return WarningManager.FormWarningType.ERROR;
 			}
 			if (flag)
 			{
-				return WarningManager.FormWarningType.ORANGE;
+				return WarningManager.FormWarningType.WARNING;
 			}
-			return WarningManager.FormWarningType.NO;
+			return WarningManager.FormWarningType.NONE;
 		}
 		public override void UpdateCurrentForm()
 		{
@@ -197,7 +180,7 @@ namespace WinSkattWarningManager
 				// comparison is by reference.
 				if (textBox.BorderBrush == Brushes.Red || textBox.BorderBrush == Brushes.Orange)
 				{
-					CoreMain.MainCore.SetWarningTextBoxStyle(textBox, WarningManager.FormWarningType.NO);
+					CoreMain.MainCore.SetWarningTextBoxStyle(textBox, WarningManager.FormWarningType.NONE);
 					textBox.ToolTip = null;
 				}
 			}
@@ -232,13 +215,13 @@ namespace WinSkattWarningManager
 					{
 						if (objectToUpdate.type == "Varning")
 						{
-							CoreMain.MainCore.SetWarningTextBoxStyle(textBox, WarningManager.FormWarningType.ORANGE);
+							CoreMain.MainCore.SetWarningTextBoxStyle(textBox, WarningManager.FormWarningType.WARNING);
 						}
 						else
 						{
 							if (objectToUpdate.type == "Fel")
 							{
-								CoreMain.MainCore.SetWarningTextBoxStyle(textBox, WarningManager.FormWarningType.RED);
+								CoreMain.MainCore.SetWarningTextBoxStyle(textBox, WarningManager.FormWarningType.ERROR);
 							}
 						}
 						ActiproSoftware.Windows.Controls.Ribbon.Controls.ScreenTip screenTip = new ActiproSoftware.Windows.Controls.Ribbon.Controls.ScreenTip();
@@ -346,50 +329,50 @@ namespace WinSkattWarningManager
 		{
 			this.Form_MessageList.Clear();
 			List<FormMessage> list = new List<FormMessage>();
-			this.CheckDifferenceInBasuppgifter(ref list);
-			this.CheckPersonNumber(ref list);
-			this.CheckKommun(ref list);
-			this.CheckXFields(ref list);
-			this.CheckBeloppUnder1000Kr(ref list);
-			this.CheckN1N2N6(ref list);
-			this.CheckLopNumber(ref list);
-			this.CheckJobbSkatt(ref list);
-			this.CheckLeftOfPF(ref list);
-			this.CheckAterforingEgenavgifter(ref list);
-			this.CheckNE_N3A_BRE_kapital(ref list);
-			this.CheckArsMoms(ref list);
-			this.CheckRSchema(ref list);
-			this.CheckForm1(ref list);
-			this.CheckForm2(ref list);
-			this.CheckForm3(ref list);
-			this.CheckForm4(ref list);
-			this.CheckFormN3B(ref list);
-			this.CheckConnections(ref list);
-			this.CheckPensionsPremier(ref list);
-			this.CheckBN6_FN6(ref list);
-			this.CheckFochASkatt(ref list);
-			this.CheckExpansionsfond(ref list);
-			this.Check4314(ref list);
-			this.CheckSkattLagreAnInkomst(ref list);
-			this.CheckFR(ref list);
-			this.CheckK2K5K6K7K8(ref list);
-			this.CheckK15A(ref list);
-			this.CheckNE(ref list);
-			this.CheckN3A(ref list);
-			this.CheckNettoIntakt(187L, ref list);
-			this.CheckNettoIntakt(196L, ref list);
-			this.CheckEgenavgifter(ref list);
-			this.CheckPF(187005050L, 187005043L, ref list);
-			this.CheckPF(196000038L, 196000036L, ref list);
-			this.CheckAvskrivningsbilagor(ref list);
-			this.CheckFormFaabUtdelutrymme(ref list);
-			this.Check2196(ref list);
-			this.CheckK10(ref list);
-			this.CheckSB(ref list);
-			this.CheckAretsAvdragPaBPN(ref list);
-			this.CheckRU(ref list);
-			this.CheckOvrigSkatt(ref list);
-			this.CheckRaken(ref list);
+			CheckDifferenceInBasuppgifter(ref list);
+			CheckPersonNumber(ref list);
+			CheckKommun(ref list);
+			CheckXFields(ref list);
+			CheckBeloppUnder1000Kr(ref list);
+			CheckN1N2N6(ref list);
+			CheckLopNumber(ref list);
+			CheckJobbSkatt(ref list);
+			CheckLeftOfPF(ref list);
+			CheckAterforingEgenavgifter(ref list);
+			CheckNE_N3A_BRE_kapital(ref list);
+			CheckArsMoms(ref list);
+			CheckRSchema(ref list);
+			CheckForm1(ref list);
+			CheckForm2(ref list);
+			CheckForm3(ref list);
+			CheckForm4(ref list);
+			CheckFormN3B(ref list);
+			CheckConnections(ref list);
+			CheckPensionsPremier(ref list);
+			CheckBN6_FN6(ref list);
+			CheckFochASkatt(ref list);
+			CheckExpansionsfond(ref list);
+			Check4314(ref list);
+			CheckSkattLagreAnInkomst(ref list);
+			CheckFR(ref list);
+			CheckK2K5K6K7K8(ref list);
+			CheckK15A(ref list);
+			CheckNE(ref list);
+			CheckN3A(ref list);
+			CheckNettoIntakt(187L, ref list);
+			CheckNettoIntakt(196L, ref list);
+			CheckEgenavgifter(ref list);
+			CheckPF(187005050L, 187005043L, ref list);
+			CheckPF(196000038L, 196000036L, ref list);
+			CheckAvskrivningsbilagor(ref list);
+			CheckFormFaabUtdelutrymme(ref list);
+			Check2196(ref list);
+			CheckK10(ref list);
+			CheckSB(ref list);
+			CheckAretsAvdragPaBPN(ref list);
+			CheckRU(ref list);
+			CheckOvrigSkatt(ref list);
+			CheckRaken(ref list);
 			this.CheckRakenOnAvskrivningar(ref list);
 			this.CheckBPFAB(ref list);
 			for (int i = 0; i < list.Count; i++)
