@@ -77,7 +77,7 @@ namespace CoreCloudManager
         public class FileFromCloud
         {
             public string name;
-            public DateTime lastModified;
+            public string lastModified;
             public Dictionary<string, object> properties;
         }
 
@@ -269,7 +269,7 @@ namespace CoreCloudManager
                 return client.GetFileList(service, currentCin, GetFolderPath()).Select(x => new FileFromCloud
                 {
                     name = x.Name,
-                    lastModified = x.LastModified,
+                    lastModified = x.LastModified.ToString(),
                     properties = x.Properties.ToDictionary(p => p.Key, p => (object)p.Value)
                 }).ToList();
             }
@@ -309,6 +309,18 @@ namespace CoreCloudManager
             try
             {
                 return client.RenameFile(service, currentCin, oldFileName, newFileName, GetFolderPath());
+            }
+            catch (APIException)
+            {
+                return false;
+            }
+        }
+
+        public bool DeleteFileOnCloud(string fileName)
+        {
+            try
+            {
+                return client.DeleteFile(service, currentCin, GetFilePath(fileName));
             }
             catch (APIException)
             {

@@ -34,7 +34,7 @@ namespace SkatteberakningDialogs
             // changes.
             this.Top = tmpWindow.Top + (tmpWindow.ActualHeight / 2) - 161.5;
             this.Left = tmpWindow.Left + (tmpWindow.ActualWidth / 2) - 157.5;
-            DialogZoomManager.Instance.Initialize(this);
+            WinSkattDialogs.GeneralDialogFunctions.DialogZoomManager.Instance.Initialize(this);
 
             // Cancel is static, so it is shared by every instance. It is reset here so a new
             // dialog starts out treating ESC or X as a cancel.
@@ -96,7 +96,7 @@ namespace SkatteberakningDialogs
             // instance take a fresh snapshot and set the events up again.
             added.Clear();
             AddDefaultValues = true;
-            DialogZoomManager.Instance.Deinitialize(this);
+            WinSkattDialogs.GeneralDialogFunctions.DialogZoomManager.Instance.Deinitialize(this);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace SkatteberakningDialogs
                 WindowStartupLocation = WindowStartupLocation.CenterScreen;
             }
 
-            DialogZoomManager.Instance.Initialize(this);
+            WinSkattDialogs.GeneralDialogFunctions.DialogZoomManager.Instance.Initialize(this);
 
             // Starts as cancelled, so that only the OK button can report acceptance, even if the
             // static value was left false by an earlier instance.
@@ -66,7 +66,7 @@ namespace SkatteberakningDialogs
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text11);
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text13);
 
-            DialogZoomManager.Instance.Deinitialize(this);
+            WinSkattDialogs.GeneralDialogFunctions.DialogZoomManager.Instance.Deinitialize(this);
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace SkatteberakningDialogs
 
 		private void WindowLoaded(object sender, RoutedEventArgs e)
 		{
-			DialogInitializeManager.Add(this);
+			CoreDialogFunctions.DialogInitializeManager.Add(this);
 		}
 
 		private void WindowInitialized(object sender, EventArgs e)
@@ -190,15 +190,15 @@ namespace SkatteberakningDialogs
 				case Key.Return:
 					// Return and the arrow keys move focus between boxes instead of reaching the
 					// box; Handled stops any other processing of the key.
-					this.LayoutRoot.Children.FocusNextCtrl();
+					FocusNextCtrl(this.LayoutRoot.Children);
 					e.Handled = true;
 					break;
 				case Key.Up:
-					this.LayoutRoot.Children.FocusNextCtrl_Limited(System.Windows.Input.FocusNavigationDirection.Previous);
+					FocusNextCtrl_Limited(this.LayoutRoot.Children, System.Windows.Input.FocusNavigationDirection.Previous);
 					e.Handled = true; 
 					break;
 				case Key.Down:
-					this.LayoutRoot.Children.FocusNextCtrl_Limited();
+					FocusNextCtrl_Limited(this.LayoutRoot.Children);
 					e.Handled = true; 
 					break;
 				default: break;

@@ -4,16 +4,17 @@ using WinSkattMainClass;
 using CommonWinSkattFunctions;
 using System.Windows;
 using CoreSharedResources.Dialogs;
+using CoreCommonTypes;
 namespace SkatteberakningDialogs
 {
 	/// <summary>
-	/// Interaction logic for SpecKommunalskatter.xaml
+	/// Interaction logic for SpecKommunalskatter.xaml (the tax calculation's KommunalInkomstskatt dialog)
 	/// </summary>
-	public partial class SpecKommunalskatter : Window
+	public partial class KommunalInkomstskatt : Window
 	{
 		public static bool Cancel = true;
 
-		public SpecKommunalskatter(Window tmpWindow)
+		public KommunalInkomstskatt(Window tmpWindow)
 		{
 			this.InitializeComponent();
 			// Unlike SpecKapital there is no null check, so a calling window is required. The
@@ -26,7 +27,7 @@ namespace SkatteberakningDialogs
 
 		private void WindowLoaded(object sender, RoutedEventArgs e)
 		{
-			DialogInitializeManager.Add(this);
+			CoreDialogFunctions.DialogInitializeManager.Add(this);
 		}
 
 		private void WindowInitialized(object sender, EventArgs e)
@@ -81,6 +82,36 @@ namespace SkatteberakningDialogs
 			}
 
 			Ok_Button.Focus();
+		}
+
+		/// <summary>
+		/// Writes the four boxes back to the fields Initialize read them from.
+		/// </summary>
+		public void ProcessDialog(int typeOfBerakning)
+		{
+			switch (typeOfBerakning)
+			{
+				case 1:
+					{
+						if (WinSkattMain.Instance.AnyForm.FormExist(931, 1))
+						{
+							WinSkattMain.Instance.AnyForm.SetField(931025007, FormatString.StringToDouble(Text1.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(931025006, FormatString.StringToDouble(Text2.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(931025004, FormatString.StringToDouble(Text3.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(931025005, FormatString.StringToDouble(Text4.Text), 1);
+						}
+					} break;
+				case 2:
+					{
+						if (WinSkattMain.Instance.AnyForm.FormExist(933, 1))
+						{
+							WinSkattMain.Instance.AnyForm.SetField(933025007, FormatString.StringToDouble(Text1.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(933025006, FormatString.StringToDouble(Text2.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(933025004, FormatString.StringToDouble(Text3.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(933025005, FormatString.StringToDouble(Text4.Text), 1);
+						}
+					} break;
+			}
 		}
 
 		private void SetupEvents()

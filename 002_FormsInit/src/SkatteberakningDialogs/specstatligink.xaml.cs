@@ -9,13 +9,13 @@ using CoreCommonTypes;
 namespace SkatteberakningDialogs
 {
 	/// <summary>
-	/// Interaction logic for SpecStatligInk.xaml
+	/// Interaction logic for SpecStatligInk.xaml (the tax calculation's StatligInkomstskatt dialog)
 	/// </summary>
-	public partial class SpecStatligInk : Window
+	public partial class StatligInkomstskatt : Window
 	{
 		public static bool Cancel = true;
 
-		public SpecStatligInk(Window tmpWindow)
+		public StatligInkomstskatt(Window tmpWindow)
 		{
 			this.InitializeComponent();
 			// Needs a calling window; the offsets are about half of this dialog's 225 by 515 size.
@@ -27,7 +27,7 @@ namespace SkatteberakningDialogs
 
 		private void WindowLoaded(object sender, RoutedEventArgs e)
 		{
-			DialogInitializeManager.Add(this);
+			CoreDialogFunctions.DialogInitializeManager.Add(this);
 		}
 
 		private void WindowInitialized(object sender, EventArgs e)
@@ -88,6 +88,37 @@ namespace SkatteberakningDialogs
 			// Text5 is computed after the switch from the shown texts of Text2 and Text4, so it
 			// must stay below the code that fills them. Example: 12000 and 3000 give 15000.
 			Text5.Text = WinSkattForm.FormatInput(FormatString.StringToDouble(Text2.Text) + FormatString.StringToDouble(Text4.Text), true);
+		}
+
+		/// <summary>
+		/// Writes Text1 to Text4 back to the fields Initialize read them from; Text5 is only their
+		/// sum and is not stored.
+		/// </summary>
+		public void ProcessDialog(int typeOfBerakning)
+		{
+			switch (typeOfBerakning)
+			{
+				case 1:
+					{
+						if (WinSkattMain.Instance.AnyForm.FormExist(931, 1))
+						{
+							WinSkattMain.Instance.AnyForm.SetField(931030001, FormatString.StringToDouble(Text1.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(931030002, FormatString.StringToDouble(Text2.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(931030003, FormatString.StringToDouble(Text3.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(931030004, FormatString.StringToDouble(Text4.Text), 1);
+						}
+					} break;
+				case 2:
+					{
+						if (WinSkattMain.Instance.AnyForm.FormExist(933, 1))
+						{
+							WinSkattMain.Instance.AnyForm.SetField(933030001, FormatString.StringToDouble(Text1.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(933030002, FormatString.StringToDouble(Text2.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(933030003, FormatString.StringToDouble(Text3.Text), 1);
+							WinSkattMain.Instance.AnyForm.SetField(933030004, FormatString.StringToDouble(Text4.Text), 1);
+						}
+					} break;
+			}
 		}
 
 		private void SetupEvents()

@@ -337,7 +337,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			WinSkattMainClass.WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(tbWarnIfHigher);
 			WinSkattMainClass.WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(tbAvrundaSIE);
 
-			CoreMainForm.FormBase activeForm = WinSkattMainClass.WinSkattMain.Instance.ActiveForm;
+			CoreMainForm.MainForm activeForm = WinSkattMainClass.WinSkattMain.Instance.ActiveForm;
 			if (activeForm != null && activeForm.FormNo == 202L)
 			{
 				((CoreMainForm.FormControlEvent)activeForm).PreProcessForm();
@@ -957,7 +957,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 		/// </summary>
 		private void wizard_Finish(object sender, RoutedEventArgs e)
 		{
-			CoreMainForm.FormBase activeForm = WinSkattMainClass.WinSkattMain.Instance.ActiveForm;
+			CoreMainForm.MainForm activeForm = WinSkattMainClass.WinSkattMain.Instance.ActiveForm;
 			if (activeForm != null && activeForm.FormNo == 142L)
 			{
 				((CoreMainForm.FormControlEvent)activeForm).PreProcessForm();
