@@ -32,6 +32,14 @@ public class P_BRE : WinSkattFormWorksheet
 
     public double procentAvExpansionsfonden = 0.78;
 
+    // Form 185, page 1, as P_BRE_1's: the links to 187 and the two amounts P_BRE keeps automatic (185000050/051).
+    public const long CONTROL_N0050 = 185000050;
+    public const long CONTROL_N0051 = 185000051;
+    public const long CONTROL_N0910 = 185000910;
+    public const long CONTROL_N0911 = 185000911;
+    public const long CONTROL_N0912 = 185000912;
+    public const long CONTROL_N0913 = 185000913;
+
     
     public override void SumAll()
     {

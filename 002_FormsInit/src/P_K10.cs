@@ -3,6 +3,7 @@ using CoreCommonTypes;
 using CoreFormModel;
 using CoreInfo;
 using CoreSharedResources;
+using Dialogs = CoreSharedResources.Dialogs;
 using WinSkattMainClass;
 
 public class P_K10 : WinSkattFormWorksheet

@@ -1,6 +1,5 @@
 using System;
 using CoreBotManager;
-using BLAPIClients.BLCompany;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using CoreFormModel;

@@ -1,8 +1,5 @@
 using System;
 using CoreBotManager;
-using BLAPIClients.BLCompany;
-using BLAPIClients.BLCompany.BLForms.AssetForms.Base;
-using BLAPIClients.BLCompany.BLForms.SalaryForms.Base;
 using CommonWinSkattFunctions;
 using CoreCommonTypes;
 using CoreFileSerializer;
@@ -19,14 +16,6 @@ using System.Windows.Threading;
 
 using CoreDataBase;
 
-using BLAPIClients.BLCompany.BLForms.IncomeForms.Base;
-using BLAPIClients.BLCompany.CompanyProperties;
-using BLAPIClients.SKVModel.AnnualReportForms;
-using BLAPIClients.SKVModel.SignForms;
-using BLAPIClients.SKVModel.TaxCommentForms;
-using BLAPIClients.SKVModel.AuditForms;
-using BLAPIClients.SKVModel.VATForms;
-using BLAPIClients.SKVModel.SalaryTaxForms;
 
 /// <summary>
 /// Worksheet for form 240: page 1 derives the loss carry-forward basis, page 2 limits the deferral

@@ -4,7 +4,7 @@ using CoreFormModel;
 using CommonWinSkattFunctions;
 using WinSkattMainClass;
 using CoreMainForm;
-using GeneralDialogFunctions;
+using static WinSkattDialogs.GeneralDialogFunctions;
 using CoreSharedResources;
 using CoreCommonTypes;
 

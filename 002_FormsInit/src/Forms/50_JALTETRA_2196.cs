@@ -63,7 +63,7 @@ namespace Forms {
             // The used amount may not exceed the computed value at 15A; it is capped and the user
             // is warned.
             if (GetField(184000055) > GetField(184000053)) {
-              QuickMessage.Show("Utnyttjat fördelningsbelopp överstiger det framräknade värdet vid punkt 15A", QuickMessage.Image_Warning);
+              QuickMessage.Show("Utnyttjat fördelningsbelopp överstiger det framräknade värdet vid punkt 15A", QuickMessage.Image.Warning);
               SetField(184000055, GetField(184000053));
             }
           }

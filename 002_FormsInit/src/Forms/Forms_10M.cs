@@ -15,6 +15,8 @@ using CoreFormModel;
 using CoreMainForm;
 using CoreSharedResources;
 using CoreSharedResources.Dialogs;
+using Dialogs = CoreSharedResources.Dialogs;
+using static CoreInfo.ApplicationInfo;
 using WinSkattMainClass;
 
 namespace Forms

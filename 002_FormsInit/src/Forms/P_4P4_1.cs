@@ -8,6 +8,7 @@ namespace Forms
     using CoreWarningManager;
     using System;
     using WinSkattMainClass;
+    using Dialogs = CoreSharedResources.Dialogs;
 
     /// <summary>
     /// Main worksheet for form 217. It keeps the tax calculation current and opens helper forms

@@ -3,7 +3,6 @@ using CoreMainForm;
 using Forms;
 using CoreCommonTypes;
 using CoreInfo;
-using System.Web.Extensions;
 
 namespace Forms
 {

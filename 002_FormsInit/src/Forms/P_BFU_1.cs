@@ -8,8 +8,6 @@ using CoreDataBase;
 using CoreFormModel;
 using CoreCommonTypes;
 using WinSkattMainClass;
-using BLAPIClients.BelteraDB.Entities.preregistered.client;
-using BLAPIClients.BelteraDB.Entities.preregistered.owner;
 
 namespace Forms
 {

@@ -466,7 +466,7 @@ namespace Forms
 
 					// A series 1 form that IncludeInTree rejects counts as a preliminary form that
 					// exists.
-					if (CoreInfo.ApplicationInfo.FormInfo.GetSerie(current.FormNo) == 1)
+					if (ApplicationInfo.FormInfo.GetSerie(current.FormNo) == 1)
 					{
 						if (IncludeInTree(current.FormNo) == false)
 						{
@@ -490,7 +490,7 @@ namespace Forms
 					
 					// A form is shown only if it is in series 1 and passes IncludeInFormManager
 					// and IncludeInTree.
-					if (CoreInfo.ApplicationInfo.FormInfo.GetSerie(current.FormNo) == 1)
+					if (ApplicationInfo.FormInfo.GetSerie(current.FormNo) == 1)
 					{
 						if (IncludeInFormManager(current.FormNo))
 						{
@@ -1079,7 +1079,7 @@ namespace Forms
 				{
 					Form current = (Form)FormModel.Formlist[i];
 					
-					if (CoreInfo.ApplicationInfo.FormInfo.GetSerie(current.FormNo) == 1)
+					if (ApplicationInfo.FormInfo.GetSerie(current.FormNo) == 1)
 					{
 						if (IncludeInFormManager(current.FormNo))
 						{
@@ -1157,7 +1157,7 @@ namespace Forms
 					{
 						Form g = (Form)FormModel.Formlist[j];
 						
-						if (CoreInfo.ApplicationInfo.FormInfo.GetSerie(g.FormNo) == 1)
+						if (ApplicationInfo.FormInfo.GetSerie(g.FormNo) == 1)
 						{
 							if (IncludeInFormManager(g.FormNo))
 							{

@@ -12,7 +12,7 @@ using CoreSharedResources.Dialogs;
 using CommonWinSkattFunctions;
 using WinSkattEventManager;
 using WinSkattMainClass;
-using FormInfo = CoreInfo.ApplicationInfo.FormInfo;
+using static CoreInfo.ApplicationInfo;
 using Page = CoreFormModel.Page;
 namespace Forms
 {

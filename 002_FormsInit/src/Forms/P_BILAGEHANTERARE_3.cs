@@ -15,7 +15,8 @@ namespace Forms
     using CoreSharedResources.Dialogs;
     using CoreDataBase;
     using FormModel = CoreFormModel.FormModel;
-    using FormInfo = CoreInfo.ApplicationInfo.FormInfo;
+    using Form = CoreFormModel.Form;
+    using static CoreInfo.ApplicationInfo;
 
     public class P_BILAGEHANTERARE_3 : P_BILAGEHANTERARE
     {

@@ -6,8 +6,6 @@ using CoreDataBase;
 using CoreMainForm;
 using System.Windows;
 using ActiproSoftware.Windows.Controls.Ribbon;
-using BLAPIClients.BelteraDB.Entities.preregistered.client;
-using BLAPIClients.BelteraDB.Entities.preregistered.owner;
 
 namespace Forms
 {

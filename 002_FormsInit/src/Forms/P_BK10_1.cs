@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using CoreCommonTypes;
 using CoreSharedResources;
 using WinSkattMainClass;
+using Dialogs = CoreSharedResources.Dialogs;
 
 namespace Forms
 {

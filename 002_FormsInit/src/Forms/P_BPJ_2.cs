@@ -1,7 +1,6 @@
 namespace Forms {
     using System.Windows;
     using System.Windows.Controls;
-    using Shared;
     using Forms;
     using CommonWinSkattFunctions;
     using WinSkattMainClass;    

@@ -4,7 +4,6 @@ using CoreMain;
 using System.Data;
 using CoreCommonTypes;
 using CoreInfo;
-using System.Web.Extensions;
 
 namespace Forms
 {

@@ -4,7 +4,6 @@ using System.Data;
 using Forms;
 using CoreCommonTypes;
 using CoreInfo;
-using System.Web.Extensions;
 
 namespace Forms
 {

@@ -2,7 +2,7 @@ namespace CommonWinSkattFunctions
 {
     /// <summary>
     /// Control numbers of the fields of the debiting plan P_DEBABHB (form 846, one page):
-    /// P_DEBABHB_n is field n of page 846000.
+    /// P_DEBABHB_n is field n of page 846000; P905 ... P375 are fields of the tax calculations it reads.
     /// </summary>
     public static class WinSkattCommonMethods
     {
@@ -31,5 +31,53 @@ namespace CommonWinSkattFunctions
         public const long P_DEBABHB_81 = 846000081;
         public const long P_DEBABHB_90 = 846000090;
         public const long P_DEBABHB_91 = 846000091;
+
+        // Skatteberakning opens this plan (846) with the multiple after '-' in the chosen form 905010003.
+        public static class P905
+        {
+            public const long FormNo = 905;
+            public const long P_K_IARBEG_SET = 905010003;
+        }
+
+        // Skatteberakning opens this plan (846) with the multiple after '-' in the chosen form 915010003.
+        public static class P915
+        {
+            public const long FormNo = 915;
+            public const long P_K_IARBEG_SET = 915010003;
+        }
+
+        // Skatteberakning opens this plan (846) with the multiple after '-' in the chosen form 920010003.
+        public static class P920
+        {
+            public const long FormNo = 920;
+            public const long P_K_IARBEG_SET = 920010003;
+        }
+
+        // Skatteberakning opens this plan (846) with the multiple after '-' in the chosen form 925010003.
+        public static class P925
+        {
+            public const long FormNo = 925;
+            public const long P_K_IARBEG_SET = 925010003;
+        }
+
+        // Chosen form 370000003 as above; the bases of Skatteberakning: 24.26 % on 370000015, 15 % on 011, 30 % on 010.
+        public static class P370
+        {
+            public const long FormNo = 370;
+            public const long P_K_IARBEG_SET = 370000003;
+            public const long pslfinkomst = 370000015;
+            public const long pslf15kapunderlag = 370000011;
+            public const long pslf30kapunderlag = 370000010;
+        }
+
+        // Chosen form 375000003 as above; the bases of Skatteberakning: 24.26 % on 375000015, 15 % on 011, 30 % on 010.
+        public static class P375
+        {
+            public const long FormNo = 375;
+            public const long P_K_IARBEG_SET = 375000003;
+            public const long pslfinkomst = 375000015;
+            public const long pslf15kapunderlag = 375000011;
+            public const long pslf30kapunderlag = 375000010;
+        }
     }
 }

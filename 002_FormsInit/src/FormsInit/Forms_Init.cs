@@ -5,7 +5,7 @@ using Forms;
 
 using CoreFormModel;
 using WorksheetInit;
-using CoreInfo.ApplicationInfo;
+using static CoreInfo.ApplicationInfo;
 using CoreConversionManager;
 using CoreTableModel;
 using CoreCommonTypes;

@@ -2,7 +2,6 @@ namespace FormsInit
 {
   using CoreFormModel;
   using System.Windows.Controls;
-  using Ribbon;
   using GeneralFormsInit;
   using WinSkattMainClass;
   using CoreEventManager;

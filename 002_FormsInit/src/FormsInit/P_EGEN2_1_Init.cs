@@ -33,7 +33,7 @@ namespace FormsInit
             if (long.Parse(subTabItem.Tag.ToString()) != 201000)
                 return;
 
-            var parentFormNumber = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
+            var parentFormNumber = ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
             // Example: worksheet 201 gives form number 201000, which is passed to every call
             // below.
             var formNumber = parentFormNumber * 1000;

@@ -33,7 +33,7 @@ namespace FormsInit
       if (long.Parse(subTabItem.Tag.ToString()) != 200000)
         return;
 
-      var parentFormNumber = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
+      var parentFormNumber = ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
       // Form number is the worksheet number times 1000, e.g. 200 becomes 200000.
       var formNumber = parentFormNumber * 1000;
       var formInstance = rootTabItem.Tag != null ? (long)rootTabItem.Tag : 0;

@@ -34,7 +34,7 @@ namespace FormsInit
       if (long.Parse(subTabItem.Tag.ToString()) != 386000)
         return;
 
-      var parentFormNumber = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
+      var parentFormNumber = ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
       // Derived form number, e.g. worksheet 386 gives 386000.
       var formNumber = parentFormNumber * 1000;
       var formInstance = rootTabItem.Tag != null ? (long)rootTabItem.Tag : 0;

@@ -53,7 +53,7 @@ namespace FormsInit
             // not build it for other pages. The tag's text must parse as a whole number.
             if (rootTabItem != null && long.Parse(subTabItem.Tag.ToString()) == 770000)
             {
-                long worksheetId = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
+                long worksheetId = ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
                 // The namespace is the worksheet number times 1000, so worksheet number 12 gives
                 // 12000. The same value is used for the focus lookup and both core calls.
                 long namespaceId = worksheetId * 1000;

@@ -78,7 +78,7 @@ namespace FormsInit
       if (long.Parse(subTabItem.Tag.ToString()) != 785000)
         return;
 
-      var parentFormNumber = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
+      var parentFormNumber = ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
       // Example: worksheet 785 gives form number 785000.
       var formNumber = parentFormNumber * 1000;
       var formInstance = rootTabItem.Tag != null ? (long)rootTabItem.Tag : 0;

@@ -53,7 +53,7 @@ namespace FormsInit
             // does not build it for other pages. The tag's text must parse as a whole number.
             if (rootTabItem != null && long.Parse(subTabItem.Tag.ToString()) == 780005)
             {
-                long worksheetId = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
+                long worksheetId = ApplicationInfo.FormInfo.GetWorksheetNo(rootTabItem.Name);
                 // The added 5 keeps this page apart from the first page, which uses the bare
                 // value. Worksheet number 12 gives 12005 here and 12000 on the first page.
                 long namespaceId = worksheetId * 1000 + 5;

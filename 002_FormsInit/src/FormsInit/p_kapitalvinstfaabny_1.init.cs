@@ -5,7 +5,7 @@ using CoreFormModel;
 using CoreTableModel;
 using CoreCommonTypes;
 using CoreSharedResources;
-using CoreInfo.ApplicationInfo;
+using CoreInfo;
 using CoreEventManager;
 using WorksheetInit;
 using Forms;

@@ -6,7 +6,7 @@ using CoreFormModel;
 using CoreTableModel;
 using CoreCommonTypes;
 using CoreSharedResources;
-using CoreInfo.ApplicationInfo;
+using CoreInfo;
 using CoreEventManager;
 using WorksheetInit;
 using Forms;

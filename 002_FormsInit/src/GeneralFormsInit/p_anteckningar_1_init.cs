@@ -47,11 +47,11 @@ namespace GeneralFormsInit
                 long rowNoOfSender = (activeTopTab.Tag != null) ? (((long)(activeTopTab.Tag))) : 0;
                 long rowNoOfList = EventManager.Instance.GetLastFocusedElement(worksheetNo, rowNoOfSender, tableRowNo);
 
-                form = GeneralFunctions.OnLoadedCreateInstance(tableRowNo, rowNoOfSender, form, sender) as P_ANTECKNINGAR_1;
+                form = WorksheetInit.GeneralFunctions.OnLoadedCreateInstance(tableRowNo, rowNoOfSender, form, sender) as P_ANTECKNINGAR_1;
 
                 if (form != null)
                 {
-                    form = GeneralFunctions.OnLoaded(tableRowNo, rowNoOfSender, rowNoOfList, form, sender, e) as P_ANTECKNINGAR_1;
+                    form = WorksheetInit.GeneralFunctions.OnLoaded(tableRowNo, rowNoOfSender, rowNoOfList, form, sender, e) as P_ANTECKNINGAR_1;
                 }
 
 
@@ -90,7 +90,7 @@ namespace GeneralFormsInit
             // unloads the canvas.
             if (GuideInstallningar.isDialogOpen) { return; }
 
-            form = GeneralFunctions.OnUnloaded(form) as P_ANTECKNINGAR_1;
+            form = WorksheetInit.GeneralFunctions.OnUnloaded(form) as P_ANTECKNINGAR_1;
         }
 
 

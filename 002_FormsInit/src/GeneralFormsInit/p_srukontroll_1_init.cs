@@ -261,11 +261,11 @@ namespace GeneralFormsInit
                 long rowNoOfSender = (activeTopTab.Tag != null) ? (((long)(activeTopTab.Tag))) : 0;
                 long rowNoOfList = EventManager.Instance.GetLastFocusedElement(worksheetNo, rowNoOfSender, tableRowNo);
 
-                form = GeneralFunctions.OnLoadedCreateInstance(tableRowNo, rowNoOfSender, form, sender) as P_SRUKONTROLL_1;
+                form = WorksheetInit.GeneralFunctions.OnLoadedCreateInstance(tableRowNo, rowNoOfSender, form, sender) as P_SRUKONTROLL_1;
 
                 if (form != null)
                 {
-                    form = GeneralFunctions.OnLoaded(tableRowNo, rowNoOfSender, rowNoOfList, form, sender, e) as P_SRUKONTROLL_1;
+                    form = WorksheetInit.GeneralFunctions.OnLoaded(tableRowNo, rowNoOfSender, rowNoOfList, form, sender, e) as P_SRUKONTROLL_1;
                 }
                 // Clears a skip flag left over from a previous session of this form, so that the
                 // first focus change after load is handled.
@@ -280,7 +280,7 @@ namespace GeneralFormsInit
             // unloads the canvas.
             if (GuideInstallningar.isDialogOpen) { return; }
 
-            form = GeneralFunctions.OnUnloaded(form) as P_SRUKONTROLL_1;
+            form = WorksheetInit.GeneralFunctions.OnUnloaded(form) as P_SRUKONTROLL_1;
         }
 
 
