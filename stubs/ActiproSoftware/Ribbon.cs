@@ -8,8 +8,18 @@ using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 
 namespace ActiproSoftware.Windows.Controls.Ribbon
 {
-    /// <summary>A window that hosts a ribbon: a plain WPF Window.</summary>
-    public class RibbonWindow : Window { }
+    /// <summary>A window that hosts a ribbon: a plain WPF Window. ApplicationName is shown as its title.</summary>
+    public class RibbonWindow : Window
+    {
+        public string ApplicationName { get => Title; set => Title = value; }
+    }
+
+    /// <summary>Mouse helpers of the ribbon.</summary>
+    public static class MouseUtilities
+    {
+        /// <summary>The mouse position relative to the element.</summary>
+        public static Point GetMousePosition(IInputElement relativeTo) => System.Windows.Input.Mouse.GetPosition(relativeTo);
+    }
 
     /// <summary>
     /// A tab control of ribbon tabs. Minimized, it shows only the tab headers. The stand-in has no application

@@ -43,14 +43,22 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
     /// <summary>A ribbon button: a WPF Button that shows a label and an image.</summary>
     public class Button : System.Windows.Controls.Button
     {
-        string label;
-        ImageSource imageSmall, imageLarge;
+        public static readonly DependencyProperty LabelProperty = DependencyProperty.Register(nameof(Label), typeof(string), typeof(Button), new PropertyMetadata(null, Changed));
+        public static readonly DependencyProperty ImageSourceSmallProperty = DependencyProperty.Register(nameof(ImageSourceSmall), typeof(ImageSource), typeof(Button), new PropertyMetadata(null, Changed));
+        public static readonly DependencyProperty ImageSourceLargeProperty = DependencyProperty.Register(nameof(ImageSourceLarge), typeof(ImageSource), typeof(Button), new PropertyMetadata(null, Changed));
 
-        public string Label { get => label; set { label = value; Update(); } }
-        public ImageSource ImageSourceSmall { get => imageSmall; set { imageSmall = value; Update(); } }
-        public ImageSource ImageSourceLarge { get => imageLarge; set { imageLarge = value; Update(); } }
+        public string Label { get => (string)GetValue(LabelProperty); set => SetValue(LabelProperty, value); }
+        public ImageSource ImageSourceSmall { get => (ImageSource)GetValue(ImageSourceSmallProperty); set => SetValue(ImageSourceSmallProperty, value); }
+        public ImageSource ImageSourceLarge { get => (ImageSource)GetValue(ImageSourceLargeProperty); set => SetValue(ImageSourceLargeProperty, value); }
 
-        void Update() => Content = Parts.Make(label, imageLarge ?? imageSmall, imageLarge != null);
+        static void Changed(DependencyObject d, DependencyPropertyChangedEventArgs e) => ((Button)d).Update();
+
+        /// <summary>The parts of the button's screen tip (the stand-in shows only ToolTip).</summary>
+        public object ScreenTipHeader { get; set; }
+        public object ScreenTipFooter { get; set; }
+        public object ScreenTipDescription { get; set; }
+
+        void Update() => Content = Parts.Make(Label, ImageSourceLarge ?? ImageSourceSmall, ImageSourceLarge != null);
 
         /// <summary>Raised when the button is clicked or RaiseClickEvent is called.</summary>
         public new event EventHandler<ExecuteRoutedEventArgs> Click;
@@ -75,8 +83,8 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
         public PopupButton()
         {
             popup = new Popup { PlacementTarget = this, Placement = PlacementMode.Bottom, StaysOpen = false };
-            // A click on a control in the popup (a menu item) closes it.
-            popup.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler((s, e) => popup.IsOpen = false));
+            // A click on a control in the popup (a menu item) closes it; a popup button in it opens its own popup.
+            popup.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler((s, e) => { if (!(e.OriginalSource is PopupButton)) popup.IsOpen = false; }));
         }
 
         public string Label { get => label; set { label = value; Update(); } }

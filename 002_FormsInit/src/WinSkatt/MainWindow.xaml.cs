@@ -7,6 +7,7 @@ using ActiproSoftware.Windows.Controls.Ribbon;
 using System.Xml.XPath;
 using System.Windows.Shapes;
 using System.Windows.Documents;
+using System.Windows.Data;
 using CoreMain;
 using CoreEventManager;
 using CoreInfo;
@@ -431,6 +432,70 @@ namespace WinSkatt
 			AddGroup(rtReko, rgReko, rbRekoForm, rbCheckList);
 			AddGroup(rtReko, rgUserInfo, rbUserInfoForm);
 			AddGroup(rtHjalp, rgHjalp, rbManual, rbVersionsnytt, rbGuides, rbFjarrsupport, rbMailSupport, rbAbout, rbPdfeBöcker, rbFaktabanken, rbMinaSidor, rbOnline, rbHamtaNyVersion);
+			// The popup buttons open their menus. The form menus (rm...) get lists of
+			// MenuItemDescription as ItemsSource (WinSkattMain.SetMenuItemsSource); each entry is a
+			// ribbon button that carries the form key in its Tag for ShowForm, and Button_Loaded
+			// enables it or not from that key.
+			DataTemplate menuItemTemplate = new DataTemplate(typeof(MenuItemDescription));
+			FrameworkElementFactory menuItemButton = new FrameworkElementFactory(typeof(RibbonControls.Button));
+			menuItemButton.SetBinding(RibbonControls.Button.LabelProperty, new Binding("Text"));
+			menuItemButton.SetBinding(FrameworkElement.TagProperty, new Binding("Name"));
+			menuItemButton.SetBinding(RibbonControls.Button.ImageSourceSmallProperty, new Binding("Image"));
+			menuItemButton.SetBinding(UIElement.IsEnabledProperty, new Binding("IsEnabled"));
+			menuItemButton.AddHandler(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, new RoutedEventHandler(ShowForm));
+			menuItemButton.AddHandler(FrameworkElement.LoadedEvent, new RoutedEventHandler(Button_Loaded));
+			menuItemTemplate.VisualTree = menuItemButton;
+			foreach (RibbonControls.Menu menu in new[] { rmAnstand1, rmForberedandeDeklaration1, rmHuvudBlanketter1, rmHuvudBlanketter2, rmHuvudBlanketter3, rmHuvudBlanketter4, rmHuvudBlanketter5,
+				rmKapital1, rmKapital2, rmKapital3, rmKapital4, rmKapital5, rmKapital6, rmKapital7, rmNaringsverksamhet1, rmNaringsverksamhet2, rmNaringsverksamhet3, rmNaringsverksamhet4, rmNaringsverksamhet5, rmNaringsverksamhet6,
+				rmTjanst1, rmAvskrivninsgbilagor1, rmBerakningsbilagor1, rmBerakningsbilagor2, rmBerakningsbilagor3, rmBerakningsbilagor4, rmBerakningsbilagor5, rmBerakningsbilagor6, rmBerakningsbilagor7, rmBerakningsbilagor8, rmBerakningsbilagor9,
+				rmOvrigaBilagor1, rmOvrigaBilagor2, rmOvrigaBilagor3, rmOvrigaBilagor4, rmOvrigaBilagor5, rmOvrigaBilagor6, rmOvrigaBilagor7, rmPrelimdeklabilagor1, rmPrelimdeklabilagor2, rmPrelimdeklabilagor3, rmPrelimdeklabilagor4, rmFaabSimulering1 })
+				menu.ItemTemplate = menuItemTemplate;
+			rpbAnstand.PopupContent = rmAnstand1;
+			rpbForberedandeDeklaration.PopupContent = rmForberedandeDeklaration1;
+			rbHuvudBlanketter.PopupContent = AddChildren(rmHuvudBlanketter, rmHuvudBlanketter1, huvudSeparator1, rmHuvudBlanketter2, huvudSeparator2, rmHuvudBlanketter3, huvudSeparator3, rmHuvudBlanketter4, huvudSeparator4, rmHuvudBlanketter5);
+			rpbHjalpBlanketterKapital.PopupContent = rmKapital7;
+			rpbKapital.PopupContent = AddChildren(new StackPanel(), rmKapital1, kapitalSeparator1, rmKapital2, kapitalSeparator2, rmKapital3, kapitalSeparator3, rmKapital4, kapitalSeparator4, rmKapital5, kapitalSeparator5, rmKapital6, rpbHjalpBlanketterKapital);
+			rpbHjalpBlanketter.PopupContent = rmNaringsverksamhet6;
+			rpbNaringsverksamhet.PopupContent = AddChildren(new StackPanel(), rmNaringsverksamhet1, naringsSeparator1, rmNaringsverksamhet2, naringsSeparator2, rmNaringsverksamhet3, naringsSeparator3, rmNaringsverksamhet4, naringsSeparator4, rmNaringsverksamhet5, rpbHjalpBlanketter);
+			rpbTjanst.PopupContent = rmTjanst1;
+			rpbAvskrivningsbilagor.PopupContent = rmAvskrivninsgbilagor1;
+			rpbBerakningsbilagor.PopupContent = AddChildren(new StackPanel(), rmBerakningsbilagor1, berakningsSeparator1, rmBerakningsbilagor2, berakningsSeparator2, rmBerakningsbilagor3, berakningsSeparator3, rmBerakningsbilagor4, berakningsSeparator4, rmBerakningsbilagor5, berakningsSeparator5, rmBerakningsbilagor6, berakningsSeparator6, rmBerakningsbilagor7, rmBerakningsbilagor9, rmBerakningsbilagor8);
+			rpbOvrigaBilagor.PopupContent = AddChildren(new StackPanel(), rmOvrigaBilagor1, ovrigaSeparator1, rmOvrigaBilagor2, ovrigaSeparator2, rmOvrigaBilagor3, ovrigaSeparator3, rmOvrigaBilagor4, ovrigaSeparator4, rmOvrigaBilagor5, ovrigaSeparator5, rmOvrigaBilagor6, ovrigaSeparator6, rmOvrigaBilagor7);
+			rpbPrelInkomstDekl.PopupContent = AddChildren(new StackPanel(), rmPrelimdeklabilagor1, premSeparator1, rmPrelimdeklabilagor2, premSeparator2, rmPrelimdeklabilagor3, premSeparator3, rmPrelimdeklabilagor4);
+			rbTransaktioner.PopupContent = AddItems(rmVardepapperTransaktioner, rpbAktiermmKop, rbOptionerKop, rbObligationerKop);
+			rpbRapporter.PopupContent = AddItems(new RibbonControls.Menu(), rbVardepapperBerakning, rbVardepapperBerakningPDF, rbVardepapperBerakningExcel, rbVardepapperTransaktioner, rbVardepapperTransaktionerPDF, rbVardepapperTransaktionerExcel,
+				rbVardepapperVinstForlustPerPerDatum, rbVardepapperVinstForlustPerPerDatumPDF, rbVardepapperVinstForlustPerPerDatumExcel, rbVardepapperVinstForlustfrom, rbVardepapperVinstForlustfromPDF, rbVardepapperVinstForlustfromExcel);
+			rpbUtdelningFAAB.PopupContent = AddItems(rmFaabUtdelning, rbUtdelningFAAB, rbAnskaffningFAAB, rbAnskaffningIndexFAAB, rbUttagnaUtdFAAB, rbLoneunderlagFAAB, rbBeskEgetKapFAAB, rbSubstansFAAB, rbIngaendeVardenFAAB);
+			rpbKapitalvinstFAAB.PopupContent = AddItems(rmFaabKapital, rbKapitalFAAB);
+			rpbFramtidaBerakningFAAB.ToolTip = framtidaBerTooltip;
+			rpbFramtidaBerakningFAAB.PopupContent = AddItems(rmFaabFRamtida, rbUtdelningFramtidaFAAB, rbKapitalvinstFramtidaFAAB);
+			EnkelSimulering.PopupContent = rmFaabSimulering1;
+			rbPdfeBöcker.PopupContent = AddChildren(new StackPanel(), imgBook1, imgBook2);
+
+			// The buttons that open a form through ShowForm or ShowDialog carry the form key
+			// (FormInfo.GetWorksheetNo); Open and Online go by the key in the Tag.
+			rbShowDialog.Tag = "P_FTGSBASUPPG";
+			rbAnteckningar.Tag = "P_ANTECKNINGAR";
+			rbSkatteanalys.Tag = "P_SKATTEANALYS";
+			rbInnehav.Tag = "P_AKTUELLPORTFOLJ";
+			rbTransaktioner.Tag = "P_AKTUELLPORTFOLJ";
+			rbRekoForm.Tag = "P_FOLJEBREVREKO";
+			rbUserInfoForm.Tag = "P_ANVANDARINFO";
+			rbOpen1.Tag = "Open";
+			rbOpen2.Tag = "OpenPrev";
+			rbOpen3.Tag = "OpenAdvanced";
+			hlOpen1.Tag = "Open";
+			hlOpen2.Tag = "OpenPrev";
+			rbManual.Tag = "Manual";
+			rbVersionsnytt.Tag = "Versionsnytt";
+			rbFjarrsupport.Tag = "TeamViewer";
+			rbMailSupport.Tag = "Mail";
+			rbFaktabanken.Tag = "Faktabanken";
+			rbMinaSidor.Tag = "BLMinaSidor";
+			rbOnline.Tag = "BLOnline";
+			rbHamtaNyVersion.Tag = "HamtaNyVersion";
+			rbSupportforum.Tag = "Supportforum";
+
 			foreach (RibbonControls.Tab tab in new[] { rtBasuppgifter, rtBlanketter, rtBerakningar, rtVärdepapper, rtFaab, rtReko, rtHjalp })
 				ribbonPanel.Tabs.Add(tab);
 
@@ -455,9 +520,75 @@ namespace WinSkatt
 			mainGrid.Children.Add(nnbLeft);
 			mainGrid.Children.Add(tabGrid);
 			mainGrid.Children.Add(nnbRight);
-			DockPanel.SetDock(ribbonPanel, Dock.Top);
+
+			// The left panes: the quick start (recent files, new, open, SIE import, books), the work
+			// flow tree and the shortcuts.
+			StackPanel snabbstart = new StackPanel();
+			System.Windows.Shapes.Rectangle[] recentImages = { Senast_oppnade_dokument_img_1, Senast_oppnade_dokument_img_2, Senast_oppnade_dokument_img_3, Senast_oppnade_dokument_img_4 };
+			Hyperlink[] recentFiles = { _1, _2, _3, _4 };
+			for (int i = 0; i < recentFiles.Length; i++)
+				snabbstart.Children.Add(AddChildren(new StackPanel { Orientation = Orientation.Horizontal }, recentImages[i], new TextBlock(recentFiles[i])));
+			foreach (Hyperlink link in new[] { hlNy, hlOpen1, hlOpen2, hlSIE })
+				snabbstart.Children.Add(new TextBlock(link));
+			snabbstart.Children.Add(imgBook3);
+			snabbstart.Children.Add(imgBook4);
+			nnpSnabbstartExpander.Content = snabbstart;
+			nnpSnabbstart.Content = nnpSnabbstartExpander;
+			foreach (TreeViewItem item in new[] { tviMallbokslut, tviKontoSaldoReg, tviAnlReg, tviBilagor, tviVerifikat })
+				tviArsbokslut.Items.Add(item);
+			foreach (TreeViewItem item in new[] { tviMallAR, tviPersonforteckning, tviOrtdatum, tviOversiktRB, tviForvaltning, tviNoter, tviFastintyg, tviRevberattelse, tviArsstammo })
+				tviArsredovising.Items.Add(item);
+			foreach (TreeViewItem item in new[] { tviBasuppg, tviArsbokslut, tviArsredovising, tviPrint })
+				tvContent1.Items.Add(item);
+			nnpArbetsgang.Header = nnpArbetsgangHeader;
+			nnpArbetsgangExpander.Content = tvContent1;
+			nnpArbetsgang.Content = nnpArbetsgangExpander;
+			foreach (TreeViewItem item in new[] { tviShortCut1, tviShortCut2, tviShortCut3, tviShortCut4, tviShortCut5, tviShortCut6, tviShortCut7, tviShortCut8, tviShortCut9, tviShortCut10, tviShortCut11,
+				tviShortCut12, tviShortCut13, tviShortCut14, tviShortCut15, tviShortCut16, tviShortCut17, tviShortCut18, tviShortCut19, tviShortCut20, tviShortCut21 })
+				tvContent2.Items.Add(item);
+			nnpShortCut.Content = tvContent2;
+
+			// The three small ribbons beside the main one: support forum, the activity (context)
+			// panel of the open form, and the cloud login.
+			AddGroup(rtSupportforum, rgSupportforum, rbSupportforum);
+			ribbonSupportforumpanel.Tabs.Add(rtSupportforum);
+			AddGroup(rtContextPanel, rgContextPanel, rspContextPanel);
+			ribbonAktivitetspanel.Tabs.Add(rtContextPanel);
+			molnPopupButton.PopupContent = AddItems(new RibbonControls.Menu(), rbLoggaInUt);
+			AddGroup(rtMoln, new RibbonControls.Group(), molnPopupButton);
+			ribbonMoln.Tabs.Add(rtMoln);
+			DockPanel ribbonRow = new DockPanel();
+			foreach (Ribbon sideRibbon in new[] { ribbonMoln, ribbonAktivitetspanel, ribbonSupportforumpanel })
+			{
+				DockPanel.SetDock(sideRibbon, Dock.Right);
+				ribbonRow.Children.Add(sideRibbon);
+			}
+			ribbonRow.Children.Add(ribbonPanel);
+			ribbonBorder.Child = ribbonRow;
+
+			// The application menu (file commands) and the quick access toolbar above the ribbon.
+			RibbonControls.PopupButton applicationButton = new RibbonControls.PopupButton();
+			applicationButton.PopupContent = AddItems(new RibbonControls.Menu(), rbNy, rbOpen1, rbOpen2, rbOpen3, rbCloud, rbClose, rbRemove, rbSave, rbSaveAs, rbInternExternBackup, rbUSBBackup, rbSchemalagdBackup,
+				rbImportSIE, rbImportSRU, rbImportFranFil, rbExportSRU, rbExportSRUBilagor, rbExportBasuppgifter, rbLicense, rbSend, rbPrint, rbQuit);
+			StackPanel quickAccess = AddChildren(new StackPanel { Orientation = Orientation.Horizontal }, applicationButton, qatBtnSave, rbPrevious, rbNext, qatBtnPrint, rbCalc, rbStateBS, rbGuideInstallningar, BotManagerProgressBar, BotManagerProgressBarText);
+
+			// The status bar: file and company, database, declaration status, tax result, zoom and
+			// the alignment of the worksheet.
+			rpbStatusPopupButton.PopupContent = AddChildren(new StackPanel(), rpbEjPaBorjad, rpbPaBorjad, rpbInlamnad, rpbHosklient, rpbUnderskriven, rpbInlamnadSKV);
+			sbiZoom.Content = AddChildren(new StackPanel { Orientation = Orientation.Horizontal }, tbScaleSliderInfoText, tbScaleSliderPercentText, scaleSliderFormZoomOutButton, scaleSliderForm, scaleSliderFormZoomInButton);
+			rpbWorksheetAppearancePopupButton.PopupContent = AddChildren(new StackPanel(), rpbWorksheetAppearanceRadioButton_Bredd, rpbWorksheetAppearanceRadioButton_Center, rpbWorksheetAppearanceRadioButton_Vänster, rpbWorksheetAppearanceRadioButton_Höger);
+			System.Windows.Controls.Primitives.StatusBar statusBar = new System.Windows.Controls.Primitives.StatusBar();
+			foreach (UIElement item in new UIElement[] { CloudImageLoadingChange, CloudImageLoading, CloudImageSeparator, companyNameAndRakenArText, TBFileName, FootNoteSeparator0, sbiDatabase, rpbStatusPopupButton,
+				FootNoteSeparator1, SB_Output, FootNoteSeparator4, scaleSliderGuideDialoger, scaleSliderMenu, scaleSliderRightNavPane, scaleSliderLeftNavPane, sbiZoom, rpbWorksheetAppearancePopupButton })
+				statusBar.Items.Add(item);
+
 			DockPanel root = new DockPanel();
-			root.Children.Add(ribbonPanel);
+			DockPanel.SetDock(quickAccess, Dock.Top);
+			DockPanel.SetDock(ribbonBorder, Dock.Top);
+			DockPanel.SetDock(statusBar, Dock.Bottom);
+			root.Children.Add(quickAccess);
+			root.Children.Add(ribbonBorder);
+			root.Children.Add(statusBar);
 			root.Children.Add(mainGrid);
 			this.Content = root;
 
@@ -733,6 +864,26 @@ namespace WinSkatt
 			rpbWorksheetAppearanceRadioButton_Center.Checked += WorksheetAppearance_Changed;
 			rpbWorksheetAppearanceRadioButton_Vänster.Checked += WorksheetAppearance_Changed;
 			rpbWorksheetAppearanceRadioButton_Höger.Checked += WorksheetAppearance_Changed;
+		}
+
+		/// <summary>
+		/// Puts the controls into a panel, in order, and returns the panel.
+		/// </summary>
+		private static T AddChildren<T>(T panel, params UIElement[] children) where T : Panel
+		{
+			foreach (UIElement child in children)
+				panel.Children.Add(child);
+			return panel;
+		}
+
+		/// <summary>
+		/// Puts the controls into a ribbon menu, in order, and returns the menu.
+		/// </summary>
+		private static RibbonControls.Menu AddItems(RibbonControls.Menu menu, params UIElement[] items)
+		{
+			foreach (UIElement item in items)
+				menu.Items.Add(item);
+			return menu;
 		}
 
 		/// <summary>

@@ -246,7 +246,7 @@ namespace WinSkatt
             //Kontroll av expansionsmedel
             if (GetField(660000046) > GetField(660000045))
             {
-                Dialogs.QuickMessage.Show("Minskningen överstiger ingående värde för expansionsmedel", Dialogs.QuickMessage.Image.Error);
+                CoreSharedResources.Dialogs.QuickMessage.Show("Minskningen överstiger ingående värde för expansionsmedel", CoreSharedResources.Dialogs.QuickMessage.Image.Error);
                 SetZeroField(new long[] { 660000046 });
             }
 

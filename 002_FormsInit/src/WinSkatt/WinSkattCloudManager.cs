@@ -726,7 +726,7 @@ namespace WinSkatt
             // live settings.
             string saveInfoFromSaveList = base.GetSaveInfoFromSaveList(instance.GetAsSaveList());
             List<object> loadListFromSaveInfo = base.GetLoadListFromSaveInfo(saveInfoFromSaveList);
-            DocSettings settings = new WinSkattDocSettings();
+            WinSkattDocSettings settings = new WinSkattDocSettings();
             settings.FromSaveList(loadListFromSaveInfo[0] as List<object>);
             loadListFromSaveInfo.Clear();
             return settings;
@@ -739,7 +739,7 @@ namespace WinSkatt
             WinSkattAppData data = CoreMain.MainCore.Instance.AppData as WinSkattAppData;
             string saveInfoFromSaveList = base.GetSaveInfoFromSaveList(data.GetAsSaveList());
             List<object> loadListFromSaveInfo = base.GetLoadListFromSaveInfo(saveInfoFromSaveList);
-            AppData appDataCopy = new WinSkattAppData();
+            WinSkattAppData appDataCopy = new WinSkattAppData();
             appDataCopy.FromSaveList(loadListFromSaveInfo[0] as List<object>);
             loadListFromSaveInfo.Clear();
             return appDataCopy;

@@ -130,7 +130,7 @@ namespace WinSkatt
         AnimatedExpander slideContainer = sender as AnimatedExpander;
         // The key path includes the application year, so each yearly edition keeps its own
         // setting.
-        ModifyRegistry MyReg = FormManager.GetRegistry("Software\\BL\\" + CoreInfo.ApplicationInfo.Info.ApplicationSubFolder + "\\" + CoreInfo.ApplicationInfo.Info.ApplicationSubName + " " + CoreInfo.ApplicationInfo.Info.ApplicationYear + "\\" + "installningar");
+        ModifyRegistry MyReg = FormManager.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\" + "installningar");
         if (slideContainer.IsVisible)
         {
             MyReg.Write("snabbStartExpanded", "1");
@@ -632,7 +632,7 @@ namespace WinSkatt
                     else // Sista filerna
                     {
                         CoreUtilities.ModifyRegistry MyReg = new CoreUtilities.ModifyRegistry();
-                        MyReg.SubKey = "Software\\BL\\" + CoreInfo.ApplicationInfo.Info.ApplicationSubFolder + "\\" + CoreInfo.ApplicationInfo.Info.ApplicationSubName + " " + CoreInfo.ApplicationInfo.Info.ApplicationYear + "\\" + "filLista";
+                        MyReg.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\" + "filLista";
                         string recentFile = MyReg.Read(hLink.Tag.ToString());
 
                         // Recent-list entries whose value starts with "Sparad" point at a cloud

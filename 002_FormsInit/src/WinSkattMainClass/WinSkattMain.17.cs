@@ -37,7 +37,7 @@ namespace WinSkattMainClass
                         // The context panel is cleared before the default layout is applied,
                         // because no form is open.
                         ResetContextPanel();
-                        base.UpdateGUIDefault();
+                        UpdateGUIDefault();
                         break;
                     }
                 case 1L:
@@ -914,7 +914,7 @@ namespace WinSkattMainClass
             {
                 this.UpdateContextPanelButtonVisibility("rbBil", false);
             }
-            base.UpdateTreeViewItemSelected(formNo);
+            UpdateTreeViewItemSelected(formNo);
 
             ((WinSkattEventManager.WinSkattEventManager)WinSkattEventManager.WinSkattEventManager.Instance).UpdateUndoRedoButtons();
         }

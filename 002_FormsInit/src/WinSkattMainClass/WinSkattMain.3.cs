@@ -335,7 +335,7 @@ namespace WinSkattMainClass
                 // 1200IF; partnerships and sole proprietors get the same list without those two.
                 switch (GetTypeOfDeclaration())
                 {
-                    case DeclarationType.AktiebolagDecl:
+                    case DeclarationType.P2:
                         _arrayAvskrivningsbilagor1.Add(new MenuItemDescription("1110J\tJordbruksbyggnader\t\t\t\t\t", "P_1110J", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayAvskrivningsbilagor1.Add(new MenuItemDescription("1110R\tRörelsebyggnader\t\t\t\t\t", "P_1110R", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayAvskrivningsbilagor1.Add(new MenuItemDescription("1150\tÖvriga markanläggningar\t\t\t\t\t", "P_1150", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
@@ -346,9 +346,8 @@ namespace WinSkattMainClass
                         _arrayAvskrivningsbilagor1.Add(new MenuItemDescription("1212\tMaskinell utrustning som ingår i byggnader m.m.\t\t", "P_1212", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayAvskrivningsbilagor1.Add(new MenuItemDescription("1233\tFörbättringsutgifter på annans fastighet\t\t\t", "P_1233", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         break;
-                    case DeclarationType.HandelsbolagDecl:
-                    case DeclarationType.EnskildDecl:
-                    case DeclarationType.EnskInnehavareDecl:
+                    case DeclarationType.P4:
+                    case DeclarationType.P1:
                         _arrayAvskrivningsbilagor1.Add(new MenuItemDescription("1110J\tJordbruksbyggnader\t\t\t\t\t", "P_1110J", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayAvskrivningsbilagor1.Add(new MenuItemDescription("1110R\tRörelsebyggnader\t\t\t\t\t", "P_1110R", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayAvskrivningsbilagor1.Add(new MenuItemDescription("1150\tÖvriga markanläggningar\t\t\t\t\t", "P_1150", "/Resources/Images/Bilaga_blankett_vit_16.png", true));

@@ -43,16 +43,16 @@ namespace WinSkattMainClass
             {
                 berakningsbilagor.IsEnabled = true;
                 // Each case fills groups 1 to 8 by kind of return. A case may leave some groups
-                // empty: FOF adds nothing to groups 2, 4, 5, 6 and 7, and FIZIP adds nothing to
+                // empty: P2 adds nothing to groups 2, 4, 5, 6 and 7, and P4 adds nothing to
                 // group 2. Each menu entry is built from four arguments: a label with the form
                 // code and description separated by tabs, a form key starting with "P_", an image
                 // resource path, and true.
                 switch (GetTypeOfDeclaration())
                 {
-                    // FIZ covers the securities, business, agriculture, forestry, benefit,
+                    // P1 covers the securities, business, agriculture, forestry, benefit,
                     // property and summary attachments. It also includes BSLUT, which only this
                     // case and the default case add.
-                    case TypeOfDeclaration.FIZ:
+                    case DeclarationType.P1:
                         _arrayBerakningsbilagor1.Add(new MenuItemDescription(
                             "BAT\tAktietransaktioner\t",
                             "P_BAT", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
@@ -76,7 +76,7 @@ namespace WinSkattMainClass
                             "P_BIA", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
 
                         // Group 2 holds the business-result and interest-allocation attachments.
-                        // Only FIZ and the default case fill it.
+                        // Only P1 and the default case fill it.
                         _arrayBerakningsbilagor2.Add(new MenuItemDescription(
                             "BNE\tBeräkningsbilaga till NE/NEA (Resultatberäkning - Förenklat årsb.)",
                             "P_BNE", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
@@ -155,10 +155,10 @@ namespace WinSkattMainClass
                             "BSLUT Slutligt underskott",
                             "P_BSLUT", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         break;
-                    // FOF offers the capital-placement attachments (BAA, BAAb, BAAHB, BAR), the
+                    // P2 offers the capital-placement attachments (BAA, BAAb, BAAHB, BAR), the
                     // limited-company allocation reserve and BLS, plus the summary group. It is
                     // the only named case that adds BPFAB and BPBF.
-                    case TypeOfDeclaration.FOF:
+                    case DeclarationType.P2:
                         _arrayBerakningsbilagor1.Add(new MenuItemDescription(
                             "BAA\tAvyttring av kapitalplaceringar m.m.\t",
                             "P_BAA", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
@@ -196,9 +196,9 @@ namespace WinSkattMainClass
                             "P_ARSMOMS", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         break;
 
-                    // FISLU is like FIZ without the business-result group 2, the agriculture group
+                    // P3 is like P1 without the business-result group 2, the agriculture group
                     // 4, BSU, BK10, BIA, BPR and BSLUT. It adds the BAA family on top.
-                    case TypeOfDeclaration.FISLU:
+                    case DeclarationType.P3:
                         _arrayBerakningsbilagor1.Add(new MenuItemDescription(
                             "BAA\tAvyttring av kapitalplaceringar m.m.\t",
                             "P_BAA", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
@@ -263,9 +263,9 @@ namespace WinSkattMainClass
                             "P_ARSMOMS", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         break;
 
-                    // FIZIP offers one entry each in groups 1, 3, 4, 5, 6 and 7, plus the four
+                    // P4 offers one entry each in groups 1, 3, 4, 5, 6 and 7, plus the four
                     // summary attachments. Group 5 here has BSKA but not BSK.
-                    case TypeOfDeclaration.FIZIP:
+                    case DeclarationType.P4:
                         _arrayBerakningsbilagor1.Add(new MenuItemDescription(
                             "BSA\tSammanställning\taktieförsäljning, marknadsnoterade aktier\t",
                             "P_BSA", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
@@ -305,7 +305,7 @@ namespace WinSkattMainClass
                         break;
 
                     // Any kind of return not named above lands here. This case is the widest list:
-                    // it combines the FIZ entries with the BAA family, BPFAB and BPBF. Adding a
+                    // it combines the P1 entries with the BAA family, BPFAB and BPBF. Adding a
                     // new declaration type without its own case gives it this full menu.
                     default:
                         _arrayBerakningsbilagor1.Add(new MenuItemDescription(
@@ -482,12 +482,12 @@ namespace WinSkattMainClass
             {
                 switch (GetTypeOfDeclaration())
                 {
-                    // FOF and FIZIP deliberately get no preparatory forms. Their group is still
+                    // P2 and P4 deliberately get no preparatory forms. Their group is still
                     // added below, so the outer list keeps its single entry, which is empty.
-                    case TypeOfDeclaration.FOF:
-                    case TypeOfDeclaration.FIZIP:
+                    case DeclarationType.P2:
+                    case DeclarationType.P4:
                         break;
-                    case TypeOfDeclaration.FIZ:
+                    case DeclarationType.P1:
                         _arrayForberedandeDeklaration1.Add(new MenuItemDescription(
                             "KL   Kontrolluppgifter, inkomst av tjänst",
                             "P_KL", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
@@ -498,14 +498,14 @@ namespace WinSkattMainClass
                             "RU   Räntor och utdelningar",
                             "P_RU", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         break;
-                    // FISLU gets only FR, without the salary-statement and interest forms.
-                    case TypeOfDeclaration.FISLU:
+                    // P3 gets only FR, without the salary-statement and interest forms.
+                    case DeclarationType.P3:
                         _arrayForberedandeDeklaration1.Add(new MenuItemDescription(
                             "FR   Förmögenhet, räntor och utdelningar", "P_FR",
                             "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         break;
 
-                    // Unnamed kinds of return get the same three forms as FIZ.
+                    // Unnamed kinds of return get the same three forms as P1.
                     default:
                         _arrayForberedandeDeklaration1.Add(new MenuItemDescription(
                             "KL   Kontrolluppgifter, inkomst av tjänst",
@@ -520,8 +520,8 @@ namespace WinSkattMainClass
                 }
             }
 
-            // This runs on every path, including the private-licence path and the empty FOF and
-            // FIZIP cases, so the outer list is never left without its group.
+            // This runs on every path, including the private-licence path and the empty P2 and
+            // P4 cases, so the outer list is never left without its group.
             _arrayForberedandeDeklaration.Add(_arrayForberedandeDeklaration1);
         }
     }

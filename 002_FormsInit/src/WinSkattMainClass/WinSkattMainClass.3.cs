@@ -126,7 +126,7 @@ namespace WinSkattMainClass
                 if (theHistForm != null && Forms.P_BILAGEHANTERARE.CanDeleteHistory)
                 {
                     WinSkattEventManager.WinSkattEventManager.Instance.RemoveAllActionsOfForm(theHistForm);
-                    WinSkattEventManager.WinSkattEventManager.Instance.UpdateUndoRedoButtons();
+                    ((WinSkattEventManager.WinSkattEventManager)WinSkattEventManager.WinSkattEventManager.Instance).UpdateUndoRedoButtons();
                 }
 
                 // The notice is shown only when the second instance of form 225 is created, not
@@ -348,6 +348,29 @@ namespace WinSkattMainClass
                 var saveIsDirty = Instance.IsDirty;
                 Instance.ShowForm(1, pageNo, 0, 1);
                 Instance.IsDirty = saveIsDirty;
+            }
+        }
+
+        /// <summary>
+        /// The preliminary forms of the rmPrelimdeklabilagor menus (4301, 4302, 4303, 4893, 4313,
+        /// 4314, 4315, BN and 4620).
+        /// </summary>
+        private static bool IsPrelBlankett(long formNo)
+        {
+            switch (formNo)
+            {
+                case 409:
+                case 410:
+                case 411:
+                case 412:
+                case 414:
+                case 415:
+                case 416:
+                case 417:
+                case 661:
+                    return true;
+                default:
+                    return false;
             }
         }
 
