@@ -8,7 +8,7 @@ using System.Windows.Media;
 namespace CoreFormModel
 {
     /// <summary>
-    /// Unset values are marked by sentinels: -1 for numbers, Unknown for enums, "" for strings and
+    /// Unset values are marked by sentinels: -1 for numbers, NULL for enums, "" for strings and
     /// null for Top, Left and TextDecoration; addProperties and the save format depend on them.
     /// </summary>
     [Serializable]
@@ -23,17 +23,17 @@ namespace CoreFormModel
         public double? Left;
         public double Width = -1;
         public double Height = -1;
-        public BL_TextAlignment TextAlignment = BL_TextAlignment.Unknown;
-        public BL_VerticalAlignment VerticalContentAlignment = BL_VerticalAlignment.Unknown;
+        public BL_TextAlignment TextAlignment = BL_TextAlignment.NULL;
+        public BL_VerticalAlignment VerticalContentAlignment = BL_VerticalAlignment.NULL;
         public string ForegroundColor = "";
         public string FontName = "";
-        public BL_FontStyle FontStyle = BL_FontStyle.Unknown;
+        public BL_FontStyle FontStyle = BL_FontStyle.NULL;
         public Int32 FontWeight = -1;
         /// <summary>
         /// Saved only as present or absent; any collection is restored as a plain underline.
         /// </summary>
         public TextDecorationCollection TextDecoration;
-        public BL_TextWrapping TextWrapping = BL_TextWrapping.Unknown;
+        public BL_TextWrapping TextWrapping = BL_TextWrapping.NULL;
         public string BackgroundColor = "";
         /// <summary>
         /// A zero padding counts as unset in addProperties.
@@ -165,11 +165,11 @@ namespace CoreFormModel
             {
                 Height = propertiesToAdd.Height;
             }
-            if (propertiesToAdd.TextAlignment != BL_TextAlignment.Unknown)
+            if (propertiesToAdd.TextAlignment != BL_TextAlignment.NULL)
             {
                 TextAlignment = propertiesToAdd.TextAlignment;
             }
-            if (propertiesToAdd.VerticalContentAlignment != BL_VerticalAlignment.Unknown)
+            if (propertiesToAdd.VerticalContentAlignment != BL_VerticalAlignment.NULL)
             {
                 VerticalContentAlignment = propertiesToAdd.VerticalContentAlignment;
             }
@@ -181,7 +181,7 @@ namespace CoreFormModel
             {
                 FontName = propertiesToAdd.FontName;
             }
-            if (propertiesToAdd.FontStyle != BL_FontStyle.Unknown)
+            if (propertiesToAdd.FontStyle != BL_FontStyle.NULL)
             {
                 FontStyle = propertiesToAdd.FontStyle;
             }
@@ -193,7 +193,7 @@ namespace CoreFormModel
             {
                 TextDecoration = propertiesToAdd.TextDecoration;
             }
-            if (propertiesToAdd.TextWrapping != BL_TextWrapping.Unknown)
+            if (propertiesToAdd.TextWrapping != BL_TextWrapping.NULL)
             {
                 TextWrapping = propertiesToAdd.TextWrapping;
             }

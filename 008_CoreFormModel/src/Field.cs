@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using CoreSharedResources;
 using CoreInfo;
-using CoreFileSerializer.FileSerializer;
+using static CoreFileSerializer.FileSerializer;
 
 using CoreFormMode;
 

@@ -5,7 +5,7 @@ using CoreSharedResources;
 using CoreInfo;
 using System.Windows;
 using System.Windows.Controls;
-using CoreFileSerializer.FileSerializer;
+using static CoreFileSerializer.FileSerializer;
 using System.Xml.Serialization;
 
 namespace CoreFormModel

@@ -14,6 +14,7 @@ using Path = System.IO.Path;
 using Polygon = System.Windows.Shapes.Polygon;
 using ScreenTip = ActiproSoftware.Windows.Controls.Ribbon.Controls.ScreenTip;
 using EventManager = CoreEventManager.EventManager;
+using Dialogs = CoreSharedResources.Dialogs;
 using System.IO;
 using Microsoft.Win32;
 using System.Diagnostics;
@@ -1473,17 +1474,17 @@ namespace CoreMain
                             break;
 
                         WarningManager.FormWarningType level = WarningManager.Instance.GetWarningType(form.FormNo, form.MultNo);
-                        if (level == WarningManager.FormWarningType.noerror && !form.Finished)
+                        if (level == WarningManager.FormWarningType.NONE && !form.Finished)
                         {
                             item.Background = new SolidColorBrush(Color.FromArgb(255, 210, 210, 210));
                             break;
                         }
-                        else if (level == WarningManager.FormWarningType.error)
+                        else if (level == WarningManager.FormWarningType.ERROR)
                         {
                             item.Background = new SolidColorBrush(Color.FromArgb(255, 194, 64, 58));
                             break;
                         }
-                        else if (level == WarningManager.FormWarningType.maybe)
+                        else if (level == WarningManager.FormWarningType.WARNING)
                         {
                             item.Background = new SolidColorBrush(Color.FromArgb(255, 250, 198, 28));
                             break;
@@ -1607,6 +1608,14 @@ namespace CoreMain
         private Boolean WebBrowserClicked(mshtml.IHTMLEventObj e)
         {
             return true;
+        }
+
+        /// <summary>
+        /// Nothing to do once the start page has loaded: a click in it goes through to the page,
+        /// as WebBrowserClicked lets every click through.
+        /// </summary>
+        void Browser_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
+        {
         }
 
         void Browser_Unloaded(object sender, RoutedEventArgs e)
@@ -3088,15 +3097,15 @@ namespace CoreMain
 
         public static void SetWarningTextBoxStyle(TextBox textBox, WarningManager.FormWarningType type)
         {
-            if (type == WarningManager.FormWarningType.error)
+            if (type == WarningManager.FormWarningType.ERROR)
             {
                 textBox.BorderBrush = Brushes.Red;
             }
-            else if (type == WarningManager.FormWarningType.maybe)
+            else if (type == WarningManager.FormWarningType.WARNING)
             {
                 textBox.BorderBrush = Brushes.Orange;
             }
-            else if (type == WarningManager.FormWarningType.noerror)
+            else if (type == WarningManager.FormWarningType.NONE)
             {
                 textBox.BorderBrush = GetDefaultBorderBrush();
             }
@@ -5440,6 +5449,36 @@ namespace CoreMain
         public virtual void UpdateGUI(Int64 formNo, Int64 multNo)
         {
  
+        }
+
+        /// <summary>
+        /// The window with no form shown: no form scale slider and no form marked in the trees.
+        /// </summary>
+        public virtual void UpdateGUIDefault()
+        {
+            ShowScaleSlider(false);
+            UpdateTreeViewItemSelected(0);
+        }
+
+        /// <summary>
+        /// Marks, in the window's form trees, the item whose Tag names the worksheet of formNo
+        /// (as GetFormNo reads a tree item); the other items are unmarked.
+        /// </summary>
+        public void UpdateTreeViewItemSelected(Int64 formNo)
+        {
+            UpdateTreeViewItemSelected(mainWindow, formNo);
+        }
+
+        private static void UpdateTreeViewItemSelected(DependencyObject parent, Int64 formNo)
+        {
+            foreach (object child in LogicalTreeHelper.GetChildren(parent))
+            {
+                TreeViewItem item = child as TreeViewItem;
+                if (item != null && item.Tag != null)
+                    item.IsSelected = formNo != 0 && ApplicationInfo.FormInfo.GetWorksheetNo(item.Tag.ToString()) == formNo;
+                if (child is DependencyObject)
+                    UpdateTreeViewItemSelected(child as DependencyObject, formNo);
+            }
         }
 
         public virtual String GetTabItemToWorksheetText(Int64 formNo, Int64 multNo)

@@ -1091,7 +1091,7 @@ namespace CoreMainForm
                 lastFocusedTextBox = txt;
 
                 CoreEventManager.EventManager.Instance.SetLastFocusedElement(FormNo, MultNo,
-                PageNo, this.ControlNoToFieldNo(txt.Name));
+                PageNo, ControlNoToFieldNo(txt.Name));
 
                 string tag = txt.Tag.ToString();
 

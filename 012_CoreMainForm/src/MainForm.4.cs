@@ -91,7 +91,7 @@ namespace CoreMainForm
                         {
                             // The undo entry captures the old Value, so it has to be added before
                             // Value is overwritten further down.
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue,
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD,
                                 new SetField_Value(field.GetCurrent().Value, storedDouble, GetControlNo(controlNo),
                                    FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().IsUserChangedField = true;
@@ -120,7 +120,7 @@ namespace CoreMainForm
                         // Returning true means the value changed and was stored.
                         if (txtBox.Text != field.GetCurrent().Text)
                         {
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Text, txtBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Text, txtBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().Text = txtBox.Text;
                             field.GetCurrent().IsUserChangedField = true;
                             return true;
@@ -140,7 +140,7 @@ namespace CoreMainForm
 
                         if (text != field.GetCurrent().Text)
                         {
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Text, txtBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Text, txtBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().Text = text;
                             field.GetCurrent().IsUserChangedField = true;
                             return true;
@@ -155,7 +155,7 @@ namespace CoreMainForm
 
                         if (txtDatePickerBox.Text != field.GetCurrent().Text)
                         {
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Text, txtDatePickerBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Text, txtDatePickerBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().Text = txtDatePickerBox.Text.Replace("-","");
                             return true;
                         }
@@ -167,7 +167,7 @@ namespace CoreMainForm
 
                         if (code != field.GetCurrent().Text)
                         {
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Text, barcode.Code, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Text, barcode.Code, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().Text = code;
                             return true;
                         }
@@ -180,13 +180,13 @@ namespace CoreMainForm
                         // every call, even when the state did not change.
                         if (checkBox.IsChecked.Value)
                         {
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Value, 1, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Value, 1, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().Value = 1;
                             field.GetCurrent().Text = "X";
                         }
                         else
                         {
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Value, 0, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Value, 0, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().Value = 0;
                             field.GetCurrent().Text = "";
                         }
@@ -198,13 +198,13 @@ namespace CoreMainForm
                         // when not. The call is always logged and always returns true.
                         if (radioButton.IsChecked.Value)
                         {
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Value, 1, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Value, 1, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().Value = 1;
                             field.GetCurrent().Text = "X";
                         }
                         else
                         {
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Value, 0, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Value, 0, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().Value = 0;
                             field.GetCurrent().Text = "";
                         }
@@ -218,7 +218,7 @@ namespace CoreMainForm
 
                         if (str != field.GetCurrent().Text)
                         {
-                            EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Text, str, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                            EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Text, str, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                             field.GetCurrent().Text = str;
                             field.GetCurrent().IsUserChangedField = true;
                             return true;
@@ -269,7 +269,7 @@ namespace CoreMainForm
 
                                 if (visible)
                                 {
-                                    EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Text, comboBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                                    EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Text, comboBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                                     field.GetCurrent().Text = comboBox.Text;
                                     return true;
                                 }
@@ -284,7 +284,7 @@ namespace CoreMainForm
                             }
                             else
                             {
-                                EventManager.Instance.Add(form, new Action(ActionType.set_FieldValue, new SetField_Value(field.GetCurrent().Text, comboBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
+                                EventManager.Instance.Add(form, new Action(ActionType.SET_FIELD, new SetField_Value(field.GetCurrent().Text, comboBox.Text, GetControlNo(controlNo), FormModel.GetForm(tempFormNo, tempMultNo))));
                                 field.GetCurrent().Text = comboBox.Text;
                                 return true;
                             }
@@ -322,40 +322,40 @@ namespace CoreMainForm
                 {
                     changed = true;
                 }
-                if (!changed && textField.ElementInfo.TextAlignment != BL_TextAlignment.Undefined)
+                if (!changed && textField.ElementInfo.TextAlignment != BL_TextAlignment.NULL)
                 {
-                    if (textField.ElementInfo.TextAlignment == BL_TextAlignment.Left && txtBox.TextAlignment != TextAlignment.Left)
+                    if (textField.ElementInfo.TextAlignment == BL_TextAlignment.LEFT && txtBox.TextAlignment != TextAlignment.Left)
                     {
                         changed = true;
                     }
-                    else if (textField.ElementInfo.TextAlignment == BL_TextAlignment.Right && txtBox.TextAlignment != TextAlignment.Right)
+                    else if (textField.ElementInfo.TextAlignment == BL_TextAlignment.RIGHT && txtBox.TextAlignment != TextAlignment.Right)
                     {
                         changed = true;
                     }
-                    else if (textField.ElementInfo.TextAlignment == BL_TextAlignment.Center && txtBox.TextAlignment != TextAlignment.Center)
+                    else if (textField.ElementInfo.TextAlignment == BL_TextAlignment.CENTER && txtBox.TextAlignment != TextAlignment.Center)
                     {
                         changed = true;
                     }
-                    else if (textField.ElementInfo.TextAlignment == BL_TextAlignment.Justify && txtBox.TextAlignment != TextAlignment.Justify)
+                    else if (textField.ElementInfo.TextAlignment == BL_TextAlignment.JUSTIFY && txtBox.TextAlignment != TextAlignment.Justify)
                     {
                         changed = true;
                     }
                 }
-                if (!changed && textField.ElementInfo.VerticalContentAlignment != BL_VerticalAlignment.Undefined)
+                if (!changed && textField.ElementInfo.VerticalContentAlignment != BL_VerticalAlignment.NULL)
                 {
-                    if (textField.ElementInfo.VerticalContentAlignment == BL_VerticalAlignment.Top && txtBox.VerticalAlignment != VerticalAlignment.Top)
+                    if (textField.ElementInfo.VerticalContentAlignment == BL_VerticalAlignment.TOP && txtBox.VerticalAlignment != VerticalAlignment.Top)
                     {
                         changed = true;
                     }
-                    else if (textField.ElementInfo.VerticalContentAlignment == BL_VerticalAlignment.Center && txtBox.VerticalAlignment != VerticalAlignment.Center)
+                    else if (textField.ElementInfo.VerticalContentAlignment == BL_VerticalAlignment.CENTER && txtBox.VerticalAlignment != VerticalAlignment.Center)
                     {
                         changed = true;
                     }
-                    else if (textField.ElementInfo.VerticalContentAlignment == BL_VerticalAlignment.Bottom && txtBox.VerticalAlignment != VerticalAlignment.Bottom)
+                    else if (textField.ElementInfo.VerticalContentAlignment == BL_VerticalAlignment.BOTTOM && txtBox.VerticalAlignment != VerticalAlignment.Bottom)
                     {
                         changed = true;
                     }
-                    else if (textField.ElementInfo.VerticalContentAlignment == BL_VerticalAlignment.Stretch && txtBox.VerticalAlignment != VerticalAlignment.Stretch)
+                    else if (textField.ElementInfo.VerticalContentAlignment == BL_VerticalAlignment.STRETCH && txtBox.VerticalAlignment != VerticalAlignment.Stretch)
                     {
                         changed = true;
                     }
@@ -374,13 +374,13 @@ namespace CoreMainForm
                         changed = true;
                     }
                 }
-                if (!changed && textField.ElementInfo.FontStyle != BL_FontStyle.Undefined)
+                if (!changed && textField.ElementInfo.FontStyle != BL_FontStyle.NULL)
                 {
-                    if (textField.ElementInfo.FontStyle == BL_FontStyle.Normal && txtBox.FontStyle != FontStyles.Normal)
+                    if (textField.ElementInfo.FontStyle == BL_FontStyle.NORMAL && txtBox.FontStyle != FontStyles.Normal)
                     {
                         changed = true;
                     }
-                    else if (!changed && textField.ElementInfo.FontStyle == BL_FontStyle.Italic && txtBox.FontStyle != FontStyles.Italic)
+                    else if (!changed && textField.ElementInfo.FontStyle == BL_FontStyle.ITALIC && txtBox.FontStyle != FontStyles.Italic)
                     {
                         changed = true;
                     }
@@ -402,23 +402,23 @@ namespace CoreMainForm
                         changed = true;
                     }
                 }
-                if (!changed && textField.ElementInfo.TextWrapping != BL_TextWrapping.Undefined)
+                if (!changed && textField.ElementInfo.TextWrapping != BL_TextWrapping.NULL)
                 {
-                    if (textField.ElementInfo.TextWrapping == BL_TextWrapping.NoWrap)
+                    if (textField.ElementInfo.TextWrapping == BL_TextWrapping.NOWRAP)
                     {
                         if (txtBox.TextWrapping != TextWrapping.NoWrap)
                         {
                             changed = true;
                         }
                     }
-                    else if (!changed && textField.ElementInfo.TextWrapping == BL_TextWrapping.Wrap)
+                    else if (!changed && textField.ElementInfo.TextWrapping == BL_TextWrapping.WRAP)
                     {
                         if (txtBox.TextWrapping != TextWrapping.Wrap)
                         {
                             changed = true;
                         }
                     }
-                    else if (!changed && textField.ElementInfo.TextWrapping == BL_TextWrapping.WrapWithOverflow)
+                    else if (!changed && textField.ElementInfo.TextWrapping == BL_TextWrapping.WRAPWITHOVERFLOW)
                     {
                         if (txtBox.TextWrapping != TextWrapping.WrapWithOverflow)
                         {

@@ -1,7 +1,7 @@
 using CoreCommonTypes;
 using CoreFormModel;
 using CoreInfo;
-using CoreInfo.FormWork;
+using Page = CoreFormModel.Page;
 using CoreMain;
 using CoreSharedResources.Dialogs;
 using System;
@@ -48,11 +48,11 @@ namespace CoreMainForm {
 							fld.ElementInfo.Height = props.Height;
 						}
 
-						if (props.TextAlignment != CoreSharedConstants.BL_TextAlignment.NONE) {
+						if (props.TextAlignment != CoreSharedConstants.BL_TextAlignment.NULL) {
 							fld.ElementInfo.TextAlignment = props.TextAlignment;
 						}
 
-						if (props.VerticalContentAlignment != CoreSharedConstants.BL_VerticalAlignment.NONE) {
+						if (props.VerticalContentAlignment != CoreSharedConstants.BL_VerticalAlignment.NULL) {
 							fld.ElementInfo.VerticalContentAlignment = props.VerticalContentAlignment;
 						}
 
@@ -64,7 +64,7 @@ namespace CoreMainForm {
 							fld.ElementInfo.FontName = props.FontName;
 						}
 
-						if (props.FontStyle != CoreSharedConstants.BL_FontStyle.NONE) {
+						if (props.FontStyle != CoreSharedConstants.BL_FontStyle.NULL) {
 							fld.ElementInfo.FontStyle = props.FontStyle;
 						}
 
@@ -76,7 +76,7 @@ namespace CoreMainForm {
 							fld.ElementInfo.TextDecoration = props.TextDecoration;
 						}
 
-						if (props.TextWrapping != CoreSharedConstants.BL_TextWrapping.NONE) {
+						if (props.TextWrapping != CoreSharedConstants.BL_TextWrapping.NULL) {
 							fld.ElementInfo.TextWrapping = props.TextWrapping;
 						}
 
@@ -352,19 +352,19 @@ namespace CoreMainForm {
 					tb.Height = (double)props.Height;
 				}
 
-				if (props.TextAlignment != CoreSharedConstants.BL_TextAlignment.NONE) {
+				if (props.TextAlignment != CoreSharedConstants.BL_TextAlignment.NULL) {
 					if (props.TextAlignment == CoreSharedConstants.BL_TextAlignment.LEFT) {
 						tb.TextAlignment = TextAlignment.Left;
 					} else if (props.TextAlignment == CoreSharedConstants.BL_TextAlignment.RIGHT) {
 						tb.TextAlignment = TextAlignment.Right;
 					} else if (props.TextAlignment == CoreSharedConstants.BL_TextAlignment.CENTER) {
 						tb.TextAlignment = TextAlignment.Center;
-					} else if (props.TextAlignment == CoreSharedConstants.BL_TextAlignment.STRETCH) {
+					} else if (props.TextAlignment == CoreSharedConstants.BL_TextAlignment.JUSTIFY) {
 						tb.TextAlignment = TextAlignment.Justify;
 					}
 				}
 
-				if (props.VerticalContentAlignment != CoreSharedConstants.BL_VerticalAlignment.NONE) {
+				if (props.VerticalContentAlignment != CoreSharedConstants.BL_VerticalAlignment.NULL) {
 					if (props.VerticalContentAlignment == CoreSharedConstants.BL_VerticalAlignment.TOP) {
 						tb.VerticalContentAlignment = VerticalAlignment.Top;
 					} else if (props.VerticalContentAlignment == CoreSharedConstants.BL_VerticalAlignment.CENTER) {
@@ -384,9 +384,9 @@ namespace CoreMainForm {
 					tb.FontFamily = new FontFamily((string)props.FontName);
 				}
 
-				if (props.FontStyle != CoreSharedConstants.BL_FontStyle.NONE) {
+				if (props.FontStyle != CoreSharedConstants.BL_FontStyle.NULL) {
 					if (props.FontStyle == CoreSharedConstants.BL_FontStyle.ITALIC) {
-						// Any style that is neither NONE nor ITALIC becomes Normal.
+						// Any style that is neither NULL nor ITALIC becomes Normal.
 						tb.FontStyle = FontStyles.Italic;
 					} else {
 						tb.FontStyle = FontStyles.Normal;
@@ -403,7 +403,7 @@ namespace CoreMainForm {
 					tb.TextDecorations = props.TextDecoration;
 				}
 
-				if (props.TextWrapping != CoreSharedConstants.BL_TextWrapping.NONE) {
+				if (props.TextWrapping != CoreSharedConstants.BL_TextWrapping.NULL) {
 					if (props.TextWrapping == CoreSharedConstants.BL_TextWrapping.NOWRAP) {
 						tb.TextWrapping = TextWrapping.NoWrap;
 					}

@@ -4,7 +4,6 @@ using CoreEventManager;
 using CoreFormModel;
 using CoreMain;
 using CoreSharedResources.Dialogs;
-using CoreSharedResources.Utilities;
 using System;
 using System.Data;
 using System.Linq;

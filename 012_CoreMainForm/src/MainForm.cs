@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows;
 using System.Windows.Shapes;
 using CoreMainForm;
-using CoreMain.TextBoxes;
 
 namespace CoreMainForm
 {
@@ -216,14 +215,14 @@ namespace CoreMainForm
                     // Period fields get a YYMM-YYMM pattern; A/AF date fields get YYYYMMDD plus an
                     // extra argument 9, and ORG/ORG2 get the six-dash-four organisation-number
                     // pattern.
-                    if (textBox.Tag.ToString() == "P") SetHintText(textBox, "ÅÅMM-ÅÅMM");
-                    else if (textBox.Tag.ToString() == "A" || textBox.Tag.ToString() == "AF") SetHintText(textBox, "ÅÅÅÅMMDD", 9);
-                    else if (textBox.Tag.ToString() == "ORG" || textBox.Tag.ToString() == "ORG2") SetHintText(textBox, "XXXXXX-XXXX");
+                    if (textBox.Tag.ToString() == "P") CoreMain.MainCore.Instance.SetHintText(textBox, "ÅÅMM-ÅÅMM");
+                    else if (textBox.Tag.ToString() == "A" || textBox.Tag.ToString() == "AF") CoreMain.MainCore.Instance.SetHintText(textBox, "ÅÅÅÅMMDD", 9);
+                    else if (textBox.Tag.ToString() == "ORG" || textBox.Tag.ToString() == "ORG2") CoreMain.MainCore.Instance.SetHintText(textBox, "XXXXXX-XXXX");
                 }
                 else if (obj2.GetType() == typeof(ActiproSoftware.Windows.Controls.Calendar.DateTimePicker))
                 {
                     ActiproSoftware.Windows.Controls.Calendar.DateTimePicker dtp = obj2 as ActiproSoftware.Windows.Controls.Calendar.DateTimePicker;
-                    SetHintText(dtp, "ÅÅÅÅMMDD");
+                    CoreMain.MainCore.Instance.SetHintText(dtp, "ÅÅÅÅMMDD");
                 }
             }
 
@@ -297,7 +296,7 @@ namespace CoreMainForm
             // request flag is reset so it is applied once.
             if (!CoreMain.MainCore.showDebugInfo && CoreMain.MainCore.wantsToShowDebugInfo)
             {
-                SetShowDebugInfo(true, false);
+                CoreMain.MainCore.Instance.SetShowDebugInfo(true, false);
                 CoreMain.MainCore.wantsToShowDebugInfo = false;
             }
 
