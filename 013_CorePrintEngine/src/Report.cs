@@ -131,6 +131,8 @@ namespace CorePrintEngine
         PAPER,
         XPS,
         PDFMAIL,
+        Preview,
+        Popup,
         Printer = PAPER,
         Print = PAPER,
         Default = PAPER,

@@ -26,7 +26,7 @@ namespace SkatteberakningMain
         public static bool UpdateComboBoxItems;
         public static bool UpdateDialogBerakning;
         public static DebiteringsForteckning typeOfdebitering;
-        CoreMain.MainCore.WorksheetAppearanceEnum lastWorsheetAppearance = CoreMain.MainCore.WorksheetAppearanceEnum.AllSheetsReadOnly;
+        CoreMain.MainCore.WorksheetAppearanceEnum lastWorsheetAppearance = CoreMain.MainCore.WorksheetAppearanceEnum.INVALID;
 
         
         /// <summary>
@@ -106,9 +106,9 @@ namespace SkatteberakningMain
                 GeneralFormsInit.P_BILAGEHANTERARE_1_Init.GetActiveForm().CreateDeklarationskontroll();
 
             
-            // AllSheetsReadOnly is the field's initial value, so the worksheet appearance is only
+            // INVALID is the field's initial value, so the worksheet appearance is only
             // reapplied when a different state was stored while the dialog was open.
-            if (lastWorsheetAppearance != MainCore.WorksheetAppearanceEnum.AllSheetsReadOnly)
+            if (lastWorsheetAppearance != MainCore.WorksheetAppearanceEnum.INVALID)
                 WinSkattMain.Instance.SetWorksheetAppearanceStatus(lastWorsheetAppearance);
 
             WinSkattMain.Instance.IsOtherWindowOpen = false;

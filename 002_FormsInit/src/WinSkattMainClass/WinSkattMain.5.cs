@@ -224,7 +224,7 @@ namespace WinSkattMainClass
         /// </summary>
         public void InitApplicationGUI()
         {
-            SetupTabItemsVisibility(TabItemsSetup.OnlyRibbon);
+            SetupTabItemsVisibility(TabItemsSetup.StartScreen);
         }
 
         /// <summary>

@@ -203,7 +203,7 @@ namespace WinSkattMainClass
             if (CoreBotManager.CoreBotManager.Registry == null)
             {
                 CoreBotManager.CoreBotManager.SilentInstance.SetupSilent(MainCore.Instance.GetRegistryForSkickaKrashfil());
-                SetupTabItemsVisibility(TabItemsSetup.Full);
+                SetupTabItemsVisibility(TabItemsSetup.Normal);
             }
 
             try
@@ -280,17 +280,17 @@ namespace WinSkattMainClass
             switch (formNo)
             {
                 case 225:
-                    base.ShowDialog(formNo, multNo, 790, 500, DialogProperties.MiddleCenter, DialogProperties.Resizable,
-                        DialogProperties.OwnerCenter);
+                    base.ShowDialog(formNo, multNo, 790, 500, DialogProperties.ShowDialog, DialogProperties.ViewBox_No,
+                        DialogProperties.Resize_Yes);
                     break;
                 case 956:
                 case 957:
-                    base.ShowDialog(formNo, multNo, 810, 500, DialogProperties.Normal, DialogProperties.ShowMaximizeBox,
-                        DialogProperties.ShowOnTaskbar);
+                    base.ShowDialog(formNo, multNo, 810, 500, DialogProperties.ShowDialog, DialogProperties.ViewBox_No,
+                        DialogProperties.Resize_Yes);
                     break;
                 default:
-                    base.ShowDialog(formNo, multNo, 0, 0, DialogProperties.Normal, DialogProperties.ShowMaximizeBox,
-                        DialogProperties.ShowOnTaskbar);
+                    base.ShowDialog(formNo, multNo, 0, 0, DialogProperties.ShowDialog, DialogProperties.ViewBox_No,
+                        DialogProperties.Resize_Yes);
                     break;
             }
         }
