@@ -698,6 +698,7 @@ namespace WinSkattDialogs
             /// </summary>
             public void Initialize()
             {
+                SetupData();
                 SetupUI();
             }
 
