@@ -633,6 +633,7 @@ namespace WinSkattMainClass
                 }
 				else
 				{
+					PreviewDialog.printDialogUserData = null;
 					PreviewDialog.Show("K4");
 				}
 			}
@@ -675,6 +676,7 @@ namespace WinSkattMainClass
                 }
                 else
 				{
+					PreviewDialog.printDialogUserData = null;
 					PreviewDialog.Show("Aktielista");
 				}
 			}
