@@ -7,7 +7,6 @@ using System.Windows.Controls;
  
 using CoreFileSerializer;
 using CoreMain;
-using NORTAVEL.API.Common.Enum;
 using WinSkatt;
 using WinSkattMainClass;
 

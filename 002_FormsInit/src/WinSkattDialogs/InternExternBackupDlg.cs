@@ -626,7 +626,7 @@ namespace WinSkattDialogs
                     if (saveFileDialogOpened)
                     {
                         if (WinSkattMain.Instance.FileName.Length == 0)                        
-                            WinSkattMain.Instance.SaveCloud(ret);
+                            WinSkattMain.Instance.SaveCloud(ret, null, false);
                     }
                 }
                 else
@@ -634,7 +634,7 @@ namespace WinSkattDialogs
                     if (saveFileDialogOpened)
                     {
                         if (WinSkattMain.Instance.FileName.Length == 0)
-                            WinSkattMain.Instance.Save(ret);
+                            WinSkattMain.Instance.Save(ret, null, false);
                     }
                 }
 
