@@ -623,7 +623,7 @@ namespace WinSkattMainClass {
                                     genomsnitt = Math.Round((anskaffning + courtage) / noOfStocks, 3);
                                     anskaffning = anskaffning + courtage;
                                 } else {
-                                    genomsnitt = Math.Round(anskaffning / noOfStocks, 2);
+                                    genomsnitt = Math.Round(courtage / noOfStocks, 2);
                                     anskaffning = courtage;
                                 }
                             }
