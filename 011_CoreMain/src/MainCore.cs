@@ -4988,6 +4988,14 @@ namespace CoreMain
         #region DateTimePicker
 
         /// <summary>
+        /// The text shown to the user for a given text; the program's texts are written in Swedish, so it is the text itself.
+        /// </summary>
+        public static string GetText(string text)
+        {
+            return text;
+        }
+
+        /// <summary>
         /// Returns null until the template is applied.
         /// </summary>
         public static TextBox DateTimePicker_GetTextBox(DateTimePicker dateTimePicker)
