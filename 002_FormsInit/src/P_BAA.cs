@@ -79,7 +79,7 @@ public class P_BAA : WinSkattFormWorksheet
         SetField(545000311, sum2, null);
         if (ifNotLinked == false)
         {
-            SetZeroField(new[] {545000310, 545000311});
+            SetZeroField(new long[] {545000310, 545000311});
         }
     }
 
@@ -105,7 +105,7 @@ public class P_BAA : WinSkattFormWorksheet
         SetField(545000313, sum2, null);
         if (ifNotLinked == false)
         {
-            SetZeroField(new[] {545000312, 545000313});
+            SetZeroField(new long[] {545000312, 545000313});
         }
     }
 
@@ -224,8 +224,8 @@ public class P_BAA : WinSkattFormWorksheet
             }
         }
 
-        SetField(545000340, SumFields(new[] { 545000310, 545000312, 545000300, 545000302, 545000153 }));
-        SetField(545000341, SumFields(new[] { 545000311, 545000313, 545000301, 545000154 }));
+        SetField(545000340, SumFields(new long[] { 545000310, 545000312, 545000300, 545000302, 545000153 }));
+        SetField(545000341, SumFields(new long[] { 545000311, 545000313, 545000301, 545000154 }));
         // The remaining balance can't go below zero.
         SetField(545000245, CTMath.PosValue(GetField(545000241) + GetField(545000243) - GetField(545000244)));
 

@@ -70,11 +70,11 @@ public partial class P_BR : WinSkattFormWorksheet
 	{
 		// The start-year dialog only opens when no year is stored yet. It may still be cancelled,
 		// and then the year stays empty.
-		if (WinSkattMain.Instance.AppData.StartYearBR.Length==0)
+		if (((WinSkattInfo.WinSkattAppData)WinSkattMain.Instance.AppData).StartYearBR.Length==0)
 		{
 			WinSkattDialogs.StartAr.Open();
 		}
-		string startYear = WinSkattMain.Instance.AppData.StartYearBR;
+		string startYear = ((WinSkattInfo.WinSkattAppData)WinSkattMain.Instance.AppData).StartYearBR;
 		// If the year is still empty after the dialog, 1995 is used, so every year's tab stays
 		// visible.
 		if (startYear.Length==0)

@@ -9,7 +9,6 @@ using CoreFormMode;
 using CoreFileSerializer;
 using CoreEventManager;
 using CoreTableModel;
-using CoreBotManager.Functions;
 using CoreCommonTypes;
 using CoreMainForm;
 using WinSkattMainClass;

@@ -43,7 +43,7 @@ public class P_K4DIALOG : WinSkattFormWorksheet
 			{
 				noCellAsb = 228000008L;
 				noCellAsbLast = 228000176L;
-				if (IsLinkedTo(228L, asbValuesMultNo, 226L, GetMultNo()))
+				if (FormModel.IsLinkedTo(228L, asbValuesMultNo, 226L, GetMultNo()))
 				{
 					// Ledger rows are 8 cells wide, and each cell is read relative to the row's
 					// anchor cell. Anchor -7 is the id, -6 the date, -4 the count (negative for a
@@ -96,7 +96,7 @@ public class P_K4DIALOG : WinSkattFormWorksheet
 	public void GetValuesFromBSA()
 	{
 		SetZeroField(new long[3] { 226000154L, 226000155L, 226000156L });
-		EnableControls(enabled: false, new long[3] { 226000154L, 226000155L, 226000156L });
+		EnableControls(false, new long[3] { 226000154L, 226000155L, 226000156L });
 		if (IsLinked(226L, 270L))
 		{
 			SetField(226000154L, "Enligt egen beräkningsbilaga BSA");
@@ -122,7 +122,7 @@ public class P_K4DIALOG : WinSkattFormWorksheet
 		}
 		// Only the first BAR sheet's link is checked, but when it is linked every BAR sheet is
 		// summed.
-		if (IsLinkedTo(546L, barValuesMultNo, 226L, GetMultNo()))
+		if (FormModel.IsLinkedTo(546L, barValuesMultNo, 226L, GetMultNo()))
 		{
 			for (barValuesMultNo = GetFirstMultNoInForm(546L); barValuesMultNo != 0; barValuesMultNo = GetNextMultNoInForm(546L, barValuesMultNo))
 			{
@@ -168,7 +168,7 @@ public class P_K4DIALOG : WinSkattFormWorksheet
 				while (asbValuesMultNo != 0 && !reasonForSaleSet)
 				{
 					noCellAsb = 228000001L;
-					if (IsLinkedTo(228L, asbValuesMultNo, 226L, GetMultNo()))
+					if (FormModel.IsLinkedTo(228L, asbValuesMultNo, 226L, GetMultNo()))
 					{
 						while (noCellAsb < 228000170 && !reasonForSaleSet)
 						{

@@ -8,7 +8,6 @@ using CoreFormModel;
 using CoreFormMode;
 using CoreFileSerializer;
 using CoreTableModel;
-using CoreBotManager.Functions;
 using CoreCommonTypes;
 using WinSkattMainClass;
 

@@ -224,6 +224,9 @@ namespace CoreMainForm {
 			}
 		}
 
+		public void SetReadOnlyOnControl(long controlNo) {
+			SetReadOnlyOnControl(controlNo, true);
+		}
 		public void SetReadOnlyOnControl(long controlNo, bool readOnly) {
 			// Without a Canvas or Grid nothing is done, and the model is not updated either.
 			if (Canvas == null && Grid == null) {
@@ -540,6 +543,12 @@ namespace CoreMainForm {
 			return CtrlNo;
 		}
 
+		/// <summary>
+		/// Clears the field of the current copy.
+		/// </summary>
+		public void SetField(long controlNo) {
+			SetField(controlNo, null);
+		}
 		public void SetField(long controlNo, object value, FormModel formModel = null) {
 			long multNo = MultNo;
 			// Uses the current MultNo.
@@ -841,6 +850,12 @@ namespace CoreMainForm {
 			return false;
 		}
 
+		/// <summary>
+		/// Marks the field of the current copy as typed in by the user.
+		/// </summary>
+		public void SetUserChangedField(long controlNo) {
+			SetUserChangedField(controlNo, true);
+		}
 		public void SetUserChangedField(long controlNo, bool action, FormModel formModel = null) {
 			long mult = GetMultNo();
 			SetUserChangedField(controlNo, mult, action, formModel);

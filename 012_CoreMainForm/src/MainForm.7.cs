@@ -521,6 +521,10 @@ namespace CoreMainForm
             return controlNo - 1000 * localPageNo;
         }
 
+        // Main form numbers that pages compare GetMainForm() with: the main return 102, or 0 when no main form is known.
+        public const long WS2102 = 102;
+        public const long Unknown = 0;
+
         /// <summary>
         /// The page number must already include the form number, as produced by ControlNoToPageNo.
         /// </summary>
@@ -620,6 +624,14 @@ namespace CoreMainForm
             if (tempForm != null)
                 return (long)tempForm.EnclNoInternal;
             return 0;
+        }
+
+        /// <summary>
+        /// Sums every control number from first to last inclusive in the current copy.
+        /// </summary>
+        public double GetLoopValues(long firstControlNo, long lastControlNo)
+        {
+            return GetLoopValues(firstControlNo, lastControlNo, 1);
         }
 
         /// <summary>

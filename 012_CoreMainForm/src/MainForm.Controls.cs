@@ -170,6 +170,11 @@ namespace CoreMainForm
                 Keyboard.Focus(o as IInputElement);
         }
 
+        public void SetFocusOnField(long controlNo)
+        {
+            SetFocusOnControl(GetControlObject(controlNo));
+        }
+
         /// <summary>
         /// Focuses the first control of CtrlList, in field number order, that can take input.
         /// </summary>

@@ -125,11 +125,11 @@ namespace Forms
                      // to this page is preferred.
                      if (FormExist(formno) && !CoreInfo.ApplicationInfo.FormInfo.IsMainForm(formno))
                      {
-                        if (CoreFormModel.FormModel.GetFirstFormLinkedToForm(formno, CoreFormModel.FormModel.GetForm(this.FormNo, this.MultNo)) != null)
+                        if (FormModel.GetFirstFormLinkedToForm(formno, FormModel.GetForm(this.FormNo, this.MultNo)) != null)
                         {
                             // Reuses the already linked copy so the click opens the form this page
                             // feeds.
-                            multno = CoreFormModel.FormModel.GetFirstFormLinkedToForm(formno, CoreFormModel.FormModel.GetForm(this.FormNo, this.MultNo)).MultNo;
+                            multno = FormModel.GetFirstFormLinkedToForm(formno, FormModel.GetForm(this.FormNo, this.MultNo)).MultNo;
                         }
                         else if (CoreInfo.ApplicationInfo.FormInfo.IsMultiple(formno) && multno > 1)
                         {

@@ -120,9 +120,9 @@ namespace Forms
                     // this page.
                     if (FormExist(formno) && !CoreInfo.ApplicationInfo.FormInfo.IsMainForm(formno))
                     {
-                        if (CoreFormModel.FormModel.GetFirstFormLinkedToForm(formno, CoreFormModel.FormModel.GetForm(this.FormNo, this.MultNo)) != null)
+                        if (FormModel.GetFirstFormLinkedToForm(formno, FormModel.GetForm(this.FormNo, this.MultNo)) != null)
                         {
-                            multno = CoreFormModel.FormModel.GetFirstFormLinkedToForm(formno, CoreFormModel.FormModel.GetForm(this.FormNo, this.MultNo)).MultNo;
+                            multno = FormModel.GetFirstFormLinkedToForm(formno, FormModel.GetForm(this.FormNo, this.MultNo)).MultNo;
                         }
                         else if (CoreInfo.ApplicationInfo.FormInfo.IsMultiple(formno) && multno > 1)
                         {

@@ -201,7 +201,7 @@ public class P_3P4_1: WinSkattFormWorksheet
         long formNo = GetFormNoFromHyperlinkText(hyperlink);       
         long multNo = GetFirstFreeMultNoInForm(formNo);
                 
-        CoreFormModel.Form f = CoreFormModel.FormModel.GetForm(this.FormNo,this.MultNo);  
+        CoreFormModel.Form f = FormModel.GetForm(this.FormNo,this.MultNo);  
         CoreFormModel.Form linkedForm;
         
         //Button with special function

@@ -121,7 +121,7 @@ namespace Forms
             {
                 // Only the instances of form 223 that are linked to this form's multiple 1 add to
                 // the sums; num3 is gathered but never written.
-                if (CoreFormModel.FormModel.IsLinkedTo(223L, firstMultNoInForm, 212L, 1L))
+                if (FormModel.IsLinkedTo(223L, firstMultNoInForm, 212L, 1L))
                 {
                     flag = true;
                     num3 += base.GetField(223000081L, firstMultNoInForm, null) + base.GetField(223000111L, firstMultNoInForm, null);
@@ -226,7 +226,7 @@ namespace Forms
             long firstMultNoInForm = base.GetFirstMultNoInForm(330L);
             while (firstMultNoInForm != 0L)
             {
-                if (CoreFormModel.FormModel.IsLinkedTo(330L, firstMultNoInForm, 212L, 1L))
+                if (FormModel.IsLinkedTo(330L, firstMultNoInForm, 212L, 1L))
                 {
                     flag = true;
                     num += base.GetField(330000173L, firstMultNoInForm, null);
@@ -236,7 +236,7 @@ namespace Forms
             firstMultNoInForm = base.GetFirstMultNoInForm(525L);
             while (firstMultNoInForm != 0L)
             {
-                if (CoreFormModel.FormModel.IsLinkedTo(525L, firstMultNoInForm, 212L, 1L))
+                if (FormModel.IsLinkedTo(525L, firstMultNoInForm, 212L, 1L))
                 {
                     flag2 = true;
                     num2 += base.GetField(525000327L, firstMultNoInForm, null) + base.GetField(525005230L, firstMultNoInForm, null);
@@ -246,7 +246,7 @@ namespace Forms
             firstMultNoInForm = base.GetFirstMultNoInForm(515L);
             while (firstMultNoInForm != 0L)
             {
-                if (CoreFormModel.FormModel.IsLinkedTo(515L, firstMultNoInForm, 212L, 1L))
+                if (FormModel.IsLinkedTo(515L, firstMultNoInForm, 212L, 1L))
                 {
                     flag = true;
                     num += base.GetField(515000173L, firstMultNoInForm, null);
@@ -256,7 +256,7 @@ namespace Forms
             firstMultNoInForm = base.GetFirstMultNoInForm(510L);
             while (firstMultNoInForm != 0L)
             {
-                if (CoreFormModel.FormModel.IsLinkedTo(510L, firstMultNoInForm, 212L, 1L))
+                if (FormModel.IsLinkedTo(510L, firstMultNoInForm, 212L, 1L))
                 {
                     flag = true;
                     num += base.GetField(510000181L, firstMultNoInForm, null);

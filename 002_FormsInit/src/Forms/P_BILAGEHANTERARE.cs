@@ -91,9 +91,9 @@ namespace Forms
 		public static Image Default_Image_Print = new Image();
 		public static Image Default_Image_Error = new Image();
 		/// <summary>
-		/// Appearance to restore when the pane closes; Reset returns it to Standard.
+		/// Appearance to restore when the pane closes; Reset returns it to CENTER, the default.
 		/// </summary>
-		public static MainCore.WorksheetAppearanceEnum oldWorksheetAppearance = MainCore.WorksheetAppearanceEnum.Standard;
+		public static MainCore.WorksheetAppearanceEnum oldWorksheetAppearance = MainCore.WorksheetAppearanceEnum.CENTER;
 		#endregion
 
 		#region CONSTRUCTOR
@@ -284,7 +284,7 @@ namespace Forms
 
 			P_BILAGEHANTERARE.MessageList.Clear();
 
-			P_BILAGEHANTERARE.oldWorksheetAppearance = MainCore.WorksheetAppearanceEnum.Standard;
+			P_BILAGEHANTERARE.oldWorksheetAppearance = MainCore.WorksheetAppearanceEnum.CENTER;
 
 			P_BILAGEHANTERARE.DeklarationStatus.Clear();
 

@@ -1302,7 +1302,7 @@ namespace Forms
 
 						WinSkattEventManager.FormTree_Object treeObject = new WinSkattEventManager.FormTree_Object(f.FormNo, f.Finished, f.Link, f.MultNo, f.EnclNoInternal, f.EnclNoExternal, WinSkattMain.Instance.GetPrintForm(f.FormNo, f.EnclNoInternal));
 
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.DeleteForm, new WinSkattEventManager.TreeDelete_Value(treeObject, savedFormData)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_DELETE, new WinSkattEventManager.TreeDelete_Value(treeObject, savedFormData)));
 						WinSkattMain.Instance.DeleteForm(GetElementObject(GetButton(te[i])).Form.FormNo, GetElementObject(GetButton(te[i])).Form.MultNo, false, false);
 						WinSkattMain.Instance.DeleteTabItemToWorksheet(f.FormNo, f.MultNo, false);
 
@@ -2284,7 +2284,7 @@ namespace Forms
 						GetElementObject(button).Form.Finished = true;
 
 						object newTree_markDone = GetCurrentForms();
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_markDone, newTree_markDone)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_markDone, newTree_markDone)));
 
 						InitializeMessages(button);
 						// Control 888 on page 1 mirrors the finished state: 1 done, 0 not done.
@@ -2299,7 +2299,7 @@ namespace Forms
 						GetElementObject(button).Form.Finished = false;
 
 						object newTree_unMarkDone = GetCurrentForms();
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_unMarkDone, newTree_unMarkDone)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_unMarkDone, newTree_unMarkDone)));
 
 						InitializeMessages(button);
 						SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(button).Form.FormNo, 1, 888), 0, GetElementObject(button).Form.MultNo);
@@ -2313,7 +2313,7 @@ namespace Forms
 						WinSkattMain.Instance.SetPrintForm(GetElementObject(button).Form.FormNo, GetElementObject(button).Form.EnclNoInternal, true);
 
 						object newTree_markPrint = GetCurrentForms();
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_markPrint, newTree_markPrint)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_markPrint, newTree_markPrint)));
 
 						InitializeMessages(button);
 						UpdateContextPanels();
@@ -2326,7 +2326,7 @@ namespace Forms
 						WinSkattMain.Instance.SetPrintForm(GetElementObject(button).Form.FormNo, GetElementObject(button).Form.EnclNoInternal, false);
 
 						object newTree_unMarkPrint = GetCurrentForms();
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_unMarkPrint, newTree_unMarkPrint)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_unMarkPrint, newTree_unMarkPrint)));
 
 						InitializeMessages(button);
 						UpdateContextPanels();
@@ -2370,7 +2370,7 @@ namespace Forms
 
 						WinSkattEventManager.FormTree_Object treeObject = new WinSkattEventManager.FormTree_Object(f.FormNo, f.Finished, f.Link, f.MultNo, f.EnclNoInternal, f.EnclNoExternal, WinSkattMain.Instance.GetPrintForm(f.FormNo, f.EnclNoInternal));
 						
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.DeleteForm, new WinSkattEventManager.TreeDelete_Value(treeObject, savedFormData)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_DELETE, new WinSkattEventManager.TreeDelete_Value(treeObject, savedFormData)));
 						TreeViewItem currentParent;
 
 						// Check where to move the children of current "deleted" form, we move them to the first form at "BLANKETTER", or "OKOPPLADE".
@@ -2449,7 +2449,7 @@ namespace Forms
 							DisconnectChild((TreeViewItem)((StackPanel)button.Parent).Parent, currentParent_removeLink.Items.IndexOf(GetFirstParentOfItem((TreeViewItem)((StackPanel)button.Parent).Parent)));
 
 							object newTree_removeLink = GetCurrentForms();
-							WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_removeLink, newTree_removeLink)));
+							WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_removeLink, newTree_removeLink)));
 
 							DeklarationCanvas.UpdateLayout();
 							DestroyLines();
@@ -2490,7 +2490,7 @@ namespace Forms
 
 						// Undo/Redo
 						object newTree_mulMarkDone = GetCurrentForms();
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_mulMarkDone, newTree_mulMarkDone)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_mulMarkDone, newTree_mulMarkDone)));
 
 						break;
 
@@ -2517,7 +2517,7 @@ namespace Forms
 
 						// Undo/Redo
 						object newTree_mulUnMarkDone = GetCurrentForms();
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_mulUnMarkDone, newTree_mulUnMarkDone)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_mulUnMarkDone, newTree_mulUnMarkDone)));
 
 						break;
 
@@ -2539,7 +2539,7 @@ namespace Forms
 
 						// Undo/Redo
 						object newTree_mulMarkPrint = GetCurrentForms();
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_mulMarkPrint, newTree_mulMarkPrint)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_mulMarkPrint, newTree_mulMarkPrint)));
 
 						UpdateContextPanels();
 
@@ -2563,7 +2563,7 @@ namespace Forms
 
 						// Undo/Redo
 						object newTree_mulUnMarkPrint = GetCurrentForms();
-						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_mulUnMarkPrint, newTree_mulUnMarkPrint)));
+						WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_mulUnMarkPrint, newTree_mulUnMarkPrint)));
 
 						UpdateContextPanels();
 
@@ -2610,7 +2610,7 @@ namespace Forms
 							UpdateLines();
 
 							object newTree_removelinkMultiple = GetCurrentForms();
-							WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree_removelinkMultiple, newTree_removelinkMultiple)));
+							WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree_removelinkMultiple, newTree_removelinkMultiple)));
 						}
 
 						break;
@@ -3000,7 +3000,7 @@ namespace Forms
 				if (didUpdate)
 				{
 					object newTree = GetCurrentForms();
-					WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChanged, new WinSkattEventManager.FormTreeChange_Value(oldTree, newTree)));
+					WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(oldTree, newTree)));
 				}
 				else
 				{

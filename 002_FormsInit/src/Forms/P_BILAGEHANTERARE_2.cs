@@ -1021,7 +1021,7 @@ namespace Forms
                         tmpPages.Add(tmpSavedPageOfForm);
                     }
                     FormTree_Object callback = new FormTree_Object(form.FormNo, form.Finished, form.Link, form.MultNo, form.EnclNoInternal, form.EnclNoExternal, WinSkattMain.Instance.GetPrintForm(form.FormNo, form.EnclNoInternal));
-                    CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeDelete, new TreeDelete_Value(callback, tmpPages));
+                    CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_DELETE, new TreeDelete_Value(callback, tmpPages));
                     WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
 
                     WinSkattMain.Instance.DeleteForm(GetElementObject(GetButton(elementsThatAreSelected[i])).Form.FormNo,
@@ -1719,7 +1719,7 @@ namespace Forms
                         object callback = GetCurrentForms();
                         (GetElementObject(button)).Form.Finished = true;
                         object result = GetCurrentForms();
-                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                         InitializeMessages(button);
                         // The done state is also mirrored into a field with control number 888 on
@@ -1734,7 +1734,7 @@ namespace Forms
                         object callback = GetCurrentForms();
                         (GetElementObject(button)).Form.Finished = false;
                         object result = GetCurrentForms();
-                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                         InitializeMessages(button);
                         SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(button).Form.FormNo, 1, 888), 0, GetElementObject(button).Form.MultNo);
@@ -1747,7 +1747,7 @@ namespace Forms
                         object callback = GetCurrentForms();
                         WinSkattMain.Instance.SetPrintForm((GetElementObject(button)).Form.FormNo, (GetElementObject(button)).Form.EnclNoInternal, true);
                         object result = GetCurrentForms();
-                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                         InitializeMessages(button);
                         UpdateContextPanels(); 
@@ -1759,7 +1759,7 @@ namespace Forms
                         object callback = GetCurrentForms();
                         WinSkattMain.Instance.SetPrintForm((GetElementObject(button)).Form.FormNo, (GetElementObject(button)).Form.EnclNoInternal, false);
                         object result = GetCurrentForms();
-                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                         InitializeMessages(button);
                         UpdateContextPanels(); 
@@ -1796,7 +1796,7 @@ namespace Forms
                                 tmpPages.Add(tmpSavedPageOfForm);
                             }
                             FormTree_Object callback = new FormTree_Object(form.FormNo, form.Finished, form.Link, form.MultNo, form.EnclNoInternal, form.EnclNoExternal, WinSkattMain.Instance.GetPrintForm(form.FormNo, form.EnclNoInternal));
-                            CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeDelete, new TreeDelete_Value(callback, tmpPages));
+                            CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_DELETE, new TreeDelete_Value(callback, tmpPages));
                             WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                            
 
@@ -1866,7 +1866,7 @@ namespace Forms
                         {
                             DisconnectChild((((button.Parent as StackPanel).Parent as TreeViewItem)), tmpitem.Items.IndexOf(GetFirstParentOfItem((((button.Parent as StackPanel).Parent as TreeViewItem)))));
                             object result = GetCurrentForms();
-                            CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                            CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                             WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                             Canvas.UpdateLayout();
                             DestroyLines(); UpdateLines();
@@ -1903,7 +1903,7 @@ namespace Forms
                         }
                         elementsThatAreSelected.Clear();
                         object result = GetCurrentForms();
-                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                     }
                     break;
@@ -1924,7 +1924,7 @@ namespace Forms
                         }
                         elementsThatAreSelected.Clear();
                         object result = GetCurrentForms();
-                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                     }
                     break;
@@ -1942,7 +1942,7 @@ namespace Forms
                         }
                         elementsThatAreSelected.Clear();
                         object result = GetCurrentForms();
-                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                         UpdateContextPanels();
                         
@@ -1962,7 +1962,7 @@ namespace Forms
                         }
                         elementsThatAreSelected.Clear();
                         object result = GetCurrentForms();
-                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));                      
+                        CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));                      
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                         UpdateContextPanels(); 
                     }
@@ -1998,7 +1998,7 @@ namespace Forms
                             Canvas.UpdateLayout();
                             DestroyLines(); UpdateLines();
                             object result = GetCurrentForms();
-                            CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                            CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                             WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
                         }
                     }
@@ -2268,7 +2268,7 @@ namespace Forms
             if (changes)
             {
                 object result = GetCurrentForms(); //save form data (needed for events)
-                CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FormTreeChange, new FormTreeChange_Value(callback, result));
+                CoreEventManager.Action action = new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new FormTreeChange_Value(callback, result));
                 WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo), action);// Add event.
             }
             else

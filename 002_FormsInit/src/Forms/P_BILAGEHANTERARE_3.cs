@@ -771,7 +771,7 @@ namespace Forms
 
                     for (int i = 0; i < DragElements.Count; i++)
                     {
-                        if (GetCanBeChild((System.Windows.Controls.TreeViewItem)DragElements[i].realbutton.Parent.Parent, treeViewItem))
+                        if (GetCanBeChild((System.Windows.Controls.TreeViewItem)((System.Windows.Controls.StackPanel)DragElements[i].realbutton.Parent).Parent, treeViewItem))
                         {
                             changeCursor = 1;
                             LastValidDraggingElement = treeViewItem;
@@ -1069,7 +1069,7 @@ namespace Forms
                     }
 
                     WinSkattEventManager.FormTree_Object ftr = new WinSkattEventManager.FormTree_Object(form.FormNo, form.Finished, form.Link, form.MultNo, form.EnclNoInternal, form.EnclNoExternal, WinSkattMainClass.WinSkattMain.Instance.GetPrintForm(form.FormNo, form.EnclNoInternal));
-                    WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.DeleteTreeOfForms, new WinSkattEventManager.TreeDelete_Value(ftr, o)));
+                    WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_DELETE, new WinSkattEventManager.TreeDelete_Value(ftr, o)));
                     WinSkattMainClass.WinSkattMain.Instance.DeleteForm(GetElementObject(GetButton(selectedElements[i])).Form.FormNo, GetElementObject(GetButton(selectedElements[i])).Form.MultNo);
                     WinSkattMainClass.WinSkattMain.Instance.DeleteTabItemToWorksheet(form.FormNo, form.MultNo);
 
@@ -1528,7 +1528,7 @@ namespace Forms
                         object o = GetCurrentForms();
                         GetElementObject(button).Form.Finished = true;
                         object n = GetCurrentForms();
-                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(o, n)));
+                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                         InitializeMessages(button);
                         // The finished state is also written to the form's control (1 means done,
                         // 0 means not done), so the form and the tree stay consistent.
@@ -1543,7 +1543,7 @@ namespace Forms
                         object o = GetCurrentForms();
                         GetElementObject(button).Form.Finished = false;
                         object n = GetCurrentForms();
-                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(o, n)));
+                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                         InitializeMessages(button);
                         SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(button).Form.FormNo, 1, 888), (Int32)0, GetElementObject(button).Form.MultNo);
                         WinSkattMainClass.WinSkattMain.Instance.UpdateTabItemToWorksheetStatus(GetElementObject(button).Form);
@@ -1556,7 +1556,7 @@ namespace Forms
                         object o = GetCurrentForms();
                         WinSkattMainClass.WinSkattMain.Instance.SetPrintForm(GetElementObject(button).Form.FormNo, GetElementObject(button).Form.EnclNoInternal, true);
                         object n = GetCurrentForms();
-                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(o, n)));
+                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                         InitializeMessages(button);
                         UpdateContextPanels();
                     }
@@ -1570,7 +1570,7 @@ namespace Forms
                         object n = GetCurrentForms();
 
 
-                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(o, n)));
+                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                         InitializeMessages(button);
                         UpdateContextPanels();
                     }
@@ -1618,7 +1618,7 @@ namespace Forms
 
                         WinSkattEventManager.FormTree_Object ftr = new WinSkattEventManager.FormTree_Object(form.FormNo, form.Finished, form.Link, form.MultNo, form.EnclNoInternal, form.EnclNoExternal, WinSkattMainClass.WinSkattMain.Instance.GetPrintForm(form.FormNo, form.EnclNoInternal));
 
-                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.DeleteTreeOfForms, new WinSkattEventManager.TreeDelete_Value(ftr, o)));
+                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_DELETE, new WinSkattEventManager.TreeDelete_Value(ftr, o)));
                         // This reads the root's first child and throws if the root is empty. Its
                         // child index is where the disconnected children are reinserted.
                         System.Windows.Controls.TreeViewItem root = (System.Windows.Controls.TreeViewItem)TreeViewItem_Forms1.Items[0];
@@ -1667,7 +1667,7 @@ namespace Forms
                         {
                             DisconnectChild((System.Windows.Controls.TreeViewItem)((StackPanel)button.Parent).Parent, root.Items.IndexOf(GetFirstParentOfItem((System.Windows.Controls.TreeViewItem)((StackPanel)button.Parent).Parent)));
                             object n = GetCurrentForms();
-                            WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(o, n)));
+                            WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                             Canvas.UpdateLayout();
                             DestroyLines();
                             UpdateLines();
@@ -1700,7 +1700,7 @@ namespace Forms
                         }
                         selectedElements.Clear();
                         object n = GetCurrentForms();
-                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(o, n)));
+                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                     }
                     break;
 
@@ -1720,7 +1720,7 @@ namespace Forms
                         selected.Clear();
 
                         object n = GetCurrentForms();
-                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(o, n)));
+                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                     }
                     break;
 
@@ -1737,7 +1737,7 @@ namespace Forms
                         selectedElements.Clear();
 
                         object n = GetCurrentForms();
-                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(o, n)));
+                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                         UpdateContextPanels();
                     }
                     break;
@@ -1755,7 +1755,7 @@ namespace Forms
                         selected.Clear();
 
                         object n = GetCurrentForms();
-                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(o, n)));
+                        WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                         UpdateContextPanels();
                     }
                     break;
@@ -1803,7 +1803,7 @@ namespace Forms
                             DestroyLines();
                             UpdateLines();
                             object disconnectFormsNew = GetCurrentForms();
-                            WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(disconnectFormsOld, disconnectFormsNew)));
+                            WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(disconnectFormsOld, disconnectFormsNew)));
                         }
                     }
                     break;
@@ -2006,18 +2006,18 @@ namespace Forms
             {
                 for (int i = 0; i < DragElements.Count; i++)
                 {
-                    if (GetCanBeChild((System.Windows.Controls.TreeViewItem)DragElements[i].realbutton.Parent.Parent, LastValidDraggingElement))
+                    if (GetCanBeChild((System.Windows.Controls.TreeViewItem)((System.Windows.Controls.StackPanel)DragElements[i].realbutton.Parent).Parent, LastValidDraggingElement))
                     {
                         // The element is moved first. Its old links are then removed before the
                         // single new link to the target form is added, so a form ends up with at
                         // most one link.
-                        MoveElement(0, (System.Windows.Controls.TreeViewItem)DragElements[i].realbutton.Parent.Parent, LastValidDraggingElement);
-                        GetElementObject(GetButton(DragElements[i].realbutton.Parent.Parent)).Form.RemoveAllLinks();
+                        MoveElement(0, (System.Windows.Controls.TreeViewItem)((System.Windows.Controls.StackPanel)DragElements[i].realbutton.Parent).Parent, LastValidDraggingElement);
+                        GetElementObject(GetButton(((System.Windows.Controls.StackPanel)DragElements[i].realbutton.Parent).Parent)).Form.RemoveAllLinks();
 
                         if (((Button)((StackPanel)LastValidDraggingElement.Header).Children[0]).Tag.GetType() == typeof(ElementObject))
                         {
                             Form link = ((ElementObject)(((Button)((StackPanel)LastValidDraggingElement.Header).Children[0]).Tag)).Form;
-                            GetElementObject(GetButton(DragElements[i].realbutton.Parent.Parent)).Form.AddLink(link);
+                            GetElementObject(GetButton(((System.Windows.Controls.StackPanel)DragElements[i].realbutton.Parent).Parent)).Form.AddLink(link);
                             // The target form's worksheet is created and summed again, so its
                             // totals include the newly linked form.
                             CommonWinSkattFunctions.WinSkattFormWorksheet worksheet = (CommonWinSkattFunctions.WinSkattFormWorksheet)WinSkattMainClass.WinSkattMain.Instance.CreateTemplateForm(link.GetFirstPageNo(), link.MultNo);
@@ -2034,14 +2034,14 @@ namespace Forms
             // removed, whether or not a move happened.
             for (int i = 0; i < DragElements.Count; i++)
             {
-                InitializeMessages(GetButton(DragElements[i].realbutton.Parent.Parent));
+                InitializeMessages(GetButton(((System.Windows.Controls.StackPanel)DragElements[i].realbutton.Parent).Parent));
                 Canvas.Children.Remove(DragElements[i].stackPanel);
             }
 
             if (movedForm)
             {
                 object moveNewForms = GetCurrentForms();
-                WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.UpdateTree, new WinSkattEventManager.FormTreeChange_Value(moveOldForms, moveNewForms)));
+                WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(moveOldForms, moveNewForms)));
 
 
             }

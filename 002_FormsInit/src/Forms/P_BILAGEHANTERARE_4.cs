@@ -860,7 +860,7 @@ namespace Forms
 
                     WinSkattEventManager.WinSkattEventManager.Instance.Add(
                         WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                        new CoreEventManager.Action(ActionType.WinSkattFormTree_Delete,
+                        new CoreEventManager.Action(ActionType.FORM_TREE_DELETE,
                             new TreeDelete_Value(o, savedPages)));
 
                     WinSkattMain.Instance.DeleteForm(P_BILAGEHANTERARE.GetElementObject(GetButton(list[i])).Form.FormNo, P_BILAGEHANTERARE.GetElementObject(GetButton(list[i])).Form.MultNo, false);
@@ -1503,7 +1503,7 @@ namespace Forms
 
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(
                             WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                            new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                            new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                 new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
 
                         #endregion //WinSkattEventManager.Action - FormTree_Change
@@ -1528,7 +1528,7 @@ namespace Forms
 
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(
                             WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                            new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                            new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                 new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
 
                         #endregion //WinSkattEventManager.Action - FormTree_Change
@@ -1551,7 +1551,7 @@ namespace Forms
 
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(
                             WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                            new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                            new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                 new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
 
                         #endregion //WinSkattEventManager.Action - FormTree_Change                     
@@ -1572,7 +1572,7 @@ namespace Forms
 
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(
                             WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                            new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                            new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                 new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
 
                         #endregion //WinSkattEventManager.Action - FormTree_Change
@@ -1627,7 +1627,7 @@ namespace Forms
 
                             WinSkattEventManager.WinSkattEventManager.Instance.Add(
                                 WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                                new CoreEventManager.Action(ActionType.WinSkattFormTree_Delete,
+                                new CoreEventManager.Action(ActionType.FORM_TREE_DELETE,
                                     new TreeDelete_Value(o, savedPages)));
                             #endregion Memory handling
 
@@ -1693,7 +1693,7 @@ namespace Forms
 
                             WinSkattEventManager.WinSkattEventManager.Instance.Add(
                                 WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                                new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                                new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                     new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
 
                             this.Canvas.UpdateLayout();
@@ -1741,7 +1741,7 @@ namespace Forms
 
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(
                             WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                            new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                            new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                 new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
 
                         #endregion //WinSkattEventManager.Action - FormTree_Change                                                   
@@ -1773,7 +1773,7 @@ namespace Forms
 
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(
                             WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                            new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                            new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                 new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
 
                         #endregion //WinSkattEventManager.Action - FormTree_Change                        
@@ -1801,7 +1801,7 @@ namespace Forms
 
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(
                             WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                            new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                            new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                 new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
 
                         #endregion //WinSkattEventManager.Action - FormTree_Change
@@ -1831,7 +1831,7 @@ namespace Forms
 
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(
                             WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                            new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                            new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                 new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
 
                         #endregion //WinSkattEventManager.Action - FormTree_Change
@@ -1885,7 +1885,7 @@ namespace Forms
 
                             WinSkattEventManager.WinSkattEventManager.Instance.Add(
                                 WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                                new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                                new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                                     new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
                         }
                         #endregion Memory handling
@@ -2128,7 +2128,7 @@ namespace Forms
                 object newCurrentForms = GetCurrentForms();
                 WinSkattEventManager.WinSkattEventManager.Instance.Add(
                     WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo),
-                    new CoreEventManager.Action(ActionType.WinSkattFormTree_Change,
+                    new CoreEventManager.Action(ActionType.FORM_TREE_CHANGE,
                         new FormTreeChange_Value(oldCurrentForms, newCurrentForms)));
             }
             else

@@ -324,7 +324,7 @@ namespace Forms
 		}
 
 		/// <summary>
-		/// Saves the appearance to restore when the pane closes, then forces AvseendeOchSpecifik.
+		/// Saves the appearance to restore when the pane closes, then forces VÄNSTER (the pane lays itself out left and top).
 		/// While SkatteberakningDialogOpen is set, the stored SavedWorksheetAppearance is taken as
 		/// the value to restore and is left unchanged. The appearance picker stays hidden until
 		/// SetOldWorksheetAppearance shows it again.
@@ -341,7 +341,7 @@ namespace Forms
 				oldWorksheetAppearance = WinSkattMainClass.WinSkattMain.Instance.SavedWorksheetAppearance;
 			}
 
-			WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance = MainCore.WorksheetAppearanceEnum.AvseendeOchSpecifik;
+			WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance = MainCore.WorksheetAppearanceEnum.VÄNSTER;
 			WinSkattMainClass.WinSkattMain.Instance.UpdateZoom();
 			(WinSkattMainClass.WinSkattMain.Instance.MainWindow.FindName("rpbWorksheetAppearancePopupButton") as ActiproSoftware.Windows.Controls.Ribbon.Controls.PopupButton).Visibility = Visibility.Collapsed;
 		}

@@ -144,7 +144,7 @@ namespace Forms
           // Thrown only so the catch below shows the database message and returns null.
           throw new Exception();
         }
-        DataBase.GetGenericDataAdapter(DataBase.GetDataBaseType(), sql, conn).Fill(ds);
+        DataBase.GetGenericDataAdapter((bool)DataBase.GetDataBaseType(), sql, conn).Fill(ds);
 
         // Detached row with the table's columns; it is filled with defaults only when the query
         // found no row for this person.

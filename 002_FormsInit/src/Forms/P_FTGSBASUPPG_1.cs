@@ -1412,16 +1412,16 @@ namespace Forms
 
                 double tmpSkatt = 0;
                 double.TryParse(GetXField(3000020), out tmpSkatt);
-                WinSkattMainClass.WinSkattMain.Instance.AppData.KommunSkatt = tmpSkatt;
+                ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).KommunSkatt = tmpSkatt;
                 tmpSkatt = 0;
                 double.TryParse(GetXField(3000021), out tmpSkatt);
-                WinSkattMainClass.WinSkattMain.Instance.AppData.BegravningsSkatt = tmpSkatt;
+                ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).BegravningsSkatt = tmpSkatt;
                 tmpSkatt = 0;
                 double.TryParse(GetXField(3000022), out tmpSkatt);
-                WinSkattMainClass.WinSkattMain.Instance.AppData.ForsamlingsSkatt = tmpSkatt;
-                KommmunSkatt = WinSkattMainClass.WinSkattMain.Instance.AppData.KommunSkatt;
-                BegravningsSkatt = WinSkattMainClass.WinSkattMain.Instance.AppData.BegravningsSkatt;
-                Kyrkoavgift = WinSkattMainClass.WinSkattMain.Instance.AppData.ForsamlingsSkatt;
+                ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).ForsamlingsSkatt = tmpSkatt;
+                KommmunSkatt = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).KommunSkatt;
+                BegravningsSkatt = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).BegravningsSkatt;
+                Kyrkoavgift = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).ForsamlingsSkatt;
                 tmpStripped = appRow["Comments"].ToString().Replace("\r", "").Replace("\n", "");
                 string comments = appRow["Comments"].ToString();
                 // A comment made only of line breaks counts as empty and does not overwrite the
@@ -1587,22 +1587,22 @@ namespace Forms
                 appRow["NoterasIWinKlient"] = "0";
             }
             appRow["FilNamn"] = WinSkattMainClass.WinSkattMain.Instance.FileName;
-            appRow["MedlemISvenskaKyrkan"] = WinSkattMainClass.WinSkattMain.Instance.AppData.MedlemISvenskaKyrkan;
-            appRow["EgenKommunalSkatt"] = WinSkattMainClass.WinSkattMain.Instance.AppData.UseEgenKommunalSkatt;
-            appRow["LfkKod"] = WinSkattMainClass.WinSkattMain.Instance.AppData.LkfKod;
-            appRow["Forsamling"] = WinSkattMainClass.WinSkattMain.Instance.AppData.Forsamling;
-            appRow["Kommun"] = WinSkattMainClass.WinSkattMain.Instance.AppData.Kommun;
+            appRow["MedlemISvenskaKyrkan"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).MedlemISvenskaKyrkan;
+            appRow["EgenKommunalSkatt"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).UseEgenKommunalSkatt;
+            appRow["LfkKod"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).LkfKod;
+            appRow["Forsamling"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Forsamling;
+            appRow["Kommun"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Kommun;
             appRow["KommunSkatt"] = KommmunSkatt;
             appRow["BegravSkatt"] = BegravningsSkatt;
             appRow["ForsamlSkatt"] = Kyrkoavgift;
-            appRow["Anstand"] = WinSkattMainClass.WinSkattMain.Instance.AppData.StatusAnstand;
-            appRow["AnstandsDatumEnligtPlan"] = WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandEnligtPlan;
-            appRow["AnstandsDatumIndividuellt"] = WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandIndividuellt;
-            appRow["LamnasViaSRU"] = WinSkattMainClass.WinSkattMain.Instance.AppData.LamnasViaSRU;
-            appRow["SRULamnad"] = WinSkattMainClass.WinSkattMain.Instance.AppData.SRULamnad;
-            appRow["Deklarationsombud"] = WinSkattMainClass.WinSkattMain.Instance.AppData.Deklarationsombud;
+            appRow["Anstand"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).StatusAnstand;
+            appRow["AnstandsDatumEnligtPlan"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandEnligtPlan;
+            appRow["AnstandsDatumIndividuellt"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandIndividuellt;
+            appRow["LamnasViaSRU"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).LamnasViaSRU;
+            appRow["SRULamnad"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).SRULamnad;
+            appRow["Deklarationsombud"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Deklarationsombud;
 
-            appRow["DatumSRULamnad"] = WinSkattMainClass.WinSkattMain.Instance.AppData.DatumSRULamnad;
+            appRow["DatumSRULamnad"] = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumSRULamnad;
             appRow["Status"] = GetStatus();
             appRow["DatumPaborjad"] = GetXField(3000028);
             appRow["DatumFardig"] = GetXField(3000029);
@@ -1650,7 +1650,7 @@ namespace Forms
             // Main forms 135/182 give INK2, 190/214 give INK3 and 140/217 give INK4. All of these
             // hide the person section.
             if ((WinSkattMainClass.WinSkattMain.GetTypeOfDeclaration(GetXField(3000004)) != WinSkattMainClass.WinSkattMain.DeclarationType.P1 &&
-                WinSkattMainClass.WinSkattMain.GetTypeOfDeclaration(GetXField(3000004)) != WinSkattMainClass.WinSkattMain.DeclarationType.P0) ||
+                WinSkattMainClass.WinSkattMain.GetTypeOfDeclaration(GetXField(3000004)) != WinSkattMainClass.WinSkattMain.DeclarationType.None) ||
                 MainForm == 135 || MainForm == 182 || MainForm == 190 || MainForm == 214 || MainForm == 140 || MainForm == 217)
             {
                 ShowFysiker(false);
@@ -1706,7 +1706,7 @@ namespace Forms
             SetField(3000033, WinSkattMainClass.WinSkattMain.Instance.BasInfo.TelephoneNoArb);
             SetField(3000012, WinSkattMainClass.WinSkattMain.Instance.BasInfo.CustomNo);
             SetField(3000014, WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr);
-            SetField(3000015, WinSkattMainClass.WinSkattMain.Instance.AppData.ClientAPIKey);
+            SetField(3000015, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).ClientAPIKey);
             // When form 900 exists, its checkbox 900000031 decides whether the year of death is
             // 2017. Unchecking it clears a stored 2017, but any other year is kept.
             if (FormExist(900, 1))
@@ -1727,20 +1727,20 @@ namespace Forms
                 tmp = tmp.Substring(0, 252);
             }
             SetField(3000500, CoreMain.MainCore.GetFormattedRichTextBoxFromKlient(tmp));
-            SetField(3000908, WinSkattMainClass.WinSkattMain.Instance.AppData.MedlemISvenskaKyrkan);
-            SetField(3000905, WinSkattMainClass.WinSkattMain.Instance.AppData.UseEgenKommunalSkatt);
+            SetField(3000908, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).MedlemISvenskaKyrkan);
+            SetField(3000905, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).UseEgenKommunalSkatt);
             SetField(3000904, WinSkattMainClass.WinSkattMain.Instance.AppData.NotWK ? "1" : "0");
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.LkfKod.Length != 0)
-                SetField(3000017, WinSkattMainClass.WinSkattMain.Instance.AppData.LkfKod);
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.Forsamling.Length != 0)
-                SetField(3000018, WinSkattMainClass.WinSkattMain.Instance.AppData.Forsamling);
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.Kommun.Length != 0)
-                SetField(3000019, WinSkattMainClass.WinSkattMain.Instance.AppData.Kommun);
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).LkfKod.Length != 0)
+                SetField(3000017, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).LkfKod);
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Forsamling.Length != 0)
+                SetField(3000018, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Forsamling);
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Kommun.Length != 0)
+                SetField(3000019, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Kommun);
             if (IsXSet(3000905))
             {
-                KommmunSkatt = WinSkattMainClass.WinSkattMain.Instance.AppData.KommunSkatt;
-                Kyrkoavgift = WinSkattMainClass.WinSkattMain.Instance.AppData.ForsamlingsSkatt;
-                BegravningsSkatt = WinSkattMainClass.WinSkattMain.Instance.AppData.BegravningsSkatt;
+                KommmunSkatt = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).KommunSkatt;
+                Kyrkoavgift = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).ForsamlingsSkatt;
+                BegravningsSkatt = ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).BegravningsSkatt;
             }
             else
             {
@@ -1774,39 +1774,39 @@ namespace Forms
                 BEGRAVNINGSAVGIFT.Text = CoreCommonTypes.FormatString.DoubleToString(BegravningsSkatt);
             }
             SetTaxValues();
-            SetAnstand(WinSkattMainClass.WinSkattMain.Instance.AppData.StatusAnstand);
+            SetAnstand(((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).StatusAnstand);
             SetStatus(WinSkattMainClass.WinSkattMain.Instance.AppData.Status);
-            SetField(3000906, (WinSkattMainClass.WinSkattMain.Instance.AppData.LamnasViaSRU ? 1 : 0));
-            SetField(3000907, (WinSkattMainClass.WinSkattMain.Instance.AppData.SRULamnad ? 1 : 0));
-            SetField(3000909, (WinSkattMainClass.WinSkattMain.Instance.AppData.Deklarationsombud ? 1 : 0));
+            SetField(3000906, (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).LamnasViaSRU ? 1 : 0));
+            SetField(3000907, (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).SRULamnad ? 1 : 0));
+            SetField(3000909, (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Deklarationsombud ? 1 : 0));
 
             string year = "";
             string month = "";
             string day = "";
-            SetField(3000024, WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandEnligtPlan);
+            SetField(3000024, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandEnligtPlan);
             // Dates are stored as eight digits, "YYYYMMDD", and shown with hyphens. For example,
             // "20170315" is shown as "2017-03-15". Any other length is shown unchanged.
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandEnligtPlan.Length == 8)
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandEnligtPlan.Length == 8)
             {
-                CoreCommonTypes.Date.SplitDates(WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandEnligtPlan, ref year, ref month, ref day);
+                CoreCommonTypes.Date.SplitDates(((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandEnligtPlan, ref year, ref month, ref day);
                 SetField(3000024, year + "-" + month + "-" + day);
             }
-            SetField(3000025, WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandIndividuellt);
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandIndividuellt.Length == 8)
+            SetField(3000025, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandIndividuellt);
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandIndividuellt.Length == 8)
             {
-                CoreCommonTypes.Date.SplitDates(WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandIndividuellt, ref year, ref month, ref day);
+                CoreCommonTypes.Date.SplitDates(((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandIndividuellt, ref year, ref month, ref day);
                 SetField(3000025, year + "-" + month + "-" + day);
             }
-            SetField(3000026, WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandSokt);
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandSokt.Length == 8)
+            SetField(3000026, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandSokt);
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandSokt.Length == 8)
             {
-                CoreCommonTypes.Date.SplitDates(WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandSokt, ref year, ref month, ref day);
+                CoreCommonTypes.Date.SplitDates(((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandSokt, ref year, ref month, ref day);
                 SetField(3000026, year + "-" + month + "-" + day);
             }
-            SetField(3000027, WinSkattMainClass.WinSkattMain.Instance.AppData.DatumSRULamnad);
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.DatumSRULamnad.Length == 8)
+            SetField(3000027, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumSRULamnad);
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumSRULamnad.Length == 8)
             {
-                CoreCommonTypes.Date.SplitDates(WinSkattMainClass.WinSkattMain.Instance.AppData.DatumSRULamnad, ref year, ref month, ref day);
+                CoreCommonTypes.Date.SplitDates(((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumSRULamnad, ref year, ref month, ref day);
                 SetField(3000027, year + "-" + month + "-" + day);
             }
             SetField(3000028, WinSkattMainClass.WinSkattMain.Instance.AppData.DatumPoborjad);
@@ -1821,16 +1821,16 @@ namespace Forms
                 CoreCommonTypes.Date.SplitDates(WinSkattMainClass.WinSkattMain.Instance.AppData.DatumFardig, ref year, ref month, ref day);
                 SetField(3000029, year + "-" + month + "-" + day);
             }
-            SetField(3000030, WinSkattMainClass.WinSkattMain.Instance.AppData.DatumHosKlient);
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.DatumHosKlient.Length == 8)
+            SetField(3000030, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumHosKlient);
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumHosKlient.Length == 8)
             {
-                CoreCommonTypes.Date.SplitDates(WinSkattMainClass.WinSkattMain.Instance.AppData.DatumHosKlient, ref year, ref month, ref day);
+                CoreCommonTypes.Date.SplitDates(((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumHosKlient, ref year, ref month, ref day);
                 SetField(3000030, year + "-" + month + "-" + day);
             }
-            SetField(3000031, WinSkattMainClass.WinSkattMain.Instance.AppData.DatumUnderskriven);
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.DatumUnderskriven.Length == 8)
+            SetField(3000031, ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumUnderskriven);
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumUnderskriven.Length == 8)
             {
-                CoreCommonTypes.Date.SplitDates(WinSkattMainClass.WinSkattMain.Instance.AppData.DatumUnderskriven, ref year, ref month, ref day);
+                CoreCommonTypes.Date.SplitDates(((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumUnderskriven, ref year, ref month, ref day);
                 SetField(3000031, year + "-" + month + "-" + day);
             }
             SetField(3000032, WinSkattMainClass.WinSkattMain.Instance.AppData.DatumTillSKM);
@@ -1932,19 +1932,19 @@ namespace Forms
             WinSkattMainClass.WinSkattMain.Instance.BasInfo.Sate = GetXField(3000016);
             WinSkattMainClass.WinSkattMain.Instance.BasInfo.Signatory = GetXField(3000034);
             WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr = GetXField(3000014);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.ClientAPIKey = GetXField(3000015);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).ClientAPIKey = GetXField(3000015);
             // The year is parsed as an integer. Empty text gives 0, which means no year.
             WinSkattMainClass.WinSkattMain.Instance.BasInfo.DodsAr = (GetXField(3000664) != "" ? int.Parse(GetXField(3000664)) : 0);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.MedlemISvenskaKyrkan = GetXField(3000908) == "X" ? true : false;
-            WinSkattMainClass.WinSkattMain.Instance.AppData.UseEgenKommunalSkatt = GetXField(3000905) == "X" ? true : false;
-            WinSkattMainClass.WinSkattMain.Instance.AppData.LkfKod = GetXField(3000017);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.Forsamling = GetXField(3000018);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.Kommun = GetXField(3000019);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).MedlemISvenskaKyrkan = GetXField(3000908) == "X" ? true : false;
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).UseEgenKommunalSkatt = GetXField(3000905) == "X" ? true : false;
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).LkfKod = GetXField(3000017);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Forsamling = GetXField(3000018);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Kommun = GetXField(3000019);
             // The tax values are taken from the text boxes, after converting dots to commas and
             // padding to three decimals.
-            WinSkattMainClass.WinSkattMain.Instance.AppData.KommunSkatt = Double.Parse(CoreCommonTypes.FormatString.SetNoOfDecimals(KOMMUNALSKATT.Text.Replace('.', ','), 3));
-            WinSkattMainClass.WinSkattMain.Instance.AppData.ForsamlingsSkatt = Double.Parse(CoreCommonTypes.FormatString.SetNoOfDecimals(KYRKOAVGIFT.Text.Replace('.', ','), 3));
-            WinSkattMainClass.WinSkattMain.Instance.AppData.BegravningsSkatt = Double.Parse(CoreCommonTypes.FormatString.SetNoOfDecimals(BEGRAVNINGSAVGIFT.Text.Replace('.', ','), 3));
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).KommunSkatt = Double.Parse(CoreCommonTypes.FormatString.SetNoOfDecimals(KOMMUNALSKATT.Text.Replace('.', ','), 3));
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).ForsamlingsSkatt = Double.Parse(CoreCommonTypes.FormatString.SetNoOfDecimals(KYRKOAVGIFT.Text.Replace('.', ','), 3));
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).BegravningsSkatt = Double.Parse(CoreCommonTypes.FormatString.SetNoOfDecimals(BEGRAVNINGSAVGIFT.Text.Replace('.', ','), 3));
             if (WinSkattMainClass.WinSkattMain.Instance.AppData.NotWK && isBLKlientBeskInstalled)
             {
                 WinSkattMainClass.WinSkattMain.Instance.AppData.Handlaggare = GetXField(3000002);
@@ -1956,20 +1956,20 @@ namespace Forms
             WinSkattMainClass.WinSkattMain.Instance.AppData.HandlaggareNamn = GetXField(3000003);
             WinSkattMainClass.WinSkattMain.Instance.AppData.FilNamn = WinSkattMainClass.WinSkattMain.Instance.FileName;
             WinSkattMainClass.WinSkattMain.Instance.BasInfo.Comments = GetXField(3000500);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.StatusAnstand = GetAnstand();
-            WinSkattMainClass.WinSkattMain.Instance.AppData.LamnasViaSRU = GetField(3000906) == 1 ? true : false;
-            WinSkattMainClass.WinSkattMain.Instance.AppData.SRULamnad = GetField(3000907) == 1 ? true : false;
-            WinSkattMainClass.WinSkattMain.Instance.AppData.Deklarationsombud = GetField(3000909) == 1 ? true : false;
-            WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandEnligtPlan = GetXField(3000024);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandIndividuellt = GetXField(3000025);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandSokt = GetXField(3000026);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.DatumSRULamnad = GetXField(3000027);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.DatumAnstandSokt = GetXField(3000026);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).StatusAnstand = GetAnstand();
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).LamnasViaSRU = GetField(3000906) == 1 ? true : false;
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).SRULamnad = GetField(3000907) == 1 ? true : false;
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).Deklarationsombud = GetField(3000909) == 1 ? true : false;
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandEnligtPlan = GetXField(3000024);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandIndividuellt = GetXField(3000025);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandSokt = GetXField(3000026);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumSRULamnad = GetXField(3000027);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumAnstandSokt = GetXField(3000026);
             WinSkattMainClass.WinSkattMain.Instance.AppData.Status = GetStatus();
             WinSkattMainClass.WinSkattMain.Instance.AppData.DatumPoborjad = GetXField(3000028);
             WinSkattMainClass.WinSkattMain.Instance.AppData.DatumFardig = GetXField(3000029);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.DatumHosKlient = GetXField(3000030);
-            WinSkattMainClass.WinSkattMain.Instance.AppData.DatumUnderskriven = GetXField(3000031);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumHosKlient = GetXField(3000030);
+            ((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).DatumUnderskriven = GetXField(3000031);
             WinSkattMainClass.WinSkattMain.Instance.AppData.DatumTillSKM = GetXField(3000032);
             WinSkattMainClass.WinSkattMain.GetTypeOfDeclaration(GetXField(3000004));
             // Client data is written to the shared database only for clients handled there
@@ -1988,7 +1988,7 @@ namespace Forms
             // captured at the end of PreProcessForm. Clearing every status gives "", which sends
             // nothing.
             string antagenStatus = GetStatusBS();
-            if (WinSkattMainClass.WinSkattMain.Instance.AppData.ClientAPIKey != "" && !WinSkattMainClass.WinSkattMain.Instance.ClientLockedExternally && antagenStatus != InitialStatus)
+            if (((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).ClientAPIKey != "" && !WinSkattMainClass.WinSkattMain.Instance.ClientLockedExternally && antagenStatus != InitialStatus)
             {
                 WebServices webServicesManager = new WebServices();
                 string tmpDatum = "";
@@ -2002,7 +2002,7 @@ namespace Forms
                     {
                         tmpDatum = CoreCommonTypes.Date.DateWithHyphen(WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr.Split('-')[1]);
                     }
-                    webServicesManager.UpdateStatusByraStod(WinSkattMainClass.WinSkattMain.Instance.AppData.ClientAPIKey, "UPPI", tmpDatum, antagenStatus);
+                    webServicesManager.UpdateStatusByraStod(((WinSkattInfo.WinSkattAppData)WinSkattMainClass.WinSkattMain.Instance.AppData).ClientAPIKey, "UPPI", tmpDatum, antagenStatus);
                 }
             }
 

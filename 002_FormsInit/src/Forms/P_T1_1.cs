@@ -88,9 +88,9 @@ namespace Forms
         {
             base.ProcessLeftButtonClicked(controlNo);
             if (controlNo == 235000901) 
-                WinSkattMain.Instance.ShowForm(102, 0,MainForm.ControlNoToFieldNo(102000027));
+                WinSkattMain.Instance.ShowForm(102, 0,MainForm.ControlNoToFieldNo(102000027), 1);
             if (controlNo == 235000902) 
-                WinSkattMain.Instance.ShowForm(102, 0, MainForm.ControlNoToFieldNo(102000994));   
+                WinSkattMain.Instance.ShowForm(102, 0, MainForm.ControlNoToFieldNo(102000994), 1);   
                         
             return 0;
         }

@@ -119,7 +119,7 @@ namespace Forms
                 else
                     fieldNo = 102000017;
 
-                WinSkattMainClass.WinSkattMain.Instance.ShowForm( 102, 0, MainForm.ControlNoToFieldNo( fieldNo ) );
+                WinSkattMainClass.WinSkattMain.Instance.ShowForm( 102, 0, MainForm.ControlNoToFieldNo( fieldNo ), 1 );
             }
 
             return 0;

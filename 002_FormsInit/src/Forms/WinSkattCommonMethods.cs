@@ -32,6 +32,12 @@ namespace CommonWinSkattFunctions
         public const long P_DEBABHB_90 = 846000090;
         public const long P_DEBABHB_91 = 846000091;
 
+        // Client basic data (form 3): field 13 is the main form box (P_FTGSBASUPPG_1_13, HUVUDBLANKETT).
+        public static class P_Information
+        {
+            public const long P_KLIENT_13 = 3000013;
+        }
+
         // Skatteberakning opens this plan (846) with the multiple after '-' in the chosen form 905010003.
         public static class P905
         {

@@ -62,7 +62,7 @@ public class P_K6 : WinSkattFormWorksheet
 		
 		}
 
-	public void UpdatePage2(bool updateInk1)
+	public void UpdatePage2(bool updateInk1 = false)
 			{
 		double rPreviousRemaining = GetField(195000069);
 

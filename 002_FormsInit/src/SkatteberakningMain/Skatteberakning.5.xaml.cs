@@ -1,5 +1,4 @@
 using CommonWinSkattFunctions;
-using CoreBotManager.Update;
 using CoreMain;
 using CorePrintEngine;
 using CoreSharedResources;

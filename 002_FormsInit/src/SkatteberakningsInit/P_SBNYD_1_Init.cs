@@ -16,7 +16,7 @@ namespace SkatteberakningsInit
 		/// Static, so every instance of this dictionary shares one model and one form.
 		/// </summary>
 		static FormModel model;
-		static ObdeLin.Forms.P_SBNYD_1 form;
+		static Forms.P_SBNYD_1 form;
 		
 		public P_SBNYD_1_Init()
 		{
@@ -46,9 +46,9 @@ namespace SkatteberakningsInit
 
 				// Reuses or replaces the static form. OnLoaded runs only if the result is a
 				// P_SBNYD_1, because the as cast yields null for any other type.
-				form = GeneralFunctions.OnLoadedCreateInstance(taskNo, folderNo, form, sender) as ObdeLin.Forms.P_SBNYD_1;
+				form = GeneralFunctions.OnLoadedCreateInstance(taskNo, folderNo, form, sender) as Forms.P_SBNYD_1;
 				if (form != null)
-					form = GeneralFunctions.OnLoaded(taskNo, folderNo, focusedControlId, form, sender, e) as ObdeLin.Forms.P_SBNYD_1;
+					form = GeneralFunctions.OnLoaded(taskNo, folderNo, focusedControlId, form, sender, e) as Forms.P_SBNYD_1;
 
             }
 		}
@@ -57,10 +57,10 @@ namespace SkatteberakningsInit
 		{
 			// The return value is stored back, so whatever OnUnloaded returns becomes the form the
 			// next load starts from.
-			form = GeneralFunctions.OnUnloaded(form) as ObdeLin.Forms.P_SBNYD_1;
+			form = GeneralFunctions.OnUnloaded(form) as Forms.P_SBNYD_1;
 		}
 
-		public ObdeLin.Forms.P_SBNYD_1 ActiveForm
+		public Forms.P_SBNYD_1 ActiveForm
 		{
 			get { return form; }
 			set { form = value; }
