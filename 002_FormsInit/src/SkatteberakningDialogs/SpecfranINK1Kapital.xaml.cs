@@ -340,12 +340,11 @@ namespace SkatteberakningDialogs
 
             WinSkattMain.Instance.Print(
                 TempFormList,
-                cond: true,
-                skipDialog: true,
-                printOriginOnly: false);
+                printToPaper: true,
+                showDialog: false);
 
             // Ta bort blanketten igen
-            WinSkattMain.Instance.DeleteForm(987, 1, cdbDelete: false, showError: false);
+            WinSkattMain.Instance.DeleteForm(987, 1, silent: true);
         }
 
         /// <summary>
