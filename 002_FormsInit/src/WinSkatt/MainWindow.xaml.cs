@@ -380,7 +380,7 @@ namespace WinSkatt
 
 		/// <summary>
 		/// Names and places the controls and wires every event handler for the window and its
-		/// controls. The constructor runs it once, before InitializeComponent. All controls are
+		/// controls. The constructor runs it once, after InitializeComponent. All controls are
 		/// created by the field initializers above, so they already exist when this runs. Each call adds a
 		/// handler with +=, so running this method a second time would attach every handler twice
 		/// and each click would fire twice.

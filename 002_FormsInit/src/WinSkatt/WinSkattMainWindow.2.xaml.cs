@@ -119,9 +119,9 @@ namespace WinSkatt
 
                 WinSkattMain.Instance.SetRibbonWindow(this);
 
-                BuildLayout();
-
                 InitializeComponent();
+
+                BuildLayout();
 
                 InitApplicationScreen();
 

@@ -261,7 +261,7 @@ namespace WinSkatt {
 							WinSkattCloudManager.Instance.currentCompanyName;
 				_molnPopupButton.Label = "Inloggad";
 				_rbLoggaInUt.Label = "Logga ut";
-				var _imageSource = "pack://application:,,,/CoreSharedResources;component/Resources/Images/Moln/inlogg_32.png";
+				var _imageSource = "pack://application:,,,/Resources/Images/Moln/inlogg_32.png";
 				_molnPopupButton.ImageSourceLarge = new ImageSourceConverter().ConvertFromString( _imageSource ) as ImageSource;
 				if( _status != null )
 					_status.Fill = new SolidColorBrush( Color.FromArgb( 255, 18, 88, 166 ) );
