@@ -94,6 +94,7 @@ namespace WinSkatt.Guides.Ny
         {
             if ((e.SelectionFlags & WizardPageSelectionFlags.ForwardProgress) == 0)
                 return;
+            OkToLoadPageImportSie = rB_Sie.IsChecked == true;
             if (tBoxOrgnr.Text.Trim().Length == 0 || tBoxInnevarandeRakenAr.Text.Trim().Length == 0)
             {
                 QuickMessage.Show("Ange person-/organisationsnummer och räkenskapsår.", "Ny deklaration", QuickMessage.Type.OK, QuickMessage.Image.Warning);
@@ -156,6 +157,13 @@ namespace WinSkatt.Guides.Ny
         private void CloseWizard(object sender, RoutedEventArgs e)
         {
             GuideSieImportSelectedRow = rB_Sie.IsChecked == true ? FileListViewSie.SelectedItem as GuideSieImport : null;
+            // A company's chosen SIE file is read as account data, which ShowGuideNy imports.
+            if (GuideSieImportSelectedRow != null && !isFysiker)
+            {
+                sieKontoImport = new SieKontoImport();
+                if (!new SieKontoParser(sieKontoImport, GuideSieImportSelectedRow.FilePath, true).Compile(false))
+                    sieKontoImport = null;
+            }
             finished = true;
             Close();
         }
