@@ -46,17 +46,23 @@ namespace ActiproSoftware.Windows.Themes
 {
     /// <summary>
     /// Theme registry: resource dictionaries by theme name and category. SetTheme merges the dictionaries
-    /// registered for a theme into an element's resources.
+    /// of a theme into an element's resources.
     /// </summary>
     public static class ThemeManager
     {
+        /// <summary>The built-in themes the program names.</summary>
+        static readonly string[] builtInThemes = { "Office2007Blue", "Office2007Black", "Office2007Silver", "LunaHomestead" };
         static readonly Dictionary<string, Dictionary<string, ResourceDictionary>> themes = new Dictionary<string, Dictionary<string, ResourceDictionary>>();
         static readonly DependencyProperty MergedProperty = DependencyProperty.RegisterAttached("Merged", typeof(ResourceDictionary[]), typeof(ThemeManager));
 
-        /// <summary>The dictionary registered for the theme and category; a new empty one when none is.</summary>
+        /// <summary>The theme's dictionary for the category: the same one each time (made empty the first time), so edits to it last.</summary>
         public static ResourceDictionary GetResourceDictionary(string theme, string category)
         {
-            return themes.TryGetValue(theme, out var byCategory) && byCategory.TryGetValue(category, out var dict) ? dict : new ResourceDictionary();
+            if (!themes.TryGetValue(theme, out var byCategory))
+                themes[theme] = byCategory = new Dictionary<string, ResourceDictionary>();
+            if (!byCategory.TryGetValue(category, out var dict))
+                byCategory[category] = dict = new ResourceDictionary();
+            return dict;
         }
 
         public static void Register(string theme, string category, ResourceDictionary dictionary)
@@ -66,7 +72,7 @@ namespace ActiproSoftware.Windows.Themes
             byCategory[category] = dictionary;
         }
 
-        public static string[] GetThemes() => themes.Keys.ToArray();
+        public static string[] GetThemes() => builtInThemes.Union(themes.Keys).ToArray();
 
         public static void SetTheme(DependencyObject element, string theme)
         {

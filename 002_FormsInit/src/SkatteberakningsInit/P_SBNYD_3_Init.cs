@@ -10,7 +10,7 @@ using CorePrintEngine;
 using CoreHelpManager;
 namespace SkatteberakningsInit
 {
-	public class P_SBNYD_3_Init : ResourceDictionary
+	public partial class P_SBNYD_3_Init : ResourceDictionary
 	{	
 		/// <summary>
 		/// Static, so every instance of this dictionary shares one model and one form.
