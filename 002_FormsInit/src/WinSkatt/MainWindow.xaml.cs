@@ -414,6 +414,7 @@ namespace WinSkatt
 			AddGroup(rtBasuppgifter, rgForetagsuppgifter, rbShowDialog, rbStatus);
 			AddGroup(rtBasuppgifter, rgOvrigt, rbAnteckningar);
 			AddGroup(rtBasuppgifter, rTabGroupInstallningar, themeComboBox);
+			themeComboBox.ItemsSource = WinSkattMainClass.WinSkattMain.Instance.ThemeManager.AvailableThemes;
 			AddGroup(rtBasuppgifter, rgAnstandt, rpbAnstand);
 			AddGroup(rtBlanketter, rgBlanketthanterare1, rbBlanketthanterare1);
 			AddGroup(rtBlanketter, rgBlanketter, rpbForberedandeDeklaration, rbHuvudBlanketter, rpbKapital, rpbNaringsverksamhet, rpbTjanst, rpbAvskrivningsbilagor, rpbBerakningsbilagor, rpbOvrigaBilagor);
