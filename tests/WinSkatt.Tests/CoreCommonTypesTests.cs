@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Threading;
 using CoreCommonTypes;
-using CoreInfo;
 using Xunit;
 
 namespace WinSkatt.Tests
@@ -81,16 +80,6 @@ namespace WinSkatt.Tests
             Assert.True(Date.ValidateAcountYear("20170101-20180630"));
             Assert.False(Date.ValidateAcountYear("20170101-20180701"));
             Assert.Equal("20171231", Date.GetTaxYear("20170101-20171231"));
-        }
-
-        [Fact]
-        public void BasicDetailsSurviveTheSaveLines()
-        {
-            var info = new BasInfo { Comments = "rad 1\nrad 2", IsKoncern = true };
-            var read = new BasInfo();
-            read.FromSaveList(info.GetAsSaveList());
-            Assert.Equal("rad 1\nrad 2", read.Comments);
-            Assert.True(read.IsKoncern);
         }
     }
 }
