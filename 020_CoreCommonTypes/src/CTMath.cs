@@ -125,22 +125,12 @@ namespace CoreCommonTypes
             return whole == 0 ? 0 : value * part / whole;
         }
 
-        // A control number is form*1000000 + page-in-form*1000 + field (as in CoreMainForm.MainForm).
-        public static long ControlNoToFormNo(long controlNo)
-        {
-            return controlNo / 1000 / 1000;
-        }
+        // A control number is form*1000000 + page-in-form*1000 + field: CoreMainForm.MainForm holds the rule.
+        public static long ControlNoToFormNo(long controlNo) => CoreMainForm.MainForm.ControlNoToFormNo(controlNo);
 
-        /// <summary>The page number including the form: 12005007 gives 12005.</summary>
-        public static long ControlNoToPageNo(long controlNo)
-        {
-            return controlNo / 1000;
-        }
+        public static long ControlNoToPageNo(long controlNo) => CoreMainForm.MainForm.ControlNoToPageNo(controlNo);
 
-        public static long ControlNoToFieldNo(long controlNo)
-        {
-            return controlNo - 1000 * (controlNo / 1000);
-        }
+        public static long ControlNoToFieldNo(long controlNo) => CoreMainForm.MainForm.ControlNoToFieldNo(controlNo);
 
         public static long PageNoToFormNo(long pageNo)
         {

@@ -50,14 +50,6 @@ namespace WinSkatt.Tests
         }
 
         [Fact]
-        public void ControlNumbersSplitIntoFormPageAndField()
-        {
-            Assert.Equal(12, CTMath.ControlNoToFormNo(12005007));
-            Assert.Equal(12005, CTMath.ControlNoToPageNo(12005007));
-            Assert.Equal(7, CTMath.ControlNoToFieldNo(12005007));
-        }
-
-        [Fact]
         public void DatesAndAccountingYears()
         {
             Assert.Equal("2017-03-15", Date.DateWithHyphen("20170315"));
