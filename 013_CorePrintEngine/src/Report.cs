@@ -131,11 +131,11 @@ namespace CorePrintEngine
         PAPER,
         XPS,
         PDFMAIL,
-        Preview,
         Popup,
         Printer = PAPER,
         Print = PAPER,
         Default = PAPER,
+        Preview = PDF,
         Pdf = PDF,
         Excel = EXCEL,
         Xps = XPS

@@ -579,7 +579,7 @@ namespace WinSkattMainClass
             WinSkattDialogs.PreviewDialog.printDialogUserData = userData;
             printDocuments.Add(WinSkattDialogs.PreviewDialog.GetFixedDocument(report));
 
-            CorePrintEngine.XpsPrintHelper.printChoice = PrintChoice.Print;
+            CorePrintEngine.XpsPrintHelper.printChoice = PrintChoice.PDF;
             Mouse.SetCursor(Cursors.Arrow);
             // Prints whatever GetFixedDocument returns for the report; userData must be set first
             // because it is read through a static field.
