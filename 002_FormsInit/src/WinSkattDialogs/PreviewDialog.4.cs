@@ -177,8 +177,9 @@ namespace WinSkattDialogs
                 List<DataRow> sales = WinSkattMain.MakeK4Table().Rows.Cast<DataRow>()
                     .Where(r => !DateTime.TryParse(r[0].ToString(), out date) || (date >= from && date <= to)).ToList();
 
+                Func<double, string> amount = d => FormatString.SetNoOfDecimals(FormatString.DoubleToString(d), 2).ThousandSeparator();
                 Func<IEnumerable<DataRow>, string, string[]> sum = (rows, text) => new[] { text, "", "" }
-                    .Concat(new[] { 3, 4, 5, 6 }.Select(c => FormatString.SetNoOfDecimals(FormatString.DoubleToString(rows.Sum(r => FormatString.StringToDouble(r[c].ToString()))), 2).ThousandSeparator())).ToArray();
+                    .Concat(new[] { 3, 4, 5, 6 }.Select(c => amount(rows.Sum(r => FormatString.StringToDouble(r[c].ToString()))))).ToArray();
 
                 string[] headings = { "Datum", "Antal", "Beteckning", "Försäljningspris", "Omkostnadsbelopp", "Vinst", "Förlust" };
                 if (report == Report.K4TOTAL)
@@ -193,7 +194,7 @@ namespace WinSkattDialogs
                         title += " fr.o.m. " + from.ToShortDateString();
                     if (to != DateTime.MaxValue)
                         title += ((from != DateTime.MinValue) ? " t.o.m. " : " per ") + to.ToShortDateString();
-                    AddTable(title, headings, null, sales.Select(r => Enumerable.Range(0, 7).Select(c => r[c].ToString()).ToArray()));
+                    AddTable(title, headings, null, sales.Select(r => Enumerable.Range(0, 7).Select(c => (c < 3) ? r[c].ToString() : amount(FormatString.StringToDouble(r[c].ToString()))).ToArray()));
                 }
 
                 Column total = AddRow("", sum(sales, "Summa"));
