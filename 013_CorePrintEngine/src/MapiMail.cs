@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using CoreSharedResources.Dialogs;
 
 namespace CorePrintEngine
 {
@@ -52,6 +53,7 @@ namespace CorePrintEngine
         private const int MAPI_LOGON_UI = 0x00000001;
         private const int MAPI_DIALOG = 0x00000008;
         private const int MAPI_TO = 1;
+        private const int MAPI_USER_ABORT = 1;
 
         [DllImport("MAPI32.DLL", CharSet = CharSet.Ansi)]
         private static extern int MAPISendMail(IntPtr session, IntPtr hwnd, MapiMessage message, int flags, int reserved);
@@ -79,7 +81,9 @@ namespace CorePrintEngine
 
             try
             {
-                MAPISendMail(IntPtr.Zero, IntPtr.Zero, message, MAPI_LOGON_UI | MAPI_DIALOG, 0);
+                int result = MAPISendMail(IntPtr.Zero, IntPtr.Zero, message, MAPI_LOGON_UI | MAPI_DIALOG, 0);
+                if (result != 0 && result != MAPI_USER_ABORT)
+                    QuickMessage.Show("Tyvärr har någonting gått fel när e-postmeddelandet skulle skapas (felkod " + result + ").\nKontrollera att ett e-postprogram är installerat och valt som standard.", "Fel", QuickMessage.Type.Ok, QuickMessage.Image.Warning);
             }
             finally
             {
