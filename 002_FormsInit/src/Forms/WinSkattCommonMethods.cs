@@ -43,11 +43,12 @@ namespace CommonWinSkattFunctions
         {
             public const long FormNo = 905;
             public const long P_K_IARBEG_SET = 905010003;
+            // The final tax, the supplementary payments and the tax base that the calculation writes.
+            public const long ResultatEfterSkatt = 905005018;
+            public const long P_SF_BETALNING = 905010051;
+            public const long P_UEJBEHALLENINKOMST = 905000001;
             // Free numbers of the form's block: no code in the tree writes these boxes, so they read as empty.
-            public const long ResultatEfterSkatt = 905005960;
-            public const long P_SF_BETALNING = 905005961;
             public const long P_KPARAGRAF179 = 905005962;
-            public const long P_UEJBEHALLENINKOMST = 905005963;
             public const long InkomstEnligtSKD = 905005964;
         }
 
@@ -56,11 +57,12 @@ namespace CommonWinSkattFunctions
         {
             public const long FormNo = 915;
             public const long P_K_IARBEG_SET = 915010003;
+            // The final tax, the supplementary payments and the tax base that the calculation writes.
+            public const long ResultatEfterSkatt = 915005018;
+            public const long P_SF_BETALNING = 915010051;
+            public const long P_UEJBEHALLENINKOMST = 915000001;
             // Free numbers of the form's block: no code in the tree writes these boxes, so they read as empty.
-            public const long ResultatEfterSkatt = 915005960;
-            public const long P_SF_BETALNING = 915005961;
             public const long P_KPARAGRAF179 = 915005962;
-            public const long P_UEJBEHALLENINKOMST = 915005963;
             public const long InkomstEnligtSKD = 915005964;
         }
 
@@ -69,11 +71,12 @@ namespace CommonWinSkattFunctions
         {
             public const long FormNo = 920;
             public const long P_K_IARBEG_SET = 920010003;
+            // The final tax, the supplementary payments and the tax base that the calculation writes.
+            public const long ResultatEfterSkatt = 920005018;
+            public const long P_SF_BETALNING = 920010051;
+            public const long P_UEJBEHALLENINKOMST = 920000001;
             // Free numbers of the form's block: no code in the tree writes these boxes, so they read as empty.
-            public const long ResultatEfterSkatt = 920005960;
-            public const long P_SF_BETALNING = 920005961;
             public const long P_KPARAGRAF179 = 920005962;
-            public const long P_UEJBEHALLENINKOMST = 920005963;
             public const long InkomstEnligtSKD = 920005964;
         }
 
@@ -82,11 +85,12 @@ namespace CommonWinSkattFunctions
         {
             public const long FormNo = 925;
             public const long P_K_IARBEG_SET = 925010003;
+            // The final tax, the supplementary payments and the tax base that the calculation writes.
+            public const long ResultatEfterSkatt = 925005018;
+            public const long P_SF_BETALNING = 925010051;
+            public const long P_UEJBEHALLENINKOMST = 925000001;
             // Free numbers of the form's block: no code in the tree writes these boxes, so they read as empty.
-            public const long ResultatEfterSkatt = 925005960;
-            public const long P_SF_BETALNING = 925005961;
             public const long P_KPARAGRAF179 = 925005962;
-            public const long P_UEJBEHALLENINKOMST = 925005963;
             public const long InkomstEnligtSKD = 925005964;
         }
 
@@ -98,8 +102,8 @@ namespace CommonWinSkattFunctions
             public const long pslfinkomst = 370000015;
             public const long pslf15kapunderlag = 370000011;
             public const long pslf30kapunderlag = 370000010;
-            // A free number of the form's block: no code in the tree writes this box, so it reads as empty.
-            public const long pslfat1 = 370000960;
+            // The final tax that the calculation writes.
+            public const long pslfat1 = 370000201;
         }
 
         // Chosen form 375000003 as above; the bases of Skatteberakning: 24.26 % on 375000015, 15 % on 011, 30 % on 010.
@@ -110,8 +114,8 @@ namespace CommonWinSkattFunctions
             public const long pslfinkomst = 375000015;
             public const long pslf15kapunderlag = 375000011;
             public const long pslf30kapunderlag = 375000010;
-            // A free number of the form's block: no code in the tree writes this box, so it reads as empty.
-            public const long pslfat1 = 375000960;
+            // The final tax that the calculation writes.
+            public const long pslfat1 = 375000201;
         }
     }
 }

@@ -142,6 +142,12 @@ namespace SkatteberakningMain
             fysIn.begravningsSkatteSats = ((WinSkattAppData)WinSkattMain.Instance.AppData).BegravningsSkatt;
             fysIn.kommun = ((WinSkattAppData)WinSkattMain.Instance.AppData).Kommun;
             fysIn.forsamling = ((WinSkattAppData)WinSkattMain.Instance.AppData).Forsamling;
+            if (formNo == 910)
+            {
+                fysIn.kommunalSkatteSats = WinSkattMain.Instance.AnyForm.GetField(f + 8, 1);
+                fysIn.forsamlingsSkatteSats = WinSkattMain.Instance.AnyForm.GetField(f + 105, 1);
+                fysIn.begravningsSkatteSats = WinSkattMain.Instance.AnyForm.GetField(f + 104, 1);
+            }
             fysIn.getFromPreliminar = (WinSkattMain.Instance.AnyForm.GetXField(f + 10037, 1) != "INK1" ? true : false);
             fysUt.preliminarSkatt = WinSkattMain.Instance.AnyForm.GetField(f + 5019, 1);
             fysIn.investerarAvdrag = WinSkattMain.Instance.AnyForm.GetField(f + 190, 1);
@@ -271,6 +277,7 @@ namespace SkatteberakningMain
             fysIn.avgarAnstallning = WinSkattMain.Instance.AnyForm.GetField(f + 124, 1);
             fysIn.kod120 = WinSkattMain.Instance.AnyForm.GetField(f + 169, 1);
             fysIn.underlagPensionAnstallning = WinSkattMain.Instance.AnyForm.GetField(f + 125, 1);
+            fysIn.inkomstAnnatForvarv = WinSkattMain.Instance.AnyForm.GetField(f + 126, 1);
             fysIn.avgarAnnatForvarv = WinSkattMain.Instance.AnyForm.GetField(f + 127, 1);
             fysIn.underlagPensionAnnatForvarv = WinSkattMain.Instance.AnyForm.GetField(f + 128, 1);
             fysIn.underlagFastighetsSkatt = WinSkattMain.Instance.AnyForm.GetField(f + 132, 1);
@@ -364,6 +371,7 @@ namespace SkatteberakningMain
             fysIn.PositivRanta = WinSkattMain.Instance.AnyForm.GetField(f + 154, 1);
             fysIn.reduktionGava = WinSkattMain.Instance.AnyForm.GetField(f + 10109, 1);
             fysIn.reduktionMikroEl = WinSkattMain.Instance.AnyForm.GetField(f + 10089, 1);
+            fysIn.okningExpansionsmedel = WinSkattMain.Instance.AnyForm.GetField(f + 61, 1);
             fysIn.minskningExpansionsmedel = WinSkattMain.Instance.AnyForm.GetField(f + 74, 1);
             fysIn.underlagPensionsPremieSkatt = WinSkattMain.Instance.AnyForm.GetField(f + 25, 1);
             fysIn.aktivNVH = WinSkattMain.Instance.AnyForm.GetField(f + 18, 1);
@@ -480,6 +488,8 @@ namespace SkatteberakningMain
             WinSkattMain.Instance.AnyForm.SetField(f + 5113, fysUt.utlSkattAnvands ? 1 : 0);
             WinSkattMain.Instance.AnyForm.SetField(f + 5114, fysUt.kiRantaIsIntakt ? 1 : 0);
             WinSkattMain.Instance.AnyForm.SetField(f + 5117, fysUt.summaTaxUnderlag);
+            WinSkattMain.Instance.AnyForm.SetField(f + 5130, fysUt.nedsGenerellSumma);
+            WinSkattMain.Instance.AnyForm.SetField(f + 5135, fysUt.summaStodomrade);
         }
 
         /// <summary>
@@ -513,10 +523,10 @@ namespace SkatteberakningMain
 
             RichTextBox kommentarer = (RichTextBox)FindName(prefix + "_Kommentarer");
             kommentarer.Document.Blocks.Clear();
-            kommentarer.Document.Blocks.Add(new Paragraph(new Run(WinSkattMain.Instance.AnyForm.GetXField(f + 5140, 1))));
+            kommentarer.Document.Blocks.Add(new Paragraph(new Run(WinSkattMain.Instance.AnyForm.GetXField(f + 10112, 1))));
             ((CheckBox)FindName(prefix + "_Visa_pa_utskrift")).IsChecked = FormatString.DoubleToBool(WinSkattMain.Instance.AnyForm.GetField(f + 5139, 1));
-            ((RadioButton)FindName(prefix + "_Manuellt")).IsChecked = WinSkattMain.Instance.AnyForm.GetField(f + 79, 1) == 1;
-            ((RadioButton)FindName(prefix + "_Auto")).IsChecked = WinSkattMain.Instance.AnyForm.GetField(f + 79, 1) == 0;
+            ((RadioButton)FindName(prefix + "_Manuellt")).IsChecked = WinSkattMain.Instance.AnyForm.GetField(f + 10111, 1) == 1;
+            ((RadioButton)FindName(prefix + "_Auto")).IsChecked = WinSkattMain.Instance.AnyForm.GetField(f + 10111, 1) != 1;
 
             //Sätt combobox: the stored attachment, else the first item.
             string tempChoosenBilaga = WinSkattMain.Instance.AnyForm.GetXField(f + 10037, 1);

@@ -227,25 +227,43 @@ namespace WinSkattDialogs
 
             /// <summary>
             /// The tax calculation printouts show the tab of the calculation window that holds the
-            /// print button of the same name: its texts and boxes, row by row as they stand.
+            /// print button of the same name: its texts and boxes, row by row as they stand. When the
+            /// window is closed, it is built as the main window builds it, without being shown, and
+            /// that tab is calculated. The customer printout holds the comments only when "Visa på
+            /// utskrift" is checked; the complete one always holds them.
             /// </summary>
             void AddSkatteberakning()
             {
                 Window window = SkatteberakningMain.Skatteberakning.Instance;
-                FrameworkElement button = (window != null) ? window.FindName(report) as FrameworkElement : null;
+                SkatteberakningMain.Skatteberakning built = null;
+                if (window == null)
+                {
+                    built = new SkatteberakningMain.Skatteberakning();
+                    built.Initialize(report.StartsWith("Fysiker") ? 102 : report.StartsWith("Aktiebolag") ? 135 : report.StartsWith("Stiftelse") ? 190 : 140);
+                    window = built;
+                }
+                FrameworkElement button = window.FindName(report) as FrameworkElement;
                 Canvas canvas = (button != null) ? button.Parent as Canvas : null;
 
                 DependencyObject tab = canvas;
                 while (tab != null && !(tab is TabItem))
                     tab = LogicalTreeHelper.GetParent(tab);
+                if (built != null && tab != null)
+                    (tab as TabItem).IsSelected = true;
                 AddTitle("Skatteberäkning" + ((tab != null) ? " - " + (tab as TabItem).Header : ""), null);
+                if (built != null)
+                {
+                    built.Close();
+                    WinSkattMain.Instance.SkatteberakningDialogOpen = false;
+                }
 
                 if (canvas == null)
                     return;
 
                 double x = PageXOffset;
+                bool comments = report.Contains("Komplett") || canvas.Children.OfType<CheckBox>().Any(c => c.Name.EndsWith("Visa_pa_utskrift") && c.IsChecked == true);
                 var rows = canvas.Children.OfType<FrameworkElement>()
-                    .Where(e => e.Visibility == Visibility.Visible && (e is TextBox || e is RichTextBox || (e is TextBlock && !((e as TextBlock).Inlines.FirstInline is Hyperlink))))
+                    .Where(e => e.Visibility == Visibility.Visible && (e is TextBox || (e is RichTextBox && comments) || (e is TextBlock && !((e as TextBlock).Inlines.FirstInline is Hyperlink))))
                     .GroupBy(e => Canvas.GetTop(e)).OrderBy(g => g.Key);
 
                 foreach (var group in rows)
