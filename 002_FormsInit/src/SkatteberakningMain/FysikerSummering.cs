@@ -131,6 +131,13 @@ namespace SkatteberakningMain
                 WinSkattMain.Instance.AnyForm.SetField(f + 10089, fysIn.reduktionMikroEl);
             }
 
+            // The dialogs keep their figures in form 931 (933 next year), as the company's do in 935.
+            long d = (formNo == 900 ? 931 : 933) * 1000000L;
+            if (!WinSkattMain.Instance.AnyForm.FormExist(d / 1000000, 1))
+                WinSkattMain.Instance.CreateForm(d / 1000000, 1);
+            else if (aChoice != 2)
+                FysikerDialogfalt(f, d, formNo, false);
+
             fysIn.namn = WinSkattMain.Instance.BasInfo.Name;
             fysIn.pNr = WinSkattMain.Instance.BasInfo.PersonNo;
             fysIn.streetAdress = WinSkattMain.Instance.BasInfo.StreetAdress;
@@ -490,6 +497,40 @@ namespace SkatteberakningMain
             WinSkattMain.Instance.AnyForm.SetField(f + 5117, fysUt.summaTaxUnderlag);
             WinSkattMain.Instance.AnyForm.SetField(f + 5130, fysUt.nedsGenerellSumma);
             WinSkattMain.Instance.AnyForm.SetField(f + 5135, fysUt.summaStodomrade);
+
+            FysikerDialogfalt(f, d, formNo, true);
+        }
+
+        // Pairs of (box in the dialog form 931/933, box in 900/910): interest, supplementary payments,
+        // accumulated income, waiting days, property, expansion fund; the municipality of next year.
+        static readonly long[] Dialogfalt = { 25015, 96, 25016, 97, 25014, 98, 25112, 99, 10026, 57, 10025, 58, 10024, 119,
+            30, 37, 31, 38, 32, 39, 36, 40, 37, 41, 38, 42, 39, 43, 40, 44, 41, 45, 22, 46, 23, 47, 24, 48,
+            35100, 168, 35101, 180, 35102, 181, 35103, 182, 35104, 183, 35105, 184,
+            10002, 52, 10009, 82, 10030, 54, 10018, 51, 10019, 55, 10020, 56, 10029, 73, 10028, 72, 10031, 170, 10008, 171, 10023, 61, 10022, 74 };
+        static readonly long[] DialogTextfalt = { 25010, 110, 25011, 111, 25012, 112, 25013, 113 };
+        static readonly long[] DialogfaltNY = { 10130, 16, 10133, 8, 10134, 105, 10135, 104, 10137, 65, 10138, 10053 };
+        static readonly long[] DialogTextfaltNY = { 10129, 7, 10131, 5, 10132, 6 };
+
+        /// <summary>
+        /// Copies the dialogs' boxes from form d into form f, or back when tillDialog is set.
+        /// </summary>
+        private void FysikerDialogfalt(long f, long d, long formNo, bool tillDialog)
+        {
+            for (int n = 0; n < 2; n++)
+            {
+                long[] tal = n == 0 ? Dialogfalt : (formNo == 910 ? DialogfaltNY : new long[0]);
+                long[] text = n == 0 ? DialogTextfalt : (formNo == 910 ? DialogTextfaltNY : new long[0]);
+                for (int i = 0; i < tal.Length; i += 2)
+                    if (tillDialog)
+                        WinSkattMain.Instance.AnyForm.SetField(d + tal[i], WinSkattMain.Instance.AnyForm.GetField(f + tal[i + 1], 1));
+                    else
+                        WinSkattMain.Instance.AnyForm.SetField(f + tal[i + 1], WinSkattMain.Instance.AnyForm.GetField(d + tal[i], 1));
+                for (int i = 0; i < text.Length; i += 2)
+                    if (tillDialog)
+                        WinSkattMain.Instance.AnyForm.SetField(d + text[i], WinSkattMain.Instance.AnyForm.GetXField(f + text[i + 1], 1));
+                    else
+                        WinSkattMain.Instance.AnyForm.SetField(f + text[i + 1], WinSkattMain.Instance.AnyForm.GetXField(d + text[i], 1));
+            }
         }
 
         /// <summary>
