@@ -131,6 +131,13 @@ namespace SkatteberakningMain
                 WinSkattMain.Instance.AnyForm.SetField(f + 10089, fysIn.reduktionMikroEl);
             }
 
+            // The dialogs keep their figures in form 931 (933 next year), as the company's do in 935.
+            long d = (formNo == 900 ? 931 : 933) * 1000000L;
+            if (!WinSkattMain.Instance.AnyForm.FormExist(d / 1000000, 1))
+                WinSkattMain.Instance.CreateForm(d / 1000000, 1);
+            else if (aChoice != 2)
+                FysikerDialogfalt(f, d, formNo, false);
+
             fysIn.namn = WinSkattMain.Instance.BasInfo.Name;
             fysIn.pNr = WinSkattMain.Instance.BasInfo.PersonNo;
             fysIn.streetAdress = WinSkattMain.Instance.BasInfo.StreetAdress;
@@ -142,6 +149,12 @@ namespace SkatteberakningMain
             fysIn.begravningsSkatteSats = ((WinSkattAppData)WinSkattMain.Instance.AppData).BegravningsSkatt;
             fysIn.kommun = ((WinSkattAppData)WinSkattMain.Instance.AppData).Kommun;
             fysIn.forsamling = ((WinSkattAppData)WinSkattMain.Instance.AppData).Forsamling;
+            if (formNo == 910)
+            {
+                fysIn.kommunalSkatteSats = WinSkattMain.Instance.AnyForm.GetField(f + 8, 1);
+                fysIn.forsamlingsSkatteSats = WinSkattMain.Instance.AnyForm.GetField(f + 105, 1);
+                fysIn.begravningsSkatteSats = WinSkattMain.Instance.AnyForm.GetField(f + 104, 1);
+            }
             fysIn.getFromPreliminar = (WinSkattMain.Instance.AnyForm.GetXField(f + 10037, 1) != "INK1" ? true : false);
             fysUt.preliminarSkatt = WinSkattMain.Instance.AnyForm.GetField(f + 5019, 1);
             fysIn.investerarAvdrag = WinSkattMain.Instance.AnyForm.GetField(f + 190, 1);
@@ -271,6 +284,7 @@ namespace SkatteberakningMain
             fysIn.avgarAnstallning = WinSkattMain.Instance.AnyForm.GetField(f + 124, 1);
             fysIn.kod120 = WinSkattMain.Instance.AnyForm.GetField(f + 169, 1);
             fysIn.underlagPensionAnstallning = WinSkattMain.Instance.AnyForm.GetField(f + 125, 1);
+            fysIn.inkomstAnnatForvarv = WinSkattMain.Instance.AnyForm.GetField(f + 126, 1);
             fysIn.avgarAnnatForvarv = WinSkattMain.Instance.AnyForm.GetField(f + 127, 1);
             fysIn.underlagPensionAnnatForvarv = WinSkattMain.Instance.AnyForm.GetField(f + 128, 1);
             fysIn.underlagFastighetsSkatt = WinSkattMain.Instance.AnyForm.GetField(f + 132, 1);
@@ -364,6 +378,7 @@ namespace SkatteberakningMain
             fysIn.PositivRanta = WinSkattMain.Instance.AnyForm.GetField(f + 154, 1);
             fysIn.reduktionGava = WinSkattMain.Instance.AnyForm.GetField(f + 10109, 1);
             fysIn.reduktionMikroEl = WinSkattMain.Instance.AnyForm.GetField(f + 10089, 1);
+            fysIn.okningExpansionsmedel = WinSkattMain.Instance.AnyForm.GetField(f + 61, 1);
             fysIn.minskningExpansionsmedel = WinSkattMain.Instance.AnyForm.GetField(f + 74, 1);
             fysIn.underlagPensionsPremieSkatt = WinSkattMain.Instance.AnyForm.GetField(f + 25, 1);
             fysIn.aktivNVH = WinSkattMain.Instance.AnyForm.GetField(f + 18, 1);
@@ -480,6 +495,42 @@ namespace SkatteberakningMain
             WinSkattMain.Instance.AnyForm.SetField(f + 5113, fysUt.utlSkattAnvands ? 1 : 0);
             WinSkattMain.Instance.AnyForm.SetField(f + 5114, fysUt.kiRantaIsIntakt ? 1 : 0);
             WinSkattMain.Instance.AnyForm.SetField(f + 5117, fysUt.summaTaxUnderlag);
+            WinSkattMain.Instance.AnyForm.SetField(f + 5130, fysUt.nedsGenerellSumma);
+            WinSkattMain.Instance.AnyForm.SetField(f + 5135, fysUt.summaStodomrade);
+
+            FysikerDialogfalt(f, d, formNo, true);
+        }
+
+        // Pairs of (box in the dialog form 931/933, box in 900/910): interest, supplementary payments,
+        // accumulated income, waiting days, property, expansion fund; the municipality of next year.
+        static readonly long[] Dialogfalt = { 25015, 96, 25016, 97, 25014, 98, 25112, 99, 10026, 57, 10025, 58, 10024, 119,
+            30, 37, 31, 38, 32, 39, 36, 40, 37, 41, 38, 42, 39, 43, 40, 44, 41, 45, 22, 46, 23, 47, 24, 48,
+            35100, 168, 35101, 180, 35102, 181, 35103, 182, 35104, 183, 35105, 184,
+            10002, 52, 10009, 82, 10030, 54, 10018, 51, 10019, 55, 10020, 56, 10029, 73, 10028, 72, 10031, 170, 10008, 171, 10023, 61, 10022, 74 };
+        static readonly long[] DialogTextfalt = { 25010, 110, 25011, 111, 25012, 112, 25013, 113 };
+        static readonly long[] DialogfaltNY = { 10130, 16, 10133, 8, 10134, 105, 10135, 104, 10137, 65, 10138, 10053 };
+        static readonly long[] DialogTextfaltNY = { 10129, 7, 10131, 5, 10132, 6 };
+
+        /// <summary>
+        /// Copies the dialogs' boxes from form d into form f, or back when tillDialog is set.
+        /// </summary>
+        private void FysikerDialogfalt(long f, long d, long formNo, bool tillDialog)
+        {
+            for (int n = 0; n < 2; n++)
+            {
+                long[] tal = n == 0 ? Dialogfalt : (formNo == 910 ? DialogfaltNY : new long[0]);
+                long[] text = n == 0 ? DialogTextfalt : (formNo == 910 ? DialogTextfaltNY : new long[0]);
+                for (int i = 0; i < tal.Length; i += 2)
+                    if (tillDialog)
+                        WinSkattMain.Instance.AnyForm.SetField(d + tal[i], WinSkattMain.Instance.AnyForm.GetField(f + tal[i + 1], 1));
+                    else
+                        WinSkattMain.Instance.AnyForm.SetField(f + tal[i + 1], WinSkattMain.Instance.AnyForm.GetField(d + tal[i], 1));
+                for (int i = 0; i < text.Length; i += 2)
+                    if (tillDialog)
+                        WinSkattMain.Instance.AnyForm.SetField(d + text[i], WinSkattMain.Instance.AnyForm.GetXField(f + text[i + 1], 1));
+                    else
+                        WinSkattMain.Instance.AnyForm.SetField(f + text[i + 1], WinSkattMain.Instance.AnyForm.GetXField(d + text[i], 1));
+            }
         }
 
         /// <summary>
@@ -513,10 +564,10 @@ namespace SkatteberakningMain
 
             RichTextBox kommentarer = (RichTextBox)FindName(prefix + "_Kommentarer");
             kommentarer.Document.Blocks.Clear();
-            kommentarer.Document.Blocks.Add(new Paragraph(new Run(WinSkattMain.Instance.AnyForm.GetXField(f + 5140, 1))));
+            kommentarer.Document.Blocks.Add(new Paragraph(new Run(WinSkattMain.Instance.AnyForm.GetXField(f + 10112, 1))));
             ((CheckBox)FindName(prefix + "_Visa_pa_utskrift")).IsChecked = FormatString.DoubleToBool(WinSkattMain.Instance.AnyForm.GetField(f + 5139, 1));
-            ((RadioButton)FindName(prefix + "_Manuellt")).IsChecked = WinSkattMain.Instance.AnyForm.GetField(f + 79, 1) == 1;
-            ((RadioButton)FindName(prefix + "_Auto")).IsChecked = WinSkattMain.Instance.AnyForm.GetField(f + 79, 1) == 0;
+            ((RadioButton)FindName(prefix + "_Manuellt")).IsChecked = WinSkattMain.Instance.AnyForm.GetField(f + 10111, 1) == 1;
+            ((RadioButton)FindName(prefix + "_Auto")).IsChecked = WinSkattMain.Instance.AnyForm.GetField(f + 10111, 1) != 1;
 
             //Sätt combobox: the stored attachment, else the first item.
             string tempChoosenBilaga = WinSkattMain.Instance.AnyForm.GetXField(f + 10037, 1);
