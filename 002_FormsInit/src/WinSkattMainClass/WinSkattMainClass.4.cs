@@ -199,6 +199,22 @@ namespace WinSkattMainClass
 			IsDirty = true;
 		}
 
+		public override void DeleteForm(long formNo, long multNo, bool silent = false, bool deletingMultiple = false)
+		{
+			FormModel.DeleteForm(formNo, multNo);
+			IsDirty = true;
+		}
+
+		public override void CreateTabItemToWorksheet(long formNo, long multNo)
+		{
+			CreateTabItemToWorksheet(formNo, multNo, ApplicationInfo.FormInfo.GetTabCtrl_ID(formNo));
+		}
+
+		public override void DeleteTabItemToWorksheet(long formNo, long multNo, bool deletingMultiple = false)
+		{
+			DeleteTabItemToWorksheet(formNo, multNo, ApplicationInfo.FormInfo.GetTabCtrl_ID(formNo));
+		}
+
 		/// <summary>
 		/// Builds "percent_depot" entries from the Depa table and sorts them as plain strings. The
 		/// table is created first if it is missing.
