@@ -39,15 +39,26 @@ pg1() {
   mkdir -p "$(dirname "$out")"
   cat > "$work/plain"
   rm -f "$out"
-  mono "$work/enc.exe" "$work/plain" "$out"
+  # Mono notes on its output that the program's WPF attributes do not load; shown only on a failure.
+  mono "$work/enc.exe" "$work/plain" "$out" > "$work/log" 2>&1 || { cat "$work/log" >&2; exit 1; }
   [ -s "$out" ] || { echo "make-pg1.sh: $1 not written" >&2; exit 1; }
 }
 
-# INK2R (form 136), fiscal years ending Jan-Aug 2017: SIE import and SRU export, and SRU import.
-for t in _R2 _R2_k; do
-pg1 002_FormsInit/src/Resources/SRU/$t.pg1 <<'TXT'
+# sru <name>: one SRU table from a block of "SRUKOD<code>=<worksheet>_<page>_<field>;" lines, each may
+# carry a "# comment" after it (dropped). Writes Resources/SRU/_<name>.pg1 (SIE import and SRU export)
+# and _<name>_k.pg1 (SRU import). In _<name>.pg1 a "-" before the box ("=-P_...") turns the SIE
+# balance's sign (CreateControlNo: a negative control number negates the value), so credit balances
+# (equity, liabilities, income) land as positive amounts; the export reads the box whatever the sign.
+# An SRU file's amounts are already signed as the boxes are, so _<name>_k.pg1 drops the "-".
+sru() {
+  sed -e 's/[[:space:]]*#.*$//' -e '/^$/d' > "$work/sru"
+  pg1 "002_FormsInit/src/Resources/SRU/_$1.pg1" < "$work/sru"
+  sed -e 's/=-/=/' "$work/sru" | pg1 "002_FormsInit/src/Resources/SRU/_$1_k.pg1"
+}
+
+# INK2R (form 136), fiscal years ending Jan-Aug 2017.
+sru R2 <<'TXT'
 SRUKOD7201=P_R2_1_10;
 SRUKOD7450=P_R2_2_55;
 SRUKOD7550=P_R2_2_56;
 TXT
-done
