@@ -62,3 +62,152 @@ SRUKOD7201=P_R2_1_10;
 SRUKOD7450=P_R2_2_55;
 SRUKOD7550=P_R2_2_56;
 TXT
+
+# INK2R (form 183, every other fiscal year: P4). Page 1 is the balance sheet, in the form's order:
+# assets 2.1-2.26 are the 26 boxes that SumAll adds into 48, equity and liabilities 2.27-2.50 the
+# 24 boxes added into 98. Page 2 is the income statement: UpdatePage2's plus boxes (10, 11, 13, 14,
+# 22, 24, 26, 31, then 40, 46, 47, 49, 51) take the income lines 3.1-3.25 and its minus boxes the
+# cost lines, in the form's order; 55/56 hold the year's profit/loss (ExceptionHandler 7450/7550).
+sru R2P4 <<'TXT'
+SRUKOD7011=P_R2P4_1_2;    # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_R2P4_1_3;    # räkenskapsår t.o.m.
+SRUKOD7201=P_R2P4_1_10;   # 2.1 koncessioner, patent, licenser, varumärken, hyresrätter, goodwill
+SRUKOD7202=P_R2P4_1_11;   # 2.2 förskott immateriella anläggningstillgångar
+SRUKOD7214=P_R2P4_1_12;   # 2.3 byggnader och mark
+SRUKOD7215=P_R2P4_1_13;   # 2.4 maskiner, inventarier och övriga materiella anläggningstillgångar
+SRUKOD7216=P_R2P4_1_14;   # 2.5 förbättringsutgifter på annans fastighet
+SRUKOD7217=P_R2P4_1_15;   # 2.6 pågående nyanläggningar och förskott materiella anläggningstillgångar
+SRUKOD7230=P_R2P4_1_16;   # 2.7 andelar i koncernföretag
+SRUKOD7231=P_R2P4_1_17;   # 2.8 andelar i intresseföretag och gemensamt styrda företag
+SRUKOD7233=P_R2P4_1_18;   # 2.9 ägarintressen i övriga företag, andra långfristiga värdepapper
+SRUKOD7232=P_R2P4_1_19;   # 2.10 fordringar hos koncern-, intresse- och gemensamt styrda företag
+SRUKOD7234=P_R2P4_1_20;   # 2.11 lån till delägare eller närstående
+SRUKOD7235=P_R2P4_1_21;   # 2.12 fordringar ägarintressen, andra långfristiga fordringar
+SRUKOD7241=P_R2P4_1_30;   # 2.13 råvaror och förnödenheter
+SRUKOD7242=P_R2P4_1_31;   # 2.14 varor under tillverkning
+SRUKOD7243=P_R2P4_1_32;   # 2.15 färdiga varor och handelsvaror
+SRUKOD7244=P_R2P4_1_33;   # 2.16 övriga lagertillgångar
+SRUKOD7245=P_R2P4_1_34;   # 2.17 pågående arbeten för annans räkning
+SRUKOD7246=P_R2P4_1_35;   # 2.18 förskott till leverantörer
+SRUKOD7251=P_R2P4_1_36;   # 2.19 kundfordringar
+SRUKOD7252=P_R2P4_1_37;   # 2.20 fordringar hos koncern-, intresse- och gemensamt styrda företag
+SRUKOD7261=P_R2P4_1_38;   # 2.21 övriga fordringar
+SRUKOD7262=P_R2P4_1_39;   # 2.22 upparbetad men ej fakturerad intäkt
+SRUKOD7263=P_R2P4_1_40;   # 2.23 förutbetalda kostnader och upplupna intäkter
+SRUKOD7270=P_R2P4_1_41;   # 2.24 andelar i koncernföretag
+SRUKOD7271=P_R2P4_1_42;   # 2.25 övriga kortfristiga placeringar
+SRUKOD7281=P_R2P4_1_43;   # 2.26 kassa, bank och redovisningsmedel
+SRUKOD7301=-P_R2P4_1_60;  # 2.27 bundet eget kapital
+SRUKOD7302=-P_R2P4_1_61;  # 2.28 fritt eget kapital
+SRUKOD7321=-P_R2P4_1_70;  # 2.29 periodiseringsfonder
+SRUKOD7322=-P_R2P4_1_71;  # 2.30 ackumulerade överavskrivningar
+SRUKOD7323=-P_R2P4_1_72;  # 2.31 övriga obeskattade reserver
+SRUKOD7331=-P_R2P4_1_73;  # 2.32 avsättningar för pensioner enligt tryggandelagen
+SRUKOD7332=-P_R2P4_1_74;  # 2.33 övriga avsättningar för pensioner
+SRUKOD7333=-P_R2P4_1_75;  # 2.34 övriga avsättningar
+SRUKOD7350=-P_R2P4_1_80;  # 2.35 obligationslån
+SRUKOD7351=-P_R2P4_1_81;  # 2.36 checkräkningskredit (långfristig)
+SRUKOD7352=-P_R2P4_1_82;  # 2.37 övriga skulder till kreditinstitut (långfristiga)
+SRUKOD7353=-P_R2P4_1_83;  # 2.38 skulder till koncern-, intresse- och gemensamt styrda företag
+SRUKOD7354=-P_R2P4_1_84;  # 2.39 övriga skulder (långfristiga)
+SRUKOD7360=-P_R2P4_1_85;  # 2.40 checkräkningskredit (kortfristig)
+SRUKOD7361=-P_R2P4_1_86;  # 2.41 övriga skulder till kreditinstitut (kortfristiga)
+SRUKOD7362=-P_R2P4_1_87;  # 2.42 förskott från kunder
+SRUKOD7363=-P_R2P4_1_88;  # 2.43 pågående arbeten för annans räkning
+SRUKOD7364=-P_R2P4_1_90;  # 2.44 fakturerad men ej upparbetad intäkt
+SRUKOD7365=-P_R2P4_1_91;  # 2.45 leverantörsskulder
+SRUKOD7366=-P_R2P4_1_92;  # 2.46 växelskulder
+SRUKOD7367=-P_R2P4_1_93;  # 2.47 skulder till koncern-, intresse- och gemensamt styrda företag
+SRUKOD7368=-P_R2P4_1_94;  # 2.48 skatteskulder
+SRUKOD7369=-P_R2P4_1_95;  # 2.49 övriga skulder (kortfristiga)
+SRUKOD7370=-P_R2P4_1_96;  # 2.50 upplupna kostnader och förutbetalda intäkter
+SRUKOD7410=-P_R2P4_2_10;  # 3.1 nettoomsättning
+SRUKOD7411=-P_R2P4_2_11;  # 3.2 förändring av lager (+)
+SRUKOD7510=P_R2P4_2_12;   # 3.2 förändring av lager (-)
+SRUKOD7412=-P_R2P4_2_13;  # 3.3 aktiverat arbete för egen räkning
+SRUKOD7413=-P_R2P4_2_14;  # 3.4 övriga rörelseintäkter
+SRUKOD7511=P_R2P4_2_15;   # 3.5 råvaror och förnödenheter
+SRUKOD7512=P_R2P4_2_16;   # 3.6 handelsvaror
+SRUKOD7513=P_R2P4_2_17;   # 3.7 övriga externa kostnader
+SRUKOD7514=P_R2P4_2_18;   # 3.8 personalkostnader
+SRUKOD7515=P_R2P4_2_19;   # 3.9 av- och nedskrivningar av anläggningstillgångar
+SRUKOD7516=P_R2P4_2_20;   # 3.10 nedskrivningar av omsättningstillgångar utöver normala
+SRUKOD7517=P_R2P4_2_21;   # 3.11 övriga rörelsekostnader
+SRUKOD7414=-P_R2P4_2_22;  # 3.12 resultat från andelar i koncernföretag (+)
+SRUKOD7518=P_R2P4_2_23;   # 3.12 resultat från andelar i koncernföretag (-)
+SRUKOD7415=-P_R2P4_2_24;  # 3.13 resultat från andelar i intresseföretag (+)
+SRUKOD7519=P_R2P4_2_25;   # 3.13 resultat från andelar i intresseföretag (-)
+SRUKOD7423=-P_R2P4_2_26;  # 3.14 resultat från övriga företag med ägarintresse (+)
+SRUKOD7530=P_R2P4_2_27;   # 3.14 resultat från övriga företag med ägarintresse (-)
+SRUKOD7416=-P_R2P4_2_31;  # 3.15 resultat från övriga finansiella anläggningstillgångar (+)
+SRUKOD7520=P_R2P4_2_32;   # 3.15 resultat från övriga finansiella anläggningstillgångar (-)
+SRUKOD7417=-P_R2P4_2_40;  # 3.16 övriga ränteintäkter och liknande resultatposter
+SRUKOD7521=P_R2P4_2_41;   # 3.17 nedskrivningar av finansiella anläggningstillgångar och placeringar
+SRUKOD7522=P_R2P4_2_42;   # 3.18 räntekostnader och liknande resultatposter
+SRUKOD7524=P_R2P4_2_45;   # 3.19 lämnade koncernbidrag
+SRUKOD7419=-P_R2P4_2_46;  # 3.20 mottagna koncernbidrag
+SRUKOD7420=-P_R2P4_2_47;  # 3.21 återföring av periodiseringsfond
+SRUKOD7525=P_R2P4_2_48;   # 3.22 avsättning till periodiseringsfond
+SRUKOD7421=-P_R2P4_2_49;  # 3.23 förändring av överavskrivningar (+)
+SRUKOD7526=P_R2P4_2_50;   # 3.23 förändring av överavskrivningar (-)
+SRUKOD7422=-P_R2P4_2_51;  # 3.24 övriga bokslutsdispositioner (+)
+SRUKOD7527=P_R2P4_2_52;   # 3.24 övriga bokslutsdispositioner (-)
+SRUKOD7528=P_R2P4_2_53;   # 3.25 skatt på årets resultat
+SRUKOD7450=P_R2P4_2_55;   # 3.26 årets resultat, vinst
+SRUKOD7550=P_R2P4_2_56;   # 3.27 årets resultat, förlust
+TXT
+
+# INK2S (form 216, P4): SumAll adds the plus boxes and takes the minus boxes into 66 (overskott,
+# 7670) or 67 (underskott, 7770). 10/11 take R2's result (7650/7750), 12 R2's tax (4.3a), 24 the
+# computed standard income on tax allocation reserves (4.6a) and 36 0.4 % of fund shares (4.6b),
+# 28 the income of a negative acquisition cost (its "kod 4.6d" text), 32/33 N4's deferral and
+# reversal (4.7c/d), 34/35 BAA's gain and loss (4.7e/f), 41/43 N3B's surplus and deficit (4.8b/c),
+# 44/45 K7/K8's property adjustment (4.10), 60/61 N8's forest deduction and reversals (4.11/4.12),
+# 130-133 the accountant and audit choices (ExceptionHandler 8040/8041/8044/8045). An SRU file of
+# INK2S is exported only, never imported from an SIE file: no signs.
+sru 2SP4 <<'TXT'
+SRUKOD7011=P_2SP4_1_2;    # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_2SP4_1_3;    # räkenskapsår t.o.m.
+SRUKOD7650=P_2SP4_1_10;   # 4.1 årets resultat, vinst
+SRUKOD7750=P_2SP4_1_11;   # 4.2 årets resultat, förlust
+SRUKOD7651=P_2SP4_1_12;   # 4.3a skatt på årets resultat
+SRUKOD7652=P_2SP4_1_13;   # 4.3b nedskrivning av finansiella tillgångar
+SRUKOD7653=P_2SP4_1_14;   # 4.3c andra bokförda kostnader
+SRUKOD7751=P_2SP4_1_20;   # 4.4a lämnade koncernbidrag
+SRUKOD7764=P_2SP4_1_21;   # 4.4b andra ej bokförda kostnader
+SRUKOD7752=P_2SP4_1_22;   # 4.5a ackordsvinster
+SRUKOD7753=P_2SP4_1_23;   # 4.5b utdelning
+SRUKOD7754=P_2SP4_1_26;   # 4.5c andra bokförda intäkter
+SRUKOD7654=P_2SP4_1_24;   # 4.6a schablonintäkt på periodiseringsfonder
+SRUKOD7668=P_2SP4_1_36;   # 4.6b schablonintäkt på fondandelar
+SRUKOD7655=P_2SP4_1_25;   # 4.6c mottagna koncernbidrag
+SRUKOD7674=P_2SP4_1_28;   # 4.6d intäkt negativ justerad anskaffningsutgift
+SRUKOD7665=P_2SP4_1_27;   # 4.6e andra ej bokförda intäkter
+SRUKOD7755=P_2SP4_1_30;   # 4.7a bokförd vinst
+SRUKOD7656=P_2SP4_1_31;   # 4.7b bokförd förlust
+SRUKOD7756=P_2SP4_1_32;   # 4.7c uppskov med kapitalvinst enligt N4
+SRUKOD7657=P_2SP4_1_33;   # 4.7d återfört uppskov enligt N4
+SRUKOD7658=P_2SP4_1_34;   # 4.7e kapitalvinst för beskattningsåret
+SRUKOD7757=P_2SP4_1_35;   # 4.7f kapitalförlust som ska dras av
+SRUKOD7758=P_2SP4_1_40;   # 4.8a bokförd intäkt/vinst, handelsbolag
+SRUKOD7659=P_2SP4_1_41;   # 4.8b skattemässigt överskott enligt N3B
+SRUKOD7660=P_2SP4_1_42;   # 4.8d bokförd kostnad/förlust, handelsbolag
+SRUKOD7759=P_2SP4_1_43;   # 4.8c skattemässigt underskott enligt N3B
+SRUKOD7662=P_2SP4_1_44;   # 4.10 korrigering vid avyttring av näringsfastighet/-bostadsrätt (+)
+SRUKOD7762=P_2SP4_1_45;   # 4.10 korrigering vid avyttring av näringsfastighet/-bostadsrätt (-)
+SRUKOD7661=P_2SP4_1_46;   # 4.9 justering för avskrivning på byggnader m.m. (+)
+SRUKOD7761=P_2SP4_1_47;   # 4.9 justering för avskrivning på byggnader m.m. (-)
+SRUKOD7763=P_2SP4_1_60;   # 4.11 skogs-/substansminskningsavdrag
+SRUKOD7663=P_2SP4_1_61;   # 4.12 återföringar vid avyttring av fastighet
+SRUKOD7664=P_2SP4_1_62;   # 4.13 andra skattemässiga justeringar (+)
+SRUKOD7765=P_2SP4_1_63;   # 4.13 andra skattemässiga justeringar (-)
+SRUKOD7766=P_2SP4_1_64;   # 4.14a outnyttjat underskott från föregående år
+SRUKOD7666=P_2SP4_1_65;   # 4.14b reduktion av underskott, beloppsspärr, ackord, konkurs
+SRUKOD7667=P_2SP4_1_68;   # 4.14c reduktion av underskott, koncernbidrags-/fusionsspärr: free box 68
+SRUKOD7670=P_2SP4_1_66;   # 4.15 överskott
+SRUKOD7770=P_2SP4_1_67;   # 4.16 underskott
+SRUKOD8040=P_2SP4_1_130;  # uppdragstagare har biträtt: ja
+SRUKOD8041=P_2SP4_1_131;  # uppdragstagare har biträtt: nej
+SRUKOD8044=P_2SP4_1_132;  # årsredovisningen reviderad: ja
+SRUKOD8045=P_2SP4_1_133;  # årsredovisningen reviderad: nej
+TXT
