@@ -1,0 +1,49 @@
+using System.Collections;
+using System.IO;
+using CoreImportExport.SIE;
+using CoreUtilities;
+using Xunit;
+
+namespace WinSkatt.Tests
+{
+    public class SruTableTests
+    {
+        // SieImport.CreateImportArray opens the table through ApplicationRoot, which does not load under
+        // Mono (a WPF field): the shipped table is decrypted by the program's own DecryptFile and its
+        // lines handed to SieImport as that reader keeps them.
+        static SieImport LoadShippedTable(string name)
+        {
+            string path = Path.Combine(Path.GetDirectoryName(typeof(SruTableTests).Assembly.Location), "Resources", "SRU", "_" + name + ".pg1");
+            var sieImport = new SieImport { sruArray = new ArrayList() };
+            using (var reader = new StreamReader(FileUtilities.DecryptFile(path)))
+                for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
+                    sieImport.sruArray.Add(line);
+            return sieImport;
+        }
+
+        // SieParser does not load under Mono (its parser shows QuickMessage): the codes an SIE file's
+        // #SRU lines give are looked up directly, as SieImport.CreateDataList does.
+        [Fact]
+        public void Ink2rCodesReachTheirBoxesSignedForTheSieImport()
+        {
+            var sieImport = LoadShippedTable("R2P4");
+
+            // Assets keep the balance's sign; equity and income are credit balances, turned by "-".
+            Assert.Equal("P_R2P4_1_43", sieImport.SruNoToConrolNoString(7281));
+            Assert.Equal("-P_R2P4_1_60", sieImport.SruNoToConrolNoString(7301));
+            Assert.Equal("-P_R2P4_2_10", sieImport.SruNoToConrolNoString(7410));
+            Assert.Equal("P_R2P4_2_17", sieImport.SruNoToConrolNoString(7513));
+            Assert.Equal(183, new FormInformation.FormInfo().GetWorksheetNo("P_R2P4"));
+        }
+
+        [Fact]
+        public void TheSruImportTableMapsTheSameCodesUnsigned()
+        {
+            var sieImport = LoadShippedTable("R2P4_k");
+
+            Assert.Equal("P_R2P4_1_60", sieImport.SruNoToConrolNoString(7301));
+            Assert.Equal("P_R2P4_2_55", sieImport.SruNoToConrolNoString(7450));
+            Assert.Equal("0", sieImport.SruNoToConrolNoString(7650));
+        }
+    }
+}
