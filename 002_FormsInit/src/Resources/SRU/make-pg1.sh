@@ -308,6 +308,15 @@ pg1 "002_FormsInit/src/Resources/XML/Konto SRU/SRU Aktiebolag mfl INK2.pg1" <<'T
 </SruIndelning>
 TXT
 
+# ---- INK3 and INK4 (forms R3*, 3S*, 3K*, 3SU*, R4*, 4S*) ----
+# (their tables follow here)
+
+# ---- NE, NEA and the N-forms ----
+# (their tables follow here)
+
+# ---- K-forms, T-forms and the INK1 attachments ----
+# (their tables follow here)
+
 # ---- Resources/Other/postnr.pg1 and Resources/Textfiles/Conversions/*.pg1 ----
 # postnr.pg1: "<postcode>;<town>" a line, read by CoreCommonTypes.Date.GetPostAdress (MedieLevSRU,
 # ByraUppgifter, P_FTGSBASUPPG_1, P_ANVANDARINFO_1). National data: a few real postcodes only.
