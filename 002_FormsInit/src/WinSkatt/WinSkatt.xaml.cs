@@ -657,7 +657,7 @@ namespace WinSkatt
 			RadioButton rpbWorksheetAppearanceRadioButton_Vänster = this.FindName("rpbWorksheetAppearanceRadioButton_Vänster") as RadioButton;
 			RadioButton rpbWorksheetAppearanceRadioButton_Höger = this.FindName("rpbWorksheetAppearanceRadioButton_Höger") as RadioButton;
 
-			ModifyRegistry key = WinSkattMainClass.WinSkattMain.Instance.GetRegistry(@"Software\BL\FenraRex\FenraRex besk 2017\installningar");
+			ModifyRegistry key = WinSkattMainClass.WinSkattMain.Instance.GetRegistry(@"Software\BL\BL Skatt\BL Skatt besk 2017\installningar");
 			string value = key.Read("WorksheetAppearance");
 			// A missing or empty value is first written as "1", which WorksheetAppearance_Changed
 			// maps to the Center button, so the read below always sees a number on first run.
@@ -731,7 +731,7 @@ namespace WinSkatt
 				value = "3";
 			}
 
-			ModifyRegistry key = WinSkattMainClass.WinSkattMain.Instance.GetRegistry(@"Software\BL\FenraRex\FenraRex besk 2017\installningar");
+			ModifyRegistry key = WinSkattMainClass.WinSkattMain.Instance.GetRegistry(@"Software\BL\BL Skatt\BL Skatt besk 2017\installningar");
 			key.Write("WorksheetAppearance", value);
 
 			WinSkattMainClass.WinSkattMain.Instance.WorksheetAppearance = (CoreMain.MainCore.WorksheetAppearanceEnum)Int32.Parse(value);		

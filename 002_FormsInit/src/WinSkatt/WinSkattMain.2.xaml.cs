@@ -75,7 +75,7 @@ namespace WinSkatt
             {
                 WinSkattMainClass.WinSkattMain.Instance.BasInfo.ProgramVersion = "2017.7.103";
             }
-            WinSkattMainClass.WinSkattMain.Instance.SendFile("Exempelskatt 2017.7.103", @"Software\Exempelbolaget\Exempelskatt\Exempelskatt besk 2017\filNamn\filNamnTyp", ".sk7", @"Software\Exempelbolaget\Exempelskatt\Exempelskatt besk 2017\mappar\data");
+            WinSkattMainClass.WinSkattMain.Instance.SendFile("Exempelskatt 2017.7.103", @"Software\BL\BL Skatt\BL Skatt besk 2017\filNamn\filNamnTyp", ".sk7", @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data");
         }
 
         /// <summary>Visa licens
@@ -114,7 +114,7 @@ namespace WinSkatt
                 e.Cancel = true;
                 return;
             }
-            CoreUtilities.ModifyRegistry reg = new CoreUtilities.ModifyRegistry() { BaseRegistryKey = Microsoft.Win32.Registry.CurrentUser, SubKey = @"Software\Exempelbolaget\Exempelskatt\Exempelskatt besk 2017\installningar" };
+            CoreUtilities.ModifyRegistry reg = new CoreUtilities.ModifyRegistry() { BaseRegistryKey = Microsoft.Win32.Registry.CurrentUser, SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\installningar" };
 
             // The backup offer is made only when not connected to the cloud and the registry
             // setting reads exactly "1"; a missing value or any other value skips it.
@@ -122,9 +122,9 @@ namespace WinSkatt
             {
                 // The same registry helper is reused by switching SubKey, so each Read must follow
                 // the SubKey it belongs to.
-                reg.SubKey = @"Software\Exempelbolaget\Exempelskatt\Exempelskatt besk 2017\mappar\data";
+                reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data";
                 string dataPath = reg.Read("data");
-                reg.SubKey = @"Software\Exempelbolaget\Exempelskatt\Exempelskatt besk 2017\mappar\backupextern";
+                reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\backupextern";
                 string backupPath = reg.Read("backupexternall");
                 // QuickMessage returns 0 for "Ja" here; any other answer quits without a backup.
                 if (CoreSharedResources.Dialogs.QuickMessage.Show("\nVill du säkerhetskopiera alla filer i mappen: " + dataPath + "\n\nTill mappen: " + backupPath + "\n\nKlicka \"Ja\" för säkerhetskopiera alla, \"Nej\" för att avsluta utan att säkerhetskopiera.", "Säkerhetskopiera alla", CoreSharedResources.Dialogs.QuickMessage.Type.YesNo, CoreSharedResources.Dialogs.QuickMessage.Image.Question) == 0)

@@ -157,7 +157,7 @@ namespace WinSkattDialogs
             else
             {
                 //Open data file
-                string pathData = GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\mappar\data", "data");
+                string pathData = GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data", "data");
 
                 if (isUsingCloud)
                 {
@@ -305,15 +305,15 @@ namespace WinSkattDialogs
             // offered the previous year's list as a starting point.
             if (!isBuilt)
             {
-                SetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\namn", "namn", GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2016\byrauppgifter\namn", "namn"));
-                SetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\adress", "adress", GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2016\byrauppgifter\adress", "adress"));
-                SetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\postnummer", "postnr", GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2016\byrauppgifter\postnummer", "postnr"));
-                SetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\postort", "ort", GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2016\byrauppgifter\postort", "ort"));
-                SetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\organisationsnummer", "organisationsnummer", GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2016\byrauppgifter\organisationsnummer", "organisationsnummer"));
-                SetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\telefon", "telefon", GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2016\byrauppgifter\telefon", "telefon"));
-                SetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\kontaktperson", "kontaktperson", GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2016\byrauppgifter\kontaktperson", "kontaktperson"));
+                SetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\namn", "namn", GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2016\byrauppgifter\namn", "namn"));
+                SetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\adress", "adress", GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2016\byrauppgifter\adress", "adress"));
+                SetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\postnummer", "postnr", GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2016\byrauppgifter\postnummer", "postnr"));
+                SetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\postort", "ort", GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2016\byrauppgifter\postort", "ort"));
+                SetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\organisationsnummer", "organisationsnummer", GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2016\byrauppgifter\organisationsnummer", "organisationsnummer"));
+                SetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\telefon", "telefon", GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2016\byrauppgifter\telefon", "telefon"));
+                SetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\kontaktperson", "kontaktperson", GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2016\byrauppgifter\kontaktperson", "kontaktperson"));
 
-                string pathData = GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2016\mappar\data", "data");
+                string pathData = GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2016\mappar\data", "data");
 
                 if (isUsingCloud)
                 {
@@ -483,7 +483,7 @@ namespace WinSkattDialogs
         /// </summary>
         private void SortTable()
         {
-            string columnHeader = GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\installningar", "sortKlientLista");
+            string columnHeader = GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\installningar", "sortKlientLista");
 
             if (columnHeader != null)
             {
@@ -502,7 +502,7 @@ namespace WinSkattDialogs
 
                 // Any stored direction other than "Ascending", including a missing value, gives a
                 // descending sort.
-                string direction = (GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\installningar", "sortKlientListaDirection") == "Ascending" ? "ASC" : "DESC");
+                string direction = (GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\installningar", "sortKlientListaDirection") == "Ascending" ? "ASC" : "DESC");
 
                 string sort = columnHeader + " " + direction;
                 System.Data.DataRow[] dr = null;
@@ -587,16 +587,16 @@ namespace WinSkattDialogs
 
             // The metadata cache is used only for the current year's default folder, because it is
             // built over the .sk7 files in that folder.
-            bool useMetadataFile = (CoreMain.MainCore.Instance.GetRegistry(@"Software\BL\FenraRex\FenraRex besk 2017\installningar").Read("usemetadatafile") == "1") && !updateFromKlient;
+            bool useMetadataFile = (CoreMain.MainCore.Instance.GetRegistry(@"Software\BL\BL Skatt\BL Skatt besk 2017\installningar").Read("usemetadatafile") == "1") && !updateFromKlient;
 
             try
             {
 
 
-                string path = GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\mappar\data", "data");
+                string path = GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data", "data");
                 if (!innevarandeAr)
                 {
-                    path = GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2016\mappar\data", "data");
+                    path = GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2016\mappar\data", "data");
                 }
 
                 if (pathLocal != "")
@@ -1454,8 +1454,8 @@ namespace WinSkattDialogs
 
             DeklList.UpdateLayout();
 
-            SetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\installningar", "sortKlientLista", columnToSort.Header.ToString());
-            SetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\installningar", "sortKlientListaDirection", direction.ToString());
+            SetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\installningar", "sortKlientLista", columnToSort.Header.ToString());
+            SetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\installningar", "sortKlientListaDirection", direction.ToString());
 
             SortTable();
 
@@ -1655,10 +1655,10 @@ namespace WinSkattDialogs
                         {
                             FileMetadataStore dls = null;
                             List<string> filenamesFound = new List<string>();
-                            bool useMetadataFile = (CoreMain.MainCore.Instance.GetRegistry(@"Software\BL\FenraRex\FenraRex besk 2017\installningar").Read("usemetadatafile") == "1");
+                            bool useMetadataFile = (CoreMain.MainCore.Instance.GetRegistry(@"Software\BL\BL Skatt\BL Skatt besk 2017\installningar").Read("usemetadatafile") == "1");
                             try
                             {
-                                string path = GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\mappar\data", "data");
+                                string path = GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data", "data");
                                 if (useMetadataFile)
                                 {
                                     WinSkattMain.deklarationFileMetaDataReader dfmdr = new WinSkattMain.deklarationFileMetaDataReader();
@@ -2165,27 +2165,27 @@ namespace WinSkattDialogs
                         //filtrerat
                         WinSkattMain.Instance.AnyForm.SetField(385000003, 1, lForm);
                         //byrnamn
-                        WinSkattMain.Instance.AnyForm.SetField(385000004, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\namn", "namn"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000004, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\namn", "namn"), lForm);
                         //orgnr
-                        WinSkattMain.Instance.AnyForm.SetField(385000005, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\organisationsnummer", "organisationsnummer"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000005, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\organisationsnummer", "organisationsnummer"), lForm);
                         //telefon
-                        WinSkattMain.Instance.AnyForm.SetField(385000006, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\telefon", "telefon"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000006, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\telefon", "telefon"), lForm);
                         //kontaktperson
-                        WinSkattMain.Instance.AnyForm.SetField(385000007, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\kontaktperson", "kontaktperson"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000007, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\kontaktperson", "kontaktperson"), lForm);
                         //namn
-                        WinSkattMain.Instance.AnyForm.SetField(385000090, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\namn", "namn"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000090, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\namn", "namn"), lForm);
                         //adress
-                        WinSkattMain.Instance.AnyForm.SetField(385000091, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\adress", "adress"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000091, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\adress", "adress"), lForm);
                         //postnummer + postort
-                        WinSkattMain.Instance.AnyForm.SetField(385000092, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\postnummer", "postnr") + " " + GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\postort", "ort"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000092, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\postnummer", "postnr") + " " + GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\postort", "ort"), lForm);
                         //skattekontorets namn
-                        WinSkattMain.Instance.AnyForm.SetField(385000095, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\skattekontor\namn", "namn"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000095, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\skattekontor\namn", "namn"), lForm);
                         //Skattekontorets adress + postadress
-                        WinSkattMain.Instance.AnyForm.SetField(385000096, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\skattekontor\adress", "adress") + " " + GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\skattekontor\postadress", "postadress"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000096, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\skattekontor\adress", "adress") + " " + GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\skattekontor\postadress", "postadress"), lForm);
                         //Antal klienter som sökts anstånd för
                         WinSkattMain.Instance.AnyForm.SetField(385000098, antalMarkerade, lForm);
                         //Kontaktperson
-                        WinSkattMain.Instance.AnyForm.SetField(385000100, GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\byrauppgifter\kontaktperson", "kontaktperson"), lForm);
+                        WinSkattMain.Instance.AnyForm.SetField(385000100, GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\byrauppgifter\kontaktperson", "kontaktperson"), lForm);
 
                         isDataFilled = true;
                     }
@@ -2291,7 +2291,7 @@ namespace WinSkattDialogs
                 try
                 {
 
-                    string path = (new CoreUtilities.ModifyRegistry() { BaseRegistryKey = Registry.CurrentUser, SubKey = @"Software\BL\FenraRex\FenraRex besk 2017\mappar\data" }).Read("data");
+                    string path = (new CoreUtilities.ModifyRegistry() { BaseRegistryKey = Registry.CurrentUser, SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data" }).Read("data");
                     // ISO-8859-15 keeps Swedish letters as single bytes in the file; the file is
                     // overwritten on each export.
                     System.IO.StreamWriter file = new System.IO.StreamWriter(path + "\\Byråanståndsökt.csv", false, System.Text.Encoding.GetEncoding("ISO-8859-15"));
@@ -2381,7 +2381,7 @@ namespace WinSkattDialogs
                             // upload but still closes the dialog.
                             if (WinSkattMain.Instance.ClientListCloudOwner)
                             {
-                                string path = GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\mappar\data", "data");
+                                string path = GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data", "data");
                                 fullDataTable.WriteXml(path + "\\klientlistaTmp.xml");
 
                                 // The list is saved as XML, encrypted into the .pg file and
@@ -2409,7 +2409,7 @@ namespace WinSkattDialogs
             {
                 WinSkattMain.Instance.ClientListStoreLocally = true;
 
-                string path = GetRegValue(@"Software\BL\FenraRex\FenraRex besk 2017\mappar\data", "data");
+                string path = GetRegValue(@"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data", "data");
 
                 string saveMsg = "";
                 // A missing local file always triggers the save prompt, even with no changes. An
