@@ -4,6 +4,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 
 namespace ActiproSoftware.Windows.Controls.Ribbon
@@ -22,16 +23,42 @@ namespace ActiproSoftware.Windows.Controls.Ribbon
     }
 
     /// <summary>
-    /// A tab control of ribbon tabs. Minimized, it shows only the tab headers. The stand-in has no application
-    /// button, so ApplicationButtonMouseDoubleClick is never raised.
+    /// A tab control of ribbon tabs, which are its logical children. Minimized, it shows only the tab headers, and
+    /// the selected tab's groups in its template part PART_MinimizedPopup. The stand-in has no application button,
+    /// so ApplicationButtonMouseDoubleClick is never raised.
     /// </summary>
     public class Ribbon : TabControl
     {
         bool isMinimized;
+        readonly ContentControl minimizedContent = new ContentControl();
 
         public Ribbon()
         {
-            ItemsSource = Tabs;
+            Tabs.CollectionChanged += (s, e) => { Items.Clear(); foreach (var tab in Tabs) Items.Add(tab); };
+            var root = new FrameworkElementFactory(typeof(DockPanel));
+            var headers = new FrameworkElementFactory(typeof(TabPanel));
+            headers.SetValue(Panel.IsItemsHostProperty, true);
+            headers.SetValue(DockPanel.DockProperty, Dock.Top);
+            var popup = new FrameworkElementFactory(typeof(Popup), "PART_MinimizedPopup");
+            popup.SetValue(Popup.PlacementProperty, PlacementMode.Bottom);
+            var content = new FrameworkElementFactory(typeof(ContentPresenter), "PART_SelectedContentHost");
+            content.SetValue(ContentPresenter.ContentSourceProperty, "SelectedContent");
+            root.AppendChild(headers);
+            root.AppendChild(popup);
+            root.AppendChild(content);
+            Template = new ControlTemplate(typeof(Ribbon)) { VisualTree = root };
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            ((Popup)GetTemplateChild("PART_MinimizedPopup")).Child = minimizedContent;
+        }
+
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            if (isMinimized) minimizedContent.Content = SelectedTab?.Groups;
         }
 
         public ObservableCollection<Tab> Tabs { get; } = new ObservableCollection<Tab>();
@@ -49,8 +76,10 @@ namespace ActiproSoftware.Windows.Controls.Ribbon
             {
                 if (isMinimized == value) return;
                 isMinimized = value;
+                minimizedContent.Content = null;
                 foreach (var tab in Tabs)
                     tab.ShowGroups(!value);
+                if (value) minimizedContent.Content = SelectedTab?.Groups;
                 IsMinimizedChanged?.Invoke(this, new ActiproSoftware.Windows.BooleanPropertyChangedRoutedEventArgs(!value, value));
             }
         }

@@ -157,7 +157,10 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
 
         public System.Collections.ObjectModel.ObservableCollection<Group> Items { get; } = new System.Collections.ObjectModel.ObservableCollection<Group>();
 
-        internal void ShowGroups(bool show) => groups.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
+        /// <summary>The tab's groups, shown in the tab or, while the ribbon is minimized, in its popup.</summary>
+        internal ItemsControl Groups => groups;
+
+        internal void ShowGroups(bool show) => Content = show ? groups : null;
 
         /// <summary>Raised when the tab is clicked or RaiseClickEvent is called.</summary>
         public event EventHandler<ExecuteRoutedEventArgs> Click;

@@ -213,12 +213,13 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             UpdateButtons();
         }
 
-        /// <summary>Finishes the wizard: raises Finish on the selected page, then on the wizard.</summary>
+        /// <summary>Finishes the wizard: raises Finish on the selected page, then on the wizard, and closes its window.</summary>
         public void ExecuteFinish()
         {
             var e = new WizardSelectedPageChangeEventArgs(selected, null, WizardPageSelectionFlags.None);
             selected?.OnFinish(e);
             Finish?.Invoke(this, e);
+            CloseWindow();
         }
 
         void ExecuteCancel()
@@ -226,6 +227,14 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             var e = new RoutedEventArgs();
             selected?.OnCancel(e);
             Cancel?.Invoke(this, e);
+            CloseWindow();
+        }
+
+        /// <summary>Closes the window that holds the wizard, unless a handler has closed it already.</summary>
+        void CloseWindow()
+        {
+            var window = Window.GetWindow(this);
+            if (window != null && PresentationSource.FromVisual(window) != null) window.Close();
         }
 
         internal void UpdateButtons()

@@ -421,7 +421,6 @@ namespace WinSkatt
 			AddGroup(rtBlanketter, rgSamlingsbilagor, rpbPrelInkomstDekl);
 			AddGroup(rtBerakningar, rgSkatteberakning, rbSkatteberakning);
 			AddGroup(rtBerakningar, rgSkatteanalys, rbSkatteanalys);
-			AddGroup(rtBerakningar, rgKontoberakning, rbKontoberakning);
 			AddGroup(rtBerakningar, rgBil, rbBil);
 			AddGroup(rtVärdepapper, rgInnehav, rbInnehav);
 			AddGroup(rtVärdepapper, rgVardepapper, rbTransaktioner);
@@ -485,6 +484,10 @@ namespace WinSkatt
 			rbOpen1.Tag = "Open";
 			rbOpen2.Tag = "OpenPrev";
 			rbOpen3.Tag = "OpenAdvanced";
+			rbOpen1.Label = "Öppna";
+			rbOpen2.Label = "Öppna från föregående år";
+			rbOpen3.Label = "Öppna med guide";
+			rbLoggaInUt.Label = "Logga in";
 			hlOpen1.Tag = "Open";
 			hlOpen2.Tag = "OpenPrev";
 			rbManual.Tag = "Manual";
@@ -535,18 +538,12 @@ namespace WinSkatt
 			snabbstart.Children.Add(imgBook4);
 			nnpSnabbstartExpander.Content = snabbstart;
 			nnpSnabbstart.Content = nnpSnabbstartExpander;
-			foreach (TreeViewItem item in new[] { tviMallbokslut, tviKontoSaldoReg, tviAnlReg, tviBilagor, tviVerifikat })
-				tviArsbokslut.Items.Add(item);
-			foreach (TreeViewItem item in new[] { tviMallAR, tviPersonforteckning, tviOrtdatum, tviOversiktRB, tviForvaltning, tviNoter, tviFastintyg, tviRevberattelse, tviArsstammo })
-				tviArsredovising.Items.Add(item);
-			foreach (TreeViewItem item in new[] { tviBasuppg, tviArsbokslut, tviArsredovising, tviPrint })
+			tviBasuppg.Tag = "P_FTGSBASUPPG";
+			foreach (TreeViewItem item in new[] { tviBasuppg, tviPrint })
 				tvContent1.Items.Add(item);
 			nnpArbetsgang.Header = nnpArbetsgangHeader;
 			nnpArbetsgangExpander.Content = tvContent1;
 			nnpArbetsgang.Content = nnpArbetsgangExpander;
-			foreach (TreeViewItem item in new[] { tviShortCut1, tviShortCut2, tviShortCut3, tviShortCut4, tviShortCut5, tviShortCut6, tviShortCut7, tviShortCut8, tviShortCut9, tviShortCut10, tviShortCut11,
-				tviShortCut12, tviShortCut13, tviShortCut14, tviShortCut15, tviShortCut16, tviShortCut17, tviShortCut18, tviShortCut19, tviShortCut20, tviShortCut21 })
-				tvContent2.Items.Add(item);
 			nnpShortCut.Content = tvContent2;
 
 			// The three small ribbons beside the main one: support forum, the activity (context)
@@ -575,7 +572,21 @@ namespace WinSkatt
 
 			// The status bar: file and company, database, declaration status, tax result, zoom and
 			// the alignment of the worksheet.
+			rpbEjPaBorjad.Content = "Ej påbörjad"; rpbPaBorjad.Content = "Påbörjad"; rpbInlamnad.Content = "Klar";
+			rpbInlamnadSKV.Content = "Lämnad till SKV"; rpbUnderskriven.Content = "Underskriven"; rpbHosklient.Content = "Hos klient";
 			rpbStatusPopupButton.PopupContent = AddChildren(new StackPanel(), rpbEjPaBorjad, rpbPaBorjad, rpbInlamnad, rpbHosklient, rpbUnderskriven, rpbInlamnadSKV);
+			// The zoom sliders' range, which the settings guide binds to; 1 is the zoom CreateRegistry writes.
+			foreach (Slider slider in new[] { scaleSliderGuideDialoger, scaleSliderMenu, scaleSliderRightNavPane, scaleSliderLeftNavPane, scaleSliderForm })
+			{
+				slider.Minimum = 0.5;
+				slider.Maximum = 2;
+				slider.Value = 1;
+			}
+			scaleSliderFormZoomInButton.Command = Slider.IncreaseSmall;
+			scaleSliderFormZoomInButton.CommandTarget = scaleSliderForm;
+			scaleSliderFormZoomOutButton.Command = Slider.DecreaseSmall;
+			scaleSliderFormZoomOutButton.CommandTarget = scaleSliderForm;
+			tbScaleSliderPercentText.SetBinding(TextBlock.TextProperty, new Binding("Value") { Source = scaleSliderForm, StringFormat = "{0:P0}" });
 			sbiZoom.Content = AddChildren(new StackPanel { Orientation = Orientation.Horizontal }, tbScaleSliderInfoText, tbScaleSliderPercentText, scaleSliderFormZoomOutButton, scaleSliderForm, scaleSliderFormZoomInButton);
 			rpbWorksheetAppearancePopupButton.PopupContent = AddChildren(new StackPanel(), rpbWorksheetAppearanceRadioButton_Bredd, rpbWorksheetAppearanceRadioButton_Center, rpbWorksheetAppearanceRadioButton_Vänster, rpbWorksheetAppearanceRadioButton_Höger);
 			System.Windows.Controls.Primitives.StatusBar statusBar = new System.Windows.Controls.Primitives.StatusBar();
@@ -593,10 +604,10 @@ namespace WinSkatt
 			root.Children.Add(mainGrid);
 			this.Content = root;
 
-			// WPF raises Initialized only once, when the element finishes initializing. A handler
-			// attached after that point never runs, so this method has to run before
-			// initialization ends.
-			WinSkatt.Initialized += WindowInitialized;
+			// The window, the main tab control and the status bar's popup buttons are initialized by
+			// now (InitializeComponent, and the controls on being placed), so their Initialized
+			// handlers are run here.
+			WindowInitialized(WinSkatt, System.EventArgs.Empty);
 			WinSkatt.Loaded += WindowLoaded;
 			WinSkatt.Closing += WindowClosing;
 			WinSkatt.Closed += WindowClosed;
@@ -829,17 +840,14 @@ namespace WinSkatt
 			// The right-click is taken on the grid around the tabs, so it covers the whole tab
 			// area rather than a single tab.
 			tabGrid.MouseRightButtonDown += WinSkatt_MouseRightButtonDown;
-			// The main tab control's brush is set up when the control finishes initializing. Like
-			// the window's Initialized, this subscription only works if it is made before that
-			// point.
-			mainTabCtrl.Initialized += SetupMainTabCtrlBrush;
+			SetupMainTabCtrlBrush(mainTabCtrl, System.EventArgs.Empty);
 			mainTabCtrl.SelectionChanged += OnSelectionChanged;
 
 			nnbRight.PreviewMouseDown += RightNavBar_PreviewMouseDown;
 			// The status popup initializes its radio buttons here. The status radio buttons
 			// themselves use Click, which fires only on user action, so setting IsChecked from
 			// code during initialization does not call Status_Changed.
-			rpbStatusPopupButton.Initialized += SatusInitialized;
+			SatusInitialized(rpbStatusPopupButton, System.EventArgs.Empty);
 			rpbEjPaBorjad.Click += Status_Changed;
 			rpbPaBorjad.Click += Status_Changed;
 			rpbInlamnad.Click += Status_Changed;
@@ -860,7 +868,7 @@ namespace WinSkatt
 			// Checked also fires when IsChecked is set from code, for example during
 			// WorksheetAppearanceInitialized. Unchecking a button raises nothing here, so only the
 			// newly selected alignment is reported.
-			rpbWorksheetAppearancePopupButton.Initialized += WorksheetAppearanceInitialized;
+			WorksheetAppearanceInitialized(rpbWorksheetAppearancePopupButton, System.EventArgs.Empty);
 			rpbWorksheetAppearanceRadioButton_Bredd.Checked += WorksheetAppearance_Changed;
 			rpbWorksheetAppearanceRadioButton_Center.Checked += WorksheetAppearance_Changed;
 			rpbWorksheetAppearanceRadioButton_Vänster.Checked += WorksheetAppearance_Changed;

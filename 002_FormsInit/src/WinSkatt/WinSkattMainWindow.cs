@@ -445,6 +445,7 @@ namespace WinSkatt
                 WinSkattMainClass.WinSkattMain.Instance.ThemeManager.CurrentTheme = int.Parse(themeIndexString);
 
             WinSkattMainClass.WinSkattMain.Instance.ThemeManager.SetTheme((WinSkattMainWindow)this);
+            themeComboBox.SelectedIndex = WinSkattMainClass.WinSkattMain.Instance.ThemeManager.CurrentTheme;
 
             // These casts assume the named elements exist with the expected types; a missing
             // element or a different type gives null and throws on IsEnabled.
