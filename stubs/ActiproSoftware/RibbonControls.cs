@@ -98,11 +98,14 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
             get => popupContent;
             set
             {
+                // The content is the button's logical child, as the handlers that go from a menu to its button expect.
+                RemoveLogicalChild(popupContent);
                 popupContent = value;
+                AddLogicalChild(value);
                 popup.Child = new Border
                 {
                     Background = SystemColors.MenuBrush, BorderBrush = SystemColors.ActiveBorderBrush, BorderThickness = new Thickness(1),
-                    Child = value as UIElement ?? new ContentPresenter { Content = value }
+                    Child = new ContentPresenter { Content = value }
                 };
             }
         }
