@@ -98,11 +98,14 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
             get => popupContent;
             set
             {
+                // The content is the button's logical child, as the handlers that go from a menu to its button expect.
+                RemoveLogicalChild(popupContent);
                 popupContent = value;
+                AddLogicalChild(value);
                 popup.Child = new Border
                 {
                     Background = SystemColors.MenuBrush, BorderBrush = SystemColors.ActiveBorderBrush, BorderThickness = new Thickness(1),
-                    Child = value as UIElement ?? new ContentPresenter { Content = value }
+                    Child = new ContentPresenter { Content = value }
                 };
             }
         }
@@ -157,7 +160,10 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
 
         public System.Collections.ObjectModel.ObservableCollection<Group> Items { get; } = new System.Collections.ObjectModel.ObservableCollection<Group>();
 
-        internal void ShowGroups(bool show) => groups.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
+        /// <summary>The tab's groups, shown in the tab or, while the ribbon is minimized, in its popup.</summary>
+        internal ItemsControl Groups => groups;
+
+        internal void ShowGroups(bool show) => Content = show ? groups : null;
 
         /// <summary>Raised when the tab is clicked or RaiseClickEvent is called.</summary>
         public event EventHandler<ExecuteRoutedEventArgs> Click;
