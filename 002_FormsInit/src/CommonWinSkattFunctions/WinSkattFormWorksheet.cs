@@ -394,7 +394,7 @@ namespace CommonWinSkattFunctions
             //installationen av Skatt.
             var registry = new ModifyRegistry();
             registry.BaseRegistryKey = Microsoft.Win32.Registry.CurrentUser;
-            registry.SubKey = "Software\\NORTAVEL\\NORTAVEL Skatt\\NORTAVEL Skatt besk 2017\\mappar\\data";
+            registry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data";
 
             string filter = "Deklarationsfiler (*.sk7)|*.sk7|Alla filer (*.*)|*.*";
 

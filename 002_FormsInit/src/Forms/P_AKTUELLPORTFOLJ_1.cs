@@ -823,7 +823,7 @@ namespace Forms
         {
             ModifyRegistry myReg = new ModifyRegistry();
             myReg.BaseRegistryKey = Registry.CurrentUser;
-            myReg.SubKey = "Software\\ExampleVendor\\ExampleTax\\ExampleTax besk 2017\\mappar\\data";
+            myReg.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data";
             string filter = "Deklarationsfiler (*.sk7)|*.sk7|" + "Alla filer (*.*)|*.*";
             System.Windows.Forms.OpenFileDialog dlg = new System.Windows.Forms.OpenFileDialog();
 

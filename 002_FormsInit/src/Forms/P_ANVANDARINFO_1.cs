@@ -36,9 +36,9 @@ namespace Forms
         private void SetFromReg(long controlNo, string key, bool generell = false)
         {
             if (generell)
-                reg.SubKey = @"Software\BL\FenraRex\FenraRex besk 2017\anvandarinfogenerell";
+                reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\anvandarinfogenerell";
             else
-                reg.SubKey = @"Software\BL\FenraRex\FenraRex besk 2017\anvandarinfo";
+                reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\anvandarinfo";
 
             // An empty or absent value leaves the field as it is, so nothing already on the page
             // gets blanked.
@@ -49,7 +49,7 @@ namespace Forms
 
         private void SetCheckBoxFromReg(long controlNo, string key)
         {
-            reg.SubKey = @"Software\BL\FenraRex\FenraRex besk 2017\anvandarinfo";
+            reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\anvandarinfo";
 
             string r = reg.Read(key);
             // A missing value leaves the box untouched. Any stored text containing "X" checks it,
@@ -65,9 +65,9 @@ namespace Forms
         private void WriteToReg(string key, long controlNo, bool generell = false)
         {
             if (generell)
-                reg.SubKey = @"Software\BL\FenraRex\FenraRex besk 2017\anvandarinfogenerell";
+                reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\anvandarinfogenerell";
             else
-                reg.SubKey = @"Software\BL\FenraRex\FenraRex besk 2017\anvandarinfo";
+                reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\anvandarinfo";
 
             // The field's text is stored as read. For the checkbox this is the text that
             // SetCheckBoxFromReg later tests for "X".

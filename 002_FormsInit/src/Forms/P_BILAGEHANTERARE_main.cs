@@ -306,7 +306,7 @@ namespace Forms
 		/// </summary>
 		public void SetupRegistry()
 		{
-			ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\FenraRex\\FenraRex besk 2017\\installningar");
+			ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar");
 
 			Slider scaleSlider = WinSkattMainClass.WinSkattMain.Instance.MainWindow.FindName("scaleSliderForm") as Slider;
 			oldZoomValue = scaleSlider.Value;
@@ -352,7 +352,7 @@ namespace Forms
 		/// </summary>
 		public void WriteToRegristry()
 		{
-			ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\FenraRex\\FenraRex besk 2017\\installningar");
+			ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar");
 
 			Slider scaleSlider = WinSkattMainClass.WinSkattMain.Instance.MainWindow.FindName("scaleSliderForm") as Slider;
 			modifyRegistry.Write("zoomBilagehanterare", scaleSlider.Value.ToString());

@@ -330,8 +330,8 @@ namespace Forms
             }
             // The return value of this registry read is discarded; only the "sie" folder read on
             // the next line is used.
-            WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\data");
-            string bjFolder = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\sie").Read("sie");
+            WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data");
+            string bjFolder = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\sie").Read("sie");
 
             // The interchange file is written to a fixed name in the folder read from the
             // registry, with code page 437 and overwrite mode, so each run replaces the previous

@@ -117,9 +117,9 @@ namespace  WinSkattDialogs
         {
             // Folder paths are read from the current user's registry; if a value cannot be read,
             // PathData and related fields take whatever reg.Read returns.
-            KeyData = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\data";
-            KeyBackupIntern = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\backupintern";
-            KeyBackupExtern = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\backupextern";
+            KeyData = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data";
+            KeyBackupIntern = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\backupintern";
+            KeyBackupExtern = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\backupextern";
 
             reg.BaseRegistryKey = Registry.CurrentUser;
             reg.SubKey = KeyData;

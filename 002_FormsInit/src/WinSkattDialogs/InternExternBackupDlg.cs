@@ -228,20 +228,20 @@ namespace WinSkattDialogs
             string dataPath = "";
             if (isIntern)
             {
-                modifyRegistry.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\backupintern";
+                modifyRegistry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\backupintern";
 
             }
             else
             {
                 backupKey = "backupextern";
-                modifyRegistry.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\backupextern";
+                modifyRegistry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\backupextern";
             }
 
             // The root folder comes from the per-user registry. The data folder is read as well,
             // because it is the fallback parent and also serves as the test for whether a path is
             // inside the program's own data area.
             backupFolderPath = modifyRegistry.Read(backupKey);
-            modifyRegistry2.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\data";
+            modifyRegistry2.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data";
             dataPath = modifyRegistry2.Read("data");
 
 
@@ -320,12 +320,12 @@ namespace WinSkattDialogs
                     }
                     if (isIntern)
                     {
-                        modifyRegistry.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\backupintern";
+                        modifyRegistry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\backupintern";
                         modifyRegistry.Write("backupintern", backupFolderPath);
                     }
                     else
                     {
-                        modifyRegistry.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\backupextern";
+                        modifyRegistry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\backupextern";
                         modifyRegistry.Write("backupextern", backupFolderPath);
                     }
                     if (unitIsAvaliable)
@@ -506,11 +506,11 @@ namespace WinSkattDialogs
 
             if (isIntern)
             {
-                modifyRegistry.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\backupintern";
+                modifyRegistry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\backupintern";
                 backupFolderPath = modifyRegistry.Read(backupKey);
                 if (backupFolderPath.Length == 0 && backupFolderPath != null)
                 {
-                    modifyRegistry2.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\data";
+                    modifyRegistry2.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data";
                     path = modifyRegistry2.Read("data");
                     Directory.CreateDirectory(path + "\\Intern Säkerhetskopiering");
                     modifyRegistry.Write("backupintern", path + "\\Intern Säkerhetskopiering");
@@ -521,11 +521,11 @@ namespace WinSkattDialogs
             }
             else
             {
-                modifyRegistry.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\backupextern";
+                modifyRegistry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\backupextern";
                 backupFolderPath = modifyRegistry.Read("backupextern");
                 if (backupFolderPath.Length == 0)
                 {
-                    modifyRegistry2.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\data";
+                    modifyRegistry2.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data";
                     path = modifyRegistry2.Read("data");
                     Directory.CreateDirectory(path + "\\Extern Säkerhetskopiering");
                     modifyRegistry.Write("backupextern", path + "\\Extern Säkerhetskopiering");
@@ -885,7 +885,7 @@ namespace WinSkattDialogs
         {
             Exception fileException = null;
             ModifyRegistry modifyRegistry = new ModifyRegistry();
-            modifyRegistry.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\installningar";
+            modifyRegistry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar";
             int noOfCopies = int.Parse(modifyRegistry.Read("noOfCopiesIntern"));
             int noOfCopiesExtern = int.Parse(modifyRegistry.Read("noOfCopiesExtern"));
 
@@ -954,7 +954,7 @@ namespace WinSkattDialogs
             ListBoxFilesExtern.Items.Clear();
             Exception fileException = null;
             ModifyRegistry modifyRegistry = new ModifyRegistry();
-            modifyRegistry.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\installningar";
+            modifyRegistry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar";
             int noOfCopies = int.Parse(modifyRegistry.Read("noOfCopiesIntern"));
             int noOfCopiesExtern = int.Parse(modifyRegistry.Read("noOfCopiesExtern"));
 
@@ -1250,7 +1250,7 @@ namespace WinSkattDialogs
             ModifyRegistry modifyRegistry = new ModifyRegistry();
             modifyRegistry.BaseRegistryKey = Registry.CurrentUser;
 
-            modifyRegistry.SubKey = "Software\\BL\\FenraRex\\FenraRex besk 2017\\mappar\\backupextern";
+            modifyRegistry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\backupextern";
             string path = modifyRegistry.Read("backupextern");
 
             System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog();

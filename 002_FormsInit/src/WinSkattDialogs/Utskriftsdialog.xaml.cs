@@ -317,7 +317,7 @@ namespace WinSkattDialogs
         {
             instance = null;
 
-            CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\Nordlund\\Nordlund Skatt\\Nordlund Skatt besk 2017\\installningar");
+            CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar");
             if (cbStangEfterUtskrift.IsChecked.Value)
                 modifyRegistry.Write("stangUtskriftsDialogen", "1");
             else
@@ -561,7 +561,7 @@ namespace WinSkattDialogs
                 System.Printing.PrintQueue myDefaultPrintQueue = localPrintServer.DefaultPrintQueue;
                 string defaultname = myDefaultPrintQueue.FullName ?? "";
 
-                CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\Nordlund\\Nordlund Skatt\\Nordlund Skatt besk 2017\\installningar");
+                CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar");
 
                 string programFrankingMachine = null;
                 // The default is written only when nothing is saved yet and a default queue
@@ -619,7 +619,7 @@ namespace WinSkattDialogs
 
         private void cbSkrivare_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\Nordlund\\Nordlund Skatt\\Nordlund Skatt besk 2017\\installningar");
+            CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar");
             // The page settings are reset only on a real change, so re-selecting the saved printer
             // keeps them.
             if (modifyRegistry.Read("Skrivare") != cbSkrivare.SelectedItem.ToString())
@@ -1121,7 +1121,7 @@ namespace WinSkattDialogs
         /// </summary>
         private void InitializeStangCheckbox()
         {
-            CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\Nordlund\\Nordlund Skatt\\Nordlund Skatt besk 2017\\installningar");
+            CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar");
             if (modifyRegistry.Read("stangUtskriftsDialogen") == null)
                 modifyRegistry.Write("stangUtskriftsDialogen", "1");
 

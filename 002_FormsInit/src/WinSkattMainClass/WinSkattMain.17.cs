@@ -897,7 +897,7 @@ namespace WinSkattMainClass
                 navigationBar.IsMinimized = true;
 
                 NavigationBar navigationBar2 = MainWindow.FindName("nnbLeft") as NavigationBar;
-                ModifyRegistry modifyRegistry = GetRegistry("Software\\BL\\FenraRex\\FenraRex besk 2017\\installningar");
+                ModifyRegistry modifyRegistry = GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar");
                 // The left bar is minimized only when the stored value is exactly "0". A missing
                 // or other value leaves it expanded.
                 navigationBar2.IsMinimized = (modifyRegistry.Read("snabbStartExpanded") == "0");

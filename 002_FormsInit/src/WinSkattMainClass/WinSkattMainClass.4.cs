@@ -554,7 +554,7 @@ namespace WinSkattMainClass
 			var localDataFiles = Directory.GetFiles(new ModifyRegistry
 			{
 				BaseRegistryKey = Registry.CurrentUser,
-				SubKey = @"Software\BL\FenraRex\FenraRex besk 2017\mappar\data"
+				SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data"
 			}.Read("data")
 				);
 
