@@ -224,7 +224,7 @@ namespace FormInformation
             worksheetList.Add(new[] { "P_BPF", "730" });
             worksheetList.Add(new[] { "P_BPFAB", "830" });
             worksheetList.Add(new[] { "P_BPBF", "604" });
-            worksheetList.Add(new[] { "QUADETIX", "595" });
+            worksheetList.Add(new[] { "P_QUADETIX", "595" });
             worksheetList.Add(new[] { "P_BPN", "650" });
             worksheetList.Add(new[] { "P_BBLS", "660" });
             worksheetList.Add(new[] { "P_BPR", "618" });

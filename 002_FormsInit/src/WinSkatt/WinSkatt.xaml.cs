@@ -442,7 +442,7 @@ namespace WinSkatt
 						return true;
 					}
 					return false;
-				case "QUADETIX":
+				case "P_QUADETIX":
 				case "P_BPBF":
 				case "P_BPFAB":
 				case "P_BAR":

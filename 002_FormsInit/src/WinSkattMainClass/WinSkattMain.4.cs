@@ -104,7 +104,7 @@ namespace WinSkattMainClass
                             "P_BPF", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayBerakningsbilagor3.Add(new MenuItemDescription(
                             "BLS\tLöne- och avkastningsskatt\t",
-                            "QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
+                            "P_QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayBerakningsbilagor3.Add(new MenuItemDescription(
                             "BPN\tAvdrag för pensionspremier i näring\t",
                             "P_BPN", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
@@ -180,7 +180,7 @@ namespace WinSkattMainClass
                             "P_BPBF", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayBerakningsbilagor3.Add(new MenuItemDescription(
                             "BLS\tLöne- och avkastningsskatt\t",
-                            "QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
+                            "P_QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
 
                         _arrayBerakningsbilagor8.Add(new MenuItemDescription(
                             "SB1\tSummeringsbilaga med en beloppskolumn\t",
@@ -226,7 +226,7 @@ namespace WinSkattMainClass
                             "P_BPF", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayBerakningsbilagor3.Add(new MenuItemDescription(
                             "BLS\tLöne- och avkastningsskatt\t",
-                            "QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
+                            "P_QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayBerakningsbilagor3.Add(new MenuItemDescription(
                             "BPN\tAvdrag för pensionspremier i näring\t",
                             "P_BPN", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
@@ -272,7 +272,7 @@ namespace WinSkattMainClass
 
                         _arrayBerakningsbilagor3.Add(new MenuItemDescription(
                             "BLS\tLöne- och avkastningsskatt\t",
-                            "QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
+                            "P_QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
 
                         _arrayBerakningsbilagor4.Add(new MenuItemDescription(
                             "BJB\tLager i jordbruk\t",
@@ -371,7 +371,7 @@ namespace WinSkattMainClass
                             "P_BPBF", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayBerakningsbilagor3.Add(new MenuItemDescription(
                             "BLS\tLöne- och avkastningsskatt\t",
-                            "QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
+                            "P_QUADETIX", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
                         _arrayBerakningsbilagor3.Add(new MenuItemDescription(
                             "BPN\tAvdrag för pensionspremier i näring\t",
                             "P_BPN", "/Resources/Images/Bilaga_blankett_vit_16.png", true));
