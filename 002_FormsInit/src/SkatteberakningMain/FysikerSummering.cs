@@ -502,11 +502,18 @@ namespace SkatteberakningMain
         }
 
         // Pairs of (box in the dialog form 931/933, box in 900/910): interest, supplementary payments,
-        // accumulated income, waiting days, property, expansion fund; the municipality of next year.
+        // accumulated income, waiting days, pension fee, seaman's income, own-fee percentages, basic data;
+        // the municipality of next year.
         static readonly long[] Dialogfalt = { 25015, 96, 25016, 97, 25014, 98, 25112, 99, 10026, 57, 10025, 58, 10024, 119,
             30, 37, 31, 38, 32, 39, 36, 40, 37, 41, 38, 42, 39, 43, 40, 44, 41, 45, 22, 46, 23, 47, 24, 48,
             35100, 168, 35101, 180, 35102, 181, 35103, 182, 35104, 183, 35105, 184,
-            10002, 52, 10009, 82, 10030, 54, 10018, 51, 10019, 55, 10020, 56, 10029, 73, 10028, 72, 10031, 170, 10008, 171, 10023, 61, 10022, 74 };
+            3, 124, 11, 141, 7, 127, 25201, 115, 25202, 116, 25204, 117, 25001, 118, 25002, 120, 25003, 121,
+            20017, 84, 20009, 88, 20007, 87, 20005, 86, 20015, 90, 20011, 89, 20013, 91, 10118, 67, 10119, 68, 15203, 162 };
+        // Pairs whose 900/910 box GetValuesFromForms fills in automatic mode: property, expansion fund,
+        // pension-fee incomes, yield tax, service and capital income with the service specification.
+        static readonly long[] DialogfaltAuto = { 10002, 52, 10009, 82, 10030, 54, 10018, 51, 10019, 55, 10020, 56,
+            10029, 73, 10028, 72, 10031, 170, 10008, 171, 10023, 61, 10022, 74, 2, 123, 13, 169, 6, 126, 25, 60, 26, 95,
+            15006, 17, 15017, 22, 25040, 135, 25017, 136, 25042, 137, 25043, 138, 25018, 139 };
         static readonly long[] DialogTextfalt = { 25010, 110, 25011, 111, 25012, 112, 25013, 113 };
         static readonly long[] DialogfaltNY = { 10130, 16, 10133, 8, 10134, 105, 10135, 104, 10137, 65, 10138, 10053 };
         static readonly long[] DialogTextfaltNY = { 10129, 7, 10131, 5, 10132, 6 };
@@ -516,10 +523,13 @@ namespace SkatteberakningMain
         /// </summary>
         private void FysikerDialogfalt(long f, long d, long formNo, bool tillDialog)
         {
-            for (int n = 0; n < 2; n++)
+            for (int n = 0; n < 3; n++)
             {
-                long[] tal = n == 0 ? Dialogfalt : (formNo == 910 ? DialogfaltNY : new long[0]);
-                long[] text = n == 0 ? DialogTextfalt : (formNo == 910 ? DialogTextfaltNY : new long[0]);
+                // In automatic mode (box 10111 not 1) the boxes the forms fill keep the forms' values.
+                if (n == 2 && !tillDialog && WinSkattMain.Instance.AnyForm.GetField(f + 10111, 1) != 1)
+                    continue;
+                long[] tal = n == 0 ? Dialogfalt : n == 2 ? DialogfaltAuto : (formNo == 910 ? DialogfaltNY : new long[0]);
+                long[] text = n == 0 ? DialogTextfalt : (n == 1 && formNo == 910 ? DialogTextfaltNY : new long[0]);
                 for (int i = 0; i < tal.Length; i += 2)
                     if (tillDialog)
                         WinSkattMain.Instance.AnyForm.SetField(d + tal[i], WinSkattMain.Instance.AnyForm.GetField(f + tal[i + 1], 1));
