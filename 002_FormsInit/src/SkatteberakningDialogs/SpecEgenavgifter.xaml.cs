@@ -338,12 +338,12 @@ namespace SkatteberakningDialogs
                         if (!WinSkattMainClass.WinSkattMain.Instance.AnyForm.IsUngdom())
                         {
                             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931005029, CoreCommonTypes.FormatString.StringToDouble(Text1.Text), 1);
-                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931020008, CoreCommonTypes.FormatString.StringToDouble(Text3.Text), 1);
+                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931005008, CoreCommonTypes.FormatString.StringToDouble(Text3.Text), 1);
                             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931005006, CoreCommonTypes.FormatString.StringToDouble(Text5.Text), 1);
-                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931020004, CoreCommonTypes.FormatString.StringToDouble(Text7.Text), 1);
-                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931020014, CoreCommonTypes.FormatString.StringToDouble(Text9.Text), 1);
-                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931020010, CoreCommonTypes.FormatString.StringToDouble(Text11.Text), 1);
-                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931020012, CoreCommonTypes.FormatString.StringToDouble(Text13.Text), 1);
+                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931005004, CoreCommonTypes.FormatString.StringToDouble(Text7.Text), 1);
+                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931005014, CoreCommonTypes.FormatString.StringToDouble(Text9.Text), 1);
+                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931005010, CoreCommonTypes.FormatString.StringToDouble(Text11.Text), 1);
+                            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931005012, CoreCommonTypes.FormatString.StringToDouble(Text13.Text), 1);
                             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931005022, CoreCommonTypes.FormatString.StringToDouble(Text15.Text), 1);
                         }
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931005003, CoreCommonTypes.FormatString.StringToDouble(Text2.Text), 1);
