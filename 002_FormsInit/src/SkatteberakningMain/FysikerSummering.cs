@@ -71,6 +71,13 @@ namespace SkatteberakningMain
                 WinSkattMain.Instance.AnyForm.SetField(f + 10021, fysIn.FORMOGENHETS_PROCENT);
                 WinSkattMain.Instance.AnyForm.SetField(f + 10022, fysIn.EXPANSIONSMEDEL_PROCENT);
                 WinSkattMain.Instance.AnyForm.SetField(f + 10023, fysIn.PENSIONARSAR);
+                WinSkattMain.Instance.AnyForm.SetField(f + 84, fysIn.sparadSjukforsakringsProcent_NY);
+                WinSkattMain.Instance.AnyForm.SetField(f + 86, fysIn.sparadEfterlevandeProcent);
+                WinSkattMain.Instance.AnyForm.SetField(f + 87, fysIn.sparadAldersProcent);
+                WinSkattMain.Instance.AnyForm.SetField(f + 88, fysIn.sparadForaldraForsakringsProcent);
+                WinSkattMain.Instance.AnyForm.SetField(f + 89, fysIn.sparadArbetsSkadeProcent);
+                WinSkattMain.Instance.AnyForm.SetField(f + 90, fysIn.sparadArbetsmarknadsAvgiftsProcent);
+                WinSkattMain.Instance.AnyForm.SetField(f + 91, fysIn.sparadLoneAvgiftsProcent);
                 WinSkattMain.Instance.AnyForm.SetField(f + 10024, fysIn.PENSIONSAVGIFT);
                 WinSkattMain.Instance.AnyForm.SetField(f + 10027, fysIn.LONESKATTS_PROCENT);
                 WinSkattMain.Instance.AnyForm.SetField(f + 10031, fysIn.ARBETSSKADE_PROCENT);
