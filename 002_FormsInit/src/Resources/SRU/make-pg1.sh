@@ -315,7 +315,172 @@ TXT
 # (their tables follow here)
 
 # ---- K-forms, T-forms and the INK1 attachments ----
-# (their tables follow here)
+# A private person's SRU file is always period P4 (WinSkattMain.GetPeriod), and SRUParser adds "P4" to
+# the form name of every form but K10, K10A, K12, N3A, NE, NEA, T1 and T2: the SRU import of those
+# other K-forms reads _<form>P4_k.pg1. sru_p4 <name> writes _<name>.pg1 and _<name>_k.pg1 as sru does,
+# and _<name>P4_k.pg1 beside them.
+sru_p4() {
+  tee "$work/p4" | sru "$1"
+  sed -e 's/[[:space:]]*#.*$//' -e '/^$/d' -e 's/=-/=/' "$work/p4" | pg1 "002_FormsInit/src/Resources/SRU/_$1P4_k.pg1"
+}
+
+# K4 (form 225). Page 1 is section A: nine rows of seven boxes from 8 (antal, beteckning,
+# försäljningspris, omkostnadsbelopp, 12 unused, vinst, förlust; the dates are 160-168), summed by
+# UpdatePage1 into 208-211. Page 2 holds C from 169 and D from 278: seven rows each of antal,
+# beteckning, datum, försäljningspris, omkostnadsbelopp, vinst, förlust, summed by UpdatePage2 into
+# 260/261/266/267 and 360/361/420/423 (the sums P_1 takes into INK1).
+sru_p4 K4 <<'TXT'
+SRUKOD3100=P_K4_1_8;      # A rad 1 antal
+SRUKOD3101=P_K4_1_9;      # A rad 1 beteckning
+SRUKOD3102=P_K4_1_10;     # A rad 1 försäljningspris
+SRUKOD3103=P_K4_1_11;     # A rad 1 omkostnadsbelopp
+SRUKOD3104=P_K4_1_13;     # A rad 1 vinst
+SRUKOD3105=P_K4_1_14;     # A rad 1 förlust
+SRUKOD3110=P_K4_1_15;     # A rad 2 antal
+SRUKOD3111=P_K4_1_16;     # A rad 2 beteckning
+SRUKOD3112=P_K4_1_17;     # A rad 2 försäljningspris
+SRUKOD3113=P_K4_1_18;     # A rad 2 omkostnadsbelopp
+SRUKOD3114=P_K4_1_20;     # A rad 2 vinst
+SRUKOD3115=P_K4_1_21;     # A rad 2 förlust
+SRUKOD3120=P_K4_1_22;     # A rad 3 antal
+SRUKOD3121=P_K4_1_23;     # A rad 3 beteckning
+SRUKOD3122=P_K4_1_24;     # A rad 3 försäljningspris
+SRUKOD3123=P_K4_1_25;     # A rad 3 omkostnadsbelopp
+SRUKOD3124=P_K4_1_27;     # A rad 3 vinst
+SRUKOD3125=P_K4_1_28;     # A rad 3 förlust
+SRUKOD3130=P_K4_1_29;     # A rad 4 antal
+SRUKOD3131=P_K4_1_30;     # A rad 4 beteckning
+SRUKOD3132=P_K4_1_31;     # A rad 4 försäljningspris
+SRUKOD3133=P_K4_1_32;     # A rad 4 omkostnadsbelopp
+SRUKOD3134=P_K4_1_34;     # A rad 4 vinst
+SRUKOD3135=P_K4_1_35;     # A rad 4 förlust
+SRUKOD3140=P_K4_1_36;     # A rad 5 antal
+SRUKOD3141=P_K4_1_37;     # A rad 5 beteckning
+SRUKOD3142=P_K4_1_38;     # A rad 5 försäljningspris
+SRUKOD3143=P_K4_1_39;     # A rad 5 omkostnadsbelopp
+SRUKOD3144=P_K4_1_41;     # A rad 5 vinst
+SRUKOD3145=P_K4_1_42;     # A rad 5 förlust
+SRUKOD3150=P_K4_1_43;     # A rad 6 antal
+SRUKOD3151=P_K4_1_44;     # A rad 6 beteckning
+SRUKOD3152=P_K4_1_45;     # A rad 6 försäljningspris
+SRUKOD3153=P_K4_1_46;     # A rad 6 omkostnadsbelopp
+SRUKOD3154=P_K4_1_48;     # A rad 6 vinst
+SRUKOD3155=P_K4_1_49;     # A rad 6 förlust
+SRUKOD3160=P_K4_1_50;     # A rad 7 antal
+SRUKOD3161=P_K4_1_51;     # A rad 7 beteckning
+SRUKOD3162=P_K4_1_52;     # A rad 7 försäljningspris
+SRUKOD3163=P_K4_1_53;     # A rad 7 omkostnadsbelopp
+SRUKOD3164=P_K4_1_55;     # A rad 7 vinst
+SRUKOD3165=P_K4_1_56;     # A rad 7 förlust
+SRUKOD3170=P_K4_1_57;     # A rad 8 antal
+SRUKOD3171=P_K4_1_58;     # A rad 8 beteckning
+SRUKOD3172=P_K4_1_59;     # A rad 8 försäljningspris
+SRUKOD3173=P_K4_1_60;     # A rad 8 omkostnadsbelopp
+SRUKOD3174=P_K4_1_62;     # A rad 8 vinst
+SRUKOD3175=P_K4_1_63;     # A rad 8 förlust
+SRUKOD3180=P_K4_1_64;     # A rad 9 antal
+SRUKOD3181=P_K4_1_65;     # A rad 9 beteckning
+SRUKOD3182=P_K4_1_66;     # A rad 9 försäljningspris
+SRUKOD3183=P_K4_1_67;     # A rad 9 omkostnadsbelopp
+SRUKOD3184=P_K4_1_69;     # A rad 9 vinst
+SRUKOD3185=P_K4_1_70;     # A rad 9 förlust
+SRUKOD3300=P_K4_1_208;    # A summa försäljningspris
+SRUKOD3301=P_K4_1_209;    # A summa omkostnadsbelopp
+SRUKOD3304=P_K4_1_210;    # A summa vinst
+SRUKOD3305=P_K4_1_211;    # A summa förlust
+SRUKOD3310=P_K4_2_169;    # C rad 1 antal
+SRUKOD3311=P_K4_2_170;    # C rad 1 beteckning
+SRUKOD3312=P_K4_2_172;    # C rad 1 försäljningspris
+SRUKOD3313=P_K4_2_173;    # C rad 1 omkostnadsbelopp
+SRUKOD3314=P_K4_2_174;    # C rad 1 vinst
+SRUKOD3315=P_K4_2_175;    # C rad 1 förlust
+SRUKOD3320=P_K4_2_176;    # C rad 2 antal
+SRUKOD3321=P_K4_2_177;    # C rad 2 beteckning
+SRUKOD3322=P_K4_2_179;    # C rad 2 försäljningspris
+SRUKOD3323=P_K4_2_180;    # C rad 2 omkostnadsbelopp
+SRUKOD3324=P_K4_2_181;    # C rad 2 vinst
+SRUKOD3325=P_K4_2_182;    # C rad 2 förlust
+SRUKOD3330=P_K4_2_183;    # C rad 3 antal
+SRUKOD3331=P_K4_2_184;    # C rad 3 beteckning
+SRUKOD3332=P_K4_2_186;    # C rad 3 försäljningspris
+SRUKOD3333=P_K4_2_187;    # C rad 3 omkostnadsbelopp
+SRUKOD3334=P_K4_2_188;    # C rad 3 vinst
+SRUKOD3335=P_K4_2_189;    # C rad 3 förlust
+SRUKOD3340=P_K4_2_190;    # C rad 4 antal
+SRUKOD3341=P_K4_2_191;    # C rad 4 beteckning
+SRUKOD3342=P_K4_2_193;    # C rad 4 försäljningspris
+SRUKOD3343=P_K4_2_194;    # C rad 4 omkostnadsbelopp
+SRUKOD3344=P_K4_2_195;    # C rad 4 vinst
+SRUKOD3345=P_K4_2_196;    # C rad 4 förlust
+SRUKOD3350=P_K4_2_197;    # C rad 5 antal
+SRUKOD3351=P_K4_2_198;    # C rad 5 beteckning
+SRUKOD3352=P_K4_2_200;    # C rad 5 försäljningspris
+SRUKOD3353=P_K4_2_201;    # C rad 5 omkostnadsbelopp
+SRUKOD3354=P_K4_2_202;    # C rad 5 vinst
+SRUKOD3355=P_K4_2_203;    # C rad 5 förlust
+SRUKOD3360=P_K4_2_204;    # C rad 6 antal
+SRUKOD3361=P_K4_2_205;    # C rad 6 beteckning
+SRUKOD3362=P_K4_2_207;    # C rad 6 försäljningspris
+SRUKOD3363=P_K4_2_208;    # C rad 6 omkostnadsbelopp
+SRUKOD3364=P_K4_2_209;    # C rad 6 vinst
+SRUKOD3365=P_K4_2_210;    # C rad 6 förlust
+SRUKOD3370=P_K4_2_211;    # C rad 7 antal
+SRUKOD3371=P_K4_2_212;    # C rad 7 beteckning
+SRUKOD3372=P_K4_2_214;    # C rad 7 försäljningspris
+SRUKOD3373=P_K4_2_215;    # C rad 7 omkostnadsbelopp
+SRUKOD3374=P_K4_2_216;    # C rad 7 vinst
+SRUKOD3375=P_K4_2_217;    # C rad 7 förlust
+SRUKOD3400=P_K4_2_260;    # C summa försäljningspris
+SRUKOD3401=P_K4_2_261;    # C summa omkostnadsbelopp
+SRUKOD3403=P_K4_2_266;    # C summa vinst
+SRUKOD3404=P_K4_2_267;    # C summa förlust
+SRUKOD3410=P_K4_2_278;    # D rad 1 antal
+SRUKOD3411=P_K4_2_279;    # D rad 1 beteckning
+SRUKOD3412=P_K4_2_281;    # D rad 1 försäljningspris
+SRUKOD3413=P_K4_2_282;    # D rad 1 omkostnadsbelopp
+SRUKOD3414=P_K4_2_283;    # D rad 1 vinst
+SRUKOD3415=P_K4_2_284;    # D rad 1 förlust
+SRUKOD3420=P_K4_2_285;    # D rad 2 antal
+SRUKOD3421=P_K4_2_286;    # D rad 2 beteckning
+SRUKOD3422=P_K4_2_288;    # D rad 2 försäljningspris
+SRUKOD3423=P_K4_2_289;    # D rad 2 omkostnadsbelopp
+SRUKOD3424=P_K4_2_290;    # D rad 2 vinst
+SRUKOD3425=P_K4_2_291;    # D rad 2 förlust
+SRUKOD3430=P_K4_2_292;    # D rad 3 antal
+SRUKOD3431=P_K4_2_293;    # D rad 3 beteckning
+SRUKOD3432=P_K4_2_295;    # D rad 3 försäljningspris
+SRUKOD3433=P_K4_2_296;    # D rad 3 omkostnadsbelopp
+SRUKOD3434=P_K4_2_297;    # D rad 3 vinst
+SRUKOD3435=P_K4_2_298;    # D rad 3 förlust
+SRUKOD3440=P_K4_2_299;    # D rad 4 antal
+SRUKOD3441=P_K4_2_300;    # D rad 4 beteckning
+SRUKOD3442=P_K4_2_302;    # D rad 4 försäljningspris
+SRUKOD3443=P_K4_2_303;    # D rad 4 omkostnadsbelopp
+SRUKOD3444=P_K4_2_304;    # D rad 4 vinst
+SRUKOD3445=P_K4_2_305;    # D rad 4 förlust
+SRUKOD3450=P_K4_2_306;    # D rad 5 antal
+SRUKOD3451=P_K4_2_307;    # D rad 5 beteckning
+SRUKOD3452=P_K4_2_309;    # D rad 5 försäljningspris
+SRUKOD3453=P_K4_2_310;    # D rad 5 omkostnadsbelopp
+SRUKOD3454=P_K4_2_311;    # D rad 5 vinst
+SRUKOD3455=P_K4_2_312;    # D rad 5 förlust
+SRUKOD3460=P_K4_2_313;    # D rad 6 antal
+SRUKOD3461=P_K4_2_314;    # D rad 6 beteckning
+SRUKOD3462=P_K4_2_316;    # D rad 6 försäljningspris
+SRUKOD3463=P_K4_2_317;    # D rad 6 omkostnadsbelopp
+SRUKOD3464=P_K4_2_318;    # D rad 6 vinst
+SRUKOD3465=P_K4_2_319;    # D rad 6 förlust
+SRUKOD3470=P_K4_2_320;    # D rad 7 antal
+SRUKOD3471=P_K4_2_321;    # D rad 7 beteckning
+SRUKOD3472=P_K4_2_323;    # D rad 7 försäljningspris
+SRUKOD3473=P_K4_2_324;    # D rad 7 omkostnadsbelopp
+SRUKOD3474=P_K4_2_325;    # D rad 7 vinst
+SRUKOD3475=P_K4_2_326;    # D rad 7 förlust
+SRUKOD3500=P_K4_2_360;    # D summa försäljningspris
+SRUKOD3501=P_K4_2_361;    # D summa omkostnadsbelopp
+SRUKOD3503=P_K4_2_420;    # D summa vinst
+SRUKOD3504=P_K4_2_423;    # D summa förlust
+TXT
 
 # ---- Resources/Other/postnr.pg1 and Resources/Textfiles/Conversions/*.pg1 ----
 # postnr.pg1: "<postcode>;<town>" a line, read by CoreCommonTypes.Date.GetPostAdress (MedieLevSRU,
