@@ -482,6 +482,122 @@ SRUKOD3503=P_K4_2_420;    # D summa vinst
 SRUKOD3504=P_K4_2_423;    # D summa förlust
 TXT
 
+# INK2S (form 137, fiscal years ending Jan-Aug 2017): the same boxes as 2SP4 above (SumAll adds the
+# same plus and minus boxes into 66/67, 10/11 take R2's 55/56, ExceptionHandler 137 pairs the same
+# codes), so the same codes. SRUParser reads INK2S of a P1-P3 file as _2S_k.
+sru 2S <<'TXT'
+SRUKOD7011=P_2S_1_2;    # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_2S_1_3;    # räkenskapsår t.o.m.
+SRUKOD7650=P_2S_1_10;   # 4.1 årets resultat, vinst
+SRUKOD7750=P_2S_1_11;   # 4.2 årets resultat, förlust
+SRUKOD7651=P_2S_1_12;   # 4.3a skatt på årets resultat
+SRUKOD7652=P_2S_1_13;   # 4.3b nedskrivning av finansiella tillgångar
+SRUKOD7653=P_2S_1_14;   # 4.3c andra bokförda kostnader
+SRUKOD7751=P_2S_1_20;   # 4.4a lämnade koncernbidrag
+SRUKOD7764=P_2S_1_21;   # 4.4b andra ej bokförda kostnader
+SRUKOD7752=P_2S_1_22;   # 4.5a ackordsvinster
+SRUKOD7753=P_2S_1_23;   # 4.5b utdelning
+SRUKOD7754=P_2S_1_26;   # 4.5c andra bokförda intäkter
+SRUKOD7654=P_2S_1_24;   # 4.6a schablonintäkt på periodiseringsfonder
+SRUKOD7668=P_2S_1_36;   # 4.6b schablonintäkt på fondandelar
+SRUKOD7655=P_2S_1_25;   # 4.6c mottagna koncernbidrag
+SRUKOD7674=P_2S_1_28;   # 4.6d intäkt negativ justerad anskaffningsutgift
+SRUKOD7665=P_2S_1_27;   # 4.6e andra ej bokförda intäkter
+SRUKOD7755=P_2S_1_30;   # 4.7a bokförd vinst
+SRUKOD7656=P_2S_1_31;   # 4.7b bokförd förlust
+SRUKOD7756=P_2S_1_32;   # 4.7c uppskov med kapitalvinst enligt N4
+SRUKOD7657=P_2S_1_33;   # 4.7d återfört uppskov enligt N4
+SRUKOD7658=P_2S_1_34;   # 4.7e kapitalvinst för beskattningsåret
+SRUKOD7757=P_2S_1_35;   # 4.7f kapitalförlust som ska dras av
+SRUKOD7758=P_2S_1_40;   # 4.8a bokförd intäkt/vinst, handelsbolag
+SRUKOD7659=P_2S_1_41;   # 4.8b skattemässigt överskott enligt N3B
+SRUKOD7660=P_2S_1_42;   # 4.8d bokförd kostnad/förlust, handelsbolag
+SRUKOD7759=P_2S_1_43;   # 4.8c skattemässigt underskott enligt N3B
+SRUKOD7662=P_2S_1_44;   # 4.10 korrigering vid avyttring av näringsfastighet/-bostadsrätt (+)
+SRUKOD7762=P_2S_1_45;   # 4.10 korrigering vid avyttring av näringsfastighet/-bostadsrätt (-)
+SRUKOD7661=P_2S_1_46;   # 4.9 justering för avskrivning på byggnader m.m. (+)
+SRUKOD7761=P_2S_1_47;   # 4.9 justering för avskrivning på byggnader m.m. (-)
+SRUKOD7763=P_2S_1_60;   # 4.11 skogs-/substansminskningsavdrag
+SRUKOD7663=P_2S_1_61;   # 4.12 återföringar vid avyttring av fastighet
+SRUKOD7664=P_2S_1_62;   # 4.13 andra skattemässiga justeringar (+)
+SRUKOD7765=P_2S_1_63;   # 4.13 andra skattemässiga justeringar (-)
+SRUKOD7766=P_2S_1_64;   # 4.14a outnyttjat underskott från föregående år
+SRUKOD7666=P_2S_1_65;   # 4.14b reduktion av underskott, beloppsspärr, ackord, konkurs
+SRUKOD7667=P_2S_1_68;   # 4.14c reduktion av underskott, koncernbidrags-/fusionsspärr: free number (68)
+SRUKOD7670=P_2S_1_66;   # 4.15 överskott
+SRUKOD7770=P_2S_1_67;   # 4.16 underskott
+SRUKOD8040=P_2S_1_130;  # uppdragstagare har biträtt: ja
+SRUKOD8041=P_2S_1_131;  # uppdragstagare har biträtt: nej
+SRUKOD8044=P_2S_1_132;  # årsredovisningen reviderad: ja
+SRUKOD8045=P_2S_1_133;  # årsredovisningen reviderad: nej
+TXT
+
+# FRI (form 386), Fritextbrev: Format writes code 99 as its free text (at most 4000 characters).
+# No code names the page's text box. Export only (SRUParser maps no FRI).
+sru FRI <<'TXT'
+SRUKOD99=P_FRI_1_10;      # övriga upplysningar (fritext): free number
+TXT
+
+# Forms whose boxes no code or comment names beyond ExceptionHandler's pairs: each pair's code
+# goes to the box it is dropped against the other of (a code is not written when its partner box
+# has a value, as 7450/7550 with R2's 55/56). T1: SumAll splits 9-14 into 15 (+) / 23 (-) and the
+# result after the fee into 22 (+) / 33 (-).
+sru T1 <<'TXT'
+SRUKOD2103=P_T1_1_15;     # överskott (box 15; not written when 23 has a value)
+SRUKOD2104=P_T1_1_23;     # underskott (box 23)
+SRUKOD2118=P_T1_1_22;     # överskott efter egenavgift (box 22)
+SRUKOD2119=P_T1_1_33;     # underskott efter egenavgift (box 33)
+TXT
+
+# T2 (hobbyverksamhet): SumAll splits 11 - 16..19 into 20 (+) / 21 (-), and the result after the
+# fee 27 into 28 (+, to 1.6) / 35 (-, to 2.3).
+sru T2 <<'TXT'
+SRUKOD2204=P_T2_1_20;     # överskott (box 20; not written when 21 has a value)
+SRUKOD2205=P_T2_1_21;     # underskott (box 21)
+SRUKOD2235=P_T2_1_28;     # överskott efter egenavgifter (box 28)
+SRUKOD2236=P_T2_1_35;     # underskott efter egenavgifter (box 35)
+TXT
+
+# K5 (form 180): the ja/nej pair 27/28 (ToggleCheckBoxStatusX).
+sru_p4 K5 <<'TXT'
+SRUKOD3611=P_K5_1_28;     # not written when 27 is marked
+SRUKOD3612=P_K5_1_27;     # not written when 28 is marked
+TXT
+
+# K6 (form 195): the ja/nej pair 52/53.
+sru_p4 K6 <<'TXT'
+SRUKOD3711=P_K6_1_52;     # not written when 53 is marked
+SRUKOD3712=P_K6_1_53;     # not written when 52 is marked
+TXT
+
+# K2 (form 240): the ja/nej pair 53/54.
+sru_p4 K2 <<'TXT'
+SRUKOD3860=P_K2_1_53;     # not written when 54 is marked
+SRUKOD3861=P_K2_1_54;     # not written when 53 is marked
+TXT
+
+# K7 (form 115): the pair 55/56 and the amounts 22/63.
+sru_p4 K7 <<'TXT'
+SRUKOD4102=P_K7_1_55;     # not written when 56 is marked
+SRUKOD4103=P_K7_1_56;     # not written when 55 is marked
+SRUKOD4123=P_K7_1_22;     # not written when 63 has a value
+SRUKOD4124=P_K7_1_63;     # not written when 22 has a value
+TXT
+
+# K8 (form 245): the pair 22/23 and the amounts 45/48.
+sru_p4 K8 <<'TXT'
+SRUKOD4003=P_K8_1_22;     # not written when 23 is marked
+SRUKOD4004=P_K8_1_23;     # not written when 22 is marked
+SRUKOD4024=P_K8_1_48;     # not written when 45 has a value
+SRUKOD4025=P_K8_1_45;     # not written when 48 has a value
+TXT
+
+# K12 (form 206): the amounts 28/29.
+sru K12 <<'TXT'
+SRUKOD5114=P_K12_1_28;    # not written when 29 has a value
+SRUKOD5115=P_K12_1_29;    # not written when 28 has a value
+TXT
+
 # ---- Resources/Other/postnr.pg1 and Resources/Textfiles/Conversions/*.pg1 ----
 # postnr.pg1: "<postcode>;<town>" a line, read by CoreCommonTypes.Date.GetPostAdress (MedieLevSRU,
 # ByraUppgifter, P_FTGSBASUPPG_1, P_ANVANDARINFO_1). National data: a few real postcodes only.
