@@ -315,7 +315,288 @@ TXT
 # (their tables follow here)
 
 # ---- K-forms, T-forms and the INK1 attachments ----
-# (their tables follow here)
+# A private person's SRU file is always period P4 (WinSkattMain.GetPeriod), and SRUParser adds "P4" to
+# the form name of every form but K10, K10A, K12, N3A, NE, NEA, T1 and T2: the SRU import of those
+# other K-forms reads _<form>P4_k.pg1. sru_p4 <name> writes _<name>.pg1 and _<name>_k.pg1 as sru does,
+# and _<name>P4_k.pg1 beside them.
+sru_p4() {
+  tee "$work/p4" | sru "$1"
+  sed -e 's/[[:space:]]*#.*$//' -e '/^$/d' -e 's/=-/=/' "$work/p4" | pg1 "002_FormsInit/src/Resources/SRU/_$1P4_k.pg1"
+}
+
+# K4 (form 225). Page 1 is section A: nine rows of seven boxes from 8 (antal, beteckning,
+# försäljningspris, omkostnadsbelopp, 12 unused, vinst, förlust; the dates are 160-168), summed by
+# UpdatePage1 into 208-211. Page 2 holds C from 169 and D from 278: seven rows each of antal,
+# beteckning, datum, försäljningspris, omkostnadsbelopp, vinst, förlust, summed by UpdatePage2 into
+# 260/261/266/267 and 360/361/420/423 (the sums P_1 takes into INK1).
+sru_p4 K4 <<'TXT'
+SRUKOD3100=P_K4_1_8;      # A rad 1 antal
+SRUKOD3101=P_K4_1_9;      # A rad 1 beteckning
+SRUKOD3102=P_K4_1_10;     # A rad 1 försäljningspris
+SRUKOD3103=P_K4_1_11;     # A rad 1 omkostnadsbelopp
+SRUKOD3104=P_K4_1_13;     # A rad 1 vinst
+SRUKOD3105=P_K4_1_14;     # A rad 1 förlust
+SRUKOD3110=P_K4_1_15;     # A rad 2 antal
+SRUKOD3111=P_K4_1_16;     # A rad 2 beteckning
+SRUKOD3112=P_K4_1_17;     # A rad 2 försäljningspris
+SRUKOD3113=P_K4_1_18;     # A rad 2 omkostnadsbelopp
+SRUKOD3114=P_K4_1_20;     # A rad 2 vinst
+SRUKOD3115=P_K4_1_21;     # A rad 2 förlust
+SRUKOD3120=P_K4_1_22;     # A rad 3 antal
+SRUKOD3121=P_K4_1_23;     # A rad 3 beteckning
+SRUKOD3122=P_K4_1_24;     # A rad 3 försäljningspris
+SRUKOD3123=P_K4_1_25;     # A rad 3 omkostnadsbelopp
+SRUKOD3124=P_K4_1_27;     # A rad 3 vinst
+SRUKOD3125=P_K4_1_28;     # A rad 3 förlust
+SRUKOD3130=P_K4_1_29;     # A rad 4 antal
+SRUKOD3131=P_K4_1_30;     # A rad 4 beteckning
+SRUKOD3132=P_K4_1_31;     # A rad 4 försäljningspris
+SRUKOD3133=P_K4_1_32;     # A rad 4 omkostnadsbelopp
+SRUKOD3134=P_K4_1_34;     # A rad 4 vinst
+SRUKOD3135=P_K4_1_35;     # A rad 4 förlust
+SRUKOD3140=P_K4_1_36;     # A rad 5 antal
+SRUKOD3141=P_K4_1_37;     # A rad 5 beteckning
+SRUKOD3142=P_K4_1_38;     # A rad 5 försäljningspris
+SRUKOD3143=P_K4_1_39;     # A rad 5 omkostnadsbelopp
+SRUKOD3144=P_K4_1_41;     # A rad 5 vinst
+SRUKOD3145=P_K4_1_42;     # A rad 5 förlust
+SRUKOD3150=P_K4_1_43;     # A rad 6 antal
+SRUKOD3151=P_K4_1_44;     # A rad 6 beteckning
+SRUKOD3152=P_K4_1_45;     # A rad 6 försäljningspris
+SRUKOD3153=P_K4_1_46;     # A rad 6 omkostnadsbelopp
+SRUKOD3154=P_K4_1_48;     # A rad 6 vinst
+SRUKOD3155=P_K4_1_49;     # A rad 6 förlust
+SRUKOD3160=P_K4_1_50;     # A rad 7 antal
+SRUKOD3161=P_K4_1_51;     # A rad 7 beteckning
+SRUKOD3162=P_K4_1_52;     # A rad 7 försäljningspris
+SRUKOD3163=P_K4_1_53;     # A rad 7 omkostnadsbelopp
+SRUKOD3164=P_K4_1_55;     # A rad 7 vinst
+SRUKOD3165=P_K4_1_56;     # A rad 7 förlust
+SRUKOD3170=P_K4_1_57;     # A rad 8 antal
+SRUKOD3171=P_K4_1_58;     # A rad 8 beteckning
+SRUKOD3172=P_K4_1_59;     # A rad 8 försäljningspris
+SRUKOD3173=P_K4_1_60;     # A rad 8 omkostnadsbelopp
+SRUKOD3174=P_K4_1_62;     # A rad 8 vinst
+SRUKOD3175=P_K4_1_63;     # A rad 8 förlust
+SRUKOD3180=P_K4_1_64;     # A rad 9 antal
+SRUKOD3181=P_K4_1_65;     # A rad 9 beteckning
+SRUKOD3182=P_K4_1_66;     # A rad 9 försäljningspris
+SRUKOD3183=P_K4_1_67;     # A rad 9 omkostnadsbelopp
+SRUKOD3184=P_K4_1_69;     # A rad 9 vinst
+SRUKOD3185=P_K4_1_70;     # A rad 9 förlust
+SRUKOD3300=P_K4_1_208;    # A summa försäljningspris
+SRUKOD3301=P_K4_1_209;    # A summa omkostnadsbelopp
+SRUKOD3304=P_K4_1_210;    # A summa vinst
+SRUKOD3305=P_K4_1_211;    # A summa förlust
+SRUKOD3310=P_K4_2_169;    # C rad 1 antal
+SRUKOD3311=P_K4_2_170;    # C rad 1 beteckning
+SRUKOD3312=P_K4_2_172;    # C rad 1 försäljningspris
+SRUKOD3313=P_K4_2_173;    # C rad 1 omkostnadsbelopp
+SRUKOD3314=P_K4_2_174;    # C rad 1 vinst
+SRUKOD3315=P_K4_2_175;    # C rad 1 förlust
+SRUKOD3320=P_K4_2_176;    # C rad 2 antal
+SRUKOD3321=P_K4_2_177;    # C rad 2 beteckning
+SRUKOD3322=P_K4_2_179;    # C rad 2 försäljningspris
+SRUKOD3323=P_K4_2_180;    # C rad 2 omkostnadsbelopp
+SRUKOD3324=P_K4_2_181;    # C rad 2 vinst
+SRUKOD3325=P_K4_2_182;    # C rad 2 förlust
+SRUKOD3330=P_K4_2_183;    # C rad 3 antal
+SRUKOD3331=P_K4_2_184;    # C rad 3 beteckning
+SRUKOD3332=P_K4_2_186;    # C rad 3 försäljningspris
+SRUKOD3333=P_K4_2_187;    # C rad 3 omkostnadsbelopp
+SRUKOD3334=P_K4_2_188;    # C rad 3 vinst
+SRUKOD3335=P_K4_2_189;    # C rad 3 förlust
+SRUKOD3340=P_K4_2_190;    # C rad 4 antal
+SRUKOD3341=P_K4_2_191;    # C rad 4 beteckning
+SRUKOD3342=P_K4_2_193;    # C rad 4 försäljningspris
+SRUKOD3343=P_K4_2_194;    # C rad 4 omkostnadsbelopp
+SRUKOD3344=P_K4_2_195;    # C rad 4 vinst
+SRUKOD3345=P_K4_2_196;    # C rad 4 förlust
+SRUKOD3350=P_K4_2_197;    # C rad 5 antal
+SRUKOD3351=P_K4_2_198;    # C rad 5 beteckning
+SRUKOD3352=P_K4_2_200;    # C rad 5 försäljningspris
+SRUKOD3353=P_K4_2_201;    # C rad 5 omkostnadsbelopp
+SRUKOD3354=P_K4_2_202;    # C rad 5 vinst
+SRUKOD3355=P_K4_2_203;    # C rad 5 förlust
+SRUKOD3360=P_K4_2_204;    # C rad 6 antal
+SRUKOD3361=P_K4_2_205;    # C rad 6 beteckning
+SRUKOD3362=P_K4_2_207;    # C rad 6 försäljningspris
+SRUKOD3363=P_K4_2_208;    # C rad 6 omkostnadsbelopp
+SRUKOD3364=P_K4_2_209;    # C rad 6 vinst
+SRUKOD3365=P_K4_2_210;    # C rad 6 förlust
+SRUKOD3370=P_K4_2_211;    # C rad 7 antal
+SRUKOD3371=P_K4_2_212;    # C rad 7 beteckning
+SRUKOD3372=P_K4_2_214;    # C rad 7 försäljningspris
+SRUKOD3373=P_K4_2_215;    # C rad 7 omkostnadsbelopp
+SRUKOD3374=P_K4_2_216;    # C rad 7 vinst
+SRUKOD3375=P_K4_2_217;    # C rad 7 förlust
+SRUKOD3400=P_K4_2_260;    # C summa försäljningspris
+SRUKOD3401=P_K4_2_261;    # C summa omkostnadsbelopp
+SRUKOD3403=P_K4_2_266;    # C summa vinst
+SRUKOD3404=P_K4_2_267;    # C summa förlust
+SRUKOD3410=P_K4_2_278;    # D rad 1 antal
+SRUKOD3411=P_K4_2_279;    # D rad 1 beteckning
+SRUKOD3412=P_K4_2_281;    # D rad 1 försäljningspris
+SRUKOD3413=P_K4_2_282;    # D rad 1 omkostnadsbelopp
+SRUKOD3414=P_K4_2_283;    # D rad 1 vinst
+SRUKOD3415=P_K4_2_284;    # D rad 1 förlust
+SRUKOD3420=P_K4_2_285;    # D rad 2 antal
+SRUKOD3421=P_K4_2_286;    # D rad 2 beteckning
+SRUKOD3422=P_K4_2_288;    # D rad 2 försäljningspris
+SRUKOD3423=P_K4_2_289;    # D rad 2 omkostnadsbelopp
+SRUKOD3424=P_K4_2_290;    # D rad 2 vinst
+SRUKOD3425=P_K4_2_291;    # D rad 2 förlust
+SRUKOD3430=P_K4_2_292;    # D rad 3 antal
+SRUKOD3431=P_K4_2_293;    # D rad 3 beteckning
+SRUKOD3432=P_K4_2_295;    # D rad 3 försäljningspris
+SRUKOD3433=P_K4_2_296;    # D rad 3 omkostnadsbelopp
+SRUKOD3434=P_K4_2_297;    # D rad 3 vinst
+SRUKOD3435=P_K4_2_298;    # D rad 3 förlust
+SRUKOD3440=P_K4_2_299;    # D rad 4 antal
+SRUKOD3441=P_K4_2_300;    # D rad 4 beteckning
+SRUKOD3442=P_K4_2_302;    # D rad 4 försäljningspris
+SRUKOD3443=P_K4_2_303;    # D rad 4 omkostnadsbelopp
+SRUKOD3444=P_K4_2_304;    # D rad 4 vinst
+SRUKOD3445=P_K4_2_305;    # D rad 4 förlust
+SRUKOD3450=P_K4_2_306;    # D rad 5 antal
+SRUKOD3451=P_K4_2_307;    # D rad 5 beteckning
+SRUKOD3452=P_K4_2_309;    # D rad 5 försäljningspris
+SRUKOD3453=P_K4_2_310;    # D rad 5 omkostnadsbelopp
+SRUKOD3454=P_K4_2_311;    # D rad 5 vinst
+SRUKOD3455=P_K4_2_312;    # D rad 5 förlust
+SRUKOD3460=P_K4_2_313;    # D rad 6 antal
+SRUKOD3461=P_K4_2_314;    # D rad 6 beteckning
+SRUKOD3462=P_K4_2_316;    # D rad 6 försäljningspris
+SRUKOD3463=P_K4_2_317;    # D rad 6 omkostnadsbelopp
+SRUKOD3464=P_K4_2_318;    # D rad 6 vinst
+SRUKOD3465=P_K4_2_319;    # D rad 6 förlust
+SRUKOD3470=P_K4_2_320;    # D rad 7 antal
+SRUKOD3471=P_K4_2_321;    # D rad 7 beteckning
+SRUKOD3472=P_K4_2_323;    # D rad 7 försäljningspris
+SRUKOD3473=P_K4_2_324;    # D rad 7 omkostnadsbelopp
+SRUKOD3474=P_K4_2_325;    # D rad 7 vinst
+SRUKOD3475=P_K4_2_326;    # D rad 7 förlust
+SRUKOD3500=P_K4_2_360;    # D summa försäljningspris
+SRUKOD3501=P_K4_2_361;    # D summa omkostnadsbelopp
+SRUKOD3503=P_K4_2_420;    # D summa vinst
+SRUKOD3504=P_K4_2_423;    # D summa förlust
+TXT
+
+# INK2S (form 137, fiscal years ending Jan-Aug 2017): the same boxes as 2SP4 above (SumAll adds the
+# same plus and minus boxes into 66/67, 10/11 take R2's 55/56, ExceptionHandler 137 pairs the same
+# codes), so the same codes. SRUParser reads INK2S of a P1-P3 file as _2S_k.
+sru 2S <<'TXT'
+SRUKOD7011=P_2S_1_2;    # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_2S_1_3;    # räkenskapsår t.o.m.
+SRUKOD7650=P_2S_1_10;   # 4.1 årets resultat, vinst
+SRUKOD7750=P_2S_1_11;   # 4.2 årets resultat, förlust
+SRUKOD7651=P_2S_1_12;   # 4.3a skatt på årets resultat
+SRUKOD7652=P_2S_1_13;   # 4.3b nedskrivning av finansiella tillgångar
+SRUKOD7653=P_2S_1_14;   # 4.3c andra bokförda kostnader
+SRUKOD7751=P_2S_1_20;   # 4.4a lämnade koncernbidrag
+SRUKOD7764=P_2S_1_21;   # 4.4b andra ej bokförda kostnader
+SRUKOD7752=P_2S_1_22;   # 4.5a ackordsvinster
+SRUKOD7753=P_2S_1_23;   # 4.5b utdelning
+SRUKOD7754=P_2S_1_26;   # 4.5c andra bokförda intäkter
+SRUKOD7654=P_2S_1_24;   # 4.6a schablonintäkt på periodiseringsfonder
+SRUKOD7668=P_2S_1_36;   # 4.6b schablonintäkt på fondandelar
+SRUKOD7655=P_2S_1_25;   # 4.6c mottagna koncernbidrag
+SRUKOD7674=P_2S_1_28;   # 4.6d intäkt negativ justerad anskaffningsutgift
+SRUKOD7665=P_2S_1_27;   # 4.6e andra ej bokförda intäkter
+SRUKOD7755=P_2S_1_30;   # 4.7a bokförd vinst
+SRUKOD7656=P_2S_1_31;   # 4.7b bokförd förlust
+SRUKOD7756=P_2S_1_32;   # 4.7c uppskov med kapitalvinst enligt N4
+SRUKOD7657=P_2S_1_33;   # 4.7d återfört uppskov enligt N4
+SRUKOD7658=P_2S_1_34;   # 4.7e kapitalvinst för beskattningsåret
+SRUKOD7757=P_2S_1_35;   # 4.7f kapitalförlust som ska dras av
+SRUKOD7758=P_2S_1_40;   # 4.8a bokförd intäkt/vinst, handelsbolag
+SRUKOD7659=P_2S_1_41;   # 4.8b skattemässigt överskott enligt N3B
+SRUKOD7660=P_2S_1_42;   # 4.8d bokförd kostnad/förlust, handelsbolag
+SRUKOD7759=P_2S_1_43;   # 4.8c skattemässigt underskott enligt N3B
+SRUKOD7662=P_2S_1_44;   # 4.10 korrigering vid avyttring av näringsfastighet/-bostadsrätt (+)
+SRUKOD7762=P_2S_1_45;   # 4.10 korrigering vid avyttring av näringsfastighet/-bostadsrätt (-)
+SRUKOD7661=P_2S_1_46;   # 4.9 justering för avskrivning på byggnader m.m. (+)
+SRUKOD7761=P_2S_1_47;   # 4.9 justering för avskrivning på byggnader m.m. (-)
+SRUKOD7763=P_2S_1_60;   # 4.11 skogs-/substansminskningsavdrag
+SRUKOD7663=P_2S_1_61;   # 4.12 återföringar vid avyttring av fastighet
+SRUKOD7664=P_2S_1_62;   # 4.13 andra skattemässiga justeringar (+)
+SRUKOD7765=P_2S_1_63;   # 4.13 andra skattemässiga justeringar (-)
+SRUKOD7766=P_2S_1_64;   # 4.14a outnyttjat underskott från föregående år
+SRUKOD7666=P_2S_1_65;   # 4.14b reduktion av underskott, beloppsspärr, ackord, konkurs
+SRUKOD7667=P_2S_1_68;   # 4.14c reduktion av underskott, koncernbidrags-/fusionsspärr: free number (68)
+SRUKOD7670=P_2S_1_66;   # 4.15 överskott
+SRUKOD7770=P_2S_1_67;   # 4.16 underskott
+SRUKOD8040=P_2S_1_130;  # uppdragstagare har biträtt: ja
+SRUKOD8041=P_2S_1_131;  # uppdragstagare har biträtt: nej
+SRUKOD8044=P_2S_1_132;  # årsredovisningen reviderad: ja
+SRUKOD8045=P_2S_1_133;  # årsredovisningen reviderad: nej
+TXT
+
+# FRI (form 386), Fritextbrev: Format writes code 99 as its free text (at most 4000 characters).
+# No code names the page's text box. Export only (SRUParser maps no FRI).
+sru FRI <<'TXT'
+SRUKOD99=P_FRI_1_10;      # övriga upplysningar (fritext): free number
+TXT
+
+# Forms whose boxes no code or comment names beyond ExceptionHandler's pairs: each pair's code
+# goes to the box it is dropped against the other of (a code is not written when its partner box
+# has a value, as 7450/7550 with R2's 55/56). T1: SumAll splits 9-14 into 15 (+) / 23 (-) and the
+# result after the fee into 22 (+) / 33 (-).
+sru T1 <<'TXT'
+SRUKOD2103=P_T1_1_15;     # överskott (box 15; not written when 23 has a value)
+SRUKOD2104=P_T1_1_23;     # underskott (box 23)
+SRUKOD2118=P_T1_1_22;     # överskott efter egenavgift (box 22)
+SRUKOD2119=P_T1_1_33;     # underskott efter egenavgift (box 33)
+TXT
+
+# T2 (hobbyverksamhet): SumAll splits 11 - 16..19 into 20 (+) / 21 (-), and the result after the
+# fee 27 into 28 (+, to 1.6) / 35 (-, to 2.3).
+sru T2 <<'TXT'
+SRUKOD2204=P_T2_1_20;     # överskott (box 20; not written when 21 has a value)
+SRUKOD2205=P_T2_1_21;     # underskott (box 21)
+SRUKOD2235=P_T2_1_28;     # överskott efter egenavgifter (box 28)
+SRUKOD2236=P_T2_1_35;     # underskott efter egenavgifter (box 35)
+TXT
+
+# K5 (form 180): the ja/nej pair 27/28 (ToggleCheckBoxStatusX).
+sru_p4 K5 <<'TXT'
+SRUKOD3611=P_K5_1_28;     # not written when 27 is marked
+SRUKOD3612=P_K5_1_27;     # not written when 28 is marked
+TXT
+
+# K6 (form 195): the ja/nej pair 52/53.
+sru_p4 K6 <<'TXT'
+SRUKOD3711=P_K6_1_52;     # not written when 53 is marked
+SRUKOD3712=P_K6_1_53;     # not written when 52 is marked
+TXT
+
+# K2 (form 240): the ja/nej pair 53/54.
+sru_p4 K2 <<'TXT'
+SRUKOD3860=P_K2_1_53;     # not written when 54 is marked
+SRUKOD3861=P_K2_1_54;     # not written when 53 is marked
+TXT
+
+# K7 (form 115): the pair 55/56 and the amounts 22/63.
+sru_p4 K7 <<'TXT'
+SRUKOD4102=P_K7_1_55;     # not written when 56 is marked
+SRUKOD4103=P_K7_1_56;     # not written when 55 is marked
+SRUKOD4123=P_K7_1_22;     # not written when 63 has a value
+SRUKOD4124=P_K7_1_63;     # not written when 22 has a value
+TXT
+
+# K8 (form 245): the pair 22/23 and the amounts 45/48.
+sru_p4 K8 <<'TXT'
+SRUKOD4003=P_K8_1_22;     # not written when 23 is marked
+SRUKOD4004=P_K8_1_23;     # not written when 22 is marked
+SRUKOD4024=P_K8_1_48;     # not written when 45 has a value
+SRUKOD4025=P_K8_1_45;     # not written when 48 has a value
+TXT
+
+# K12 (form 206): the amounts 28/29.
+sru K12 <<'TXT'
+SRUKOD5114=P_K12_1_28;    # not written when 29 has a value
+SRUKOD5115=P_K12_1_29;    # not written when 28 has a value
+TXT
 
 # ---- Resources/Other/postnr.pg1 and Resources/Textfiles/Conversions/*.pg1 ----
 # postnr.pg1: "<postcode>;<town>" a line, read by CoreCommonTypes.Date.GetPostAdress (MedieLevSRU,
