@@ -312,7 +312,122 @@ TXT
 # (their tables follow here)
 
 # ---- NE, NEA and the N-forms ----
-# (their tables follow here)
+# NE (form 187; the SIE import's visual form name, the SRU export's worksheet name, the SRU import's
+# "NE" as a physical person's form). Page 1 is the balance sheet and the income statement: B1-B9 are
+# the nine asset boxes that UpdatePage1 adds into 44, B10-B16 the seven boxes of equity and
+# liabilities it adds into 104 (80/90, B11/B12, open only with årsbokslut, box 25), R1-R4 the plus and
+# R5-R8 the minus boxes it adds into 64, R9/R10 the depreciation boxes it takes from 64 into 120
+# (R11, bokfört resultat). Page 2's 75/76 hold the surplus and deficit (ExceptionHandler 7630/7730),
+# page 1's 130/131 the accountant choice (8046/8047).
+sru NE <<'TXT'
+SRUKOD7011=P_NE_1_12;     # räkenskapsår fr.o.m. (CheckRYear)
+SRUKOD7012=P_NE_1_13;     # räkenskapsår t.o.m.
+SRUKOD7200=P_NE_1_30;     # B1 immateriella anläggningstillgångar
+SRUKOD7210=P_NE_1_31;     # B2 byggnader och markanläggningar
+SRUKOD7211=P_NE_1_32;     # B3 mark och andra tillgångar som inte får skrivas av
+SRUKOD7212=P_NE_1_33;     # B4 maskiner och inventarier
+SRUKOD7213=P_NE_1_34;     # B5 övriga anläggningstillgångar
+SRUKOD7240=P_NE_1_40;     # B6 varulager
+SRUKOD7250=P_NE_1_41;     # B7 kundfordringar
+SRUKOD7260=P_NE_1_42;     # B8 övriga fordringar
+SRUKOD7280=P_NE_1_43;     # B9 kassa och bank
+SRUKOD7300=-P_NE_1_70;    # B10 eget kapital
+SRUKOD7380=-P_NE_1_80;    # B11 obeskattade reserver
+SRUKOD7381=-P_NE_1_90;    # B12 avsättningar
+SRUKOD7382=-P_NE_1_100;   # B13 låneskulder
+SRUKOD7383=-P_NE_1_101;   # B14 skatteskulder
+SRUKOD7384=-P_NE_1_102;   # B15 leverantörsskulder
+SRUKOD7385=-P_NE_1_103;   # B16 övriga skulder
+SRUKOD7400=-P_NE_1_50;    # R1 försäljning och utfört arbete samt övriga momspliktiga intäkter
+SRUKOD7401=-P_NE_1_51;    # R2 momsfria intäkter
+SRUKOD7402=-P_NE_1_52;    # R3 bil- och bostadsförmån m.m.
+SRUKOD7403=-P_NE_1_53;    # R4 ränteintäkter m.m.
+SRUKOD7500=P_NE_1_60;     # R5 varor, material och tjänster
+SRUKOD7501=P_NE_1_61;     # R6 övriga externa kostnader
+SRUKOD7502=P_NE_1_62;     # R7 anställd personal
+SRUKOD7503=P_NE_1_63;     # R8 räntekostnader m.m.
+SRUKOD7504=P_NE_1_110;    # R9 av- och nedskrivningar av byggnader och markanläggningar
+SRUKOD7505=P_NE_1_111;    # R10 av- och nedskrivningar av maskiner, inventarier och immateriella tillgångar
+SRUKOD7440=P_NE_1_120;    # R11 bokfört resultat
+SRUKOD7630=P_NE_2_75;     # överskott (ExceptionHandler)
+SRUKOD7730=P_NE_2_76;     # underskott
+SRUKOD8046=P_NE_1_130;    # uppdragstagare har biträtt: ja
+SRUKOD8047=P_NE_1_131;    # uppdragstagare har biträtt: nej
+TXT
+
+# NEA (form 188): page 1 has NE's boxes and codes (UpdatePage1's 44, 64, 104 and 120 as on NE);
+# page 2's 30/31 hold the surplus and deficit that NE takes into its 21/22 (ExceptionHandler
+# 7680/7780).
+sru NEA <<'TXT'
+SRUKOD7011=P_NEA_1_12;    # räkenskapsår fr.o.m. (CheckRYear)
+SRUKOD7012=P_NEA_1_13;    # räkenskapsår t.o.m.
+SRUKOD7200=P_NEA_1_30;    # B1 immateriella anläggningstillgångar
+SRUKOD7210=P_NEA_1_31;    # B2 byggnader och markanläggningar
+SRUKOD7211=P_NEA_1_32;    # B3 mark och andra tillgångar som inte får skrivas av
+SRUKOD7212=P_NEA_1_33;    # B4 maskiner och inventarier
+SRUKOD7213=P_NEA_1_34;    # B5 övriga anläggningstillgångar
+SRUKOD7240=P_NEA_1_40;    # B6 varulager
+SRUKOD7250=P_NEA_1_41;    # B7 kundfordringar
+SRUKOD7260=P_NEA_1_42;    # B8 övriga fordringar
+SRUKOD7280=P_NEA_1_43;    # B9 kassa och bank
+SRUKOD7300=-P_NEA_1_70;   # B10 eget kapital
+SRUKOD7380=-P_NEA_1_80;   # B11 obeskattade reserver
+SRUKOD7381=-P_NEA_1_90;   # B12 avsättningar
+SRUKOD7382=-P_NEA_1_100;  # B13 låneskulder
+SRUKOD7383=-P_NEA_1_101;  # B14 skatteskulder
+SRUKOD7384=-P_NEA_1_102;  # B15 leverantörsskulder
+SRUKOD7385=-P_NEA_1_103;  # B16 övriga skulder
+SRUKOD7400=-P_NEA_1_50;   # R1 försäljning och utfört arbete samt övriga momspliktiga intäkter
+SRUKOD7401=-P_NEA_1_51;   # R2 momsfria intäkter
+SRUKOD7402=-P_NEA_1_52;   # R3 bil- och bostadsförmån m.m.
+SRUKOD7403=-P_NEA_1_53;   # R4 ränteintäkter m.m.
+SRUKOD7500=P_NEA_1_60;    # R5 varor, material och tjänster
+SRUKOD7501=P_NEA_1_61;    # R6 övriga externa kostnader
+SRUKOD7502=P_NEA_1_62;    # R7 anställd personal
+SRUKOD7503=P_NEA_1_63;    # R8 räntekostnader m.m.
+SRUKOD7504=P_NEA_1_110;   # R9 av- och nedskrivningar av byggnader och markanläggningar
+SRUKOD7505=P_NEA_1_111;   # R10 av- och nedskrivningar av maskiner, inventarier och immateriella tillgångar
+SRUKOD7440=P_NEA_1_120;   # R11 bokfört resultat
+SRUKOD7680=P_NEA_2_30;    # överskott (ExceptionHandler)
+SRUKOD7780=P_NEA_2_31;    # underskott
+TXT
+
+# BNE (form 647, the program's own income statement attachment to NE/NEA; filled by the SIE import
+# "till BNE", never exported). SumAll adds each block into the subtotal that NE/NEA take as R1-R8
+# (18, 25, 35, 45, 69, 97, 108, 114); each code lands in the first box its block sums.
+sru BNE <<'TXT'
+SRUKOD7400=-P_BNE_1_10;   # R1 försäljning, momspliktiga intäkter (block 10-15, into 18)
+SRUKOD7401=-P_BNE_1_20;   # R2 momsfria intäkter (block 20-23, into 25)
+SRUKOD7402=-P_BNE_1_30;   # R3 bil- och bostadsförmån m.m. (block 30-33, into 35)
+SRUKOD7403=-P_BNE_1_40;   # R4 ränteintäkter m.m. (block 40-42, into 45)
+SRUKOD7500=P_BNE_1_60;    # R5 varor, material och tjänster (block 60-66, into 69)
+SRUKOD7501=P_BNE_1_80;    # R6 övriga externa kostnader (block 80-95, into 97)
+SRUKOD7502=P_BNE_1_100;   # R7 anställd personal (block 100-106, into 108)
+SRUKOD7503=P_BNE_1_110;   # R8 räntekostnader m.m. (block 110-112, into 114)
+TXT
+
+# N3A (form 196): page 2's positive and negative räntefördelning, 28 and 30
+# (CalculateFordelningsUnderlagRF; ExceptionHandler 6534/6633).
+sru N3A <<'TXT'
+SRUKOD6534=P_N3A_2_28;    # positiv räntefördelning
+SRUKOD6633=P_N3A_2_30;    # negativ räntefördelning
+TXT
+
+# N3B (form 197) and N3BP4 (form 241): SumAll's surplus/deficit 24/25 (INK2S 4.8b/c) and the final
+# surplus/deficit 38/39 (ExceptionHandler 7830/7930, 7809/7909).
+sru N3B <<'TXT'
+SRUKOD7830=P_N3B_1_24;    # överskott (into INK2S 4.8b)
+SRUKOD7930=P_N3B_1_25;    # underskott (into INK2S 4.8c)
+SRUKOD7809=P_N3B_1_38;    # överskott after 31-37
+SRUKOD7909=P_N3B_1_39;    # underskott after 31-37
+TXT
+
+sru N3BP4 <<'TXT'
+SRUKOD7830=P_N3BP4_1_24;  # överskott (into INK2S 4.8b)
+SRUKOD7930=P_N3BP4_1_25;  # underskott (into INK2S 4.8c)
+SRUKOD7809=P_N3BP4_1_38;  # överskott after 31-37
+SRUKOD7909=P_N3BP4_1_39;  # underskott after 31-37
+TXT
 
 # ---- K-forms, T-forms and the INK1 attachments ----
 # (their tables follow here)
