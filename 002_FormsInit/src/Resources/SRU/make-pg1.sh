@@ -429,6 +429,59 @@ SRUKOD7809=P_N3BP4_1_38;  # överskott after 31-37
 SRUKOD7909=P_N3BP4_1_39;  # underskott after 31-37
 TXT
 
+# Account-to-SRU proposals for main form 102 (GetPathToMall): sole traders' BAS accounts onto NE's
+# codes above. "SRU Enskild firma NE" serves an årsbokslut, "SRU Förenklad K1 NE" a förenklat
+# årsbokslut (IsForenklatArsbokslut), which has no obeskattade reserver or avsättningar (NE's
+# 80/90, B11/B12, stay locked without årsbokslut): the same rows without 2100-2299.
+ne_proposals() {
+  echo '<?xml version="1.0" encoding="utf-8"?>'
+  echo '<SruIndelning>'
+  while read -r range sru1 sru2; do
+    [ -n "$range" ] || continue
+    if [ "$1" = K1 ] && { [ "$range" = 2100-2199 ] || [ "$range" = 2200-2299 ]; }; then continue; fi
+    echo "<Row><Column1>$range</Column1><Column2>$sru1</Column2><Column3>$sru2</Column3></Row>"
+  done <<'ROWS'
+1000-1099 7200 0
+1100-1129 7210 0
+1130-1149 7211 0
+1150-1199 7210 0
+1200-1299 7212 0
+1300-1399 7213 0
+1400-1499 7240 0
+1500-1599 7250 0
+1600-1899 7260 0
+1900-1999 7280 0
+2000-2099 7300 0
+2100-2199 7380 0
+2200-2299 7381 0
+2300-2399 7382 0
+2400-2409 7384 0
+2410-2419 7382 0
+2420-2439 7385 0
+2440-2449 7384 0
+2450-2479 7385 0
+2480-2489 7382 0
+2490-2499 7385 0
+2500-2699 7383 0
+2700-2999 7385 0
+3000-3099 7400 0
+3100-3199 7401 0
+3200-3999 7400 0
+4000-4999 7500 0
+5000-6999 7501 0
+7000-7699 7502 0
+7700-7819 7505 0
+7820-7829 7504 0
+7830-7899 7505 0
+7900-7999 7501 0
+8000-8399 7403 0
+8400-8499 7503 0
+ROWS
+  echo '</SruIndelning>'
+}
+ne_proposals NE | pg1 "002_FormsInit/src/Resources/XML/Konto SRU/SRU Enskild firma NE.pg1"
+ne_proposals K1 | pg1 "002_FormsInit/src/Resources/XML/Konto SRU/SRU Förenklad K1 NE.pg1"
+
 # ---- K-forms, T-forms and the INK1 attachments ----
 # (their tables follow here)
 
