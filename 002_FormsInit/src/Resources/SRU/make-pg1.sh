@@ -309,7 +309,93 @@ pg1 "002_FormsInit/src/Resources/XML/Konto SRU/SRU Aktiebolag mfl INK2.pg1" <<'T
 TXT
 
 # ---- INK3 and INK4 (forms R3*, 3S*, 3K*, 3SU*, R4*, 4S*) ----
-# (their tables follow here)
+# The R/S pages fill boxes 2 and 3 with the fiscal year (PreProcessForm); the export formats 7011/
+# 7012 as dates. INK3R/INK4R's balance sheet and income statement lines, INK3S's and INK4S's other
+# adjustment lines, INK3K and the rest of INK3SU are not here: no code or comment names their SRU
+# codes, and the program's INK3R/INK4R (11 and 17/18 asset boxes) do not follow INK2R's lines.
+
+# INK3R (form 194, P4).
+sru R3P4 <<'TXT'
+SRUKOD7011=P_R3P4_1_2;    # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_R3P4_1_3;    # räkenskapsår t.o.m.
+TXT
+
+# INK3R (form 191), fiscal years ending Jan-Aug 2017.
+sru R3 <<'TXT'
+SRUKOD7011=P_R3_1_2;      # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_R3_1_3;      # räkenskapsår t.o.m.
+TXT
+
+# INK3S (form 212, P4): 20/21 take R3's result (194005080/081), SumAll sums into 40 (överskott) or
+# 41 (underskott); 70/71 and 80/81 are the accountant and audit pairs. ExceptionHandler names
+# 8686/8786 (20/21), 8695/8795 (40/41) and 8040/8041/8044/8045 (70/71/80/81).
+sru 3SP4 <<'TXT'
+SRUKOD7011=P_3SP4_1_2;    # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_3SP4_1_3;    # räkenskapsår t.o.m.
+SRUKOD8686=P_3SP4_1_20;   # redovisat resultat, överskott (R3)
+SRUKOD8786=P_3SP4_1_21;   # redovisat resultat, underskott (R3)
+SRUKOD8695=P_3SP4_1_40;   # överskott
+SRUKOD8795=P_3SP4_1_41;   # underskott
+SRUKOD8040=P_3SP4_1_70;   # uppdragstagare har biträtt: ja
+SRUKOD8041=P_3SP4_1_71;   # uppdragstagare har biträtt: nej
+SRUKOD8044=P_3SP4_1_80;   # årsredovisningen reviderad: ja
+SRUKOD8045=P_3SP4_1_81;   # årsredovisningen reviderad: nej
+TXT
+
+# INK3S (form 202), fiscal years ending Jan-Aug 2017: the same boxes (ExceptionHandler, case 202).
+sru 3S <<'TXT'
+SRUKOD7011=P_3S_1_2;      # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_3S_1_3;      # räkenskapsår t.o.m.
+SRUKOD8686=P_3S_1_20;     # redovisat resultat, överskott (R3)
+SRUKOD8786=P_3S_1_21;     # redovisat resultat, underskott (R3)
+SRUKOD8695=P_3S_1_40;     # överskott
+SRUKOD8795=P_3S_1_41;     # underskott
+SRUKOD8040=P_3S_1_70;     # uppdragstagare har biträtt: ja
+SRUKOD8041=P_3S_1_71;     # uppdragstagare har biträtt: nej
+SRUKOD8044=P_3S_1_80;     # årsredovisningen reviderad: ja
+SRUKOD8045=P_3S_1_81;     # årsredovisningen reviderad: nej
+TXT
+
+# INK3SU (form 215, P4): Format writes 8620 from 215000050 and 8840 from 215005040.
+sru 3SUP4 <<'TXT'
+SRUKOD8620=P_3SUP4_1_50;  # användaridentitet
+SRUKOD8840=P_3SUP4_2_40;  # avsändarens e-post
+TXT
+
+# INK3SU (form 204), fiscal years ending Jan-Aug 2017: Format reads 204000050 and 204000040.
+sru 3SU <<'TXT'
+SRUKOD8620=P_3SU_1_50;    # användaridentitet
+SRUKOD8840=P_3SU_1_40;    # avsändarens e-post
+TXT
+
+# INK4R (form 219, P4).
+sru R4P4 <<'TXT'
+SRUKOD7011=P_R4P4_1_2;    # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_R4P4_1_3;    # räkenskapsår t.o.m.
+TXT
+
+# INK4R (form 141), fiscal years ending Jan-Aug 2017.
+sru R4 <<'TXT'
+SRUKOD7011=P_R4_1_2;      # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_R4_1_3;      # räkenskapsår t.o.m.
+TXT
+
+# INK4S (form 218, P4): 30/31 take R4's result (219005052/053); ExceptionHandler names 7650 (30)
+# and 7750 (31).
+sru 4SP4 <<'TXT'
+SRUKOD7011=P_4SP4_1_2;    # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_4SP4_1_3;    # räkenskapsår t.o.m.
+SRUKOD7650=P_4SP4_1_30;   # årets resultat, vinst (R4)
+SRUKOD7750=P_4SP4_1_31;   # årets resultat, förlust (R4)
+TXT
+
+# INK4S (form 209), fiscal years ending Jan-Aug 2017: the same boxes (ExceptionHandler, case 209).
+sru 4S <<'TXT'
+SRUKOD7011=P_4S_1_2;      # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_4S_1_3;      # räkenskapsår t.o.m.
+SRUKOD7650=P_4S_1_30;     # årets resultat, vinst (R4)
+SRUKOD7750=P_4S_1_31;     # årets resultat, förlust (R4)
+TXT
 
 # ---- NE, NEA and the N-forms ----
 # (their tables follow here)
