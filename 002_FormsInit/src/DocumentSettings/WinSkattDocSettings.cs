@@ -6,7 +6,7 @@ namespace DocumentSettings
 {
     /// <summary>
     /// The document settings of a declaration file, saved as block 3 of the save list (after
-    /// BasInfo, FormModel and AppData). No caller reads or sets a setting, so the block is empty.
+    /// BasInfo, FormModel and AppData). No caller reads or sets a setting, so the block is written empty.
     /// </summary>
     [Serializable]
     public class WinSkattDocSettings : DocSettings
@@ -17,7 +17,7 @@ namespace DocumentSettings
 
         public List<object> GetAsSaveList()
         {
-            return new List<object>();
+            return new List<object> { "~<~", "~>~" };
         }
 
         public void FromSaveList(List<object> saveList)
