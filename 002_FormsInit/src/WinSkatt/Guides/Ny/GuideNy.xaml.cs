@@ -58,6 +58,12 @@ namespace WinSkatt.Guides.Ny
                 tBoxNamn.Text = variablesFromBS[1];
                 tBoxOrgnr.Text = variablesFromBS[2];
             }
+            if (variablesFromBS != null && variablesFromBS.Count >= 6)
+            {
+                ((WinSkattInfo.WinSkattAppData)WinSkattMain.Instance.AppData).ClientAPIKey = variablesFromBS[3];
+                WinSkattMain.Instance.AppData.HandlaggareNamn = variablesFromBS[4];
+                WinSkattMain.Instance.AppData.Handlaggare = variablesFromBS[5];
+            }
             if (startPage != "" && FindName(startPage) is WizardPage page)
             {
                 wizard.SelectedPage = page;
