@@ -224,7 +224,7 @@ namespace WinSkattMainClass
         /// </summary>
         public void InitApplicationGUI()
         {
-            SetupTabItemsVisibility(TabItemsSetup.StartScreen);
+            SetupTabItemsVisibility(TabItemsSetup.Normal);
         }
 
         /// <summary>
