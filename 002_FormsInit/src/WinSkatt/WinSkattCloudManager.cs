@@ -941,6 +941,7 @@ namespace WinSkatt
         /// </summary>
         public override UploadFileToCloudReturn UploadFileToCloud(string filePath = "", string dataFolder = "", bool internalShowLoading = true, List<FileFromCloud> internalFilesOnCloud = null, bool internalAskOverrideQuestion = true)
         {
+            UploadFileToCloud_Async_Error = false;
             if (internalFilesOnCloud == null)
             {
                 internalFilesOnCloud = base.GetAllFilesFromCloud();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using CoreCloudManager;
@@ -10,7 +11,9 @@ namespace WinSkattDialogs
 {
     /// <summary>
     /// The declaration files in the cloud: opens the chosen one, removes it, or only hands its
-    /// name back (getFileNameOnly) in selectedFileName.
+    /// name back (getFileNameOnly) in selectedFileName. Opened from the cloud menu it also uploads
+    /// files from disk, checks a file out to or in from the data folder, and converts last year's
+    /// files.
     /// </summary>
     public partial class CloudHandler : Window
     {
@@ -50,18 +53,23 @@ namespace WinSkattDialogs
 
         /// <summary>
         /// open: a file is chosen to be opened (or only named); remove: the chosen file is removed
-        /// from the cloud; neither: the cloud files are browsed and the chosen one is opened.
+        /// from the cloud; neither: the cloud files are browsed and the chosen one is opened, with
+        /// the cloud actions at hand.
         /// </summary>
         public static void Open(bool open, bool remove = false)
         {
             CloudHandler wnd = new CloudHandler();
-            wnd.Initialize(remove && !open);
+            wnd.Initialize(remove && !open, !open && !remove);
             wnd.ShowDialog();
         }
 
-        private void Initialize(bool remove)
+        private void Initialize(bool remove, bool browse = false)
         {
             this.remove = remove;
+            if (browse)
+            {
+                CloudActions.Visibility = Visibility.Visible;
+            }
             if (remove)
             {
                 Title = "Ta bort fil i molnet";
@@ -102,6 +110,46 @@ namespace WinSkattDialogs
                 return;
             }
             Close();
+        }
+
+        private void LaddaUpp_Click(object sender, RoutedEventArgs e)
+        {
+            if (WinSkatt.WinSkattCloudManager.Instance.UploadFileToCloud("", WinSkatt.WinSkattCloudManager.Instance.GetDataFolder()) == CloudManager.UploadFileToCloudReturn.GenericFailure)
+                QuickMessage.Show("Det gick inte att ladda upp filen." + CloudManager.genericConnectionErrorSuffix, "Ladda upp fil", QuickMessage.Type.OK, QuickMessage.Image.Error);
+            Initialize(false, true);
+        }
+
+        private void CheckaUt_Click(object sender, RoutedEventArgs e)
+        {
+            if (listViewFiles.SelectedIndex >= 0 && !WinSkatt.WinSkattCloudManager.Instance.CheckOutFile(files[listViewFiles.SelectedIndex].name, true))
+                QuickMessage.Show("Det gick inte att checka ut filen." + CloudManager.genericConnectionErrorSuffix, "Checka ut fil", QuickMessage.Type.OK, QuickMessage.Image.Error);
+        }
+
+        private void CheckaIn_Click(object sender, RoutedEventArgs e)
+        {
+            if (listViewFiles.SelectedIndex >= 0 && !WinSkatt.WinSkattCloudManager.Instance.CheckInFile(files[listViewFiles.SelectedIndex].name, true))
+                QuickMessage.Show("Det gick inte att checka in filen." + CloudManager.genericConnectionErrorSuffix, "Checka in fil", QuickMessage.Type.OK, QuickMessage.Image.Error);
+            Initialize(false, true);
+        }
+
+        /// <summary>
+        /// Each of last year's cloud files (.sk6 in the 2016 folder) is converted into this year's
+        /// folder under the same name with .sk7; a file already there is not overwritten.
+        /// </summary>
+        private void KonverteraAlla_Click(object sender, RoutedEventArgs e)
+        {
+            WinSkatt.WinSkattCloudManager cloud = WinSkatt.WinSkattCloudManager.Instance;
+            cloud.SetBaseFolderOverride("BL Skatt 2016");
+            List<CloudManager.FileFromCloud> prevFiles = cloud.GetAllFenraRexFiles(false);
+            cloud.SetBaseFolderOverride("");
+            foreach (CloudManager.FileFromCloud file in prevFiles)
+            {
+                string newFileName = Path.ChangeExtension(file.name, ".sk7");
+                if (!files.Exists(f => f.name == newFileName) && !cloud.ConvertAllCloud(file.name, newFileName, WinSkattMain.Instance.GetTemporaryFileDirectory() + @"\" + file.name, file.properties))
+                    QuickMessage.Show("Det gick inte att konvertera " + file.name + "." + CloudManager.genericConnectionErrorSuffix, "Konvertera filer", QuickMessage.Type.OK, QuickMessage.Image.Error);
+                cloud.SetBaseFolderOverride("");
+            }
+            Initialize(false, true);
         }
 
         private void Avbryt_Click(object sender, RoutedEventArgs e)
