@@ -166,6 +166,10 @@ namespace CoreCloudManager
             {
                 connected = false;
             }
+            if (!connected)
+            {
+                QuickMessage.Show("Inloggningen misslyckades. Kontrollera användarnamn och lösenord." + genericConnectionErrorSuffix, "Inloggning misslyckades", QuickMessage.Type.Ok, QuickMessage.Image.Error);
+            }
             return connected;
         }
 

@@ -316,9 +316,6 @@ namespace WinSkatt {
 						WinSkattMain.Instance.SetFileList( false, false );
 						// Button label is now "logga ut" - update Cloud picture
 						SetLoginStatus( "" );
-					} else {
-						QuickMessage.Show( "Automatisk inloggning misslyckades." + CloudManager.genericConnectionErrorSuffix,
-							"Automatisk inloggning misslyckades", QuickMessage.Type.OK, QuickMessage.Image.CANCEL, false, "" );
 					}
 				}
 			}
