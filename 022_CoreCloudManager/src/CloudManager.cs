@@ -465,6 +465,7 @@ namespace CoreCloudManager
             if (!useSavedFile)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(localPath));
+                CoreUtilities.FileUtilities.UnLockFile(localPath);
                 FileSerializer.Serialize(localPath, MainCore.Instance.GetSaveList(false, appDataOverride: GetAppDataCopy(), docSettingsOverride: GetDocSettingsCopy()));
             }
             SaveHasErrorChanged(!Upload(localPath, currentFileName, showActivity, true));

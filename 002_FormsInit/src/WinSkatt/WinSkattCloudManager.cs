@@ -764,14 +764,15 @@ namespace WinSkatt
         protected override void SaveHasErrorChanged(bool hasError)
         {
             // A failed save clears the open file name so the program does not show the file as
-            // saved. A successful save restores the name kept in currentFileName.
+            // saved. A successful save sets it to the local copy of the cloud file in the
+            // temporary folder, the path the next save writes before uploading.
             if (hasError)
             {
                 WinSkattMain.Instance.FileName = "";
             }
             else
             {
-                WinSkattMain.Instance.FileName = base.currentFileName;
+                WinSkattMain.Instance.FileName = WinSkattMain.Instance.GetTemporaryFileDirectory() + @"\" + base.currentFileName;
             }
             WinSkattMain.Instance.SetFileList(false, false);
             WinSkattMainWindow.SetLoginStatus("");
