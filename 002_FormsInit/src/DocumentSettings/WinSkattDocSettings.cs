@@ -6,7 +6,7 @@ namespace DocumentSettings
 {
     /// <summary>
     /// The document settings of a declaration file, saved as block 3 of the save list (after
-    /// BasInfo, FormModel and AppData). No caller reads or sets a setting, so the block is written empty.
+    /// BasInfo, FormModel and AppData). No caller reads or sets a setting, so the block is empty.
     /// </summary>
     [Serializable]
     public class WinSkattDocSettings : DocSettings
