@@ -166,6 +166,10 @@ namespace CoreCloudManager
             {
                 connected = false;
             }
+            if (!connected)
+            {
+                QuickMessage.Show("Inloggningen misslyckades. Kontrollera användarnamn och lösenord." + genericConnectionErrorSuffix, "Inloggning misslyckades", QuickMessage.Type.Ok, QuickMessage.Image.Error);
+            }
             return connected;
         }
 
@@ -461,6 +465,7 @@ namespace CoreCloudManager
             if (!useSavedFile)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(localPath));
+                CoreUtilities.FileUtilities.UnLockFile(localPath);
                 FileSerializer.Serialize(localPath, MainCore.Instance.GetSaveList(false, appDataOverride: GetAppDataCopy(), docSettingsOverride: GetDocSettingsCopy()));
             }
             SaveHasErrorChanged(!Upload(localPath, currentFileName, showActivity, true));

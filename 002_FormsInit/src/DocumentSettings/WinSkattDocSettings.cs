@@ -17,7 +17,7 @@ namespace DocumentSettings
 
         public List<object> GetAsSaveList()
         {
-            return new List<object>();
+            return new List<object> { "~<~", "~>~" };
         }
 
         public void FromSaveList(List<object> saveList)
