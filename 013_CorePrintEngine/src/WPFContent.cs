@@ -1168,6 +1168,7 @@ namespace CorePrintEngine
                               break;
                            }
                         }
+                        result = null;
                      }
                   }
 
