@@ -1189,8 +1189,8 @@ namespace WinSkattMainClass {
                     myForm = new Forms.P_LON_2(pageNo, multNo);
                 break;
 
-                // P_LON_1 to P_LON_24 continue the step-of-5 rule. Page 24 is 774000 + 23 * 5 =
-                // 774115.
+                // P_LON_1 to P_LON_25 continue the step-of-5 rule. Page 25 is 774000 + 24 * 5 =
+                // 774120.
                 case 774010L:
                     myForm = new Forms.P_LON_3(pageNo, multNo);
                 break;
@@ -1277,6 +1277,9 @@ namespace WinSkattMainClass {
 
                 case 774115L:
                     myForm = new Forms.P_LON_24(pageNo, multNo);
+                break;
+                case 774120L:
+                    myForm = new Forms.P_LON_25(pageNo, multNo);
                 break;
 
                 case 775000L:
