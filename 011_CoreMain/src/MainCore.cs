@@ -1276,6 +1276,10 @@ namespace CoreMain
                 //Forminfo
                 formNo = ApplicationInfo.FormInfo.GetWorksheetNo(pName);
             }
+            else if (sender.GetType() == typeof(ActiproSoftware.Windows.Controls.Ribbon.Controls.PopupButton))
+            {
+                formNo = ApplicationInfo.FormInfo.GetWorksheetNo((sender as FrameworkElement).Tag.ToString().Trim());
+            }
             else if (sender.GetType() == typeof(TreeViewItem))
             {
                 TreeViewItem tmpCtrl = sender as TreeViewItem;
