@@ -18,7 +18,7 @@ namespace WinSkattDialogs
     public partial class CloudHandler : Window
     {
         /// <summary>
-        /// Last year's files (.sk6) are listed instead of this year's (.sk7).
+        /// Last year's files (.sk6) are listed instead of this year's (.sk7), for the next Open only.
         /// </summary>
         public static bool isPrevYear = false;
         public static bool getFileNameOnly = false;
@@ -61,6 +61,7 @@ namespace WinSkattDialogs
             CloudHandler wnd = new CloudHandler();
             wnd.Initialize(remove && !open, !open && !remove);
             wnd.ShowDialog();
+            isPrevYear = false;
         }
 
         private void Initialize(bool remove, bool browse = false)
