@@ -1,5 +1,5 @@
 // Stand-in for ActiproSoftware's wizard (ActiproSoftware.Windows.Controls.Wizard): pages shown one at a time under
-// their caption, stepped through with Back / Next / Finish / Cancel buttons or the GoToPage command.
+// their caption (the shown page takes the focus), stepped through with Back / Next / Finish / Cancel buttons or the GoToPage command.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
+using System.Windows.Threading;
 
 namespace ActiproSoftware.Windows.Controls.Wizard
 {
@@ -181,6 +182,9 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             description.Text = page?.Description;
             UpdateButtons();
             old?.OnUnselected(e);
+            // The shown page takes the focus, so its GotFocus runs when it comes up.
+            if (page != null)
+                Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => { if (selected == page && PresentationSource.FromVisual(page) != null) page.Focus(); }));
             return true;
         }
 
