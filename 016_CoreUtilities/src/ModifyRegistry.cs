@@ -21,8 +21,11 @@ namespace CoreUtilities
             }
         }
 
+        /// <summary>Writes the value; null deletes it.</summary>
         public bool Write(string keyName, object value)
         {
+            if (value == null)
+                return DeleteKey(keyName);
             using (RegistryKey key = BaseRegistryKey.CreateSubKey(SubKey))
             {
                 key.SetValue(keyName, value);
