@@ -41,10 +41,14 @@ namespace WinSkatt.Guides.Oppna
             rB_Foregaende.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
         }
 
+        /// <summary>
+        /// isPreviousFolder is set by "Open" and "OpenAdvanced" and cleared by "OpenPrev": when set,
+        /// this year's folder is chosen first.
+        /// </summary>
         public void InitGuide(bool isPreviousFolder)
         {
-            rB_Foregaende.IsChecked = isPreviousFolder;
-            rB_Innevarande.IsChecked = !isPreviousFolder;
+            rB_Innevarande.IsChecked = isPreviousFolder;
+            rB_Foregaende.IsChecked = !isPreviousFolder;
             ShowDialog();
         }
 
