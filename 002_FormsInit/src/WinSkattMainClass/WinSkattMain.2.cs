@@ -38,6 +38,10 @@ namespace WinSkattMainClass
             // an older value exists. It is kept out of the copy-from-2016 calls so the previous
             // year's version is never carried over.
             reg.Write("programversion", "2017.7.103");
+            // The program folder, which opening a file from the command line changes to.
+            ModifyRegistry program = GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\program");
+            if (program.Read("program") == null)
+                program.Write("program", System.IO.Path.GetDirectoryName(System.Windows.Application.ResourceAssembly.Location));
 
             // The anvandarinfo entries hold the cover-letter texts folje1 to folje5 and a note.
             // The long Swedish strings are the defaults used when nothing is found in the 2016
