@@ -139,6 +139,8 @@ namespace WinSkattMainClass
                     }
                     else if (result == DialogResult.Cancel)
                     {
+                        if (Instance.FileName != "")
+                            CoreUtilities.FileUtilities.LockFile(Instance.FileName);
                         return false;
                     }
 
