@@ -126,6 +126,8 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             ButtonContainer.NextButton.Click += (s, e) => GoNext();
             ButtonContainer.FinishButton.Click += (s, e) => ExecuteFinish();
             ButtonContainer.CancelButton.Click += (s, e) => ExecuteCancel();
+            // The pages are the wizard's logical children, so a page's ElementName binding (NextPage) finds the window's names.
+            Items.CollectionChanged += (s, e) => { foreach (WizardPage page in e.NewItems ?? new WizardPage[0]) AddLogicalChild(page); };
             var goTo = new CommandBinding(WizardCommands.GoToPage, (s, e) => GoTo(e.Parameter), (s, e) => e.CanExecute = true);
             CommandBindings.Add(goTo);
             // GoToPage may also be executed on the window that holds the wizard.
