@@ -504,6 +504,14 @@ namespace WinSkattMainClass
             }
         }
 
+        /// <summary>
+        /// The start page is shown unless the settings guide has turned it off ("openinternetpage" "0").
+        /// </summary>
+        public override bool ShowInternetPage()
+        {
+            return GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar").Read("openinternetpage") != "0";
+        }
+
         public void UpdateFootNoteText()
         {
             UpdateCompanyNameAndRakenArText();
