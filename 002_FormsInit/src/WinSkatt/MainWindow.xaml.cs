@@ -582,6 +582,10 @@ namespace WinSkatt
 				slider.Maximum = 2;
 				slider.Value = 1;
 			}
+			// The ribbon row is drawn at the menu zoom (UpdateRibbonSizes fits it in that scale), the navigation bars at theirs.
+			ribbonBorder.LayoutTransform = ScaleOf(scaleSliderMenu);
+			nnbLeft.LayoutTransform = ScaleOf(scaleSliderLeftNavPane);
+			nnbRight.LayoutTransform = ScaleOf(scaleSliderRightNavPane);
 			scaleSliderFormZoomInButton.Command = Slider.IncreaseSmall;
 			scaleSliderFormZoomInButton.CommandTarget = scaleSliderForm;
 			scaleSliderFormZoomOutButton.Command = Slider.DecreaseSmall;
@@ -883,6 +887,17 @@ namespace WinSkatt
 			foreach (UIElement child in children)
 				panel.Children.Add(child);
 			return panel;
+		}
+
+		/// <summary>
+		/// A scale that follows the slider's value in both directions.
+		/// </summary>
+		private static System.Windows.Media.ScaleTransform ScaleOf(Slider slider)
+		{
+			System.Windows.Media.ScaleTransform scale = new System.Windows.Media.ScaleTransform();
+			BindingOperations.SetBinding(scale, System.Windows.Media.ScaleTransform.ScaleXProperty, new Binding("Value") { Source = slider });
+			BindingOperations.SetBinding(scale, System.Windows.Media.ScaleTransform.ScaleYProperty, new Binding("Value") { Source = slider });
+			return scale;
 		}
 
 		/// <summary>
