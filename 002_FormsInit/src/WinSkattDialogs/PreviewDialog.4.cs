@@ -237,6 +237,7 @@ namespace WinSkattDialogs
             {
                 Window window = SkatteberakningMain.Skatteberakning.Instance;
                 SkatteberakningMain.Skatteberakning built = null;
+                CoreMain.MainCore.WorksheetAppearanceEnum appearance = WinSkattMain.Instance.WorksheetAppearance;
                 if (window == null)
                 {
                     built = new SkatteberakningMain.Skatteberakning();
@@ -256,6 +257,8 @@ namespace WinSkattDialogs
                 {
                     built.Close();
                     WinSkattMain.Instance.SkatteberakningDialogOpen = false;
+                    // Initialize may switch the worksheet appearance, which only the shown window's Unloaded restores.
+                    WinSkattMain.Instance.SetWorksheetAppearanceStatus(appearance);
                 }
 
                 if (canvas == null)
