@@ -176,7 +176,7 @@ namespace Forms
         case 102000919:
           // 102000918 and 102000919 act as a mutually exclusive pair; checking one clears the
           // other.
-          ToggleCheckBoxStatus( controlNo, 102000918, 102000919 );
+          ToggleCheckBoxStatusX( controlNo, 102000918, 102000919 );
           UpdatePage1();
           break;
 
