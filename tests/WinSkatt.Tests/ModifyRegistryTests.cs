@@ -22,6 +22,11 @@ namespace WinSkatt.Tests
             Assert.Equal("1,25", reg.Read("zoomBlankett"));
             reg.DeleteKey("zoomBlankett");
             Assert.Null(reg.Read("zoomBlankett"));
+
+            // Open, a recent file that is gone: "ta bort genvägen?" Yes writes null to its slot.
+            reg.Write("filnamn1", @"C:\a.sk7");
+            reg.Write("filnamn1", null);
+            Assert.Null(reg.Read("filnamn1"));
         }
 
         [Fact]
