@@ -490,6 +490,11 @@ namespace WinSkatt
 			rbLoggaInUt.Label = "Logga in";
 			hlOpen1.Tag = "Open";
 			hlOpen2.Tag = "OpenPrev";
+			// The quick-start links show the text of what they do; an empty Hyperlink has nothing to click.
+			hlNy.Inlines.Add("Ny deklaration");
+			hlOpen1.Inlines.Add(rbOpen1.Label);
+			hlOpen2.Inlines.Add(rbOpen2.Label);
+			hlSIE.Inlines.Add("Importera SIE-fil");
 			rbManual.Tag = "Manual";
 			rbVersionsnytt.Tag = "Versionsnytt";
 			rbFjarrsupport.Tag = "TeamViewer";
