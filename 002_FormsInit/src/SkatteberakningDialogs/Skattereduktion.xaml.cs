@@ -135,6 +135,7 @@ namespace SkatteberakningDialogs
         public void Initialize(bool enableControls, int typeOfBerakning)
         {
             TypeOfBerakning = typeOfBerakning;
+            controlsEnabled = enableControls;
 
             switch (typeOfBerakning)
             {

@@ -303,10 +303,7 @@ namespace SkatteberakningDialogs
                     if (WinSkattMain.Instance.AnyForm.FormExist(931, 1))
                     {
                         BeraknasAuto.IsChecked = (WinSkattMain.Instance.AnyForm.GetField(931025112, 1) == 1) ? true : false;
-                        // In cases 1 and 2 Manual is checked when field 025111 equals 0. In cases
-                        // 3 to 6 it is checked when the field equals 1. ProcessDialog writes 1 for
-                        // checked in all of these cases.
-                        BeraknasManuellt.IsChecked = (WinSkattMain.Instance.AnyForm.GetField(931025111, 1) == 0) ? true : false;
+                        BeraknasManuellt.IsChecked = (WinSkattMain.Instance.AnyForm.GetField(931025111, 1) == 1) ? true : false;
                         BasrantaDatum.Text = WinSkattMain.Instance.AnyForm.GetXField(931025010, 1);
                         if (BasrantaDatum.Text.Length == 8)
                         {
@@ -353,7 +350,7 @@ namespace SkatteberakningDialogs
                     if (WinSkattMain.Instance.AnyForm.FormExist(933, 1))
                     {
                         BeraknasAuto.IsChecked = (WinSkattMain.Instance.AnyForm.GetField(933025112, 1) == 1) ? true : false;
-                        BeraknasManuellt.IsChecked = (WinSkattMain.Instance.AnyForm.GetField(933025111, 1) == 0) ? true : false;
+                        BeraknasManuellt.IsChecked = (WinSkattMain.Instance.AnyForm.GetField(933025111, 1) == 1) ? true : false;
                         BasrantaDatum.Text = WinSkattMain.Instance.AnyForm.GetXField(933025010, 1);
                         if (BasrantaDatum.Text.Length == 8)
                         {

@@ -135,6 +135,7 @@ namespace SkatteberakningDialogs
         {
      
             TypeOfBerakning = typeOfBerakning;
+            controlsEnabled = enableControls;
             switch (typeOfBerakning)
             {
                 case 1:

@@ -833,9 +833,7 @@ namespace SkatteberakningMain
             SkatteberakningDialogs.ExpansionsfondNew expansionsfondNewEdit = new SkatteberakningDialogs.ExpansionsfondNew(this);
             expansionsfondNewEdit.Initialize((int)typeOfBerakning, GetIfEnableControls());
             expansionsfondNewEdit.ShowDialog();
-            // The Cancel flag read here belongs to the Expansionsfond class, not
-            // ExpansionsfondNew.
-            if (!SkatteberakningDialogs.Expansionsfond.Cancel)
+            if (!SkatteberakningDialogs.ExpansionsfondNew.Cancel)
             {
                 expansionsfondNewEdit.ProcessDialog((int)typeOfBerakning);
                 SumCurrentBerakning(false);
