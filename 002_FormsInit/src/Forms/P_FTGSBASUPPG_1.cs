@@ -581,9 +581,9 @@ namespace Forms
                     if (GetXField(3000664) == "2017")
                     {
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931010121, 0, 1);
-                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(900000031, 1, 1);
-                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(900000067, 0, 1);
-                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(900000068, 0, 1);
+                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931010120, 1, 1);
+                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931010118, 0, 1);
+                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931010119, 0, 1);
                         WinSkattMainClass.WinSkattMain.Instance.BasInfo.DodsAr = CoreCommonTypes.FormatString.StringToDouble(GetXField(3000664));
                     }
 

@@ -78,6 +78,9 @@ namespace SkatteberakningMain
                 WinSkattMain.Instance.AnyForm.SetField(f + 89, fysIn.sparadArbetsSkadeProcent);
                 WinSkattMain.Instance.AnyForm.SetField(f + 90, fysIn.sparadArbetsmarknadsAvgiftsProcent);
                 WinSkattMain.Instance.AnyForm.SetField(f + 91, fysIn.sparadLoneAvgiftsProcent);
+                WinSkattMain.Instance.AnyForm.SetField(f + 9, fysIn.manaderISverige);
+                WinSkattMain.Instance.AnyForm.SetField(f + 178, fysIn.raknarGenerellNedsAuto ? 1 : 0);
+                WinSkattMain.Instance.AnyForm.SetField(f + 133, fysIn.antalVardeEnheterFastighetsAvgift);
                 WinSkattMain.Instance.AnyForm.SetField(f + 10024, fysIn.PENSIONSAVGIFT);
                 WinSkattMain.Instance.AnyForm.SetField(f + 10027, fysIn.LONESKATTS_PROCENT);
                 WinSkattMain.Instance.AnyForm.SetField(f + 10031, fysIn.ARBETSSKADE_PROCENT);
@@ -504,23 +507,34 @@ namespace SkatteberakningMain
             WinSkattMain.Instance.AnyForm.SetField(f + 5117, fysUt.summaTaxUnderlag);
             WinSkattMain.Instance.AnyForm.SetField(f + 5130, fysUt.nedsGenerellSumma);
             WinSkattMain.Instance.AnyForm.SetField(f + 5135, fysUt.summaStodomrade);
+            WinSkattMain.Instance.AnyForm.SetField(f + 143, fysUt.statligSkatt20Underlag);
+            WinSkattMain.Instance.AnyForm.SetField(f + 144, fysUt.statligSkatt20Skatt);
+            WinSkattMain.Instance.AnyForm.SetField(f + 145, fysUt.statligSkatt25Underlag);
+            WinSkattMain.Instance.AnyForm.SetField(f + 146, fysUt.statligSkatt25Skatt);
 
             FysikerDialogfalt(f, d, formNo, true);
+            WinSkattMain.Instance.AnyForm.SetField(d + 30100, fysUt.SumKapital);
         }
 
         // Pairs of (box in the dialog form 931/933, box in 900/910): interest, supplementary payments,
-        // accumulated income, waiting days, pension fee, seaman's income, own-fee percentages, basic data;
-        // the municipality of next year.
+        // accumulated income, waiting days, pension fee, seaman's income, own-fee percentages, basic data,
+        // general reduction of own fees, state tax, reduction room, preliminary tax; the municipality of next year.
         static readonly long[] Dialogfalt = { 25015, 96, 25016, 97, 25014, 98, 25112, 99, 10026, 57, 10025, 58, 10024, 119,
             30, 37, 31, 38, 32, 39, 36, 40, 37, 41, 38, 42, 39, 43, 40, 44, 41, 45, 22, 46, 23, 47, 24, 48,
             35100, 168, 35101, 180, 35102, 181, 35103, 182, 35104, 183, 35105, 184,
             3, 124, 11, 141, 7, 127, 25201, 115, 25202, 116, 25204, 117, 25001, 118, 25002, 120, 25003, 121,
-            20017, 84, 20009, 88, 20007, 87, 20005, 86, 20015, 90, 20011, 89, 20013, 91, 10118, 67, 10119, 68, 15203, 162 };
-        // Pairs whose 900/910 box GetValuesFromForms fills in automatic mode: property, expansion fund,
-        // pension-fee incomes, yield tax, service and capital income with the service specification.
+            20017, 84, 20009, 88, 20007, 87, 20005, 86, 20015, 90, 20011, 89, 20013, 91, 10118, 67, 10119, 68, 15203, 162,
+            5201, 178, 5028, 179, 5027, 5130, 30001, 143, 30002, 144, 30003, 145, 30004, 146, 20031, 5061, 20026, 5065,
+            15020, 32, 15021, 33, 15024, 69, 15027, 5030, 15028, 5031, 15033, 5047 };
+        // Pairs whose 900/910 box GetValuesFromForms (or, for the year of death, SetValuesToSB) fills in
+        // automatic mode: property, expansion fund, pension-fee incomes, yield tax, service and capital
+        // income with the service and capital specifications, job-tax and ROT/RUT bases, preliminary tax.
         static readonly long[] DialogfaltAuto = { 10002, 52, 10009, 82, 10030, 54, 10018, 51, 10019, 55, 10020, 56,
             10029, 73, 10028, 72, 10031, 170, 10008, 171, 10023, 61, 10022, 74, 2, 123, 13, 169, 6, 126, 25, 60, 26, 95,
-            15006, 17, 15017, 22, 25040, 135, 25017, 136, 25042, 137, 25043, 138, 25018, 139 };
+            15006, 17, 15017, 22, 25040, 135, 25017, 136, 25042, 137, 25043, 138, 25018, 139,
+            10120, 31, 30021, 154, 30022, 155, 30029, 190, 20048, 158, 20055, 159, 15034, 5019 };
+        // The Grunddata radios for the waiting days and the number of days each stands for (-1: specified).
+        static readonly long[] DialogKarensdagar = { 10128, 1, 10122, 7, 10123, 14, 10124, 30, 10125, 60, 10126, 90, 10127, -1 };
         static readonly long[] DialogTextfalt = { 25010, 110, 25011, 111, 25012, 112, 25013, 113 };
         static readonly long[] DialogfaltNY = { 10130, 16, 10133, 8, 10134, 105, 10135, 104, 10137, 65, 10138, 10053 };
         static readonly long[] DialogTextfaltNY = { 10129, 7, 10131, 5, 10132, 6 };
@@ -548,6 +562,20 @@ namespace SkatteberakningMain
                     else
                         WinSkattMain.Instance.AnyForm.SetField(f + text[i + 1], WinSkattMain.Instance.AnyForm.GetXField(d + text[i], 1));
             }
+            // Choices the dialogs keep as one radio box each: the waiting days, the interest's manual
+            // radio, "none of these" beside death and pensions, the support area.
+            for (int i = 0; i < DialogKarensdagar.Length; i += 2)
+                if (tillDialog)
+                    WinSkattMain.Instance.AnyForm.SetField(d + DialogKarensdagar[i], WinSkattMain.Instance.AnyForm.GetField(f + 49, 1) == DialogKarensdagar[i + 1] ? 1 : 0);
+                else if (WinSkattMain.Instance.AnyForm.GetField(d + DialogKarensdagar[i], 1) == 1)
+                    WinSkattMain.Instance.AnyForm.SetField(f + 49, DialogKarensdagar[i + 1]);
+            if (tillDialog)
+            {
+                WinSkattMain.Instance.AnyForm.SetField(d + 25111, WinSkattMain.Instance.AnyForm.GetField(f + 99, 1) == 1 ? 0 : 1);
+                WinSkattMain.Instance.AnyForm.SetField(d + 10121, WinSkattMain.Instance.AnyForm.GetField(f + 31, 1) + WinSkattMain.Instance.AnyForm.GetField(f + 67, 1) + WinSkattMain.Instance.AnyForm.GetField(f + 68, 1) == 0 ? 1 : 0);
+            }
+            else
+                WinSkattMain.Instance.AnyForm.SetField(f + 30, WinSkattMain.Instance.AnyForm.GetField(d + 10115, 1) == 1 ? 10 : 0);
         }
 
         /// <summary>
