@@ -407,6 +407,7 @@ namespace SkatteberakningMain
             WinSkattMain.Instance.AnyForm.SetField(f + 112, fysIn.kiRantaBeslutsDatum);
             WinSkattMain.Instance.AnyForm.SetField(f + 113, fysIn.kiRantaBetalningDatum);
             WinSkattMain.Instance.AnyForm.SetField(f + 185, fysIn.kiRantaKomplDatum2);
+            WinSkattMain.Instance.AnyForm.SetField(f + 33, fysIn.preliminarFSkatt);
 
             // The result fields follow the order of Fysiker_Utdata, as 905005xxx does for the company.
             // 5030-5035, 5047 and 5151 are inputs in this form and are left alone.
@@ -514,6 +515,8 @@ namespace SkatteberakningMain
 
             FysikerDialogfalt(f, d, formNo, true);
             WinSkattMain.Instance.AnyForm.SetField(d + 30100, fysUt.SumKapital);
+            WinSkattMain.Instance.AnyForm.SetField(d + 15030, fysUt.SumNRV_KL_KU);
+            WinSkattMain.Instance.AnyForm.SetField(d + 15032, fysUt.SumK10_RU_KU);
         }
 
         // Pairs of (box in the dialog form 931/933, box in 900/910): interest, supplementary payments,
@@ -563,7 +566,7 @@ namespace SkatteberakningMain
                         WinSkattMain.Instance.AnyForm.SetField(f + text[i + 1], WinSkattMain.Instance.AnyForm.GetXField(d + text[i], 1));
             }
             // Choices the dialogs keep as one radio box each: the waiting days, the interest's manual
-            // radio, "none of these" beside death and pensions, the support area.
+            // radio, "none of these" beside death and pensions, the support area; preliminary tax by statements.
             for (int i = 0; i < DialogKarensdagar.Length; i += 2)
                 if (tillDialog)
                     WinSkattMain.Instance.AnyForm.SetField(d + DialogKarensdagar[i], WinSkattMain.Instance.AnyForm.GetField(f + 49, 1) == DialogKarensdagar[i + 1] ? 1 : 0);
@@ -571,11 +574,20 @@ namespace SkatteberakningMain
                     WinSkattMain.Instance.AnyForm.SetField(f + 49, DialogKarensdagar[i + 1]);
             if (tillDialog)
             {
+                WinSkattMain.Instance.AnyForm.SetField(d + 15029, WinSkattMain.Instance.AnyForm.GetField(f + 5032, 1));
+                WinSkattMain.Instance.AnyForm.SetField(d + 15031, WinSkattMain.Instance.AnyForm.GetField(f + 5034, 1));
                 WinSkattMain.Instance.AnyForm.SetField(d + 25111, WinSkattMain.Instance.AnyForm.GetField(f + 99, 1) == 1 ? 0 : 1);
                 WinSkattMain.Instance.AnyForm.SetField(d + 10121, WinSkattMain.Instance.AnyForm.GetField(f + 31, 1) + WinSkattMain.Instance.AnyForm.GetField(f + 67, 1) + WinSkattMain.Instance.AnyForm.GetField(f + 68, 1) == 0 ? 1 : 0);
             }
             else
+            {
                 WinSkattMain.Instance.AnyForm.SetField(f + 30, WinSkattMain.Instance.AnyForm.GetField(d + 10115, 1) == 1 ? 10 : 0);
+                // Preliminary tax by the statements (KU/KL, RU/FR) is the dialog's unless INK1 is linked to them.
+                if (!WinSkattMain.Instance.AnyForm.IsLinked(102, 535))
+                    WinSkattMain.Instance.AnyForm.SetField(f + 5032, WinSkattMain.Instance.AnyForm.GetField(d + 15029, 1));
+                if (!WinSkattMain.Instance.AnyForm.IsLinked(102, 266) && !WinSkattMain.Instance.AnyForm.IsLinked(102, 265))
+                    WinSkattMain.Instance.AnyForm.SetField(f + 5034, WinSkattMain.Instance.AnyForm.GetField(d + 15031, 1));
+            }
         }
 
         /// <summary>
