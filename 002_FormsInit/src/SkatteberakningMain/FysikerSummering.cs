@@ -396,7 +396,8 @@ namespace SkatteberakningMain
 
             fys.Compute(aChoice);
 
-            // Compute may change the interest inputs, so they are written back like in the company form.
+            // Compute may change the interest inputs and the seaman's deduction and reduction, so they are
+            // written back like in the company form.
             WinSkattMain.Instance.AnyForm.SetField(f + 70, fysIn.kiRanta);
             WinSkattMain.Instance.AnyForm.SetField(f + 96, fysIn.kiRantaBasRanta);
             WinSkattMain.Instance.AnyForm.SetField(f + 97, fysIn.kiRantaBasRantaAndrat);
@@ -408,6 +409,8 @@ namespace SkatteberakningMain
             WinSkattMain.Instance.AnyForm.SetField(f + 113, fysIn.kiRantaBetalningDatum);
             WinSkattMain.Instance.AnyForm.SetField(f + 185, fysIn.kiRantaKomplDatum2);
             WinSkattMain.Instance.AnyForm.SetField(f + 33, fysIn.preliminarFSkatt);
+            WinSkattMain.Instance.AnyForm.SetField(f + 120, fysIn.sjoSjoinkomstAvdrag);
+            WinSkattMain.Instance.AnyForm.SetField(f + 121, fysIn.sjoSjoinkomstReduktion);
 
             // The result fields follow the order of Fysiker_Utdata, as 905005xxx does for the company.
             // 5030-5035, 5047 and 5151 are inputs in this form and are left alone.
