@@ -65,6 +65,19 @@ namespace SkatteberakningDialogs
             return 0;
         }
 
+        /// <summary>The dialog form whose block Sum copies into fields 114 to 131.</summary>
+        static long DialogFormNo(int typeOfBerakning)
+        {
+            switch (typeOfBerakning)
+            {
+                case 3: return 935;
+                case 4: return 937;
+                case 5: return 939;
+                case 6: return 941;
+            }
+            return 0;
+        }
+
         /// <summary>
         /// The debiting choice needs nothing here: Sum has already copied the chosen block of the
         /// debiting form into these fields.
@@ -96,6 +109,18 @@ namespace SkatteberakningDialogs
             for (int i = 0; i < boxes.Length; i++)
                 WinSkattMain.Instance.AnyForm.SetField(formNo * 1000000 + 114 + i, CoreCommonTypes.FormatString.StringToDouble(boxes[i].Text), 1);
             WinSkattMain.Instance.AnyForm.SetField(formNo * 1000000 + 131, Manuell.IsChecked == true ? 1 : 0, 1);
+
+            // Sum reads 114 to 131 from the dialog form: from 010020, 010022 to 010037 and 010021
+            // when the debiting is of the calculation's own year, else from 010001 to 010018.
+            long dialogFormNo = DialogFormNo(typeOfBerakning);
+            if (!WinSkattMain.Instance.AnyForm.FormExist(dialogFormNo, 1))
+                return;
+            int ownYear = (int)(typeOfBerakning % 2 == 1 ? SkatteberakningMain.Skatteberakning.DebiteringsForteckning.DebiteringThisYear : SkatteberakningMain.Skatteberakning.DebiteringsForteckning.DebiteringNextYear);
+            for (int i = 0; i <= boxes.Length; i++)
+            {
+                long box = typeOfDebitering != ownYear ? 10001 + i : i == 0 ? 10020 : i == boxes.Length ? 10021 : 10021 + i;
+                WinSkattMain.Instance.AnyForm.SetField(dialogFormNo * 1000000 + box, WinSkattMain.Instance.AnyForm.GetField(formNo * 1000000 + 114 + i, 1), 1);
+            }
         }
 
         void TextBox_KeyDown(object sender, KeyEventArgs e)
