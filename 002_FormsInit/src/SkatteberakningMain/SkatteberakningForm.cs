@@ -408,6 +408,7 @@ namespace SkatteberakningMain
 			// that field itself.
 			AktiebolagNY_Kommentarer.Document.Blocks.Clear();
 			AktiebolagNY_Kommentarer.Document.Blocks.Add(new Paragraph(new Run(WinSkattMain.Instance.AnyForm.GetXField(915005140, 1))));
+			AktiebolagNY_Visa_pa_utskrift.IsChecked = FormatString.DoubleToBool(WinSkattMain.Instance.AnyForm.GetField(915005139, 1));
 			// If 915005024 is true the label reads "Kvarskatt", otherwise "Överskjutande skatt".
 			// The second label works the same way with 915005026, choosing "Att betala" or "Att
 			// återfå".
