@@ -234,7 +234,7 @@ namespace SkatteberakningDialogs {
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(935015028, CoreCommonTypes.FormatString.StringToDouble(SalodoPaSkattekonto.Text)); // SALDOPASKATTEKONTON
                         // The hyphens are removed so the date is stored in the digit-only form
                         // that Initialize expects to reformat with DateWithHyphen.
-                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(905000110, KompSenast1Datum.Text.Replace("-", ""));// tmpKompNedSkattefrittNedHand
+                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(935005001, KompSenast1Datum.Text.Replace("-", ""));// tmpKompNedSkattefrittNedHand
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(905000185, KompSenast2Datum.Text.Replace("-", ""));// tmpKompNedSkattepliktigtNedHand
                     }
                     break;
@@ -243,7 +243,7 @@ namespace SkatteberakningDialogs {
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(937015022, CoreCommonTypes.FormatString.StringToDouble(KompSenast1.Text)); // ANFORDKOMPLNSF
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(937015023, CoreCommonTypes.FormatString.StringToDouble(KompSenast2.Text)); // ANFORDKOMPLNSP
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(937015028, CoreCommonTypes.FormatString.StringToDouble(SalodoPaSkattekonto.Text)); // SALDOPASKATTEKONTON
-                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(915000110, KompSenast1Datum.Text.Replace("-", ""));// tmpKompNedSkattefrittNedHand
+                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(937005001, KompSenast1Datum.Text.Replace("-", ""));// tmpKompNedSkattefrittNedHand
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(915000185, KompSenast2Datum.Text.Replace("-", ""));// tmpKompNedSkattepliktigtNedHand
                     }
                     break;
