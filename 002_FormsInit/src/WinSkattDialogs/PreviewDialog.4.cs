@@ -251,7 +251,11 @@ namespace WinSkattDialogs
                 while (tab != null && !(tab is TabItem))
                     tab = LogicalTreeHelper.GetParent(tab);
                 if (built != null && tab != null)
+                {
                     (tab as TabItem).IsSelected = true;
+                    // A tab is calculated when it gets the focus (TabItem_Focus); Initialize focuses the tab of the preliminary year.
+                    System.Windows.Input.FocusManager.SetFocusedElement(built, tab as TabItem);
+                }
                 AddTitle("Skatteberäkning" + ((tab != null) ? " - " + (tab as TabItem).Header : ""), null);
                 if (built != null)
                 {
