@@ -262,9 +262,7 @@ namespace SkatteberakningMain
             SkattereduktionEl dlg = new SkattereduktionEl(this);
             dlg.Initialize((int)typeOfBerakning);
             dlg.ShowDialog();
-            // This tests UtlandskSkatt.Cancel, not a flag on SkattereduktionEl, so whether
-            // ProcessDialog runs depends on the state left by the foreign tax dialog.
-            if (UtlandskSkatt.Cancel == false)
+            if (SkattereduktionEl.Cancel == false)
             {
                 dlg.ProcessDialog();
                 SumCurrentBerakning();
