@@ -633,7 +633,7 @@ namespace SkatteberakningMain
             Overskjutande_KvarSkattSS.Text =
             FormatString.DoubleToBool(WinSkattMain.Instance.AnyForm.GetField(925005024)) ? "Kvarskatt" :
                 "Överskjutande skatt";
-            AttFa_AttBetalaBlockSS.Text =
+            AttFa_AttBetalaBlockNYSS.Text =
             FormatString.DoubleToBool(WinSkattMain.Instance.AnyForm.GetField(925005026)) ? "Att betala" :
                 "Att återfå";
 
