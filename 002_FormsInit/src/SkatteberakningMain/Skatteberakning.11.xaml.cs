@@ -383,7 +383,7 @@ namespace SkatteberakningMain
                         {
                             // Partnership tabs read the manual flag from field 000005 of form 370
                             // or 375.
-                            HB_ManuelltNY.IsChecked = WinSkattMain.Instance.AnyForm.GetField(370000005, 1) == 1 ? true : false;
+                            HB_Manuellt.IsChecked = WinSkattMain.Instance.AnyForm.GetField(370000005, 1) == 1 ? true : false;
                         }
                         #endregion
 
