@@ -229,7 +229,7 @@ namespace SkatteberakningMain
             HB_AutoNY.IsChecked = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000005, 1) == 0;
             // Editing is disabled while 375000158 is 1, which is the case whose late-fee value is
             // derived from 375000157.
-            HB_Ranta.IsEnabled = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000158, 1) != 1;
+            HB_RantaNY.IsEnabled = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000158, 1) != 1;
 
             //Choose the selected bilaga if the recommanded doesn't exist yet
             string comboValue = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(375000003, 1);//Vald INK4 blankett
