@@ -440,7 +440,7 @@ namespace SkatteberakningMain
 						if ((bool)Stiftelse_Auto.IsChecked)
 						{
 							WinSkattMain.Instance.AnyForm.GetValuesFromForms(5);
-							Sum("SS");
+							Sum("SS", 2);
 						}
 					}
 					break;
@@ -455,7 +455,7 @@ namespace SkatteberakningMain
 						if ((bool)Stiftelse_AutoNY.IsChecked)
 						{
 							WinSkattMain.Instance.AnyForm.GetValuesFromForms(6);
-							Sum("SSNY");
+							Sum("SSNY", 2);
 						}
 					}
 					break;
