@@ -9,10 +9,11 @@ using WinSkattMainClass;
 namespace SkatteberakningDialogs
 {
     /// <summary>
-    /// Foreign tax of the companies' tax calculation: the block of fields 114 to 131 of the
-    /// calculation form (905 Aktiebolag, 915 Aktiebolag NY, 920 Stiftelse, 925 Stiftelse NY) that
-    /// Sum reads into the indata (utlSummaSkatt ... utlManuellInmatning). The private-person types
-    /// 1 and 2 have UtlandskSkattINK1 instead; Handelsbolag has no such block.
+    /// Foreign tax of the companies' tax calculation: fields 114 to 131 of the calculation form
+    /// (905 Aktiebolag, 915 Aktiebolag NY, 920 Stiftelse, 925 Stiftelse NY) that Sum reads into the
+    /// indata (utlSummaSkatt ... utlManuellInmatning), kept in the dialog form (935, 937, 939, 941)
+    /// that Sum copies them from. The private-person types 1 and 2 have UtlandskSkattINK1 instead;
+    /// Handelsbolag has no such block.
     /// </summary>
     public partial class UtlandskSkatt : Window
     {
@@ -66,21 +67,29 @@ namespace SkatteberakningDialogs
         }
 
         /// <summary>
-        /// The debiting choice needs nothing here: Sum has already copied the chosen block of the
-        /// debiting form into these fields.
+        /// The dialog form's box that Sum copies into field 114 + i (i 17 is 131, Manuell): with
+        /// the debiting list of the calculation's own year (this year for 3 and 5, next year for 4
+        /// and 6) the block 10020, 10022 to 10037 (131 from 10021), else 10001 to 10018.
         /// </summary>
+        static long DialogBox(int typeOfBerakning, int typeOfDebitering, int i)
+        {
+            long dialogForm = (935 + 2 * (typeOfBerakning - 3)) * 1000000L;
+            if (typeOfDebitering != (typeOfBerakning % 2 == 1 ? 1 : 2))
+                return dialogForm + 10001 + i;
+            return dialogForm + (i == 17 ? 10021 : i == 0 ? 10020 : 10021 + i);
+        }
+
         public void Initialize(int typeOfBerakning, int typeOfDebitering)
         {
             TextBox[] boxes = Boxes();
             foreach (TextBox tb in boxes)
                 WinSkattMain.Instance.AnyForm.SetupDialogTextboxEvents(tb);
 
-            long formNo = FormNo(typeOfBerakning);
-            if (formNo != 0 && WinSkattMain.Instance.AnyForm.FormExist(formNo, 1))
+            if (FormNo(typeOfBerakning) != 0 && WinSkattMain.Instance.AnyForm.FormExist(DialogBox(typeOfBerakning, typeOfDebitering, 0) / 1000000, 1))
             {
                 for (int i = 0; i < boxes.Length; i++)
-                    boxes[i].Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMain.Instance.AnyForm.GetField(formNo * 1000000 + 114 + i, 1));
-                Manuell.IsChecked = WinSkattMain.Instance.AnyForm.GetField(formNo * 1000000 + 131, 1) == 1;
+                    boxes[i].Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMain.Instance.AnyForm.GetField(DialogBox(typeOfBerakning, typeOfDebitering, i), 1));
+                Manuell.IsChecked = WinSkattMain.Instance.AnyForm.GetField(DialogBox(typeOfBerakning, typeOfDebitering, 17), 1) == 1;
             }
 
             Text1.Focus();
@@ -88,14 +97,13 @@ namespace SkatteberakningDialogs
 
         public void ProcessDialog(int typeOfBerakning, int typeOfDebitering)
         {
-            long formNo = FormNo(typeOfBerakning);
-            if (formNo == 0 || !WinSkattMain.Instance.AnyForm.FormExist(formNo, 1))
+            if (FormNo(typeOfBerakning) == 0 || !WinSkattMain.Instance.AnyForm.FormExist(DialogBox(typeOfBerakning, typeOfDebitering, 0) / 1000000, 1))
                 return;
 
             TextBox[] boxes = Boxes();
             for (int i = 0; i < boxes.Length; i++)
-                WinSkattMain.Instance.AnyForm.SetField(formNo * 1000000 + 114 + i, CoreCommonTypes.FormatString.StringToDouble(boxes[i].Text), 1);
-            WinSkattMain.Instance.AnyForm.SetField(formNo * 1000000 + 131, Manuell.IsChecked == true ? 1 : 0, 1);
+                WinSkattMain.Instance.AnyForm.SetField(DialogBox(typeOfBerakning, typeOfDebitering, i), CoreCommonTypes.FormatString.StringToDouble(boxes[i].Text), 1);
+            WinSkattMain.Instance.AnyForm.SetField(DialogBox(typeOfBerakning, typeOfDebitering, 17), Manuell.IsChecked == true ? 1 : 0, 1);
         }
 
         void TextBox_KeyDown(object sender, KeyEventArgs e)
