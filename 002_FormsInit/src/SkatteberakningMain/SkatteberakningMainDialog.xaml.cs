@@ -470,7 +470,7 @@ namespace SkatteberakningMain
 						if ((bool)Aktiebolag_Auto.IsChecked)
 						{
 							WinSkattMain.Instance.AnyForm.GetValuesFromForms(3);
-							Sum("BS");
+							Sum("BS", 2);
 						}
 					}
 					break;
@@ -485,7 +485,7 @@ namespace SkatteberakningMain
 						if ((bool)Aktiebolag_AutoNY.IsChecked)
 						{
 							WinSkattMain.Instance.AnyForm.GetValuesFromForms(4);
-							Sum("BSNY");
+							Sum("BSNY", 2);
 						}
 					}
 					break;
