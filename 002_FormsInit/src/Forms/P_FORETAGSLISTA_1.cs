@@ -122,7 +122,7 @@ namespace Forms
         faab_row["ManuellIngangInkomstAr"] = foretag.ManuellIngangInkomstAr;
         faab_row["ManuellIngangOmkBelopp"] = foretag.ManuellIngangOmkostnadsbelopp;
         faab_row["ManuellIngangUtdUtrymme"] = foretag.ManuellIngangUtdelningsutrymme;
-        faab_row["ManuellIngangSkillnadsBelopp"] = foretag.ManuellIngangOmkostnadsbelopp;
+        faab_row["ManuellIngangSkillnadsBelopp"] = foretag.ManuellIngangSkillnadsbelopp;
         faab_row["AktivtFtg"] = foretag.IsActiveftg;
         DataBase.SetFaabList(faab_row);
       }
@@ -354,7 +354,7 @@ namespace Forms
         foretag.ManuellIngangInkomstAr = faab_row["ManuellIngangInkomstAr"].ToString();
         foretag.ManuellIngangOmkostnadsbelopp = faab_row["ManuellIngangOmkBelopp"].ToString();
         foretag.ManuellIngangUtdelningsutrymme = faab_row["ManuellIngangUtdUtrymme"].ToString();
-        foretag.ManuellIngangOmkostnadsbelopp = faab_row["ManuellIngangSkillnadsBelopp"].ToString();
+        foretag.ManuellIngangSkillnadsbelopp = faab_row["ManuellIngangSkillnadsBelopp"].ToString();
         foretag.IsActiveftg = (faab_row["AktivtFtg"].ToString() == "1") ? true : false;
 
         WinSkattMain.Instance.ForetagListFAAB.Add(foretag);
