@@ -965,9 +965,9 @@ namespace Forms
                     QuickMessage.ReturnValue answer = QuickMessage.Show("Det förekommer rader där omkostnadsbeloppet understiger 20% av försäljningspriset, vill du ändra dessa så att de motsvarar 20% istället ?",
                         "Lågt värde", QuickMessage.Type.YesNo, QuickMessage.Image.Question, false, "");
 
-                    // Only an OK answer turns on the correction. Any other answer leaves the
+                    // Only a Yes answer turns on the correction. Any other answer leaves the
                     // imported cost amounts as they are.
-                    if (answer == QuickMessage.ReturnValue.OK)
+                    if (answer == QuickMessage.ReturnValue.Yes)
                     {
                         correctionOmkostnadsBelopp = true;
                     }
@@ -1029,7 +1029,7 @@ namespace Forms
                     QuickMessage.ReturnValue answer = QuickMessage.Show("Det förekommer rader där omkostnadsbeloppet understiger 20% av försäljningspriset, vill du ändra dessa så att de motsvarar 20% istället ?",
                         "Lågt värde", QuickMessage.Type.YesNo, QuickMessage.Image.Question, false, "");
 
-                    if (answer == QuickMessage.ReturnValue.OK)
+                    if (answer == QuickMessage.ReturnValue.Yes)
                     {
                         correctionOmkostnadsBelopp = true;
                     }
@@ -1084,7 +1084,7 @@ namespace Forms
                     QuickMessage.ReturnValue answer = QuickMessage.Show("Det förekommer rader där omkostnadsbeloppet understiger 20% av försäljningspriset, vill du ändra dessa så att de motsvarar 20% istället ?",
                         "Lågt värde", QuickMessage.Type.YesNo, QuickMessage.Image.Question, false, "");
 
-                    if (answer == QuickMessage.ReturnValue.OK)
+                    if (answer == QuickMessage.ReturnValue.Yes)
                     {
                         correctionOmkostnadsBelopp = true;
                     }
