@@ -164,11 +164,11 @@ namespace WinSkattDialogs
 
         private void Ok(object sender, RoutedEventArgs e)
         {
-            // A cost basis without both share counts gives a warning only. Ok continues and saves
-            // anyway; Cancel keeps the dialog open so the user can correct.
+            // A cost basis without both share counts gives a warning only. Ok keeps the dialog open
+            // so the user can correct; Avbryt continues and saves without the counts.
             if (FAABManuellRegistreringOmkostnadsbelopp.Text != "" && (FAABManuellRegistreringDittAntalAktier.Text == ""|| FAABManuellRegistreringTotaltAntalAktier.Text == ""))
             {
-                if (QuickMessage.Show("Det saknas Antal aktier. För att beräkningen ska bli korrekt krävs detta.\nTryck Ok för att korrigera eller tryck Avbryt för att lämna utan att fylla i antal", "", QuickMessage.Type.OkCancel, QuickMessage.Image.Warning, false, "") == QuickMessage.ReturnValue.Cancel)
+                if (QuickMessage.Show("Det saknas Antal aktier. För att beräkningen ska bli korrekt krävs detta.\nTryck Ok för att korrigera eller tryck Avbryt för att lämna utan att fylla i antal", "", QuickMessage.Type.OkCancel, QuickMessage.Image.Warning, false, "") == QuickMessage.ReturnValue.Ok)
                 {
                     e.Handled = true;
                     return;
