@@ -265,9 +265,9 @@ namespace Forms
             SetField(787000016, (GetField(787000014) + GetField(787000015)));
             SetField(787000020, -1 * (GetField(787000013)));
             SetField(787000021, -1 * (GetField(787000015)));
-            // The portion is capped at 6250000 and also at 6150000 less field 787000007, never
-            // below zero, and never above the remaining gain.
-            SetField(787000022, CTMath.MinValue(GetField(787000016), CTMath.MinValue(6250000, CTMath.PosValue(6150000 - GetField(787000007)))));
+            // The portion is capped at 6250000 less field 787000007, never below zero, and never
+            // above the remaining gain.
+            SetField(787000022, CTMath.MinValue(GetField(787000016), CTMath.MinValue(6250000, CTMath.PosValue(6250000 - GetField(787000007)))));
             SetField(787000027, CTMath.PosValue((GetField(787000016) - GetField(787000022))));
             // Portions are taxed at 20%, 30% and the percentage in 787000026. Example: 100000 at
             // 20% gives 20000.
