@@ -611,11 +611,10 @@ namespace WinSkattDialogs
             // Write correct value to procentbox
             if (CBOXFORDELADEPA.SelectedValue != null)
             {
-                // SelectedValue is the ComboBoxItem, so ToString is expected to yield the item's
-                // text.
+                // SelectedValue is the ComboBoxItem, so its Content holds the depot label.
                 TXTFORDELADEPA.Text =
                         WinSkattMain.Instance.GetProcFordelning(
-                            WinSkattMain.GetDepaWithOutProcentSign(CBOXFORDELADEPA.SelectedValue.ToString()));
+                            WinSkattMain.GetDepaWithOutProcentSign(((ComboBoxItem)CBOXFORDELADEPA.SelectedValue).Content.ToString()));
             }
         }
 
