@@ -498,8 +498,8 @@ namespace WinSkattDialogs
                          FormatString.StringToDouble(Text16.Text);
 			// The same total is written to two fields: the dialog's own total and the field on the
 			// return that receives the deduction.
-			WinSkattMain.Instance.ActiveForm.SetField(187005938, CTMath.PosValue(sum), 1);
-         WinSkattMain.Instance.ActiveForm.SetField(187005030, CTMath.PosValue(sum), 1);
+			WinSkattMain.Instance.ActiveForm.SetField(187005938, CTMath.PosValue(sum));
+         WinSkattMain.Instance.ActiveForm.SetField(187005030, CTMath.PosValue(sum));
       }
 #endregion
 
