@@ -60,7 +60,7 @@ namespace WinSkattDialogs
 		}
 
 		private void Initialize() {
-			GeneralDialogFunctions.UpdateWindowFromRegistry(GeneralDialogFunctions.Registry.CLOUDRENAMEFILE, this, false);
+			GeneralDialogFunctions.UpdateWindowFromRegistry(GeneralDialogFunctions.Registry.CLOUDSAVEFILE, this, false);
 			
 			this.FileNameTextBox.Text = fileName.TrimStart();
 			SelectFileName();
