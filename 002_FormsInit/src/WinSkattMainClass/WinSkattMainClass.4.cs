@@ -524,7 +524,7 @@ namespace WinSkattMainClass
 				}
 			}
 
-			if (list != null) list = GetLoadList(list);
+			if (list != null) list = GetLoadList(list, false);
 			if (list == null) return false;
 
 			return true;
