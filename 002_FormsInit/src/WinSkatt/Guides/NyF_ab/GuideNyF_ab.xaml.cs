@@ -585,15 +585,15 @@ namespace WinSkatt.Guides.NyFåab
                     {
                         DataRow dr = internChangeTable.NewRow();
                         dr[0] = 1;
-                        dr["InkomstKod"] = "Manuellt värde";                       
+                        dr["Händelse"] = "Manuellt värde";                       
                         // A four-digit manual year becomes January 1 of that year, e.g. "1995"
                         // gives "19950101". Any other length is stored as typed.
                         dr["Datum"] = manuellIngangInkomstAr.Length == 4 ? manuellIngangInkomstAr + "0101" : manuellIngangInkomstAr;
                         dr["Antal"] = antalAktier;
-                        dr["Aktierlopnummer"] = "";
-                        dr["Aktiessumma"] = ankBelopp;
-                        dr["UniktID"] = 0;
-                        dr["UtdelningsCompare"] = 0;
+                        dr["Aktienr"] = "";
+                        dr["Omkostnadsbelopp"] = ankBelopp;
+                        dr["UniqueID"] = 0;
+                        dr["Skillnadsbelopp"] = 0;
                         internChangeTable.Rows.Add(dr);
                         internChangeTable.AcceptChanges();
 
@@ -616,14 +616,14 @@ namespace WinSkatt.Guides.NyFåab
                     {
                         DataRow dr = internChangeTable.NewRow();
                         dr[0] = 1;
-                        dr["InkomstKod"] = "Köp";
+                        dr["Händelse"] = "Köp";
 
                         dr["Datum"] = tb_DateForvarvForsta.Text;
                         dr["Antal"] = antalAktier;
-                        dr["Aktierlopnummer"] = "";
-                        dr["Aktiessumma"] = ankBelopp;
-                        dr["UniktID"] = 0;
-                        dr["UtdelningsCompare"] = 0;
+                        dr["Aktienr"] = "";
+                        dr["Omkostnadsbelopp"] = ankBelopp;
+                        dr["UniqueID"] = 0;
+                        dr["Skillnadsbelopp"] = 0;
                         internChangeTable.Rows.Add(dr);
                         internChangeTable.AcceptChanges();
 
@@ -1812,7 +1812,7 @@ namespace WinSkatt.Guides.NyFåab
                     {
                         string dateConvert = Date.ConvertDateToYear(dr["Datum"].ToString().Replace("-", ""));
                         int ar = 0;
-                        string textInkKod = dr["InkomstKod"].ToString();
+                        string textInkKod = dr["Händelse"].ToString();
                         if (int.TryParse(dateConvert, out ar))
                         {
                             if (ar > 1991 && textInkKod == "Köp")
@@ -1938,7 +1938,7 @@ namespace WinSkatt.Guides.NyFåab
                     {
                         string dateConvert = Date.ConvertDateToYear(dr["Datum"].ToString().Replace("-", ""));
                         int ar = 0;
-                        string textKod = dr["InkomstKod"].ToString();
+                        string textKod = dr["Händelse"].ToString();
                         if (int.TryParse(dateConvert, out ar) && textKod == "Fondemission")
                         {
 
@@ -1946,7 +1946,7 @@ namespace WinSkatt.Guides.NyFåab
                             {
                                 if ((ar < year) && dr["Antal"] != null)
                                 {
-                                    retVal = retVal + (double)dr["Summa"];
+                                    retVal = retVal + (double)dr["AntalIBolaget"];
 
                                 }
                             }
@@ -1960,11 +1960,11 @@ namespace WinSkatt.Guides.NyFåab
                                         int convDate = 0;
                                         if ((int.TryParse(dateConvert1, out convDate)) && convDate < udDate)
                                         {
-                                            retVal = retVal + (double)dr["Summa"];
+                                            retVal = retVal + (double)dr["AntalIBolaget"];
                                         }
                                     }
                                     else
-                                        retVal = retVal + (double)dr["Summa"];
+                                        retVal = retVal + (double)dr["AntalIBolaget"];
                                 }
                             }
                         }
