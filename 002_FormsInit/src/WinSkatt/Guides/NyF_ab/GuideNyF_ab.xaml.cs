@@ -972,7 +972,7 @@ namespace WinSkatt.Guides.NyFåab
         }
 
         /// <summary>
-        /// Starts editing at the row with the highest UniktID, or an empty editor (-1) when there
+        /// Starts editing at the row with the highest UniqueID, or an empty editor (-1) when there
         /// are no rows.
         /// </summary>
         private void PageUttagenUtdelning_Loaded(object sender, RoutedEventArgs e)
@@ -983,9 +983,9 @@ namespace WinSkatt.Guides.NyFåab
             for (int idx = 0; idx < MyMainDataTableUttagenUtdelning.Rows.Count; ++idx)
             {
                 DataRow dr = MyMainDataTableUttagenUtdelning.Rows[idx];
-                if ((int)dr["UniktID"] > CurrentUniqueIDUttagenUtdelning)
+                if ((int)dr["UniqueID"] > CurrentUniqueIDUttagenUtdelning)
                 {
-                    CurrentUniqueIDUttagenUtdelning = (int)dr["UniktID"];
+                    CurrentUniqueIDUttagenUtdelning = (int)dr["UniqueID"];
                 }
             }
             SetTargetUttagenUtdelning(CurrentUniqueIDUttagenUtdelning);
@@ -1148,7 +1148,7 @@ namespace WinSkatt.Guides.NyFåab
         /// <summary>
         /// Loads the dividend table. When empty it creates one zero-amount row per income year from
         /// the acquisition year up to 2017; 2018 is the exclusive bound here. Each row gets a fresh
-        /// UniktID. A copy is kept for Cancel.
+        /// UniqueID. A copy is kept for Cancel.
         /// </summary>
         private void InitListViewUttagenUtdelning()
         {
@@ -1188,7 +1188,7 @@ namespace WinSkatt.Guides.NyFåab
                         dr["InkomstAr"] = year.ToString();
                         dr["DatumUtdelning"] = "";
                         dr["MittUtdelningsbelopp"] = 0;
-                        dr["UniktID"] = CreateNewUniqueIDUttagenUtdelning().ToString();
+                        dr["UniqueID"] = CreateNewUniqueIDUttagenUtdelning().ToString();
                         nr++;
                         MyMainDataTableUttagenUtdelning.Rows.Add(dr);
                     }
@@ -1206,7 +1206,7 @@ namespace WinSkatt.Guides.NyFåab
         }
 
         /// <summary>
-        /// Returns one more than the highest UniktID, or 0 for an empty table. IDs stay unique
+        /// Returns one more than the highest UniqueID, or 0 for an empty table. IDs stay unique
         /// while rows are only added and removed.
         /// </summary>
         public int CreateNewUniqueIDUttagenUtdelning()
@@ -1214,9 +1214,9 @@ namespace WinSkatt.Guides.NyFåab
             int newID = 0;
             for (int idx = 0; idx < MyMainDataTableUttagenUtdelning.Rows.Count; ++idx)
             {
-                if ((int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniktID"] >= newID)
+                if ((int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniqueID"] >= newID)
                 {
-                    newID = (int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniktID"] + 1;
+                    newID = (int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniqueID"] + 1;
                 }
             }
             return newID;
@@ -1249,9 +1249,9 @@ namespace WinSkatt.Guides.NyFåab
                 DataRow dr = ((sender as ListView).SelectedItem as System.Data.DataRowView).Row;
                 for (int idx = 0; idx < MyMainDataTableUttagenUtdelning.Rows.Count; ++idx)
                 {
-                    if ((int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniktID"] == (int)dr["UniktID"])
+                    if ((int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniqueID"] == (int)dr["UniqueID"])
                     {
-                        SetTargetUttagenUtdelning((int)dr["UniktID"]);
+                        SetTargetUttagenUtdelning((int)dr["UniqueID"]);
                         break;
                     }
                 }
@@ -1274,7 +1274,7 @@ namespace WinSkatt.Guides.NyFåab
             for (int idx = 0; idx < MyMainDataTableUttagenUtdelning.Rows.Count; ++idx)
             {
                 DataRow dr1 = MyMainDataTableUttagenUtdelning.Rows[idx];
-                if ((int)dr1["UniktID"] == CurrentUniqueIDUttagenUtdelning)
+                if ((int)dr1["UniqueID"] == CurrentUniqueIDUttagenUtdelning)
                 {
                     RecreateUttagenUtdelning(dr1);
                     return;
@@ -1305,7 +1305,7 @@ namespace WinSkatt.Guides.NyFåab
             tbInkomstArUttagenUtdelning.Text = "";
             tbDatumUttagenUtdelning.Text = "";
             tbBeloppUttagenUtdelning.Text = "";
-            // -1 matches no UniktID, so the next store creates a new row.
+            // -1 matches no UniqueID, so the next store creates a new row.
             CurrentUniqueIDUttagenUtdelning = -1;
             tbInkomstArUttagenUtdelning.Focus();
         }
@@ -1357,7 +1357,7 @@ namespace WinSkatt.Guides.NyFåab
         /// <summary>
         /// Saves the editor on focus loss. The date is checked against the allowed years and must
         /// fall in the entered income year; an empty income year is filled from the date. Then the
-        /// row with the current UniktID is updated, or a new row is appended when none matches and
+        /// row with the current UniqueID is updated, or a new row is appended when none matches and
         /// an income year exists.
         /// </summary>
         public void StoreCurrentUttagenUtdelning(object sender, RoutedEventArgs e)
@@ -1417,7 +1417,7 @@ namespace WinSkatt.Guides.NyFåab
             for (int idx = 0; idx < MyMainDataTableUttagenUtdelning.Rows.Count; ++idx)
             {
                 DataRow dr1 = MyMainDataTableUttagenUtdelning.Rows[idx];
-                if ((int)dr1["UniktID"] == CurrentUniqueIDUttagenUtdelning)
+                if ((int)dr1["UniqueID"] == CurrentUniqueIDUttagenUtdelning)
                 {
                     SetValuesUttagenUtdelning(dr1);
                     return;
@@ -1438,7 +1438,7 @@ namespace WinSkatt.Guides.NyFåab
 
 
         /// <summary>
-        /// Appends an empty row numbered one past the last row's number, with a new UniktID, and
+        /// Appends an empty row numbered one past the last row's number, with a new UniqueID, and
         /// makes it current. The row is accepted at once, so it counts as unchanged.
         /// </summary>
         public void CreateNewRowUttagenUtdelning()
@@ -1555,7 +1555,7 @@ namespace WinSkatt.Guides.NyFåab
 
         /// <summary>
         /// Sorting goes through the default collection view, so the table's row order is unchanged
-        /// and UniktID lookups are unaffected. The first row is selected afterwards.
+        /// and UniqueID lookups are unaffected. The first row is selected afterwards.
         /// </summary>
         private void SortUttagenUtdelning(string columnToSort, ListSortDirection direction)
         {
@@ -1584,7 +1584,7 @@ namespace WinSkatt.Guides.NyFåab
         }
 
         /// <summary>
-        /// Removes the selected row by UniktID after a Yes. If the removed row was being edited,
+        /// Removes the selected row by UniqueID after a Yes. If the removed row was being edited,
         /// the editor is cleared so a later store does not write into another row.
         /// </summary>
         public void DeleteSelectedUttagenUtdelning()
@@ -1596,7 +1596,7 @@ namespace WinSkatt.Guides.NyFåab
                 DataRowView dr = (DataRowView)UttagenUtdelningListView.SelectedItem;
                 for (int idx = 0; idx < MyMainDataTableUttagenUtdelning.Rows.Count; ++idx)
                 {
-                    if ((int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniktID"] == (int)dr["UniktID"])
+                    if ((int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniqueID"] == (int)dr["UniqueID"])
                     {
                         MyMainDataTableUttagenUtdelning.Rows.RemoveAt(idx);
                         idx--;
@@ -1608,7 +1608,7 @@ namespace WinSkatt.Guides.NyFåab
                 bool found = false;
                 for (int idx = 0; idx < MyMainDataTableUttagenUtdelning.Rows.Count; ++idx)
                 {
-                    if ((int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniktID"] == CurrentUniqueIDUttagenUtdelning)
+                    if ((int)MyMainDataTableUttagenUtdelning.Rows[idx]["UniqueID"] == CurrentUniqueIDUttagenUtdelning)
                     {
                         found = true;
                         break;
