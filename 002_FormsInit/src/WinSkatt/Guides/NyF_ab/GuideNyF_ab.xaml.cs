@@ -1688,7 +1688,7 @@ namespace WinSkatt.Guides.NyFåab
                         int ar = 0;
                         if (year != "" && dr["InkomstAr"].ToString() == year)
                         {
-                            dr["MittAntal"] = double.TryParse(korr, out newKorr) == true ? newKorr : 0;
+                            dr["MittAntalAktier"] = double.TryParse(korr, out newKorr) == true ? newKorr : 0;
                             MainCore.IsDirty = true;
                         }
                         dr[2] = GetKapUnderlagEK93(MyMainDataTableBesk93, dr);
@@ -1727,7 +1727,7 @@ namespace WinSkatt.Guides.NyFåab
                         int ar = 0;
                         if (year != "" && dr["InkomstAr"].ToString() == year)
                         {
-                            dr["TotaltAntal"] = double.TryParse(korr, out newKorr) == true ? newKorr : 0;
+                            dr["TotaltAntalAktier"] = double.TryParse(korr, out newKorr) == true ? newKorr : 0;
                             MainCore.IsDirty = true;
                         }
                         dr[2] = GetKapUnderlagEK93(MyMainDataTableBesk93, dr);
@@ -2064,9 +2064,9 @@ namespace WinSkatt.Guides.NyFåab
             dr["InkomstAr"] = "";
             dr["Kapitalunderlag"] = 0;
             dr["Korrigering"] = 0;
-            dr["MittAntal"] = 0;
-            dr["TotaltAntal"] = 0;
-            dr["DinAndel"] = 0;
+            dr["MittAntalAktier"] = 0;
+            dr["TotaltAntalAktier"] = 0;
+            dr["MinAndel"] = 0;
         }
 
         /// <summary>
