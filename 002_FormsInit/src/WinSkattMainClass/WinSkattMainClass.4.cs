@@ -159,13 +159,13 @@ namespace WinSkattMainClass
 						{
 							// In manual entry the opening row is dated January 1 of the given
 							// income year, for example "2016" gives "20160101".
-							if (row[2] != null && row[2].ToString() == ftg.ManuellIngangInkomstAr + "0101")
+							if (row[2] != null && row[2].ToString().Replace("-", "") == ftg.ManuellIngangInkomstAr + "0101")
 								if (row[5] != null && row[5].ToString() == ftg.ManuellIngangOmkostnadsbelopp.Replace(" ", ""))
 									row[3] = ftg.ManuellIngangDittAntalAktier;
 						}
 						else
 						{
-							if (row[2] != null && row[2].ToString() == ftg.KopDatumAktier.Replace("-", ""))
+							if (row[2] != null && row[2].ToString().Replace("-", "") == ftg.KopDatumAktier.Replace("-", ""))
 								if (row[5] != null && row[5].ToString() == ftg.Anskaffningskostnad.Replace(" ", ""))
 									row[3] = ftg.KopArAntalAktier;
 						}
