@@ -906,12 +906,12 @@ namespace Forms
                 }
                 else if (columnToSort == "Antal i bolaget +/-")
                 {
-                    sortDescription = new SortDescription("Antal i bolaget +/-", direction);
+                    sortDescription = new SortDescription("AntalIBolaget", direction);
 
                 }
                 else if (columnToSort == "Sparat utd.utrymme +/-")
                 {
-                    sortDescription = new SortDescription("Sparat utd.utrymme +/-", direction);
+                    sortDescription = new SortDescription("SparUtd", direction);
 
                 }
 
