@@ -396,25 +396,25 @@ namespace Forms
             // to 548000108.
             case 548000200:
             {
-               SetField(548000200, GetLoopValues(548000010, 548000066));
+               SetField(548000200, GetLoopValues(548000010, 548000066, 7));
             } 
             break;
 
             case 548000201:
             {
-               SetField(548000201, GetLoopValues(548000011, 548000067));
+               SetField(548000201, GetLoopValues(548000011, 548000067, 7));
             }
             break;
 
             case 548000153:
             {
-               SetField(548000153, GetLoopValues(548000013, 548000069));
+               SetField(548000153, GetLoopValues(548000013, 548000069, 7));
             } 
             break;
 
             case 548000154:
             {
-               SetField(548000154, GetLoopValues(548000014, 548000070));
+               SetField(548000154, GetLoopValues(548000014, 548000070, 7));
             }
             break;
 
@@ -422,22 +422,22 @@ namespace Forms
             // range, so no row is counted in both ranges.
             case 548000442:
             {
-               SetField(548000442, GetLoopValues(548000073, 548000108));
+               SetField(548000442, GetLoopValues(548000073, 548000108, 7));
             } break;
             
             case 548000443:
             {
-               SetField(548000443, GetLoopValues(548000074, 548000109));
+               SetField(548000443, GetLoopValues(548000074, 548000109, 7));
             } break;
             
             case 548000444:
             {
-               SetField(548000444, GetLoopValues(548000076, 548000111));
+               SetField(548000444, GetLoopValues(548000076, 548000111, 7));
             } break;
             
             case 548000445:
             {
-               SetField(548000445, GetLoopValues(548000077, 548000112));
+               SetField(548000445, GetLoopValues(548000077, 548000112, 7));
             } break;
            
             default:
