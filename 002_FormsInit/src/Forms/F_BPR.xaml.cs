@@ -56,9 +56,7 @@ namespace Forms
 
             // Fields 80 to 166 form rows of 10, and the last digit picks the column. Digit 2 is
             // the amount, 3 is a percent, 4 is the amount times that percent, 5 is the column-4
-            // amount times the percent stored at digit 5 before it is overwritten, and 6 is a
-            // percent that sets the column-5 amount from the column-4 amount. For example, 1000 at
-            // 50% gives 500 in column 4.
+            // amount times the percent at digit 6. For example, 1000 at 50% gives 500 in column 4.
             if (fieldNo <= 166 && fieldNo >= 80)
             {
                 long pos = fieldNo % 10;
@@ -89,7 +87,7 @@ namespace Forms
                         break;
                     case 4:
                         ConstMultiply(controlNo, controlNo - 2, GetField(controlNo - 1) / 100);
-                        ConstMultiply(controlNo + 1, controlNo, GetField(controlNo + 1) / 100);
+                        ConstMultiply(controlNo + 1, controlNo, GetField(controlNo + 2) / 100);
 
                         SetField(618000170, GetLoopValues(618000082, 618000162, 10));
                         SetField(618000175, GetLoopValues(618000084, 618000164, 10));
