@@ -37,9 +37,7 @@ namespace Forms
             }
             else
             {
-                // These control numbers belong to a different page than the 198 fields used
-                // elsewhere in this class.
-                EnableControls(false, new long[] { 205000902, 205000903 }); // Kreditränta bankeinsättningar
+                EnableControls(false, new long[] { 198000900, 198000901 }); // Kreditränta bankeinsättningar
             }
 
             return 0;
