@@ -158,18 +158,18 @@ namespace Forms
 
             if (controlNo == 180000902)
             {
-                WinSkattMain.Instance.ShowForm(102, 0, MainForm.ControlNoToFieldNo(102000047), 1);                
+                WinSkattMain.Instance.ShowForm(102, 0, MainForm.ControlNoToFieldNo(102000049), 1);                
             }
             if (controlNo == 180000920 || controlNo == 180000921)
             {
                 long destControlNo = 0;
                 if (controlNo == 180000921)
                 {
-                    destControlNo = 102000064;
+                    destControlNo = 102000066;
                 }
                 else
                 {
-                    destControlNo = 102000047;
+                    destControlNo = 102000049;
                 }
                 WinSkattMain.Instance.ShowForm(102, 0, MainForm.ControlNoToFieldNo(destControlNo), 1);
             }
