@@ -129,11 +129,11 @@ namespace Forms
         public override int ProcessLeftButtonClicked(long controlNo)
         {
             base.ProcessLeftButtonClicked(controlNo);
-            // Both links open instance 1 of form 102. They lead to field 102000049 or 102000066.
-            if (controlNo == 195000920 || controlNo == 195000921)
+            // The links open instance 1 of form 102. They lead to field 102000049 or 102000066.
+            if (controlNo == 195000901 || controlNo == 195000920 || controlNo == 195000921)
             {
                 long destControlNo = 0;
-                if (controlNo == 195000921)
+                if (controlNo == 195000901 || controlNo == 195000921)
                 {
                     destControlNo = 102000049;
                 }
