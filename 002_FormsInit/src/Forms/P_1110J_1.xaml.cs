@@ -120,6 +120,7 @@ namespace Forms
                     case 3: //Rutor 13,21,29 ... 93,101
                         CheckDateOrYear(controlNo);
                         SetThisYearsAvskr(controlNo + 2);
+                        SetField(controlNo + 6, CTMath.PosValue(GetField(controlNo + 2) + GetField(controlNo + 3) - GetField(controlNo + 4) - GetField(controlNo + 5)));
                         break;
                     case 4: //Rutor 12,20,28 ... 92,100
                         SetThisYearsAvskr(controlNo + 1);
