@@ -63,10 +63,9 @@ namespace Forms {
                     break;
                 }
 
-                // These control numbers belong to form 223, so they match only if the base routes
-                // them to this page; they refresh the parents without recomputing 081.
-                case 223000091:
-                case 223000111: {
+                // These cells change no local sum, so only the parents are recalculated.
+                case 189000091:
+                case 189000111: {
                     if (FormExist(137, 0))
                         SumLinkedForms(137, 189, false);
                     if (FormExist(202, 0))
