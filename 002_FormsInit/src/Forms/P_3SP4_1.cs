@@ -131,14 +131,12 @@ namespace Forms
             }
             if (flag)
             {
-                // 212000029 stays read-only whether or not any form 223 is linked; it is filled
-                // only when at least one is linked.
                 base.SetReadOnlyOnControl(212000029L, true, true);
                 base.SetField(212000029L, num4, null);
             }
             else
             {
-                base.SetReadOnlyOnControl(212000029L, true, true);
+                base.SetReadOnlyOnControl(212000029L, false);
             }
             string rakenAr = WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr;
             string str2 = WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr;
