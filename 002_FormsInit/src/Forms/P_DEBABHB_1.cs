@@ -326,7 +326,7 @@ namespace Forms
 
                             // This threshold check reads ResultatEfterSkatt without the explicit
                             // instance 1, unlike the value written below it.
-                            if ((GetField(P905.ResultatEfterSkatt) - GetField(P905.P_SF_BETALNING, 1)) < 2400)
+                            if ((GetField(P905.ResultatEfterSkatt, 1) - GetField(P905.P_SF_BETALNING, 1)) < 2400)
                             {
                                 SetField(P_DEBABHB_25, 0);
                                 SetField(P_DEBABHB_60, "Underlaget att fördela understiger 2400 kr, ingen fördelning kommer att ske.");
