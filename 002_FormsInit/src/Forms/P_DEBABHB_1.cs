@@ -324,8 +324,6 @@ namespace Forms
                                 SetField(P_DEBABHB_10, GetField(P905.P_UEJBEHALLENINKOMST, 1));
                             SetField(P_DEBABHB_11, GetField(P905.InkomstEnligtSKD, 1));
 
-                            // This threshold check reads ResultatEfterSkatt without the explicit
-                            // instance 1, unlike the value written below it.
                             if ((GetField(P905.ResultatEfterSkatt, 1) - GetField(P905.P_SF_BETALNING, 1)) < 2400)
                             {
                                 SetField(P_DEBABHB_25, 0);

@@ -272,7 +272,7 @@ namespace SkatteberakningDialogs {
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931010026, CoreCommonTypes.FormatString.StringToDouble(KompSenast1.Text)); // ANFORDKOMPLNSF
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931010025, CoreCommonTypes.FormatString.StringToDouble(KompSenast2.Text)); // ANFORDKOMPLNSP
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931010024, CoreCommonTypes.FormatString.StringToDouble(SalodoPaSkattekonto.Text)); // SALDOPASKATTEKONTON
-                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(900000110, KompSenast1Datum.Text.Replace("-", ""));// tmpKompNedSkattefrittNedHand
+                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(931025010, KompSenast1Datum.Text.Replace("-", ""));// tmpKompNedSkattefrittNedHand
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(900000185, KompSenast2Datum.Text.Replace("-", ""));// tmpKompNedSkattepliktigtNedHand
                     }
                     break;
@@ -282,7 +282,7 @@ namespace SkatteberakningDialogs {
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010026, CoreCommonTypes.FormatString.StringToDouble(KompSenast1.Text)); // ANFORDKOMPLNSF
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010025, CoreCommonTypes.FormatString.StringToDouble(KompSenast2.Text)); // ANFORDKOMPLNSP
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010024, CoreCommonTypes.FormatString.StringToDouble(SalodoPaSkattekonto.Text)); // SALDOPASKATTEKONTON
-                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(910000110, KompSenast1Datum.Text.Replace("-", ""));// tmpKompNedSkattefrittNedHand
+                        WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933025010, KompSenast1Datum.Text.Replace("-", ""));// tmpKompNedSkattefrittNedHand
                         WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(910000185, KompSenast2Datum.Text.Replace("-", ""));// tmpKompNedSkattepliktigtNedHand
                     }
                     break;
