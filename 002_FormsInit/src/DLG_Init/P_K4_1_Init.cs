@@ -31,7 +31,7 @@ namespace DLG_Init
 		}
 	}
 
-	public partial class P_K4_1_Init : ResourceDictionary
+	public class P_K4_1_Init : ResourceDictionary
 	{
 		/// <summary>
 		/// These fields are static, so every instance of this class shares one form and one set of

@@ -7,7 +7,7 @@ using CoreMainForm;
 
 namespace DLG_Init
 {
-	public partial class P_K4_2_Init : ResourceDictionary
+	public class P_K4_2_Init : ResourceDictionary
 	{
 		/// <summary>
 		/// The fields are static and shared by all instances, as in P_K4_1_Init.

@@ -13,7 +13,7 @@ namespace FormsInit
     /// <summary>
     /// Handlers for the second K4 page; the page is static and shared across instances.
     /// </summary>
-    public class P_K4_2_Init : ResourceDictionary
+    public partial class P_K4_2_Init : ResourceDictionary
     {
         // Variabler
         private static FormModel model;
