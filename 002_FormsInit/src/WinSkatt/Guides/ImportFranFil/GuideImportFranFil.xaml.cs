@@ -127,14 +127,20 @@ namespace WinSkatt.Guides.ImportFranFil
                         Fildatum = File.GetLastWriteTime(fileName).ToShortDateString(),
                         FilePath = fileName
                     };
-                    // A file that cannot be read is still listed, without company details.
-                    List<object> saveList = FileSerializer.Deserialize(fileName, false, true);
-                    if (saveList != null)
+                    try
                     {
-                        BasInfo basInfo = new BasInfo();
-                        basInfo.FromSaveList(saveList[0] as List<object>);
-                        row.Företag = basInfo.Name;
-                        row.Orgnr = basInfo.PersonNo;
+                        List<object> saveList = FileSerializer.Deserialize(fileName, false, true);
+                        if (saveList != null)
+                        {
+                            BasInfo basInfo = new BasInfo();
+                            basInfo.FromSaveList(saveList[0] as List<object>);
+                            row.Företag = basInfo.Name;
+                            row.Orgnr = basInfo.PersonNo;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        // A file that cannot be read is still listed, without company details.
                     }
                     FileCollection.Add(row);
                 }
