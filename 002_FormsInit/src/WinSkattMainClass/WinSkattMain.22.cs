@@ -771,12 +771,12 @@ namespace WinSkattMainClass {
         /// </summary>
         public WinSkattFormWorksheet AnyForm
         {
-            // Created lazily with dummy form numbers (0, 0), and used only for GetField and
-            // GetXField lookups.
+            // Created lazily with dummy page number 0 and copy 1, so that SetField, GetField and
+            // GetXField without a copy number use copy 1 of the form.
             get
             {
                 if (anyForm == null) {
-                    anyForm = new WinSkattFormWorksheet(0, 0);
+                    anyForm = new WinSkattFormWorksheet(0, 1);
                 }
                 return anyForm;
             }
