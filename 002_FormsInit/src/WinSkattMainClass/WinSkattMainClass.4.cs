@@ -207,12 +207,15 @@ namespace WinSkattMainClass
 
 		public override void CreateTabItemToWorksheet(long formNo, long multNo)
 		{
-			CreateTabItemToWorksheet(formNo, multNo, ApplicationInfo.FormInfo.GetTabCtrl_ID(formNo));
+			// A form without a tab control (the dialog forms, such as 3 and 226) gets no tab.
+			if (ApplicationInfo.FormInfo.GetTabCtrl_ID(formNo) != "")
+				CreateTabItemToWorksheet(formNo, multNo, ApplicationInfo.FormInfo.GetTabCtrl_ID(formNo));
 		}
 
 		public override void DeleteTabItemToWorksheet(long formNo, long multNo, bool deletingMultiple = false)
 		{
-			DeleteTabItemToWorksheet(formNo, multNo, ApplicationInfo.FormInfo.GetTabCtrl_ID(formNo));
+			if (ApplicationInfo.FormInfo.GetTabCtrl_ID(formNo) != "")
+				DeleteTabItemToWorksheet(formNo, multNo, ApplicationInfo.FormInfo.GetTabCtrl_ID(formNo));
 		}
 
 		/// <summary>
