@@ -23,17 +23,20 @@ namespace WinSkatt.Tests
 
         // SieParser does not load under Mono (its parser shows QuickMessage): the codes an SIE file's
         // #SRU lines give are looked up directly, as SieImport.CreateDataList does.
-        [Fact]
-        public void Ink2rCodesReachTheirBoxesSignedForTheSieImport()
+        // INK2R of P4 (183) and of P1-P3 (136) carry the same codes on the same boxes.
+        [Theory]
+        [InlineData("R2P4", 183)]
+        [InlineData("R2", 136)]
+        public void Ink2rCodesReachTheirBoxesSignedForTheSieImport(string name, int formNo)
         {
-            var sieImport = LoadShippedTable("R2P4");
+            var sieImport = LoadShippedTable(name);
 
             // Assets keep the balance's sign; equity and income are credit balances, turned by "-".
-            Assert.Equal("P_R2P4_1_43", sieImport.SruNoToConrolNoString(7281));
-            Assert.Equal("-P_R2P4_1_60", sieImport.SruNoToConrolNoString(7301));
-            Assert.Equal("-P_R2P4_2_10", sieImport.SruNoToConrolNoString(7410));
-            Assert.Equal("P_R2P4_2_17", sieImport.SruNoToConrolNoString(7513));
-            Assert.Equal(183, new FormInformation.FormInfo().GetWorksheetNo("P_R2P4"));
+            Assert.Equal("P_" + name + "_1_43", sieImport.SruNoToConrolNoString(7281));
+            Assert.Equal("-P_" + name + "_1_60", sieImport.SruNoToConrolNoString(7301));
+            Assert.Equal("-P_" + name + "_2_10", sieImport.SruNoToConrolNoString(7410));
+            Assert.Equal("P_" + name + "_2_17", sieImport.SruNoToConrolNoString(7513));
+            Assert.Equal(formNo, new FormInformation.FormInfo().GetWorksheetNo("P_" + name));
         }
 
         [Fact]
@@ -45,5 +48,6 @@ namespace WinSkatt.Tests
             Assert.Equal("P_R2P4_2_55", sieImport.SruNoToConrolNoString(7450));
             Assert.Equal("0", sieImport.SruNoToConrolNoString(7650));
         }
+
     }
 }

@@ -56,13 +56,6 @@ sru() {
   sed -e 's/=-/=/' "$work/sru" | pg1 "002_FormsInit/src/Resources/SRU/_$1_k.pg1"
 }
 
-# INK2R (form 136), fiscal years ending Jan-Aug 2017.
-sru R2 <<'TXT'
-SRUKOD7201=P_R2_1_10;
-SRUKOD7450=P_R2_2_55;
-SRUKOD7550=P_R2_2_56;
-TXT
-
 # INK2R (form 183, every other fiscal year: P4). Page 1 is the balance sheet, in the form's order:
 # assets 2.1-2.26 are the 26 boxes that SumAll adds into 48, equity and liabilities 2.27-2.50 the
 # 24 boxes added into 98. Page 2 is the income statement: UpdatePage2's plus boxes (10, 11, 13, 14,
@@ -155,6 +148,99 @@ SRUKOD7527=P_R2P4_2_52;   # 3.24 övriga bokslutsdispositioner (-)
 SRUKOD7528=P_R2P4_2_53;   # 3.25 skatt på årets resultat
 SRUKOD7450=P_R2P4_2_55;   # 3.26 årets resultat, vinst
 SRUKOD7550=P_R2P4_2_56;   # 3.27 årets resultat, förlust
+TXT
+
+# INK2R (form 136), fiscal years ending Jan-Aug 2017: the same codes as R2P4 above on the same
+# boxes (P_R2's SumAll adds the same balance boxes into 48 and 98, and UpdatePage2 the same plus and
+# minus boxes), but for 3.15: P_R2's UpdatePage2 takes its plus/minus boxes 43/44 with the financial
+# lines after 35, where P_R2P4's takes 31/32 into 29. SRUParser reads INK2R of a P1-P3 file as _R2_k.
+sru R2 <<'TXT'
+SRUKOD7011=P_R2_1_2;    # räkenskapsår fr.o.m. (PreProcessForm)
+SRUKOD7012=P_R2_1_3;    # räkenskapsår t.o.m.
+SRUKOD7201=P_R2_1_10;   # 2.1 koncessioner, patent, licenser, varumärken, hyresrätter, goodwill
+SRUKOD7202=P_R2_1_11;   # 2.2 förskott immateriella anläggningstillgångar
+SRUKOD7214=P_R2_1_12;   # 2.3 byggnader och mark
+SRUKOD7215=P_R2_1_13;   # 2.4 maskiner, inventarier och övriga materiella anläggningstillgångar
+SRUKOD7216=P_R2_1_14;   # 2.5 förbättringsutgifter på annans fastighet
+SRUKOD7217=P_R2_1_15;   # 2.6 pågående nyanläggningar och förskott materiella anläggningstillgångar
+SRUKOD7230=P_R2_1_16;   # 2.7 andelar i koncernföretag
+SRUKOD7231=P_R2_1_17;   # 2.8 andelar i intresseföretag och gemensamt styrda företag
+SRUKOD7233=P_R2_1_18;   # 2.9 ägarintressen i övriga företag, andra långfristiga värdepapper
+SRUKOD7232=P_R2_1_19;   # 2.10 fordringar hos koncern-, intresse- och gemensamt styrda företag
+SRUKOD7234=P_R2_1_20;   # 2.11 lån till delägare eller närstående
+SRUKOD7235=P_R2_1_21;   # 2.12 fordringar ägarintressen, andra långfristiga fordringar
+SRUKOD7241=P_R2_1_30;   # 2.13 råvaror och förnödenheter
+SRUKOD7242=P_R2_1_31;   # 2.14 varor under tillverkning
+SRUKOD7243=P_R2_1_32;   # 2.15 färdiga varor och handelsvaror
+SRUKOD7244=P_R2_1_33;   # 2.16 övriga lagertillgångar
+SRUKOD7245=P_R2_1_34;   # 2.17 pågående arbeten för annans räkning
+SRUKOD7246=P_R2_1_35;   # 2.18 förskott till leverantörer
+SRUKOD7251=P_R2_1_36;   # 2.19 kundfordringar
+SRUKOD7252=P_R2_1_37;   # 2.20 fordringar hos koncern-, intresse- och gemensamt styrda företag
+SRUKOD7261=P_R2_1_38;   # 2.21 övriga fordringar
+SRUKOD7262=P_R2_1_39;   # 2.22 upparbetad men ej fakturerad intäkt
+SRUKOD7263=P_R2_1_40;   # 2.23 förutbetalda kostnader och upplupna intäkter
+SRUKOD7270=P_R2_1_41;   # 2.24 andelar i koncernföretag
+SRUKOD7271=P_R2_1_42;   # 2.25 övriga kortfristiga placeringar
+SRUKOD7281=P_R2_1_43;   # 2.26 kassa, bank och redovisningsmedel
+SRUKOD7301=-P_R2_1_60;  # 2.27 bundet eget kapital
+SRUKOD7302=-P_R2_1_61;  # 2.28 fritt eget kapital
+SRUKOD7321=-P_R2_1_70;  # 2.29 periodiseringsfonder
+SRUKOD7322=-P_R2_1_71;  # 2.30 ackumulerade överavskrivningar
+SRUKOD7323=-P_R2_1_72;  # 2.31 övriga obeskattade reserver
+SRUKOD7331=-P_R2_1_73;  # 2.32 avsättningar för pensioner enligt tryggandelagen
+SRUKOD7332=-P_R2_1_74;  # 2.33 övriga avsättningar för pensioner
+SRUKOD7333=-P_R2_1_75;  # 2.34 övriga avsättningar
+SRUKOD7350=-P_R2_1_80;  # 2.35 obligationslån
+SRUKOD7351=-P_R2_1_81;  # 2.36 checkräkningskredit (långfristig)
+SRUKOD7352=-P_R2_1_82;  # 2.37 övriga skulder till kreditinstitut (långfristiga)
+SRUKOD7353=-P_R2_1_83;  # 2.38 skulder till koncern-, intresse- och gemensamt styrda företag
+SRUKOD7354=-P_R2_1_84;  # 2.39 övriga skulder (långfristiga)
+SRUKOD7360=-P_R2_1_85;  # 2.40 checkräkningskredit (kortfristig)
+SRUKOD7361=-P_R2_1_86;  # 2.41 övriga skulder till kreditinstitut (kortfristiga)
+SRUKOD7362=-P_R2_1_87;  # 2.42 förskott från kunder
+SRUKOD7363=-P_R2_1_88;  # 2.43 pågående arbeten för annans räkning
+SRUKOD7364=-P_R2_1_90;  # 2.44 fakturerad men ej upparbetad intäkt
+SRUKOD7365=-P_R2_1_91;  # 2.45 leverantörsskulder
+SRUKOD7366=-P_R2_1_92;  # 2.46 växelskulder
+SRUKOD7367=-P_R2_1_93;  # 2.47 skulder till koncern-, intresse- och gemensamt styrda företag
+SRUKOD7368=-P_R2_1_94;  # 2.48 skatteskulder
+SRUKOD7369=-P_R2_1_95;  # 2.49 övriga skulder (kortfristiga)
+SRUKOD7370=-P_R2_1_96;  # 2.50 upplupna kostnader och förutbetalda intäkter
+SRUKOD7410=-P_R2_2_10;  # 3.1 nettoomsättning
+SRUKOD7411=-P_R2_2_11;  # 3.2 förändring av lager (+)
+SRUKOD7510=P_R2_2_12;   # 3.2 förändring av lager (-)
+SRUKOD7412=-P_R2_2_13;  # 3.3 aktiverat arbete för egen räkning
+SRUKOD7413=-P_R2_2_14;  # 3.4 övriga rörelseintäkter
+SRUKOD7511=P_R2_2_15;   # 3.5 råvaror och förnödenheter
+SRUKOD7512=P_R2_2_16;   # 3.6 handelsvaror
+SRUKOD7513=P_R2_2_17;   # 3.7 övriga externa kostnader
+SRUKOD7514=P_R2_2_18;   # 3.8 personalkostnader
+SRUKOD7515=P_R2_2_19;   # 3.9 av- och nedskrivningar av anläggningstillgångar
+SRUKOD7516=P_R2_2_20;   # 3.10 nedskrivningar av omsättningstillgångar utöver normala
+SRUKOD7517=P_R2_2_21;   # 3.11 övriga rörelsekostnader
+SRUKOD7414=-P_R2_2_22;  # 3.12 resultat från andelar i koncernföretag (+)
+SRUKOD7518=P_R2_2_23;   # 3.12 resultat från andelar i koncernföretag (-)
+SRUKOD7415=-P_R2_2_24;  # 3.13 resultat från andelar i intresseföretag (+)
+SRUKOD7519=P_R2_2_25;   # 3.13 resultat från andelar i intresseföretag (-)
+SRUKOD7423=-P_R2_2_26;  # 3.14 resultat från övriga företag med ägarintresse (+)
+SRUKOD7530=P_R2_2_27;   # 3.14 resultat från övriga företag med ägarintresse (-)
+SRUKOD7416=-P_R2_2_43;  # 3.15 resultat från övriga finansiella anläggningstillgångar (+)
+SRUKOD7520=P_R2_2_44;   # 3.15 resultat från övriga finansiella anläggningstillgångar (-)
+SRUKOD7417=-P_R2_2_40;  # 3.16 övriga ränteintäkter och liknande resultatposter
+SRUKOD7521=P_R2_2_41;   # 3.17 nedskrivningar av finansiella anläggningstillgångar och placeringar
+SRUKOD7522=P_R2_2_42;   # 3.18 räntekostnader och liknande resultatposter
+SRUKOD7524=P_R2_2_45;   # 3.19 lämnade koncernbidrag
+SRUKOD7419=-P_R2_2_46;  # 3.20 mottagna koncernbidrag
+SRUKOD7420=-P_R2_2_47;  # 3.21 återföring av periodiseringsfond
+SRUKOD7525=P_R2_2_48;   # 3.22 avsättning till periodiseringsfond
+SRUKOD7421=-P_R2_2_49;  # 3.23 förändring av överavskrivningar (+)
+SRUKOD7526=P_R2_2_50;   # 3.23 förändring av överavskrivningar (-)
+SRUKOD7422=-P_R2_2_51;  # 3.24 övriga bokslutsdispositioner (+)
+SRUKOD7527=P_R2_2_52;   # 3.24 övriga bokslutsdispositioner (-)
+SRUKOD7528=P_R2_2_53;   # 3.25 skatt på årets resultat
+SRUKOD7450=P_R2_2_55;   # 3.26 årets resultat, vinst
+SRUKOD7550=P_R2_2_56;   # 3.27 årets resultat, förlust
 TXT
 
 # INK2S (form 216, P4): SumAll adds the plus boxes and takes the minus boxes into 66 (overskott,
