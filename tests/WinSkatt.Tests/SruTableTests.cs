@@ -49,5 +49,16 @@ namespace WinSkatt.Tests
             Assert.Equal("0", sieImport.SruNoToConrolNoString(7650));
         }
 
+        // SRUImport4DU writes whatever lands in a 4DU box into the next empty identity box: only the
+        // identity 8100 is mapped, to the first row's identity box.
+        [Fact]
+        public void The4duImportTableMapsOnlyTheIdentity()
+        {
+            var sieImport = LoadShippedTable("4DUP4_k");
+
+            Assert.Equal("P_4DUP4_1_40", sieImport.SruNoToConrolNoString(8100));
+            Assert.Equal("0", sieImport.SruNoToConrolNoString(8101));
+            Assert.Equal("P_4DU_1_40", LoadShippedTable("4DU_k").SruNoToConrolNoString(8100));
+        }
     }
 }

@@ -483,6 +483,19 @@ SRUKOD7650=P_4S_1_30;     # årets resultat, vinst (R4)
 SRUKOD7750=P_4S_1_31;     # årets resultat, förlust (R4)
 TXT
 
+# INK4DU (forms 145 and 221): import only. ExportDelagare writes each partner row from its boxes
+# (40, 50 ... 260: 8100 the identity, +1 to +5 8101-8105, +6 7050) with no table. SRUParser reads
+# INK4DU of a P1-P3 file as _4DU_k and of a P4 file as _4DUP4_k, and FullImport hands every value
+# that lands in a 4DU box to SRUImport4DU, which writes its text into the next empty identity box
+# (40, 50 ... 190) whatever box the table names: so only the identity 8100 is mapped, to the first
+# row's; the amounts, 7050 and the dates would land there as identities.
+pg1 002_FormsInit/src/Resources/SRU/_4DU_k.pg1 <<'TXT'
+SRUKOD8100=P_4DU_1_40;
+TXT
+pg1 002_FormsInit/src/Resources/SRU/_4DUP4_k.pg1 <<'TXT'
+SRUKOD8100=P_4DUP4_1_40;
+TXT
+
 # ---- NE, NEA and the N-forms ----
 # NE (form 187; the SIE import's visual form name, the SRU export's worksheet name, the SRU import's
 # "NE" as a physical person's form). Page 1 is the balance sheet and the income statement: B1-B9 are
