@@ -504,6 +504,44 @@ namespace WinSkatt
 			rbOnline.Tag = "BLOnline";
 			rbHamtaNyVersion.Tag = "HamtaNyVersion";
 			rbSupportforum.Tag = "Supportforum";
+			// What each tab, group and button shows (a tab's or group's Label is its header). The form
+			// menus label their buttons from their MenuItemDescription texts. The program relabels some
+			// as it goes: rgFaabBerakningar with the chosen company, the context panel with the open
+			// form, the cloud buttons on login.
+			rbNy.Label = "Ny deklaration"; rbCloud.Label = "Filer i molnet"; rbClose.Label = "Stäng"; rbRemove.Label = "Ta bort deklaration";
+			rbSave.Label = "Spara"; rbSaveAs.Label = "Spara som"; rbInternExternBackup.Label = "Säkerhetskopiering"; rbUSBBackup.Label = "Säkerhetskopiera till USB";
+			rbSchemalagdBackup.Label = "Schemalagd säkerhetskopiering"; rbImportSIE.Label = "Importera SIE-fil"; rbImportSRU.Label = "Importera SRU-fil";
+			rbImportFranFil.Label = "Importera från annan deklaration"; rbExportSRU.Label = "Export SRU"; rbExportSRUBilagor.Label = "Export SRU-bilagor";
+			rbExportBasuppgifter.Label = "Exportera basuppgifter"; rbLicense.Label = "Licensuppgifter"; rbSend.Label = "Skicka fil"; rbPrint.Label = "Skriv ut"; rbQuit.Label = "Avsluta";
+			qatBtnSave.Label = "Spara"; rbPrevious.Label = "Föregående"; rbNext.Label = "Nästa"; qatBtnPrint.Label = "Skriv ut"; rbCalc.Label = "Kalkylator";
+			rbStateBS.Label = "Byråstöd"; rbGuideInstallningar.Label = "Inställningar";
+			rtBasuppgifter.Label = "Basuppgifter"; rgForetagsuppgifter.Label = "Företagsuppgifter"; rbShowDialog.Label = "Basuppgifter"; rbStatus.Label = "Status deklarationer";
+			rgOvrigt.Label = "Övrigt"; rbAnteckningar.Label = "Anteckningar"; rTabGroupInstallningar.Label = "Inställningar"; rgAnstandt.Label = "Anstånd"; rpbAnstand.Label = "Anstånd";
+			rtBlanketter.Label = "Blanketter"; rgBlanketthanterare1.Label = "Blanketthanterare"; rbBlanketthanterare1.Label = "Blanketthanterare"; rgBlanketter.Label = "Blanketter";
+			rpbForberedandeDeklaration.Label = "Förberedande deklaration"; rbHuvudBlanketter.Label = "Huvudblanketter"; rpbKapital.Label = "Kapital"; rpbHjalpBlanketterKapital.Label = "Hjälpblanketter";
+			rpbNaringsverksamhet.Label = "Näringsverksamhet"; rpbHjalpBlanketter.Label = "Hjälpblanketter"; rpbTjanst.Label = "Tjänst"; rpbAvskrivningsbilagor.Label = "Avskrivningsbilagor";
+			rpbBerakningsbilagor.Label = "Beräkningsbilagor"; rpbOvrigaBilagor.Label = "Övriga bilagor"; rgSamlingsbilagor.Label = "Samlingsbilagor"; rpbPrelInkomstDekl.Label = "Preliminär inkomstdeklaration";
+			rtBerakningar.Label = "Beräkningar"; rgSkatteberakning.Label = "Skatteberäkning"; rbSkatteberakning.Label = "Skatteberäkning"; rgSkatteanalys.Label = "Skatteanalys"; rbSkatteanalys.Label = "Skatteanalys";
+			rgBil.Label = "Bil"; rbBil.Label = "Bil";
+			rtVärdepapper.Label = "Värdepapper"; rgInnehav.Label = "Innehav"; rbInnehav.Label = "Innehav"; rgVardepapper.Label = "Värdepapper"; rbTransaktioner.Label = "Transaktioner";
+			rpbAktiermmKop.Label = "Aktier m.m."; rbOptionerKop.Label = "Optioner"; rbObligationerKop.Label = "Obligationer";
+			rgVardepapperRapporter.Label = "Rapporter"; rpbRapporter.Label = "Rapporter"; rbVardepapperBerakning.Label = "Beräkning K4"; rbVardepapperBerakningPDF.Label = "Beräkning K4 till PDF";
+			rbVardepapperBerakningExcel.Label = "Beräkning K4 till Excel"; rbVardepapperTransaktioner.Label = "Transaktioner"; rbVardepapperTransaktionerPDF.Label = "Transaktioner till PDF";
+			rbVardepapperTransaktionerExcel.Label = "Transaktioner till Excel"; rbVardepapperVinstForlustPerPerDatum.Label = "Vinst eller förlust per datum";
+			rbVardepapperVinstForlustPerPerDatumPDF.Label = "Vinst eller förlust per datum till PDF"; rbVardepapperVinstForlustPerPerDatumExcel.Label = "Vinst eller förlust per datum till Excel";
+			rbVardepapperVinstForlustfrom.Label = "Vinst eller förlust från datum"; rbVardepapperVinstForlustfromPDF.Label = "Vinst eller förlust från datum till PDF";
+			rbVardepapperVinstForlustfromExcel.Label = "Vinst eller förlust från datum till Excel"; rgVardepapperAktielista.Label = "Aktielista"; rbVardepapperAktielista.Label = "Aktielista";
+			rtFaab.Label = "Fåab"; rgFoab.Label = "Företag"; rbNyttForetagFAAB.Label = "Nytt företag"; rbValjFAAB.Label = "Välj företag"; rgFaabBerakningar.Label = "Beräkningar"; rbBasuppgifterFAAB.Label = "Basuppgifter";
+			rpbUtdelningFAAB.Label = "Utdelning"; rbUtdelningFAAB.Label = "Utdelningsberäkning 2017"; rbAnskaffningFAAB.Label = "Anskaffningsvärde"; rbAnskaffningIndexFAAB.Label = "Indexuppräknat anskaffningsvärde";
+			rbUttagnaUtdFAAB.Label = "Uttagen utdelning"; rbLoneunderlagFAAB.Label = "Löneunderlag"; rbBeskEgetKapFAAB.Label = "Beskattat eget kapital"; rbSubstansFAAB.Label = "Substansvärde";
+			rbIngaendeVardenFAAB.Label = "Ingående värden"; rpbKapitalvinstFAAB.Label = "Kapitalvinst"; rbKapitalFAAB.Label = "Kapitalvinstberäkning 2017"; rpbFramtidaBerakningFAAB.Label = "Framtida beräkning";
+			rbUtdelningFramtidaFAAB.Label = "Utdelningsberäkning inkomstår 2018"; rbKapitalvinstFramtidaFAAB.Label = "Kapitalvinstberäkning inkomstår 2018"; rgFaabSimulering.Label = "Simulering"; EnkelSimulering.Label = "Enkel simulering";
+			rtReko.Label = "Reko"; rgReko.Label = "Reko"; rbRekoForm.Label = "Följebrev"; rbCheckList.Label = "Checklista"; rgUserInfo.Label = "Användarinfo"; rbUserInfoForm.Label = "Användarinfo";
+			rtHjalp.Label = "Hjälp"; rgHjalp.Label = "Hjälp"; rbManual.Label = "Manual"; rbVersionsnytt.Label = "Versionsnytt"; rbGuides.Label = "Guider"; rbFjarrsupport.Label = "Fjärrsupport"; rbMailSupport.Label = "Mailsupport";
+			rbAbout.Label = "Om programmet"; rbPdfeBöcker.Label = "PDF-böcker"; rbFaktabanken.Label = "Faktabanken"; rbMinaSidor.Label = "Mina sidor"; rbOnline.Label = "Online"; rbHamtaNyVersion.Label = "Hämta ny version";
+			rtSupportforum.Label = "Supportforum"; rgSupportforum.Label = "Supportforum"; rbSupportforum.Label = "Supportforum"; rtContextPanel.Label = "Funktion"; rtMoln.Label = "Moln"; molnPopupButton.Label = "Utloggad";
+			nnpSnabbstart.Header = "Snabbstart"; nnpSnabbstartExpander.Header = "Snabbstart"; nnpArbetsgangHeader.Text = "Arbetsgång"; nnpArbetsgangExpander.Header = "Arbetsgång"; nnpShortCut.Header = "Genvägar";
+			tviBasuppg.Header = "Basuppgifter"; tviPrint.Header = "Skriv ut";
 
 			foreach (RibbonControls.Tab tab in new[] { rtBasuppgifter, rtBlanketter, rtBerakningar, rtVärdepapper, rtFaab, rtReko, rtHjalp })
 				ribbonPanel.Tabs.Add(tab);
@@ -558,7 +596,7 @@ namespace WinSkatt
 			AddGroup(rtContextPanel, rgContextPanel, rspContextPanel);
 			ribbonAktivitetspanel.Tabs.Add(rtContextPanel);
 			molnPopupButton.PopupContent = AddItems(new RibbonControls.Menu(), rbLoggaInUt);
-			AddGroup(rtMoln, new RibbonControls.Group(), molnPopupButton);
+			AddGroup(rtMoln, new RibbonControls.Group { Label = "Moln" }, molnPopupButton);
 			ribbonMoln.Tabs.Add(rtMoln);
 			DockPanel ribbonRow = new DockPanel();
 			foreach (Ribbon sideRibbon in new[] { ribbonMoln, ribbonAktivitetspanel, ribbonSupportforumpanel })
@@ -570,7 +608,7 @@ namespace WinSkatt
 			ribbonBorder.Child = ribbonRow;
 
 			// The application menu (file commands) and the quick access toolbar above the ribbon.
-			RibbonControls.PopupButton applicationButton = new RibbonControls.PopupButton();
+			RibbonControls.PopupButton applicationButton = new RibbonControls.PopupButton { Label = "Arkiv" };
 			applicationButton.PopupContent = AddItems(new RibbonControls.Menu(), rbNy, rbOpen1, rbOpen2, rbOpen3, rbCloud, rbClose, rbRemove, rbSave, rbSaveAs, rbInternExternBackup, rbUSBBackup, rbSchemalagdBackup,
 				rbImportSIE, rbImportSRU, rbImportFranFil, rbExportSRU, rbExportSRUBilagor, rbExportBasuppgifter, rbLicense, rbSend, rbPrint, rbQuit);
 			StackPanel quickAccess = AddChildren(new StackPanel { Orientation = Orientation.Horizontal }, applicationButton, qatBtnSave, rbPrevious, rbNext, qatBtnPrint, rbCalc, rbStateBS, rbGuideInstallningar, BotManagerProgressBar, BotManagerProgressBarText);
