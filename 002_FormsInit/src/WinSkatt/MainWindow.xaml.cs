@@ -181,6 +181,7 @@ namespace WinSkatt
 		internal RibbonControls.PopupButton rbTransaktioner = new RibbonControls.PopupButton();
 		internal RibbonControls.Menu rmVardepapperTransaktioner = new RibbonControls.Menu();
 		internal RibbonControls.Button rpbAktiermmKop = new RibbonControls.Button();
+		internal RibbonControls.Button rbBorslistaKop = new RibbonControls.Button();
 		internal RibbonControls.Button rbOptionerKop = new RibbonControls.Button();
 		internal RibbonControls.Button rbObligationerKop = new RibbonControls.Button();
 		internal RibbonControls.Group rgVardepapperRapporter = new RibbonControls.Group();
@@ -462,7 +463,7 @@ namespace WinSkatt
 			rpbBerakningsbilagor.PopupContent = AddChildren(new StackPanel(), rmBerakningsbilagor1, berakningsSeparator1, rmBerakningsbilagor2, berakningsSeparator2, rmBerakningsbilagor3, berakningsSeparator3, rmBerakningsbilagor4, berakningsSeparator4, rmBerakningsbilagor5, berakningsSeparator5, rmBerakningsbilagor6, berakningsSeparator6, rmBerakningsbilagor7, rmBerakningsbilagor9, rmBerakningsbilagor8);
 			rpbOvrigaBilagor.PopupContent = AddChildren(new StackPanel(), rmOvrigaBilagor1, ovrigaSeparator1, rmOvrigaBilagor2, ovrigaSeparator2, rmOvrigaBilagor3, ovrigaSeparator3, rmOvrigaBilagor4, ovrigaSeparator4, rmOvrigaBilagor5, ovrigaSeparator5, rmOvrigaBilagor6, ovrigaSeparator6, rmOvrigaBilagor7);
 			rpbPrelInkomstDekl.PopupContent = AddChildren(new StackPanel(), rmPrelimdeklabilagor1, premSeparator1, rmPrelimdeklabilagor2, premSeparator2, rmPrelimdeklabilagor3, premSeparator3, rmPrelimdeklabilagor4);
-			rbTransaktioner.PopupContent = AddItems(rmVardepapperTransaktioner, rpbAktiermmKop, rbOptionerKop, rbObligationerKop);
+			rbTransaktioner.PopupContent = AddItems(rmVardepapperTransaktioner, rpbAktiermmKop, rbBorslistaKop, rbOptionerKop, rbObligationerKop);
 			rpbRapporter.PopupContent = AddItems(new RibbonControls.Menu(), rbVardepapperBerakning, rbVardepapperBerakningPDF, rbVardepapperBerakningExcel, rbVardepapperTransaktioner, rbVardepapperTransaktionerPDF, rbVardepapperTransaktionerExcel,
 				rbVardepapperVinstForlustPerPerDatum, rbVardepapperVinstForlustPerPerDatumPDF, rbVardepapperVinstForlustPerPerDatumExcel, rbVardepapperVinstForlustfrom, rbVardepapperVinstForlustfromPDF, rbVardepapperVinstForlustfromExcel);
 			rpbUtdelningFAAB.PopupContent = AddItems(rmFaabUtdelning, rbUtdelningFAAB, rbAnskaffningFAAB, rbAnskaffningIndexFAAB, rbUttagnaUtdFAAB, rbLoneunderlagFAAB, rbBeskEgetKapFAAB, rbSubstansFAAB, rbIngaendeVardenFAAB);
@@ -524,7 +525,7 @@ namespace WinSkatt
 			rtBerakningar.Label = "Beräkningar"; rgSkatteberakning.Label = "Skatteberäkning"; rbSkatteberakning.Label = "Skatteberäkning"; rgSkatteanalys.Label = "Skatteanalys"; rbSkatteanalys.Label = "Skatteanalys";
 			rgBil.Label = "Bil"; rbBil.Label = "Bil";
 			rtVärdepapper.Label = "Värdepapper"; rgInnehav.Label = "Innehav"; rbInnehav.Label = "Innehav"; rgVardepapper.Label = "Värdepapper"; rbTransaktioner.Label = "Transaktioner";
-			rpbAktiermmKop.Label = "Aktier m.m."; rbOptionerKop.Label = "Optioner"; rbObligationerKop.Label = "Obligationer";
+			rpbAktiermmKop.Label = "Aktier m.m."; rbBorslistaKop.Label = "Köp från börslista"; rbOptionerKop.Label = "Optioner"; rbObligationerKop.Label = "Obligationer";
 			rgVardepapperRapporter.Label = "Rapporter"; rpbRapporter.Label = "Rapporter"; rbVardepapperBerakning.Label = "Beräkning K4"; rbVardepapperBerakningPDF.Label = "Beräkning K4 till PDF";
 			rbVardepapperBerakningExcel.Label = "Beräkning K4 till Excel"; rbVardepapperTransaktioner.Label = "Transaktioner"; rbVardepapperTransaktionerPDF.Label = "Transaktioner till PDF";
 			rbVardepapperTransaktionerExcel.Label = "Transaktioner till Excel"; rbVardepapperVinstForlustPerPerDatum.Label = "Vinst eller förlust per datum";
@@ -748,6 +749,8 @@ namespace WinSkatt
 			// Two purchase buttons share ClickedValjBefintligt, which must use the sender to tell
 			// shares from bonds.
 			rpbAktiermmKop.Click += ClickedValjBefintligt;
+			// A purchase of a share picked from the share list; "Kop" in the name makes it a purchase.
+			rbBorslistaKop.Click += ClickedValjFranBorslista;
 			rbObligationerKop.Click += ClickedValjBefintligt;
 			// All thirteen securities report buttons (screen, PDF and Excel variants of each
 			// report, plus the share list) go through PrintVardepapper. The report and the output
