@@ -750,7 +750,8 @@ namespace WinSkatt
 			// shares from bonds.
 			rpbAktiermmKop.Click += ClickedValjBefintligt;
 			// A purchase of a share picked from the share list; "Kop" in the name makes it a purchase.
-			rbBorslistaKop.Click += ClickedValjFranBorslista;
+			// Like the other securities entries, it is stopped while the securities demo has expired.
+			rbBorslistaKop.Click += (s, e) => { if (CheckVPDemoExpired()) e.Handled = true; else ClickedValjFranBorslista(s, e); };
 			rbObligationerKop.Click += ClickedValjBefintligt;
 			// All thirteen securities report buttons (screen, PDF and Excel variants of each
 			// report, plus the share list) go through PrintVardepapper. The report and the output
