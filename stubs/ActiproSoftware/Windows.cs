@@ -39,6 +39,9 @@ namespace ActiproSoftware.Windows.Controls
     {
         public System.Windows.Media.ImageSource ImageSource { get; set; }
         public string Text { get; set; }
+
+        // A pane header shows its text.
+        public override string ToString() { return Text; }
     }
 }
 
