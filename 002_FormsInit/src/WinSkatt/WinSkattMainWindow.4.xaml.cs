@@ -247,9 +247,12 @@ namespace WinSkatt {
         // means a purchase; any other name means a sale.
         WinSkattDialogs.AktierKopSaljDlg.TransaktionsTyp = (sender as ActiproSoftware.Windows.Controls.Ribbon.Controls.Button).Name.Contains("Kop") ? "Köp" : "Sälj";
         WinSkattDialogs.Aktielista.Open(false);
-        // The transaction dialog opens only when a security was picked. Cancelling the list leaves
-        // the earlier Namn, Typ and Isin values untouched.
+        // The transaction dialog opens only when a security was picked, as a share transaction
+        // in the default depå, as ClickedValjBefintligt opens it.
         if (!WinSkattDialogs.Aktielista.Cancel){
+        WinSkattDialogs.AktierKopSaljDlg.WindowTitle = "Registrera transaktion";
+        WinSkattDialogs.AktierKopSaljDlg.DisableButtons = false;
+        WinSkattDialogs.AktierKopSaljDlg.Depa = "Värdepappersdepå";
         WinSkattDialogs.AktierKopSaljDlg.Namn = WinSkattDialogs.Aktielista.Beteckning;
         WinSkattDialogs.AktierKopSaljDlg.Typ = WinSkattDialogs.Aktielista.Typ;
         WinSkattDialogs.AktierKopSaljDlg.Isin = WinSkattDialogs.Aktielista.ISIN;
