@@ -17,8 +17,9 @@ namespace WinSkattDialogs
     {
         /// <summary>
         /// Static values set by the caller before Open. Cancel is read after Open: it is false only
-        /// when a transaction was saved. The transaction values (GUID to Kommentar) are emptied
-        /// when Open returns, so the next registration starts blank; an empty GUID means a new row.
+        /// when a transaction was saved. The security (Namn, Typ, Isin) and the transaction values
+        /// (GUID to Kommentar) are emptied when Open returns, so the next registration starts blank;
+        /// an empty GUID means a new row.
         /// </summary>
         public static bool Cancel = true;
         public static bool DisableButtons = false;
@@ -80,6 +81,9 @@ namespace WinSkattDialogs
             diag.Initialize();
             diag.ShowDialog();
 
+            Namn = "";
+            Typ = "";
+            Isin = "";
             GUID = "";
             Datum = "";
             Tidpunkt = "";
