@@ -54,6 +54,9 @@ namespace WinSkattDialogs
             diag.ShowDialog();
 
             // Emptied as AktierKopSaljDlg.Open does, so the next registration starts blank.
+            AktierKopSaljDlg.Namn = "";
+            AktierKopSaljDlg.Typ = "";
+            AktierKopSaljDlg.Isin = "";
             AktierKopSaljDlg.GUID = "";
             AktierKopSaljDlg.Datum = "";
             AktierKopSaljDlg.Tidpunkt = "";
