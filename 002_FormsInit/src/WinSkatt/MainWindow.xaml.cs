@@ -620,11 +620,14 @@ namespace WinSkatt
 			rpbInlamnadSKV.Content = "Lämnad till SKV"; rpbUnderskriven.Content = "Underskriven"; rpbHosklient.Content = "Hos klient";
 			rpbStatusPopupButton.PopupContent = AddChildren(new StackPanel(), rpbEjPaBorjad, rpbPaBorjad, rpbInlamnad, rpbHosklient, rpbUnderskriven, rpbInlamnadSKV);
 			// The zoom sliders' range, which the settings guide binds to; 1 is the zoom CreateRegistry writes.
+			// Only the form slider is shown (ShowScaleSlider); the other four hold the guide's zoom values out of sight.
 			foreach (Slider slider in new[] { scaleSliderGuideDialoger, scaleSliderMenu, scaleSliderRightNavPane, scaleSliderLeftNavPane, scaleSliderForm })
 			{
 				slider.Minimum = 0.5;
 				slider.Maximum = 2;
 				slider.Value = 1;
+				if (slider != scaleSliderForm)
+					slider.Visibility = Visibility.Collapsed;
 			}
 			// The ribbon row is drawn at the menu zoom (UpdateRibbonSizes fits it in that scale), the navigation bars at theirs.
 			ribbonBorder.LayoutTransform = ScaleOf(scaleSliderMenu);
@@ -634,8 +637,12 @@ namespace WinSkatt
 			scaleSliderFormZoomInButton.CommandTarget = scaleSliderForm;
 			scaleSliderFormZoomOutButton.Command = Slider.DecreaseSmall;
 			scaleSliderFormZoomOutButton.CommandTarget = scaleSliderForm;
+			tbScaleSliderInfoText.Text = "Zoom"; tbScaleSliderInfoText.Margin = new Thickness(0, 0, 4, 0);
 			tbScaleSliderPercentText.SetBinding(TextBlock.TextProperty, new Binding("Value") { Source = scaleSliderForm, StringFormat = "{0:P0}" });
 			sbiZoom.Content = AddChildren(new StackPanel { Orientation = Orientation.Horizontal }, tbScaleSliderInfoText, tbScaleSliderPercentText, scaleSliderFormZoomOutButton, scaleSliderForm, scaleSliderFormZoomInButton);
+			rpbWorksheetAppearancePopupButton.Label = "Placering";
+			rpbWorksheetAppearanceRadioButton_Bredd.Content = "Bredd"; rpbWorksheetAppearanceRadioButton_Center.Content = "Centrerad";
+			rpbWorksheetAppearanceRadioButton_Vänster.Content = "Vänster"; rpbWorksheetAppearanceRadioButton_Höger.Content = "Höger";
 			rpbWorksheetAppearancePopupButton.PopupContent = AddChildren(new StackPanel(), rpbWorksheetAppearanceRadioButton_Bredd, rpbWorksheetAppearanceRadioButton_Center, rpbWorksheetAppearanceRadioButton_Vänster, rpbWorksheetAppearanceRadioButton_Höger);
 			System.Windows.Controls.Primitives.StatusBar statusBar = new System.Windows.Controls.Primitives.StatusBar();
 			foreach (UIElement item in new UIElement[] { CloudImageLoadingChange, CloudImageLoading, CloudImageSeparator, companyNameAndRakenArText, TBFileName, FootNoteSeparator0, sbiDatabase, rpbStatusPopupButton,
