@@ -637,7 +637,7 @@ namespace WinSkatt
 			scaleSliderFormZoomInButton.CommandTarget = scaleSliderForm;
 			scaleSliderFormZoomOutButton.Command = Slider.DecreaseSmall;
 			scaleSliderFormZoomOutButton.CommandTarget = scaleSliderForm;
-			tbScaleSliderInfoText.Text = "Zoom"; tbScaleSliderInfoText.Margin = new Thickness(0, 0, 4, 0);
+			tbScaleSliderInfoText.Text = "Zoom"; scaleSliderFormZoomOutButton.Content = "-"; scaleSliderFormZoomInButton.Content = "+";
 			tbScaleSliderPercentText.SetBinding(TextBlock.TextProperty, new Binding("Value") { Source = scaleSliderForm, StringFormat = "{0:P0}" });
 			sbiZoom.Content = AddChildren(new StackPanel { Orientation = Orientation.Horizontal }, tbScaleSliderInfoText, tbScaleSliderPercentText, scaleSliderFormZoomOutButton, scaleSliderForm, scaleSliderFormZoomInButton);
 			rpbWorksheetAppearancePopupButton.Label = "Placering";
