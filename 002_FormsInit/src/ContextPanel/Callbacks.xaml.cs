@@ -222,6 +222,7 @@ namespace ContextPanel
         {
             // The buy/sell dialog always opens as a purchase in "Värdepappersdepå". The form is
             // reprocessed only if the dialog was not cancelled.
+            AktierKopSaljDlg.WindowTitle = "Registrera transaktion";
             AktierKopSaljDlg.DisableButtons = false;
             AktierKopSaljDlg.TransaktionsTyp = "Köp";
             AktierKopSaljDlg.Depa = "Värdepappersdepå";
