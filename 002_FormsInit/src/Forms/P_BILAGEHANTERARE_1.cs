@@ -1340,8 +1340,12 @@ namespace Forms
 
 				if (CheckLinkedForms(GetElementObject(GetButton(child)).Form))
 				{
-					// Linked forms are put at the given place under BLANKETTER; others go to the
-					// end of OKOPPLADE.
+					// Linked forms are put at the given place under BLANKETTER, or at its top when
+					// the place is outside it; others go to the end of OKOPPLADE.
+					if (preferedPlace < 0 || preferedPlace > TreeViewItem_Forms1.Items.Count)
+					{
+						preferedPlace = 0;
+					}
 					TreeViewItem_Forms1.Items.Insert(preferedPlace, child);
 				}
 				else

@@ -1050,7 +1050,7 @@ namespace Forms
         /// <summary>
         /// Unlinks child in the model, then moves it to the linked root at preferedPlace if it
         /// still counts as linked, or to the end of the unlinked root otherwise. A preferedPlace
-        /// past the end of the linked root throws.
+        /// outside the linked root is treated as 0.
         /// </summary>
         public void DisconnectChild(TreeViewItem child, int preferedPlace)
         {
@@ -1058,6 +1058,10 @@ namespace Forms
             (child.Parent as TreeViewItem).Items.Remove(child);
             if (CheckLinkedForms((GetElementObject(GetButton(child))).Form))
             {
+                if (preferedPlace < 0 || preferedPlace > TreeViewItem_Forms1.Items.Count)
+                {
+                    preferedPlace = 0;
+                }
                 TreeViewItem_Forms1.Items.Insert(preferedPlace, child);
             }
             else

@@ -885,7 +885,8 @@ namespace Forms
         }
 
         /// <summary>
-        /// Clears the child's links and moves its element under the root at the given index.
+        /// Clears the child's links and moves its element under the root at the given index, or
+        /// at its top when the index is outside the root.
         /// </summary>
         public void DisconnectChild(TreeViewItem child, int preferedPlace)
         {
@@ -893,6 +894,10 @@ namespace Forms
 
             (child.Parent as TreeViewItem).Items.Remove(child);
             Form childObject = P_BILAGEHANTERARE.GetElementObject(GetButton(child)).Form;
+            if (preferedPlace < 0 || preferedPlace > TreeViewItem_Forms1.Items.Count)
+            {
+                preferedPlace = 0;
+            }
             TreeViewItem_Forms1.Items.Insert(preferedPlace, child);
             UpdateMessages(TreeViewItem_Forms1);
         }
