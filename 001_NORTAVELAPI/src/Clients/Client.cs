@@ -130,16 +130,19 @@ namespace NORTAVEL.API.Clients
             importedOrRejectedBy = String.IsNullOrEmpty(importedOrRejectedBy) ? credentials.ClientKey : importedOrRejectedBy;
             exportedBy = String.IsNullOrEmpty(exportedBy) ? credentials.ClientKey : exportedBy;
 
-            // Each value carries the "!" prefix that selects the "contains" search described on
-            // GetFileList, applied to all three conditions.
+            // The exportedBy value carries the "!" prefix that selects the "contains" search described on
+            // GetFileList; imported or rejected files are then removed from the result.
             var filterProperties = new Dictionary<string, string>
                 {
                     { ExportedByPropertyName, "!" + exportedBy },
-                    { ImportedByPropertyName + importedOrRejectedBy, "!" + ImportedByPropertyValue },
-                    { RejectedByPropertyName + importedOrRejectedBy, "!" + RejectedByPropertyValue },
                 };
 
             List<NavetFileMeta> filesResult = GetFileList(service, cin, path, filterProperties);
+            filesResult.RemoveAll(x => x.Properties.Any(p =>
+                (String.Equals(p.Key, ImportedByPropertyName + importedOrRejectedBy, StringComparison.OrdinalIgnoreCase) &&
+                 String.Equals(p.Value, ImportedByPropertyValue, StringComparison.OrdinalIgnoreCase)) ||
+                (String.Equals(p.Key, RejectedByPropertyName + importedOrRejectedBy, StringComparison.OrdinalIgnoreCase) &&
+                 String.Equals(p.Value, RejectedByPropertyValue, StringComparison.OrdinalIgnoreCase))));
 
             return filesResult;
         }
