@@ -529,9 +529,8 @@ namespace CommonWinSkattFunctions
 					fullYear = "19" + pNo.Substring(0, 2);
 
 				double dYear = FormatString.StringToLong(fullYear);
-				// For 2018 the cutoff is 2018 - 26 = 1992, the same birth year as for 2017 rather
-				// than one year later.
-				double dSpecial = (FormatString.StringToLong("2018") - 26);
+				// For 2018 the cutoff is 2018 - 25 = 1993, one year later than for 2017.
+				double dSpecial = (FormatString.StringToLong("2018") - 25);
 				return (dYear >= dSpecial);
 			}
 			return false;
