@@ -455,7 +455,7 @@ namespace CommonWinSkattFunctions
 		public bool TransK4PartCExist()
 		{
 			// LIKE without wildcards acts as an equality test on the Värdetyp column.
-			string expression = "Värdetyp LIKE 'Räntefonder' OR Värdetyp LIKE 'Marknadsnot. obl. m.m.'";
+			string expression = "Värdetyp LIKE 'Räntefonder' OR Värdetyp LIKE 'Marknadsnot. obl. m.m'";
 			DataTable table = WinSkattMain.Instance.TableModel.GetTable("Transaktioner");
 			try
 			{
