@@ -126,8 +126,8 @@ namespace CommonWinSkattFunctions
                 }
                 // The dash goes in at index 6 to give the 11-character form that the year and age
                 // checks require. A value that already has a separator is kept as entered.
-                if (!GetXField(controlNo, multNo).Contains("-"))
-                    SetField(controlNo, GetXField(controlNo).Insert(6, "-"), multNo);
+                if (!GetXField(controlNo, multNo).Contains("-") && !GetXField(controlNo, multNo).Contains("+"))
+                    SetField(controlNo, GetXField(controlNo, multNo).Insert(6, "-"), multNo);
            
         }
 
