@@ -162,8 +162,8 @@ namespace CommonWinSkattFunctions
                     }
                 }
 
-                // Unlike the SB branch, this form 410 group does not clear 910000075. The two
-                // branches are therefore not fully symmetric.
+                // Like the SB branch, this form 410 group clears the interest deduction cap
+                // field, here 910000075.
                 if (FormExist(410, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(410)))
                 {
                     SetField(910000018, 0);                   //22 Summa förvärvsinkomster enligt S5
@@ -189,6 +189,7 @@ namespace CommonWinSkattFunctions
                     SetField(910000106, 0);                   //S-avsnitt C_Justerad kapitalinkomst 
                     SetField(910000022, 0);                   //S-avsnitt C_Korrigerad negativ kapitalinkomst
                     SetField(910000061, 0);                   //S-avsnitt C_Ränteintäkter och liknande förmåner
+                    SetField(910000075, 0);                   //S-avsnitt C_Begr. av avdragsgilla räntekostnader p.g.a 30%-regeln
                     SetField(910000074, 0);                   //S-avsnitt C_Räntekostnader och liknande utgifter                    
                     SetField(910000060, 0);                   //S-avsnitt D Ansökan om 3:18 
                     SetField(910000095, 0);                   //S-avsnitt D Kostnad för alkoholpreparat m.m                
