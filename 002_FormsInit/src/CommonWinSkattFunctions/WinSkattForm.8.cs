@@ -445,7 +445,7 @@ namespace CommonWinSkattFunctions
             if (!IsUserChangedField(resultControlNo, multNo))
             {
                 var test = (GetField(underlagControlNo, multNo) * GetField(percentControlNo, multNo) / 100);
-                SetField(resultControlNo, test);
+                SetField(resultControlNo, test, multNo);
                 // Clears the user-changed flag after writing, so the computed value is not taken
                 // for a user entry and later recalculations still apply.
                 SetUserChangedField(resultControlNo, multNo, false);
