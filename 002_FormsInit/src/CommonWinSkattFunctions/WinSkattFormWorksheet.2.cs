@@ -829,7 +829,9 @@ namespace CommonWinSkattFunctions
             // Uses the bare base-class copy, so row insert and delete follow the template's menu
             // data. The total recalculation inside uses the active form.
             var temp = WinSkattFormWorksheet.SetupTemporaryLower(worksheet);
+            var savedHelper = setupTemporaryHelper;
             int retVal = temp.ProcessRightMouseButtonDown(controlNo, choice);
+            setupTemporaryHelper = savedHelper;
             WinSkattFormWorksheet.CleanTemporary(temp);
             return retVal;
         }
