@@ -59,10 +59,6 @@ namespace Forms
             long tempMultNo = MultNo;
 
         // Copy field values and barcodes
-            SetField(211000799, FormInfo.GetWorkSheetBarCode(211, "1"));
-            SetField(211005799, FormInfo.GetWorkSheetBarCode(211, "2"));
-            SetField(211010799, FormInfo.GetWorkSheetBarCode(211, "3"));
-            SetField(211015799, FormInfo.GetWorkSheetBarCode(211, "4"));
             // GetXField is used for mark-style fields and GetField for values. Keep the same
             // getter as the source field when adding rows, since IsXSet below tests 211000007 and
             // 211000008.
@@ -126,6 +122,10 @@ namespace Forms
             SetField(211015159, GetField(205015159, tempMultNo));
             SetField(211015160, GetField(205015160, tempMultNo));
             SetField(211015799, GetXField(205015799, tempMultNo));
+            SetField(211000799, FormInfo.GetWorkSheetBarCode(211, "1"));
+            SetField(211005799, FormInfo.GetWorkSheetBarCode(211, "2"));
+            SetField(211010799, FormInfo.GetWorkSheetBarCode(211, "3"));
+            SetField(211015799, FormInfo.GetWorkSheetBarCode(211, "4"));
 
             // This clearing must run before the two conditional blocks. Otherwise a section copied
             // under an earlier choice keeps its old values after the option is switched.
