@@ -145,7 +145,8 @@ namespace Forms
                     }
 
 
-                    SetField(526000021, GetField(526000012, this.MultNo) + GetField(526000014, this.MultNo), this.MultNo); // #OMSFFELOPTAV
+                    if (GetField(526000012) != 0 || GetField(526000014) != 0)
+                        SetField(526000021, GetField(526000012, this.MultNo) + GetField(526000014, this.MultNo), this.MultNo); // #OMSFFELOPTAV
                     // Row 1 reads 526000021, so it has to be recalculated after that field is
                     // rewritten.
                     ProcessRow(526000020); // #OMSRFUP
