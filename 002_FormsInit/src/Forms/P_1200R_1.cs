@@ -110,11 +110,15 @@ namespace Forms
             {
                 SetField(501000015, CTMath.MinValue(GetField(501000015), 25 * exactAccountYear));
             }
-            // When the percentage is 0, 501000016 is not recalculated and keeps its previous
-            // value. The remainder below still subtracts that value.
+            // When the percentage is 0, 501000016 is set to 0. The remainder below subtracts
+            // that value.
             if (GetField(501000015) != 0)
             {
                 SetField(501000016, GetField(501000014) * GetField(501000015) / 100);
+            }
+            else
+            {
+                SetField(501000016, 0);
             }
             SetField(501000020, GetField(501000014) - GetField(501000016));
         }
