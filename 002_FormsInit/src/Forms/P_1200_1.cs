@@ -249,8 +249,9 @@ namespace Forms
       switch ((int)controlNo)
       {
         case 500000044: // #REX2x3									
-          // Unlike manual entry, this does not recompute 500000047.
+          // As with manual entry, 500000047 is recomputed.
           SetField(500000044, GetField(500000043));
+          SetField(500000047, CTMath.PosValue(GetField(500000046) - GetField(500000044)));
           break;
       }
 
