@@ -17,6 +17,7 @@ namespace Forms
     public class P_1212_1 : WinSkattFormWorksheet
     {
         long multNoNEA;
+        long multNoNE;
 
         public P_1212_1(long pageNo, long multNo)
             : base(pageNo, multNo)
@@ -297,7 +298,17 @@ namespace Forms
 
         bool IsConnectedToNE()
         {
-            return (FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, GetFirstMultNoInForm(187)));
+            long multNo187 = GetFirstMultNoInForm(187);
+            while (multNo187 != 0)
+            {
+                if (FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, multNo187))
+                {
+                    multNoNE = multNo187;
+                    return true;
+                }
+                multNo187 = GetNextMultNoInForm(187, multNo187);
+            }
+            return false;
         }
 
         /// <summary>
@@ -337,7 +348,7 @@ namespace Forms
                     string newYear = string.Empty;
                     if (NE_Linked)
                     {
-                        long multNONE = GetFirstMultNoInForm(187);
+                        long multNONE = multNoNE;
                         string field1 = GetXField(187000012, multNONE).Replace("-", "");
                         string field2 = GetXField(187000013, multNONE).Replace("-", "");
                         newYear = field1 + "-" + field2;
