@@ -309,7 +309,7 @@ namespace Forms
 
             if (allowLess)
             {
-                if (GetField(controlNo + 2) < N)
+                if (GetField(controlNo + 2) < CTMath.MinValue(N, M))
                 {
                     // The value is written back unchanged, which keeps the user's lower
                     // depreciation.
