@@ -203,6 +203,9 @@ namespace Forms
             SetField( 102005107, ( Object )nedsEgenAvgFastighetsbaseratUnderskott );
 
             UpdatePage1();
+            updateSkatteberakning = true;
+            UpdatePage2();
+            updateSkatteberakning = false;
             UpdateCtrls();
           }
           break;
