@@ -39,12 +39,13 @@ namespace Forms
 					//Copy the fiscal year to the form
 					string[] RakAr = WinSkattMain.Instance.AppData.RakenAr.Split('-');
 					SetField(216000002, RakAr[0]);
-					SetField(216000003, RakAr[1]);
+					if (RakAr.Length > 1)
+						SetField(216000003, RakAr[1]);
 				}
 
-				// The first four characters of the fiscal year are parsed as the calendar year; an
-				// empty fiscal year gives 0, which is treated like 2017 and later below.
-				long CalendarYear = WinSkattMain.Instance.AppData.RakenAr.Length > 0 ? long.Parse(WinSkattMain.Instance.AppData.RakenAr.Substring(0, 4)) : 0;
+				// The first four characters of the fiscal year are parsed as the calendar year; a
+				// fiscal year shorter than four characters gives 0, which is treated like 2017 and later below.
+				long CalendarYear = WinSkattMain.Instance.AppData.RakenAr.Length >= 4 ? long.Parse(WinSkattMain.Instance.AppData.RakenAr.Substring(0, 4)) : 0;
 
 				double fEskattFRopp = 0.0027;
 
