@@ -34,7 +34,7 @@ namespace Forms
 
             SetField(137000799, ApplicationInfo.FormInfo.GetWorkSheetBarCode(137, "1"));
 
-            if (WinSkattMain.Instance.AppData.RakenAr.Length > 0)
+            if (WinSkattMain.Instance.AppData.RakenAr.Length > 1)
             {
                 string[] period = WinSkattMain.Instance.AppData.RakenAr.Split('-');
 
@@ -42,9 +42,10 @@ namespace Forms
                 SetField(137000003, period[1]);
             }
             
-            // The first four characters of RakenAr are parsed as the year, so a non-empty RakenAr
-            // must start with a four-digit year or long.Parse throws; empty gives 0.
-            long year = WinSkattMain.Instance.AppData.RakenAr.Length > 0 ? long.Parse(WinSkattMain.Instance.AppData.RakenAr.Substring(0, 4)) : 0;
+            // The first four characters of RakenAr are parsed as the year, so a RakenAr longer than
+            // one character must start with a four-digit year or long.Parse throws; empty or one
+            // character gives 0.
+            long year = WinSkattMain.Instance.AppData.RakenAr.Length > 1 ? long.Parse(WinSkattMain.Instance.AppData.RakenAr.Substring(0, 4)) : 0;
             double schablon = 0.0027;
             if (year >= 2017 || year == 0)
             {
