@@ -57,8 +57,8 @@ namespace Forms
 
         private void UpdatePage1()
         {
-            base.SetField(215000077L, base.GetLoopValues(215000070L, 215000075L, 1L), null);
-            base.SetField(215000087L, base.GetLoopValues(215000080L, 215000085L, 1L), null);
+            base.SetField(215000077L, base.GetLoopValues(215000070L, 215000076L, 1L), null);
+            base.SetField(215000087L, base.GetLoopValues(215000080L, 215000086L, 1L), null);
         }
     }
 }
