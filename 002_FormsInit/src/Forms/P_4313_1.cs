@@ -79,7 +79,7 @@ namespace Forms
           {
             // End dates in 2019 are rejected. Substring(0, 4) needs at least four characters in
             // the field.
-            if (controlNo == 409000023 && !EmptyField(controlNo) && GetXField(controlNo).Substring(0, 4) == FormatString.LongToString(2019))
+            if (controlNo == 409000023 && !EmptyField(controlNo) && GetXField(controlNo).Length >= 4 && GetXField(controlNo).Substring(0, 4) == FormatString.LongToString(2019))
             {
               QuickMessage.Show("För beskattningsår som avslutats under " + FormatString.LongToString(2019) + " stöds ej i denna version");
               SetField(controlNo, null);
@@ -159,8 +159,9 @@ namespace Forms
       {
         // Hyphens are removed first so that both 2017-05-15 and 20170515 give year 2017 and MMDD
         // 515.
-        long ar = FormatString.StringToLong(GetXField(409000023).Replace("-", "").Substring(0, 4));
-        long datum = FormatString.StringToLong(GetXField(409000023).Replace("-", "").Substring(4, 4));
+        String slutDatum = GetXField(409000023).Replace("-", "");
+        long ar = slutDatum.Length >= 8 ? FormatString.StringToLong(slutDatum.Substring(0, 4)) : 0;
+        long datum = slutDatum.Length >= 8 ? FormatString.StringToLong(slutDatum.Substring(4, 4)) : 0;
 
         // MMDD read as a number, so 101 to 430 means Jan 1 to Apr 30.
         if (datum >= 101 && datum <= 430)
