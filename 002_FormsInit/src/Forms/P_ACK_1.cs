@@ -313,10 +313,9 @@ namespace Forms
                             SetField(cNo, "Total skatt på ackumulerad inkomst:");
                             cNo = cNo + 10;
 
-                            // The total multiplies the per-year tax by the uncapped year count
-                            // 900000046 + 900000047. This differs from the divisor when the years
-                            // exceed 10.
-                            cNo = SetRow(cNo, FormatString.DoubleToString(CTMath.PosValue(CTMath.Round(0.20 * (part7 - GetField(900010007, 1))))) + " x " + FormatString.DoubleToString(GetField(900000046, 1) + GetField(900000047, 1)), CTMath.PosValue(0.20 * (part7 - GetField(900010007, 1))) * (GetField(900000046, 1) + GetField(900000047, 1)), offset);
+                            // The total multiplies the per-year tax by the year count
+                            // 900000046 + 900000047, capped at 10 like the divisor.
+                            cNo = SetRow(cNo, FormatString.DoubleToString(CTMath.PosValue(CTMath.Round(0.20 * (part7 - GetField(900010007, 1))))) + " x " + FormatString.DoubleToString(CTMath.MinValue(10, GetField(900000046, 1) + GetField(900000047, 1))), CTMath.PosValue(0.20 * (part7 - GetField(900010007, 1))) * CTMath.MinValue(10, GetField(900000046, 1) + GetField(900000047, 1)), offset);
                             cNo = cNo + 10;
 
 
