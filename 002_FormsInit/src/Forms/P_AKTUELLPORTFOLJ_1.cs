@@ -308,7 +308,7 @@ namespace Forms
                     AktuelltAntal = 0;
                     dirtyBit = true;
                     Anskaffningspris = WinSkattMain.Instance.CalculateAnskaffningsPris(ref AktuelltAntal, nameVal, PickedDepa, "", valdDatumForKurser, depaProcAndel, ref dirtyBit, ref lastSelectedDate);
-                    TGenomsnitt_ansk = Anskaffningspris / AktuelltAntal;
+                    TGenomsnitt_ansk = AktuelltAntal != 0 ? Anskaffningspris / AktuelltAntal : 0;
 
                     if (WinSkattMain.Instance.AppData.GetContextButtonStatus(FormNo, MultNo, "rbDoljNoll")) // "Dölj nollposter"
                         dirtyBit = false;
@@ -346,6 +346,9 @@ namespace Forms
                     // holdings disappear.
                     if (!dirtyBit && AktuelltAntal == 0)
                     {
+                        TAnskaffningspris -= FormatString.StringToDouble(item.Anskaffningspris);
+                        TMarknadsvarde -= FormatString.StringToDouble(item.Marknadsvarde);
+                        TForandringkr -= FormatString.StringToDouble(item.Forandringkr);
                         VardepapperCollection.Remove(item);
                         break;
                     }
@@ -476,7 +479,7 @@ namespace Forms
                     double ForandringprocentDouble = 0;
 
                     Anskaffningspris = WinSkattMain.Instance.CalculateAnskaffningsPris(ref AktuelltAntal, nameVal, PickedDepa, selectedDateForKurser, valdDatumForKurser, depaProcAndel, ref dirtyBit, ref lastSelectedDate);
-                    AnskaffningVal = Anskaffningspris / AktuelltAntal;
+                    AnskaffningVal = AktuelltAntal != 0 ? Anskaffningspris / AktuelltAntal : 0;
 
                     if (dirtyBit)
                     {
@@ -666,7 +669,7 @@ namespace Forms
         public void GoToSpecification()
         {
             VardepapperCollectionObject selectedRow = VardepapperListView.SelectedItem as VardepapperCollectionObject;
-            if (VardepapperListView.ItemContainerGenerator.Status == System.Windows.Controls.Primitives.GeneratorStatus.ContainersGenerated)
+            if (selectedRow != null && VardepapperListView.ItemContainerGenerator.Status == System.Windows.Controls.Primitives.GeneratorStatus.ContainersGenerated)
             {
                 Specifikation.Beteckning = selectedRow.Namn;
                 Specifikation.Depa = WinSkattMain.GetDepaWithOutProcentSign(GetXField(750000003)); 
@@ -874,6 +877,12 @@ namespace Forms
                                 tmpTransTable = item;
                             else if (item.TableName == "Depa")
                                 tmpDepaTable = item;
+                        }
+
+                        if (tmpVardeTable != null && (tmpTransTable == null || tmpDepaTable == null))
+                        {
+                            QuickMessage.Show("Det går inte att importera från denna fil. Välj någon annan fil.", QuickMessage.Image.Warning);
+                            return;
                         }
 
                         // If the file has no "Vardepapper" table, this line throws and the catch
