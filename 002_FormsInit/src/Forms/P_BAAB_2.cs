@@ -361,9 +361,9 @@ namespace Forms
                     }
                 }
 
-                // The last row is only reached when every row before it had the same name, or when
-                // the edit was made on the last row itself.
-                if (controlNo == lastRow && GetXField(controlNo-7) == current)   
+                // The last row is only recomputed here when the row above it has the same name,
+                // whether the walk reached it or the edit was made on the last row itself.
+                if (controlNo == lastRow && GetXField(controlNo-7) == current && GetXField(controlNo-15) == current)   
                 {
                     lastTotNo = GetField(controlNo-11);
                     lastTotKr = GetField(controlNo-9);
