@@ -72,6 +72,7 @@ public override int ProcessControl(long controlNo)
 				{
 				SetField(controlNo, GetXField(controlNo - 8));
 				}
+			ProcessOneRow(controlNo + 7);
 			break;
 
 		case 2:
