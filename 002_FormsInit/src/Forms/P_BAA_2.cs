@@ -352,7 +352,7 @@ namespace Forms {
             intakktiekod = GetXField(controlNo - 7);
           }
         }
-        if (((controlNo == adressTo) && ((GetXField(controlNo - 7)) == aktiekod))) {
+        if (((controlNo == adressTo) && ((GetXField(controlNo - 7)) == aktiekod) && ((GetXField(controlNo - 15)) == aktiekod))) {
           lastTotalNo = GetField(controlNo - 11);
           lastTotalKr = GetField(controlNo - 9);
           UpdateOneRow(controlNo, lastTotalNo, lastTotalKr);
