@@ -31,7 +31,7 @@ namespace Forms
 
         public override int PostProcessForm()
         {
-            base.PreProcessForm();
+            base.PostProcessForm();
 
             return 0;
         }
