@@ -339,7 +339,7 @@ namespace Forms
 			WinSkattMainClass.WinSkattMain.Instance.CreateForm(225, multNoK4, false);
 			long multOffsetCtrlNo = 225000008;
 			long multOffsetCtrlNoMax = 225000064;
-			// Reading starts at the date column of the row at 272000020 and stops before
+			// Reading starts at the date column of the row at 272000020 and ends with the row at
 			// 272000220. The opening-balance row is never read.
 			long ctrlNoSrc = 272000020;
 			long ctrlNoSrcMax = 272000020 + 200;
@@ -347,7 +347,7 @@ namespace Forms
 
 			for (long multBAT = GetFirstMultNoInForm(272); multBAT != 0; multBAT = GetNextMultNoInForm(272, multBAT))
 			{
-				for (long fieldNo = ctrlNoSrc; fieldNo < ctrlNoSrcMax; fieldNo += 10)
+				for (long fieldNo = ctrlNoSrc; fieldNo <= ctrlNoSrcMax; fieldNo += 10)
 				{
 					// Only sales whose date falls within the tax year are copied to the form.
 					if (!WinSkattMainClass.WinSkattMain.IsWitinRakenYear(GetXField(fieldNo,multBAT)))
