@@ -126,8 +126,8 @@ namespace Forms
 
       }
 
-      // The guard stops a division by zero. If the divisor is zero or negative, 710000019 keeps
-      // its old value rather than being cleared.
+      // The guard stops a division by zero. If the divisor is zero or negative, 710000019 is
+      // cleared to zero.
       if ( GetField(710000017) > 0)
       {
 
@@ -135,6 +135,10 @@ namespace Forms
         // 250000.
         SetField(710000019, GetField(710000016) / GetField(710000017) * GetField(710000018));
 
+      }
+      else
+      {
+        SetField(710000019, 0);
       }
 
       SetField(710000022, GetField(710000020));
@@ -144,12 +148,16 @@ namespace Forms
       SetField(710000024, GetField(710000019));
 
       // The same guard applies here: when 710000023 is not positive, 710000025 and the copy made
-      // into 710000026 keep stale values.
+      // into 710000026 are cleared to zero.
       if (GetField(710000023) > 0)
       {
 
         SetField(710000025, GetField(710000022) / GetField(710000023) * GetField(710000024));
 
+      }
+      else
+      {
+        SetField(710000025, 0);
       }
 
       SetField(710000026, GetField(710000025));
@@ -176,12 +184,16 @@ namespace Forms
 
       SetField(710000041, GetField(710000039));
 
-      // When 710000041 is not positive, 710000043 and 710000044 are left unchanged.
+      // When 710000041 is not positive, 710000043 and 710000044 are cleared to zero.
       if (GetField(710000041) > 0)
       {
 
         SetField(710000043, GetField(710000040) / GetField(710000041) * GetField(710000042));
 
+      }
+      else
+      {
+        SetField(710000043, 0);
       }
 
       SetField(710000044, GetField(710000043));
