@@ -1047,7 +1047,7 @@ namespace Forms
 					Button buttonElement = (item.Parent as TreeViewItem).Header as Button;
 					StackPanel stackPanelElement = (item.Parent as TreeViewItem).Header as StackPanel;
 
-					if (buttonElement != null && buttonElement.Tag != null && ((buttonElement != null && buttonElement.Tag.GetType() == typeof(ElementObject)) || (stackPanelElement != null && (stackPanelElement.Children[0] as Button).Tag.GetType() == typeof(ElementObject))))
+					if ((buttonElement != null && buttonElement.Tag != null && buttonElement.Tag.GetType() == typeof(ElementObject)) || (stackPanelElement != null && (stackPanelElement.Children[0] as Button).Tag is ElementObject))
 					{
 						item = (item.Parent as TreeViewItem);
 					}
@@ -1628,7 +1628,7 @@ namespace Forms
 		/// <summary>
 		/// Inserts element at toListPosition in parent, removing it from its old parent first. When
 		/// it moves down within the same parent, the position is lowered by one to allow for its
-		/// own removal. For example, moving from index 1 to position 4 gives 4 - 1 = 3 &gt; 1, so
+		/// own removal. For example, moving from index 1 to position 4 gives 4 &gt; 1, so
 		/// it is inserted at 3. The document is marked dirty in every case.
 		/// </summary>
 		public static void MoveElement(int toListPosition, TreeViewItem element, TreeViewItem parent)
@@ -1636,7 +1636,7 @@ namespace Forms
 			TreeViewItem userControl = element;
 			if (parent.Items.Contains(element))
 			{
-				if (toListPosition - 1 > parent.Items.IndexOf(element))
+				if (toListPosition > parent.Items.IndexOf(element))
 				{
 					toListPosition--;
 				}
