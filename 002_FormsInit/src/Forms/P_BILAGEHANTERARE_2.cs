@@ -410,7 +410,7 @@ namespace Forms
             bool ElementExists = false;
             bool itemRemoved = false;
             // Items.Count is read on every pass because RemoveElement shrinks the list. The item
-            // after a removed one moves down into index i, which has already been visited.
+            // after a removed one moves down into index i, so i is stepped back to visit it.
             for (int i = 0; i < parent.Items.Count; i++)
             {
                 TreeViewItem tmpItem = parent.Items[i] as TreeViewItem;
@@ -429,9 +429,13 @@ namespace Forms
                 }
                 if (ElementExists == false)
                 {
-                    DisconnectChildren(tmpItem, 0);
+                    while (tmpItem.Items.Count > 0)
+                    {
+                        DisconnectChildren(tmpItem, 0);
+                    }
                     RemoveElement(tmpItem);
                     itemRemoved = true;
+                    i--;
                 }
                 else
                 {//Reset the ElementExist variable.
@@ -461,9 +465,12 @@ namespace Forms
                 }
                 if (tmpItem.Items.Count > 0)
                 {
-                    // A miss in a later sibling's subtree can overwrite a hit from an earlier
-                    // subtree, because the result is assigned and the loop goes on.
+                    // A hit in a subtree ends the search, so a later sibling cannot overwrite it.
                     ElementExists = CheckForMissingForms(form, tmpItem);
+                    if (ElementExists)
+                    {
+                        break;
+                    }
                 }
             }
             return ElementExists;
