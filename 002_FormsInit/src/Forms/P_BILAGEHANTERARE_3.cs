@@ -487,6 +487,7 @@ namespace Forms
                     DisconnectChildren(item, 0);
                     RemoveElement(item);
                     removedElement = true;
+                    i--;
                 }
                 else
                 {
