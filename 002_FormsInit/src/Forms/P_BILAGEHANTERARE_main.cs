@@ -505,7 +505,7 @@ namespace Forms
 						// text.
 						if (P_BILAGEHANTERARE.DeklarationStatus[i].desc != P_BILAGEHANTERARE.MessageList[i].description || P_BILAGEHANTERARE.DeklarationStatus[i].control != P_BILAGEHANTERARE.MessageList[i].controlToSetFocusOn || P_BILAGEHANTERARE.DeklarationStatus[i].multNo != tempMultNo) //we do not have the matching object in the messagelist
 						{
-							P_BILAGEHANTERARE.DeklarationStatus.RemoveAt(i);
+							P_BILAGEHANTERARE.DeklarationStatus.RemoveAt(i--);
 							remove = true;
 						}
 
@@ -513,10 +513,10 @@ namespace Forms
 					}
 					else
 					{
-						P_BILAGEHANTERARE.DeklarationStatus.RemoveAt(i);
+						P_BILAGEHANTERARE.DeklarationStatus.RemoveAt(i--);
 					}
 
-					if (remove && i < P_BILAGEHANTERARE.DeklarationStatus.Count)
+					if (remove && i >= 0 && i < P_BILAGEHANTERARE.DeklarationStatus.Count)
 					{
 						P_BILAGEHANTERARE.DeklarationStatus[i].index = i;
 					}
