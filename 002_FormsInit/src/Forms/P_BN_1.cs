@@ -188,6 +188,13 @@ namespace Forms
             if (NegativeField(661000095))
             {
                 SetUserChangedField(661000095, false);
+                // A typed percentage is left alone by the defaults below, so the zero that the
+                // manual allocation wrote there is replaced with the checked box's percentage.
+                if (IsUserChangedField(661000094))
+                {
+                    if (IsXSet(661000010)) { SetField(661000094, 25d); };
+                    if (IsXSet(661000011)) { SetField(661000094, 20d); };
+                }
             }
             // A manual allocation zeroes the percentage, so the percentage never contradicts the
             // typed amount.
