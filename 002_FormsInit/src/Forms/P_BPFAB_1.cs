@@ -510,16 +510,17 @@ namespace Forms
         //---------------------------------------------------
         public void SetYrkadPFond(long controlNo)
         {
-            if (controlNo == 830000010)
+            if (controlNo == 830000010 || !IsUserChangedField(830000010) || GetField(830000010) > CTMath.PosValue(GetField(830000019)))
             {
                 // The claimed allocation is reset to 25% of the basis whenever it was not entered
                 // by hand, is negative, or exceeds the computed maximum. The flag is cleared again
-                // so that later basis changes keep it in step.
+                // so that later basis changes keep it in step, and the remainder follows the claim.
                 if (!IsUserChangedField(830000010) || GetField(830000010) < 0 || GetField(830000010) > CTMath.PosValue(GetField(830000019)))
                 {
                     // This value is not rounded, unlike 830000019. As a result, an automatic claim
                     // such as 250.5 can differ from the rounded maximum of 251.
                     SetField(830000010, CTMath.PosValue(GetField(830000009)) * 0.25);
+                    SetField(830000011, CTMath.PosValue(GetField(830000009) - GetField(830000010)));
                     SetUserChangedField(830000010, false);
                 }
             }
