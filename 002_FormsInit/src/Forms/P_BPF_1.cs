@@ -194,14 +194,14 @@ namespace Forms
         public override int ProcessRightMouseButtonDown(long controlNo, long choice)
         {
             // Choosing "set maximum provision" writes the provision directly, as 30 percent of the
-            // base. This is done only when values are not being taken from a linked form. Unlike
+            // non-negative base. This is done only when values are not being taken from a linked form. Unlike
             // Field50_8, this figure is not rounded.
             ProcessButtonClicked(controlNo);
             if (controlNo == Ctrl50_7Debit)
             {
                 if (!IsXSet(Ctrl50_Transfer))
                 {
-                    SetField(Ctrl50_7Debit, GetField(Ctrl50_6Debit) * 0.3);
+                    SetField(Ctrl50_7Debit, CTMath.PosValue(GetField(Ctrl50_6Debit)) * 0.3);
                     SetField(Ctrl50_9, CTMath.PosValue(GetField(Ctrl50_6Debit) - GetField(Ctrl50_7Debit)));
                     SetField(Field50_62Debit, GetField(Ctrl50_7Debit));
                 }
