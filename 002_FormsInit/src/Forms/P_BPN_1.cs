@@ -153,6 +153,7 @@ namespace Forms
                 // and page two is redone.
                 case 650000011:
                     {
+                        SetField(650000011, CTMath.PosValue(SumFields(650000009, 650000010)));
                         if (GetXField(650000023) == "X")
                         {
                             SetField(650000025, GetField(650000011));
