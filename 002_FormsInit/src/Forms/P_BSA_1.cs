@@ -166,7 +166,7 @@ namespace Forms
                             tempString = GetXField(rowIndex - 7, (Int64) i);
                             if (tempString.Length != 0)
                             {
-                                personnummerDelagarruta = tempString.Substring(0, 4);
+                                personnummerDelagarruta = tempString.Substring(0, Math.Min(4, tempString.Length));
                             }
 
                             // For a negative amount, its absolute value is added to the deficit.
