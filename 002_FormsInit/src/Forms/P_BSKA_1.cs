@@ -74,9 +74,9 @@ namespace Forms
                 }
                 while (fieldLocationForSkogsavdrag <= fieldLocationForSkogsavdrag2 && !numberAdded)
                 {
-                    // A row counts as free when its amount is zero, so a row holding an explicit
-                    // zero is also overwritten.
-                    if (GetField(fieldLocationForSkogsavdrag) == 0.0)
+                    // A row counts as free when its amount is zero (and, with the difference, the
+                    // following amount too), so a row holding an explicit zero is also overwritten.
+                    if (GetField(fieldLocationForSkogsavdrag) == 0.0 && (!differenceVisible || GetField(fieldLocationForSkogsavdrag + 2) == 0.0))
                     {
                         // The year written is 2017 - 1 = 2016, and it goes into the field just
                         // before the amount.
@@ -106,7 +106,7 @@ namespace Forms
                     }
                     while (fieldLocationForSkogsavdrag3 <= fieldLocationForSkogsavdrag4 && !numberAdded)
                     {
-                        if (GetField(fieldLocationForSkogsavdrag3) == 0.0)
+                        if (GetField(fieldLocationForSkogsavdrag3) == 0.0 && (!differenceVisible || GetField(fieldLocationForSkogsavdrag3 + 2) == 0.0))
                         {
                             SetField(fieldLocationForSkogsavdrag3 - 1, FormatString.LongToString(FormatString.StringToLong("2017") - 1));
                             SetField(fieldLocationForSkogsavdrag3, GetField(970000081));
