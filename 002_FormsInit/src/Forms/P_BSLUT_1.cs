@@ -260,9 +260,10 @@ namespace Forms
 		{
 			long formNo = 187;
 			long multNo = GetFirstMultNoInForm(formNo);
-			// The values are fetched only while the start year is empty, so a year the user
-			// entered is never overwritten.
-			if (EmptyField(591000020))//Jämför du med tomt värde, det funkar inte. Isåfall EMPTY(591000020)
+			// A new amount is fetched only while the start year is empty, so a year the user
+			// entered is never overwritten. A start year of 2017 is let in as well, so that a zero
+			// amount can clear the deficit below.
+			if (EmptyField(591000020) || GetXField(591000020) == "2017")//Jämför du med tomt värde, det funkar inte. Isåfall EMPTY(591000020)
 			{
 				if (FormExist(formNo, multNo))
 				{
@@ -274,6 +275,8 @@ namespace Forms
 						double dblVal = GetField(187005076, multNo, null);
 						if (dblVal != 0)
 						{
+							if (!EmptyField(591000020))
+								return;
 							SetField(591000020, "2017");
 							SetField(591000021, dblVal);
 						}
