@@ -305,13 +305,14 @@ namespace Forms
 
             for (int i = 0; i < lockFields.Count; i++)
             {
-                // Unlike ProcessControl, opening the worksheet recomputes every amount that has a
-                // base, even one the user entered manually. For example, 500000 at 50 % gives
+                // Like ProcessControl, opening the worksheet recomputes every amount that has a
+                // base, unless the user entered it manually. For example, 500000 at 50 % gives
                 // 250000.
                 if (IsAnythingInField(lockFields[i] - 3, 0))
                 {
                     SetReadOnlyOnControl(lockFields[i], false);
-                    SetField(lockFields[i], GetField(lockFields[i] - 3, null) * GetField(lockFields[i] - 2, null) / 100);
+                    if (!IsUserChangedField(lockFields[i], null))
+                        SetField(lockFields[i], GetField(lockFields[i] - 3, null) * GetField(lockFields[i] - 2, null) / 100);
                 }
                 else
                     SetReadOnlyOnControl(lockFields[i], true, true);
