@@ -579,9 +579,11 @@ namespace Forms
                     if (controlTaxNumbers[i] >= 560000124)
                     {
                         SetReadOnlyOnControl(controlTaxNumbers[i] + 3, false);
-                        // Rate row results are recomputed on load, without checking whether the
-                        // user changed them.
-                        SetField(controlTaxNumbers[i] + 3, GetField(controlTaxNumbers[i]) * GetField(controlTaxNumbers[i] + 1) / 100);
+                        // Rate row results are recomputed on load, unless the user changed them.
+                        if (!IsUserChangedField(controlTaxNumbers[i] + 3))
+                        {
+                            SetField(controlTaxNumbers[i] + 3, GetField(controlTaxNumbers[i]) * GetField(controlTaxNumbers[i] + 1) / 100);
+                        }
                     }
                     else
                     {
