@@ -395,10 +395,10 @@ namespace Forms
         {
             base.ProcessControl(controlNo);
 
-            // Assumes the text in P_DEBABHB_90 has at least 13 characters; characters 9 to 12 are
-            // read as a four-digit year. A shorter value makes Substring throw before any control
-            // is handled.
-            string year = GetXField(P_DEBABHB_90).Substring(9, 4);
+            // When the text in P_DEBABHB_90 has at least 13 characters, characters 9 to 12 are
+            // read as a four-digit year. A shorter value leaves year empty.
+            string period = GetXField(P_DEBABHB_90);
+            string year = period.Length >= 13 ? period.Substring(9, 4) : "";
 
             switch (controlNo)
             {
