@@ -197,6 +197,7 @@ namespace Forms
 
                     this.EnableControl(773000008, false);
                     this.SetField(773000008, 0);
+                    antal4 = 0;
 
                     if (antal1 > 0)
                     {
@@ -231,6 +232,7 @@ namespace Forms
                     {
                         this.EnableControl(773000008, false);
                         this.SetField(773000008, 0);
+                        antal4 = 0;
                     }
 
                     if (antal1 < 0)
@@ -586,7 +588,7 @@ namespace Forms
                         shouldShow = true;
                 }
             }
-            else if (WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB != null && WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.KopDatumAktier.Length > 4)
+            else if (WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB != null)
             {
                 int isInt;
                 if (manuelInmatning)
@@ -596,7 +598,7 @@ namespace Forms
                 }
                 else
                 {
-                    if (int.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.KopDatumAktier.Substring(0, 4), out isInt) && isInt < 1990)
+                    if (WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.KopDatumAktier.Length > 4 && int.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.KopDatumAktier.Substring(0, 4), out isInt) && isInt < 1990)
                         shouldShow = true;
                 }
             }
