@@ -446,8 +446,8 @@ namespace Forms
                     SetField(controlnode + 1, dr[9].ToString(), multNokopierad);                            // Isin  data
                     SetField(controlnode + 2, fPris, multNokopierad);                                       // Ovägd medel   data
                     SetField(controlnode + 3, dr[5].ToString(), multNokopierad);                            //Sek data
-                    // A positive result is written as a gain and a negative one as a loss, with
-                    // the negative sign kept. A zero result clears both.
+                    // A positive result is written as a gain and a negative one as a loss, stored
+                    // as a positive number. A zero result clears both.
                     if (vinstenkrT > 0.0)
                     {
                         SetField(controlnode + 5, vinstenkrT, multNokopierad);                              // Vinst   data
@@ -456,7 +456,7 @@ namespace Forms
                     if (vinstenkrT < 0.0)
                     {
                         SetField(controlnode + 5, 0, multNokopierad);                                       // Vinst   0
-                        SetField(controlnode + 6, vinstenkrT, multNokopierad);                              // Förlust data
+                        SetField(controlnode + 6, Math.Abs(vinstenkrT), multNokopierad);                    // Förlust data
                     }
                     if (vinstenkrT == 0.0)
                     {
