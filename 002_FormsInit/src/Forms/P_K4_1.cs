@@ -905,15 +905,15 @@ namespace Forms
 
         /// <summary>
         /// Raises the cost amount to 20 % of the sale price on every part A row where it is lower,
-        /// then recomputes gain and loss. The walk starts from the last part A mult and continues
+        /// then recomputes gain and loss. The walk starts from the first mult and continues
         /// with the mults after it.
         /// </summary>
         private void CorrectionOmkBelopp()
         {
-            multNo = multNoSectA;
+            multNo = GetFirstMultNoInForm(225);
             while (multNo != 0)
             {
-                for (long i = 225000008; i < 225000064; i += 7)
+                for (long i = 225000008; i <= 225000064; i += 7)
                 {
                     double isTemp = GetField(i + 2, multNo);
                     if (GetField(i + 3, multNo) < isTemp * 0.2)
