@@ -102,7 +102,7 @@ namespace Forms
                     // When the first check fails, the combined check is skipped, so at most one
                     // message appears. The controlNo test is always true in this case.
                     if (controlNo == 196005052 && GetField(196005052) > GetField(196005051)) QuickMessage.Show("Beloppet överstiger punkt 62", QuickMessage.Image.Exclamation);
-                    else if (GetField(196005053) + GetField(196005051) > GetField(196005019)) QuickMessage.Show("Beloppen i punkt 60 och punkt 62 överstiger punkt 33", QuickMessage.Image.Exclamation);
+                    else if (GetField(196005049) + GetField(196005051) > GetField(196005019)) QuickMessage.Show("Beloppen i punkt 60 och punkt 62 överstiger punkt 33", QuickMessage.Image.Exclamation);
                     CalculatePavarkarIngangsvardet();                    
                     break;
 
