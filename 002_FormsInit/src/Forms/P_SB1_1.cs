@@ -157,7 +157,7 @@ namespace Forms
                 case 540000076:
                     {
                         CheckPercent(540000076);
-                        SetAndel(540000077, 540000075, 540000076, GetMultNo());
+                        SumAll();
                         break;
                     }
             }
