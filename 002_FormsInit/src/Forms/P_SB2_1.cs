@@ -260,8 +260,8 @@ namespace Forms
             SetAndel(542000079, 542000076, 542000077, GetMultNo());
 
 
-            // The check uses instance 0 while form 102 is fetched as instance 1.
-            if (FormExist(102, 0))
+            // The check uses the same instance 1 of form 102 that is fetched.
+            if (FormExist(102, 1))
             {
                 if (RadForAvdragForFastigheter != GetField(542000078) || RadForAvdragForFastigheter1 != GetField(542000079))
                 {
