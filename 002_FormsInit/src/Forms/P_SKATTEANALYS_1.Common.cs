@@ -125,6 +125,7 @@ namespace Forms
                     if (value2 < 1)
                     {
                         SetField(controlNo);
+                        value2 = 0;
                     }
 
                     // The allowance is 30 % of the column's surplus. For example, 500 000 gives
@@ -220,6 +221,7 @@ namespace Forms
                     if (value2 < 1)
                     {
                         SetField(controlNo);
+                        value2 = 0;
                     }
 
                     value2 = CTMath.AbsValue(CTMath.Round(value2 * 0.30));
