@@ -191,7 +191,7 @@ namespace Forms
                         }
 
                     }
-                    if (rad[10] != null)
+                    if (rad[10] != null && rad[10] != DBNull.Value)
                     {
                         // Column 10 is stored as a positive amount and shown negative, e.g. 1500
                         // is listed as -1500.
