@@ -200,7 +200,7 @@ namespace Forms
                         // The row just imported is the last one; its column 10 is negated for
                         // display, e.g. 1500 shows as -1500.
                         DataRow dr1 = DataTable1.Rows[DataTable1.Rows.Count - 1];
-                        if (dr1[10] != null)
+                        if (dr1[10] != null && dr1[10] != DBNull.Value)
                         {
                             double difSchablon = (double)dr1[10];
                             dr1[10] = difSchablon * -1; //Gör om till tecknad siffra.
