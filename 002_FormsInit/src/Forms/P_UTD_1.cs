@@ -194,9 +194,9 @@ namespace Forms
                         }
 
                         // Column 10 is negated in the displayed copy only; the stored table keeps
-                        // its sign. A DBNull there passes the null check and the cast throws.
+                        // its sign. A DBNull there is left as it is.
                         DataRow rowLast = DataTable1.Rows[DataTable1.Rows.Count - 1];
-                        if (rowLast[10] != null)
+                        if (rowLast[10] != null && !rowLast.IsNull(10))
                         {
                             double val = (double)rowLast[10];
                             rowLast[10] = val * -1;
