@@ -91,6 +91,8 @@ namespace FormsInit
         }
         while (initClass.ActiveForm.MyMainDataGrid.IsKeyboardFocusWithin);
       }
+      else
+        base.OnKeyDown(e);
     }
 
     /// <summary>
