@@ -177,7 +177,10 @@ namespace GeneralFormsInit
             {
                 // An off-screen row gets a container by being scrolled into view before the retry.
                 dataGrid.ScrollIntoView(dataGrid.Items[rowNoSelected - 2]);
+                dataGrid.UpdateLayout();
                 dependencyObject = dataGrid.ItemContainerGenerator.ContainerFromIndex(rowNoSelected - 2);
+                if (dependencyObject == null)
+                    return;
             }
 
             System.Windows.Controls.Primitives.DataGridCellsPresenter presenter = GetVisualChild<System.Windows.Controls.Primitives.DataGridCellsPresenter>((DataGridRow)dependencyObject);
