@@ -223,7 +223,10 @@ namespace GeneralFormsInit
                         return;
                     }
                 } while (parent.ActiveForm.MyMainDataGrid.IsKeyboardFocusWithin);
+				return;
 			}
+
+			base.OnKeyDown(e);
 	    }
 
 	    /// <summary>
