@@ -136,7 +136,7 @@ namespace ObdeLin
             if (lastMultNo != 0)
             {
                 controlNo = 547005208 + 1; //This is last controlNo + 1
-                while (!blnFound && controlNo > 547005001)
+                while (!blnFound && controlNo >= 547005001)
                 {
                     if (GetXField(controlNo, lastMultNo).Length != 0)
                         blnFound = true;
