@@ -37,7 +37,7 @@ public class P_2198 : WinSkattFormWorksheet
     }
 
     /// <summary>
-    /// A row counts as a sale only for action FÖRS, F or empty, a negative share change, and a
+    /// A row counts as a sale only for action FÖRS, FÖ, F or empty, a negative share change, and a
     /// positive holding from the row before. The holding check also keeps the division in
     /// UpdateOneRow from dividing by zero.
     /// </summary>
@@ -46,7 +46,7 @@ public class P_2198 : WinSkattFormWorksheet
         string action = this.GetXField(controlNo - 5).ToUpper(System.Globalization.CultureInfo.InvariantCulture);
         /// Omsätt: Förs/F, abb F, blan Fö, KP1050 F, skq no1 F
         /// Hela action-texten är inte tillgänglig
-        if (action == "FÖRS" || action == "F" || action.Length == 0)
+        if (action == "FÖRS" || action == "FÖ" || action == "F" || action.Length == 0)
         {
             if (this.GetField(controlNo - 4) < 0 && lastTotalNo > 0)
             {
@@ -119,7 +119,7 @@ public class P_2198 : WinSkattFormWorksheet
             }
 
             // Sista raden
-            if (controlNo == lastCellToEnd && this.GetXField(controlNo - 7) == symbol)
+            if (controlNo == lastCellToEnd && this.GetXField(controlNo - 7) == symbol && this.GetXField(controlNo - 15) == symbol)
             {
                 lastTotalNo = this.GetField(controlNo - 11);
                 lastTotalKr = this.GetField(controlNo - 9);
