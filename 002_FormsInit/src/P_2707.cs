@@ -45,12 +45,22 @@ public class P_2707 : WinSkattFormWorksheet
         }
 
         // Splits 383000151 in proportion to each part's share of 383000131, rounded down. Example:
-        // 383000101 = 300, 383000131 = 1000, 383000151 = 500 gives 150. There is no zero check on
-        // 383000131 here, unlike the other pages.
-        SetField(383000180, CTMath.RoundDown(GetField(383000061) / GetField(383000131) * GetField(383000151)));
-        SetField(383000181, CTMath.RoundDown(GetField(383000101) / GetField(383000131) * GetField(383000151)));
-        SetField(383000182, CTMath.RoundDown(GetField(383000111) / GetField(383000131) * GetField(383000151)));
-        SetField(383000183, CTMath.RoundDown(GetField(383000121) / GetField(383000131) * GetField(383000151)));
+        // 383000101 = 300, 383000131 = 1000, 383000151 = 500 gives 150. A zero 383000131 gives
+        // zero shares.
+        if (GetField(383000131) != 0)
+        {
+            SetField(383000180, CTMath.RoundDown(GetField(383000061) / GetField(383000131) * GetField(383000151)));
+            SetField(383000181, CTMath.RoundDown(GetField(383000101) / GetField(383000131) * GetField(383000151)));
+            SetField(383000182, CTMath.RoundDown(GetField(383000111) / GetField(383000131) * GetField(383000151)));
+            SetField(383000183, CTMath.RoundDown(GetField(383000121) / GetField(383000131) * GetField(383000151)));
+        }
+        else
+        {
+            SetField(383000180, 0);
+            SetField(383000181, 0);
+            SetField(383000182, 0);
+            SetField(383000183, 0);
+        }
         // Because each share is rounded down separately, this total can fall below 383000151 by up
         // to a few units.
         SetField(383000190, GetField(383000180) + GetField(383000181) + GetField(383000182) + GetField(383000183));
@@ -66,15 +76,22 @@ public class P_2707 : WinSkattFormWorksheet
         SetField(383005022, GetField(383005020));
         SetField(383005032, GetField(383005031));
         SetField(383005042, GetField(383005040) + GetField(383005041));
-        // When the divisor is zero the target field is left unchanged rather than cleared, so an
-        // earlier computed value can persist.
+        // When the divisor is zero the target field is cleared.
         if (GetField(383005020) != 0)
         {
             SetField(383005050, GetField(383005010) / GetField(383005020) * GetField(383005040));
         }
+        else
+        {
+            SetField(383005050, 0);
+        }
         if (GetField(383005031) != 0)
         {
             SetField(383005051, GetField(383005011) / GetField(383005031) * GetField(383005041));
+        }
+        else
+        {
+            SetField(383005051, 0);
         }
         
         SetField(383005052, GetField(383005050) + GetField(383005051));
@@ -84,6 +101,10 @@ public class P_2707 : WinSkattFormWorksheet
         if (GetField(383005061) != 0) 
         {
             SetField(383005063, GetField(383005060) / GetField(383005061) * GetField(383005062));
+        }
+        else
+        {
+            SetField(383005063, 0);
         }
           
         // Total is capped at 500; example 320 + 250 yields 500.
