@@ -51,7 +51,7 @@ public class P_BAA : WinSkattFormWorksheet
                 }
                 numFld += 8;
 
-            } while (numFld < lastNumFld);
+            } while (numFld <= lastNumFld);
         }
         return value;
     }
@@ -352,7 +352,7 @@ public class P_BAA : WinSkattFormWorksheet
         if (prevMultNo != 0)
         {
             row = 545005209;
-            while (found == false && row > 545005001)
+            while (found == false && row >= 545005001)
             {
                 if (GetXField(row, prevMultNo).Length != 0)
                 {
