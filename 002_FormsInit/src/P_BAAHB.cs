@@ -219,7 +219,7 @@ public class P_BAAHB : CommonWinSkattFunctions.WinSkattFormWorksheet {
         if (datafield != 0) {
             // Find the last line with data for Försålda tillgångar
             field = 548005209;
-            while (!found && (field > 548005001)) {
+            while (!found && (field >= 548005001)) {
                 if (GetXField(field,datafield).Length != 0) {
                     found = true;
                 }
