@@ -1013,6 +1013,9 @@ public class P_BRE : WinSkattFormWorksheet
                 SetField(185005051, CTMath.MaxValue(GetField(185005015), GetField(185005029)));
                 SetField(185005045, GetField(185005041) * GetField(185005043) / 100);
                 SetField(185005055, GetField(185005051) * GetField(185005053) / 100);
+                SetField(185000005, CTMath.MinValue(GetField(185005041), GetField(185005045)));
+                if (!IsXSet(185005035) && !IsXSet(185000092))
+                    SetField(185000062, CTMath.MinValue(GetField(185005051), GetField(185005055)));
             }
             else
             {
