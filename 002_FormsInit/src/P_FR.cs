@@ -296,8 +296,7 @@ public class P_FR : CommonWinSkattFunctions.WinSkattFormWorksheet
     {
 
         // Status 2 empties the property section, so all its values are zeroed and the rows are
-        // locked. The unlock list in the else branch leaves out 265000123, so that row stays
-        // read-only.
+        // locked. The else branch unlocks all of these rows again.
         if(IsStatusChanged("rbHamtaVardenFranBilaga", 2))
         {
             SetZeroField(265000010, 265000017, 265000033, 265000166, 265000176, 265000024, 265000031, 265000073, 265000078, 265000083, 265000088, 265000093, 265000098, 265000103, 265000108, 265000113, 265000118, 265000123, 265000132);
@@ -320,7 +319,7 @@ public class P_FR : CommonWinSkattFunctions.WinSkattFormWorksheet
             ProcessControl(265000132);
 
 
-            SetReadOnlyOnControls(false, false, 265000073, 265000078, 265000083, 265000088, 265000093, 265000098, 265000103, 265000108, 265000113, 265000118);
+            SetReadOnlyOnControls(false, false, 265000073, 265000078, 265000083, 265000088, 265000093, 265000098, 265000103, 265000108, 265000113, 265000118, 265000123);
         }
     }
     //265/265
