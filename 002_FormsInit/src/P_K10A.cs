@@ -68,7 +68,7 @@ public class P_K10A : WinSkattFormWorksheet
     SetField(207000021, GetField(207000014)); //Same value as 5
 
     //10
-    if (GetField(207000020) + GetField(207000021) == 0)
+    if (GetField(207000020) + GetField(207000021) == 0 || GetField(207000020) == GetField(207000021))
     {
       SetField(207000022, 0);
       SetField(207000023, 0);
@@ -81,8 +81,8 @@ public class P_K10A : WinSkattFormWorksheet
     }
     else if (GetField(207000020) < GetField(207000021))
     {
-      // Equal values leave 207000022 and 207000023 unchanged, but the zero-sum branch catches the
-      // case where both are 0.
+      // Equal values, like a zero sum, are caught by the first branch, which sets both fields to
+      // 0.
       SetField(207000023, CTMath.AbsNegValue(GetField(207000020) - GetField(207000021))); //Nettinäringsinkomst
       SetField(207000022, 0); //Kvarvarande underskott
     }
