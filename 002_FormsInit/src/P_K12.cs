@@ -73,9 +73,11 @@ public class P_K12 : WinSkattFormWorksheet
             SetField(206000075, GetField(206000028, null) * 0.8333333333333334, null);
             SetField(206000076, 0, null);
 
-            // A zero loss leaves 206000077 with whatever value it already held.
+            // A zero loss clears 206000077.
             if (GetField(206000029, null) != 0)
                 SetField(206000077, GetField(206000029, null), null);
+            else
+                SetField(206000077, 0, null);
         }
         else
         {
