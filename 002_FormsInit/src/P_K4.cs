@@ -227,6 +227,7 @@ public class P_K4 : WinSkattFormWorksheet
             while (fldNoK4 < 225000065) // Rad 0-7
             {
                 mulNoBarA = GetFirstMultNoInForm(228);
+                is1ithForm = false;
 
                 barAntal = (long)GetField(fldNoK4); //0
                 string id = GetXField(fldNoK4 + 1);
@@ -238,8 +239,8 @@ public class P_K4 : WinSkattFormWorksheet
 
                     if (FormModel.IsLinkedTo(228, mulNoBarA, 225, GetMultNo()))
                     {      
-                        // is1ithForm is never reset, so after the first match no later row is
-                        // checked.
+                        // is1ithForm is reset for each row, so once this row has matched the rest
+                        // of its search is skipped.
                         while (fldIdBar < 228000170 && !is1ithForm && PageNo == 225000)
                         {
                             checkVal = (long)GetField(fldIdBar + 3, mulNoBarA);
