@@ -120,12 +120,16 @@ public class P_K4DIALOG : WinSkattFormWorksheet
 		{
 			return;
 		}
-		// Only the first BAR sheet's link is checked, but when it is linked every BAR sheet is
-		// summed.
+		// Only the first BAR sheet's link decides the branch, but when it is linked every BAR sheet
+		// linked to this form is summed.
 		if (FormModel.IsLinkedTo(546L, barValuesMultNo, 226L, GetMultNo()))
 		{
 			for (barValuesMultNo = GetFirstMultNoInForm(546L); barValuesMultNo != 0; barValuesMultNo = GetNextMultNoInForm(546L, barValuesMultNo))
 			{
+				if (!FormModel.IsLinkedTo(546L, barValuesMultNo, 226L, GetMultNo()))
+				{
+					continue;
+				}
 				field1 += GetField(546000263L, barValuesMultNo);
 				field2 += GetField(546000264L, barValuesMultNo);
 				field3 += GetField(546000265L, barValuesMultNo);
@@ -268,7 +272,7 @@ public class P_K4DIALOG : WinSkattFormWorksheet
 		// The value is upper-cased before the comparisons, so the codes match in any case. An
 		// empty code counts as valid.
 		s = s.ToUpper();
-		if (s == "K" || s == "KÖP" || s == "F" || s == "FÖRS" || s == "Fö")
+		if (s == "K" || s == "KÖP" || s == "F" || s == "FÖRS" || s == "FÖ")
 		{
 			return true;
 		}
