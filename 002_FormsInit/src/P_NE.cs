@@ -14,8 +14,8 @@ using WinSkattMainClass;
 public class P_NE : WinSkattFormWorksheet
 {
     /// <summary>
-    /// Backing store for IsConnected. It is set only in GetValuesFromBRE and never cleared in the
-    /// shown code, so it stays true once a form 185 has been found linked.
+    /// Backing store for IsConnected. It is set only in GetValuesFromBRE, which clears it first and
+    /// sets it again whenever a form 185 is found linked.
     /// </summary>
     bool BREIsConnected;
     /// <summary>
@@ -50,6 +50,7 @@ public class P_NE : WinSkattFormWorksheet
         double sumUtdelning = 0;
         double sumOverkapital = 0;
 
+        IsConnected = false;
         long fsbNo = GetFirstMultNoInForm(185);
         if (fsbNo != 0)
         {
@@ -137,8 +138,12 @@ public class P_NE : WinSkattFormWorksheet
             }
             else
             {
-                SetReadOnlyOnControls(false, false, 187005041, 187005100, 187005101, 187005102, 187005103);
+                SetReadOnlyOnControls(false, false, 187005041, 187005100, 187005101, 187005102, 187005103, 187005061);
             }
+        }
+        else
+        {
+            SetReadOnlyOnControls(false, false, 187005041, 187005100, 187005101, 187005102, 187005103, 187005061);
         }
         // kval nedan är i grunden 187005904
         minMinskningExpMedel = CTMath.PosValue(sumUtdelning - sumTotaltUnderlagForUtdelning);
