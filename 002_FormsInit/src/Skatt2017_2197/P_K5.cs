@@ -170,9 +170,10 @@ public string GetTxt(long controlNo)
 				if (FormatString.StringToLong(dateToBeChecked) > 20160620 && IsXSet(180000045))
 					{
 					double temp180005070 = GetField(180005056) * GetField(180005057);
-					// 180005061 is 0 whenever tempMax >= tempPage1, so this division can then give
-					// NaN.
-					temp180005070 /= GetField(180005061);
+					// 180005061 is 0 whenever tempMax >= tempPage1, so the division is then skipped
+					// and the quota stays 0.
+					if (GetField(180005061) != 0)
+						temp180005070 /= GetField(180005061);
 
 					SetField(180005070, temp180005070);
 					bDone = true;
@@ -181,7 +182,8 @@ public string GetTxt(long controlNo)
 			else
 				{
 				double temp180005070 = GetField(180005056) * GetField(180005057);
-				temp180005070 /= GetField(180005061);
+				if (GetField(180005061) != 0)
+					temp180005070 /= GetField(180005061);
 
 				SetField(180005070, temp180005070);
 				bDone = true;
