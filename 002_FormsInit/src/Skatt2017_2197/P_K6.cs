@@ -73,7 +73,7 @@ public class P_K6 : WinSkattFormWorksheet
 		string dateToBeChecked = GetXField(195000012).Replace("-", "");
 		if (dateToBeChecked.Length > 0)
 			{
-			long year = FormatString.StringToLong(dateToBeChecked.Substring(0, 4));
+			long year = FormatString.StringToLong(dateToBeChecked.Substring(0, Math.Min(4, dateToBeChecked.Length)));
 			if (FormatString.StringToLong(dateToBeChecked) > 20160620 && (IsXSet(195000047) || IsXSet(195000046)) && year >= 2016)
 				bKV = true;
 			}
@@ -129,8 +129,8 @@ public class P_K6 : WinSkattFormWorksheet
 				{
 				// Kvoteringsregeln
 				double rt = GetField(195005051) * GetField(195005052);
-				// 195005056 is zeroed when tempMax >= tempPage1, which makes this 0/0.
-				rt /= GetField(195005056);
+				// 195005056 is zeroed when tempMax >= tempPage1; the quota is then 0.
+				rt = GetField(195005056) != 0 ? rt / GetField(195005056) : 0;
 				SetField(195005070, rt);
 				}
 
