@@ -185,15 +185,18 @@ using WinSkattMainClass;
 
             // The labels are the nine years before dlgYear, oldest first. For example, 2017 gives
             // NE1 = 2008 up to NE9 = 2016.
-            this.NE1.Text = FormatString.LongToString(long.Parse(dlgYear) - 9);
-            this.NE2.Text = FormatString.LongToString(long.Parse(dlgYear) - 8);
-            this.NE3.Text = FormatString.LongToString(long.Parse(dlgYear) - 7);
-            this.NE4.Text = FormatString.LongToString(long.Parse(dlgYear) - 6);
-            this.NE5.Text = FormatString.LongToString(long.Parse(dlgYear) - 5);
-            this.NE6.Text = FormatString.LongToString(long.Parse(dlgYear) - 4);
-            this.NE7.Text = FormatString.LongToString(long.Parse(dlgYear) - 3);
-            this.NE8.Text = FormatString.LongToString(long.Parse(dlgYear) - 2);
-            this.NE9.Text = FormatString.LongToString(long.Parse(dlgYear) - 1);
+            if (!string.IsNullOrEmpty(dlgYear))
+            {
+                this.NE1.Text = FormatString.LongToString(long.Parse(dlgYear) - 9);
+                this.NE2.Text = FormatString.LongToString(long.Parse(dlgYear) - 8);
+                this.NE3.Text = FormatString.LongToString(long.Parse(dlgYear) - 7);
+                this.NE4.Text = FormatString.LongToString(long.Parse(dlgYear) - 6);
+                this.NE5.Text = FormatString.LongToString(long.Parse(dlgYear) - 5);
+                this.NE6.Text = FormatString.LongToString(long.Parse(dlgYear) - 4);
+                this.NE7.Text = FormatString.LongToString(long.Parse(dlgYear) - 3);
+                this.NE8.Text = FormatString.LongToString(long.Parse(dlgYear) - 2);
+                this.NE9.Text = FormatString.LongToString(long.Parse(dlgYear) - 1);
+            }
 
             // The snapshot is taken after the boxes are loaded from the form, so a cancel restores
             // the form's values as they were at opening.
