@@ -349,12 +349,13 @@ namespace SkatteberakningDialogs
 
         /// <summary>
         /// Opens the tax reduction dialog as a modal child of this window. It uses the calculation
-        /// type stored on Skatteberakning.Instance, not the typeOfBerakning field of this dialog.
+        /// type stored on Skatteberakning.Instance when one exists, otherwise the typeOfBerakning field of this dialog.
         /// </summary>
         private void Skattereduktion_Click(object sender, RoutedEventArgs e)
         {
             SkattereduktionNY specfranInkomstSkattereduktionNyDialog = new SkattereduktionNY(this);
-            specfranInkomstSkattereduktionNyDialog.Initialize(this.enableControls, (int)Skatteberakning.Instance.typeOfBerakning);
+            int berakningTyp = Skatteberakning.Instance != null ? (int)Skatteberakning.Instance.typeOfBerakning : this.typeOfBerakning;
+            specfranInkomstSkattereduktionNyDialog.Initialize(this.enableControls, berakningTyp);
 
             specfranInkomstSkattereduktionNyDialog.ShowDialog();
 
@@ -366,9 +367,17 @@ namespace SkatteberakningDialogs
 
             // Save, sum, then reload, so the boxes show the values as they stand after the
             // recalculation.
-            ProcessDialog((int)Skatteberakning.Instance.typeOfBerakning);
-            Skatteberakning.Instance.SumCurrentBerakning(false);
-            Initialize(this.enableControls, (int)Skatteberakning.Instance.typeOfBerakning);
+            ProcessDialog(berakningTyp);
+            if (Skatteberakning.Instance != null)
+            {
+                Skatteberakning.Instance.SumCurrentBerakning(false);
+            }
+            else
+            {
+                Skatteberakning.CreateBerakning(102);
+            }
+
+            Initialize(this.enableControls, berakningTyp);
         }
 
         // Generella routiner
