@@ -1516,7 +1516,6 @@ namespace SkatteberakningMain
                     {
                         betalningarExpSkatt -= (long)utdata.statligInkomstSkatt;
                         betalningarExpSkatt -= (long)utdata.KommunalSkatt;
-                        utdata.StatligSkattKap = 0;
                         utdata.statligInkomstSkatt = 0;
                         utdata.KommunalSkatt = 0;
 
