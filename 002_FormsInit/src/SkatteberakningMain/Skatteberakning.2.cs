@@ -186,9 +186,9 @@ namespace SkatteberakningMain
             }
             else if (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000158, 1) == 0 && WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000160, 1) == 1)
             {
-                // This negates the field's own current value, so every run flips its sign.
-                // Repeated recalculation alternates the value between positive and negative.
-                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(375000159, -WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000159, 1), 1);//Forseningsavgift beraknad 
+                // This stores the field's own magnitude as negative, so repeated recalculation
+                // keeps the same value.
+                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(375000159, -CTMath.AbsValue(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000159, 1)), 1);//Forseningsavgift beraknad 
             }
             #endregion XBRL changes
             double others159 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000159, 1);//Forseningsavgift
