@@ -134,8 +134,8 @@ namespace SkatteberakningMain {
                         + (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000036, 1, null) + WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000038, 1, null));
             // 370000158 = 1 means the amount in 370000157 is taken as given, and 370000160 decides
             // its sign: positive when 1, negative otherwise. When 370000158 is 0 and 370000160 is
-            // 1, the existing value of 370000159 is negated in place, so running this method twice
-            // flips it back.
+            // 1, the existing value of 370000159 is made negative in place, so repeated runs give
+            // the same result.
             if ((WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000158, 1, null) == 1)) {
                 if ((WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000160, 1, null) == 1)) {
                     WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000159, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000157, 1, null), 1, null);
@@ -146,7 +146,7 @@ namespace SkatteberakningMain {
             }
             else if (((WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000158, 1, null) == 0) 
                         && (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000160, 1, null) == 1))) {
-                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000159, (0 - WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000159, 1, null)), 1, null);
+                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000159, (0 - CoreCommonTypes.CTMath.AbsValue(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000159, 1, null))), 1, null);
             }
             double paBetala = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000159, 1, null);
             // Remaining or excess tax equals final tax minus deducted tax minus reductions plus
