@@ -95,10 +95,14 @@ namespace SkatteberakningMain
             // active.
             GeneralDialogFunctions.UpdateWindowToRegistry(GeneralDialogFunctions.Registry.SKATTEBERAKNING, d);
             
-            // With no active form there is no worksheet state or navigation bar to restore, so the
-            // remaining cleanup is skipped.
+            // With no active form there is no worksheet state or navigation bar to restore, so
+            // only the other-window flag and the per-frame handler are released.
             if (WinSkattMain.Instance.ActiveForm == null)
+            {
+                WinSkattMain.Instance.IsOtherWindowOpen = false;
+                CompositionTarget.Rendering -= new EventHandler(Update_Rendering);
                 return;
+            }
 
 
             // Only form number 1 rebuilds its Deklarationskontroll when the dialog closes.
