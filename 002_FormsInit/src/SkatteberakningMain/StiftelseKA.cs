@@ -143,8 +143,8 @@ namespace SkatteberakningMain
 
         public override void FastighetsSkatt()   //SKV2200 N9
         {
-            // The base sum includes hydropower, but the fee below has no term for the current
-            // hydropower base, only for vattenkraftNy.
+            // The base sum includes hydropower, and the fee below has a term for both the current
+            // hydropower base and vattenkraftNy.
             utdata.summaTaxUnderlag = indata.industri +
                                            indata.lokaler +
                                            indata.vattenkraft +
@@ -164,6 +164,7 @@ namespace SkatteberakningMain
             // total can be a few kronor below rounding the sum once.
             utdata.FastighetsSkatt = CoreCommonTypes.CTMath.RoundDown(1, 0.005 * indata.industri) +
                                           CoreCommonTypes.CTMath.RoundDown(1, 0.01 * indata.lokaler) +
+                                          CoreCommonTypes.CTMath.RoundDown(1, 0.022 * indata.vattenkraft) +
                                           CoreCommonTypes.CTMath.RoundDown(1, 0.002 * indata.vindkraftverk) +
                                           CoreCommonTypes.CTMath.RoundDown(1, 0.0075 * indata.smahusFullAvgift) +
                                           CoreCommonTypes.CTMath.RoundDown(1, 0.00375 * indata.smahusHalvAvgift) +
