@@ -19,8 +19,8 @@ namespace WinSkatt.Guides.NyFåab
             if (e.Key == Key.Return)
             {
 
-                // Enter is not marked handled, so the base DataGrid also processes it after this
-                // focus move.
+                // Enter does not reach the base DataGrid, whose own Enter would move down a row
+                // after this focus move.
                 FocusCell(FocusNavigationDirection.Next);
             }
             else if (e.Key == Key.Tab)
@@ -50,6 +50,10 @@ namespace WinSkatt.Guides.NyFåab
                 return;
 
 
+            }
+            else
+            {
+                base.OnKeyDown(e);
             }
         }
 
