@@ -689,7 +689,7 @@ namespace WinSkatt.Guides.SIE
             // The filter reads FilterString, so it must be assigned before the view is refreshed.
             FilterString = edit.Text;
 
-            if (edit.Name == "tBoxSok") // FilterItems
+            if (edit.Name == "tBoxSok" && _fileListViewCollection != null) // FilterItems
             {
                 if (FilterString.Length != 0)
                 {
