@@ -761,6 +761,7 @@ namespace WinSkatt {
         }
 
         if (K12IsConnected()) {
+          grundIFastighet = 0;
 
           long mult206 = GetFirstMultNoInForm(206);
           while (mult206 != 0) {
