@@ -539,6 +539,9 @@ namespace WinSkatt
                     // changed in the cloud on this path.
                     CoreSharedResources.Dialogs.QuickMessage.Show("Du kan inte checka in filen " + fileName + " då en fil med samma namn inte finns sparad i den lokala mappen.", CoreSharedResources.Dialogs.QuickMessage.Image.Error);
                     Mouse.SetCursor(Cursors.Wait);
+                    base.SetBaseFolderOverride("");
+                    // True, because the message above already explains the refusal; on false the
+                    // caller would add a connection error.
                     return true;
                 }
             }
@@ -648,6 +651,10 @@ namespace WinSkatt
             catch
             {
                 return false;
+            }
+            finally
+            {
+                base.SetBaseFolderOverride("");
             }
             if (loadList == null)
             {
