@@ -199,14 +199,14 @@ namespace WinSkatt
                                 new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize
                                     <VersionURL>(
                                     sr.ReadToEnd());
-                            versionString = json.Version;
+                            versionString = json != null && json.Version != null ? json.Version : "";
                         }
                         break;
                     case HttpStatusCode.InternalServerError:
                         break;
                 }
             }
-            catch (WebException)
+            catch (Exception)
             {
             }
             
@@ -478,10 +478,6 @@ namespace WinSkatt
                                         Process.Start(setupfile);
                                         WindowClosed(null, null);
                                     }
-                                }
-                                else
-                                {
-                                    return;
                                 }
                             }
                             catch (Exception ex)
@@ -768,9 +764,10 @@ namespace WinSkatt
                         if (openedAfterImport && WinSkattMain.Instance.AppData.RakenAr.Length > 0 && WinSkattMain.Instance.BasInfo.PersonNo != orgno)
                         {
                             if (QuickMessage.Show("Du håller på att importera till en fil med ett annat organisationsnummer. Vill du fortsätta?",
-                                "", QuickMessage.Type.YESNOCANCEL) == QuickMessage.ReturnValue.NO)
+                                "", QuickMessage.Type.YESNOCANCEL) != QuickMessage.ReturnValue.YES)
                             {
                                 Close();
+                                return;
                             }
                         }
                         if (rakenar != "EMPTY" && skFile == "EMPTY")
