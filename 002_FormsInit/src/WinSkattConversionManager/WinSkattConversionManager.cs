@@ -1160,9 +1160,9 @@ namespace WinSkattConversionManager
                                 switch(formNo)
                                 {
                                     case 422:
-                                        // Passing null as the model makes GetXField read from the
-                                        // default model rather than the local one.
-                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(422000003, tmp.MultNo, null);
+                                        // Passing the local model makes GetXField read from the
+                                        // file being converted.
+                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(422000003, tmp.MultNo, formModel);
                                         tmpZipCode = FormatString.ExtractZipCode(tmpJoinedZipAndCity);
                                         tmpCity = FormatString.ExtractCity(tmpJoinedZipAndCity);
 
@@ -1171,7 +1171,7 @@ namespace WinSkattConversionManager
                                         break;
 
                                     case 424:
-                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(424000012, tmp.MultNo, null);
+                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(424000012, tmp.MultNo, formModel);
                                         tmpZipCode = FormatString.ExtractZipCode(tmpJoinedZipAndCity);
                                         tmpCity = FormatString.ExtractCity(tmpJoinedZipAndCity);
 
@@ -1180,7 +1180,7 @@ namespace WinSkattConversionManager
                                         break;
 
                                     case 420:
-                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(420000012, tmp.MultNo, null);
+                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(420000012, tmp.MultNo, formModel);
                                         tmpZipCode = FormatString.ExtractZipCode(tmpJoinedZipAndCity);
                                         tmpCity = FormatString.ExtractCity(tmpJoinedZipAndCity);
 
@@ -1189,7 +1189,7 @@ namespace WinSkattConversionManager
                                         break;
 
                                     case 426:
-                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(426000012, tmp.MultNo, null);
+                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(426000012, tmp.MultNo, formModel);
                                         tmpZipCode = FormatString.ExtractZipCode(tmpJoinedZipAndCity);
                                         tmpCity = FormatString.ExtractCity(tmpJoinedZipAndCity);
 
@@ -1198,7 +1198,7 @@ namespace WinSkattConversionManager
                                         break;
 
                                     case 427:
-                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(427000012, tmp.MultNo, null);
+                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(427000012, tmp.MultNo, formModel);
                                         tmpZipCode = FormatString.ExtractZipCode(tmpJoinedZipAndCity);
                                         tmpCity = FormatString.ExtractCity(tmpJoinedZipAndCity);
 
@@ -1207,7 +1207,7 @@ namespace WinSkattConversionManager
                                         break;
 
                                     case 423:
-                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(423000012, tmp.MultNo, null);
+                                        tmpJoinedZipAndCity = WinSkattMain.Instance.AnyForm.GetXField(423000012, tmp.MultNo, formModel);
                                         tmpZipCode = FormatString.ExtractZipCode(tmpJoinedZipAndCity);
                                         tmpCity = FormatString.ExtractCity(tmpJoinedZipAndCity);
 
