@@ -137,9 +137,10 @@ namespace WinSkattDialogs
 					if (str != null)
 					{
 						// Empty fields are removed. A line with fewer than five non-empty fields
-						// throws IndexOutOfRangeException, which the IOException handler does not
-						// catch.
+						// is skipped.
 						string[] strArray3 = str.Split(seperator, StringSplitOptions.RemoveEmptyEntries);
+						if (strArray3.Length < 5)
+							continue;
 						list.Add(strArray3[0].Trim());
 						list4.Add(strArray3[1].Trim());
 						list5.Add(strArray3[2].Trim());
@@ -316,15 +317,14 @@ namespace WinSkattDialogs
 			DataRowView drv = (DataRowView)AktieList.SelectedItem;
 			if (drv != null)
 			{
-				// With no row selected, the values from an earlier search remain, yet Cancel is
-				// still set to false.
+				// With no row selected, Cancel stays true.
 				Beteckning = drv.Row[0].ToString();
 				Kurs = drv.Row[1].ToString();
 				Utdelning = drv.Row[2].ToString();
 				Typ = drv.Row[3].ToString();
 				ISIN = drv.Row[4].ToString();
+				Cancel = false;
 			}
-			Cancel = false;
 
 			this.Close();
 		}
