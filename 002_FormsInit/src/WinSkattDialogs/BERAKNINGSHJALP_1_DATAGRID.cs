@@ -37,6 +37,10 @@ namespace WinSkattDialogs
                     // a second time.
                     e.Handled = true;
             }
+            else
+            {
+                base.OnKeyDown(e);
+            }
 
         }
 
