@@ -438,7 +438,9 @@ namespace  WinSkattDialogs
                                 // Each child folder only gets empty placeholder nodes, one per
                                 // subfolder, so the expander arrow shows; UpdateTreeView replaces
                                 // them with real nodes when the folder is first expanded.
-                                string[] tempFolder = Directory.GetDirectories(folder[count].ToString());
+                                string[] tempFolder = new string[0];
+                                try { tempFolder = Directory.GetDirectories(folder[count].ToString()); }
+                                catch (UnauthorizedAccessException) { }
                                 foreach (string filenameT in tempFolder)
                                 {
                                     TreeViewItem tempTvi = new TreeViewItem();
