@@ -141,9 +141,9 @@ namespace WinSkattDialogs
                     if (textline != null)
                     {
                         // RemoveEmptyEntries drops empty parts, so a line with a blank part or
-                        // fewer than four parts moves the later ones forward or fails on the
-                        // indexing below.
+                        // fewer than four parts ends up with fewer than four parts and is skipped.
                         string[] Words = textline.Split(delimitedChars, StringSplitOptions.RemoveEmptyEntries);
+                        if (Words.Length < 4) continue;
                         Ord.Add(Words[0].Trim());
                         AAr.Add(Words[1].Trim());
                         DPris.Add(Words[2].Trim());
