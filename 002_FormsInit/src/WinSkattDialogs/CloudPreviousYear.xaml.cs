@@ -46,6 +46,7 @@ namespace WinSkattDialogs {
             this.franMolnet.IsChecked = true;
             UseCloud = false;
             USeNormal = false;
+            IsCancel = true;
 
         }
 
