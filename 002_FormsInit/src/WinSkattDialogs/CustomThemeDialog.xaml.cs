@@ -564,7 +564,8 @@ namespace WinSkattDialogs
 
         /// <summary>
         /// The gradient origin, radius, opacity and offsets are the ones read from the loaded
-        /// brush. Only the two colours come from the editors.
+        /// brush, or the platform defaults when the key held no radial brush. Only the two colours
+        /// come from the editors.
         /// </summary>
         private void UpdateRadialColorFeedback()
         {
@@ -672,6 +673,17 @@ namespace WinSkattDialogs
             /* Setup */
 
             object tempKeyValue = null;
+
+            // Radial values start from the platform defaults, so a key switched to radial gets a
+            // visible brush. A loaded radial brush overwrites them below.
+            RadialGradientBrush defaultRadial = new RadialGradientBrush(Colors.Black, Colors.White);
+            RadialColor_GradientOriginX = defaultRadial.GradientOrigin.X;
+            RadialColor_GradientOriginY = defaultRadial.GradientOrigin.Y;
+            RadialColor_Opacity = defaultRadial.Opacity;
+            RadialColor_RadiusX = defaultRadial.RadiusX;
+            RadialColor_RadiusY = defaultRadial.RadiusY;
+            RadialColor1_Offset = defaultRadial.GradientStops[0].Offset;
+            RadialColor2_Offset = defaultRadial.GradientStops[1].Offset;
 
             if (currentFocus.Type == "Ribbon")
                 tempKeyValue = WinSkattMain.Instance.ThemeManager.ResourceKeyRibbonValues[currentFocus.Index];
