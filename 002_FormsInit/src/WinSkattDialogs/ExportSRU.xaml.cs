@@ -445,6 +445,10 @@ namespace WinSkattDialogs
                 {
                     QuickMessage.Show(exception.ToString());
                 }
+                catch (ArgumentException exception)
+                {
+                    QuickMessage.Show(exception.ToString());
+                }
                 for (int i = 0; i < list2.Count; i++)
                 {
                     // Rows with an empty organisation number are left out, but Rad keeps i + 1, so
@@ -1365,9 +1369,9 @@ namespace WinSkattDialogs
         private void Button_OverforSKV_Clicked(object sender, RoutedEventArgs e)
         {
             // The address comes from the registry's default value. GetRegValue returns "" rather
-            // than null, so an empty value still reaches Process.Start.
+            // than null, so an empty value is skipped here.
             string regValue = this.GetRegValue(@"Software\BL\winsystem\internet\skatteverketAdress", "");
-            if (regValue != null)
+            if (!string.IsNullOrEmpty(regValue))
             {
                 Process.Start(regValue);
             }
@@ -1401,6 +1405,10 @@ namespace WinSkattDialogs
             if (e.ClickCount == 2)
             {
                 DataRowView view = (DataRowView) this.SRUList.SelectedItem;
+                if (view == null)
+                {
+                    return;
+                }
                 DataRow row = this.fullDataTable.Rows.Find(view[8]);
                 if ((bool) view[5])
                 {
