@@ -202,7 +202,7 @@ namespace WinSkattDialogs
             if (direction == FocusNavigationDirection.Next)
             {
                 i2 = (int)(indST + 1);
-                // Ends only on a usable box. If the only usable one is the current box, the loop
+                // Ends on a usable box or after one full round. If the only usable one is the current box, the loop
                 // comes back around to it.
                 while (true)
                 {
@@ -222,6 +222,10 @@ namespace WinSkattDialogs
 
                             break;
                         }
+                    }
+                    if (i2 == indST)
+                    {
+                        break;
                     }
                     i2++;
                 }
@@ -247,6 +251,10 @@ namespace WinSkattDialogs
 
                             break;
                         }
+                    }
+                    if (i2 == indST)
+                    {
+                        break;
                     }
                     i2--;
                 }
