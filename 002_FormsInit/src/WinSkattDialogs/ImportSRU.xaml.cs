@@ -156,6 +156,9 @@ namespace WinSkattDialogs
             if (pathTofiles.Length != 0)
                 dataFolder = pathTofiles;
 
+            if (!Directory.Exists(dataFolder))
+                dataFolder = currentpath;
+
             DirectoryInfo d = new DirectoryInfo(dataFolder);
             System.IO.FileInfo[] Files = d.GetFiles();
             List<Foretag> returnList = new List<Foretag>();
