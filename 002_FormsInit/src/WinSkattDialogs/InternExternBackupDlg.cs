@@ -88,6 +88,7 @@ namespace WinSkattDialogs
                 if (!InitBackupFolderPath(isInternCopy, showDialog))
                 {
                     Cancel = true;
+                    WinSkattMain.Instance.StartTimer("");
                     Close();
                     return;
                 }
@@ -215,6 +216,7 @@ namespace WinSkattDialogs
         /// </summary>
         public bool InitBackupFolderPath(bool isIntern, bool showDialog = true)
         {
+            this.isIntern = isIntern;
 
             ModifyRegistry modifyRegistry = new ModifyRegistry();
             modifyRegistry.BaseRegistryKey = Registry.CurrentUser;
@@ -240,13 +242,13 @@ namespace WinSkattDialogs
             // The root folder comes from the per-user registry. The data folder is read as well,
             // because it is the fallback parent and also serves as the test for whether a path is
             // inside the program's own data area.
-            backupFolderPath = modifyRegistry.Read(backupKey);
+            backupFolderPath = modifyRegistry.Read(backupKey) ?? "";
             modifyRegistry2.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data";
             dataPath = modifyRegistry2.Read("data");
 
 
             // Only used to name the drive in the error messages below.
-            string root = Path.GetPathRoot(backupFolderPath);
+            string root = backupFolderPath.Length != 0 ? Path.GetPathRoot(backupFolderPath) : "";
 
             //Check if disk is available (missing disk will give a DirectoryNotFoundException when calling Directory.Exists).
             unitIsAvaliable = true;
@@ -254,7 +256,7 @@ namespace WinSkattDialogs
             {
                 // Touching the folder here is the availability test for the drive. A missing drive
                 // or a network error shows up as an exception, not as a false result.
-                if (!Directory.Exists(backupFolderPath))
+                if (backupFolderPath.Length != 0 && !Directory.Exists(backupFolderPath))
                 {
                     Directory.CreateDirectory(backupFolderPath);
                 }
@@ -283,13 +285,14 @@ namespace WinSkattDialogs
             }
 
             // An empty registry value means no folder has been configured. A folder named "Intern
-            // Säkerhetskopiering" under the data folder is then created and saved as the intern
-            // root.
+            // Säkerhetskopiering" or "Extern Säkerhetskopiering" under the data folder is then
+            // created and saved as the tab's root.
             if (backupFolderPath.Length == 0 && backupFolderPath != null)
             {
-                Directory.CreateDirectory(dataPath + "\\Intern Säkerhetskopiering");
-                modifyRegistry.Write("backupintern", dataPath + "\\Intern Säkerhetskopiering");
-                backupFolderPath = dataPath + "\\Intern Säkerhetskopiering";
+                string defaultFolder = dataPath + (isIntern ? "\\Intern Säkerhetskopiering" : "\\Extern Säkerhetskopiering");
+                Directory.CreateDirectory(defaultFolder);
+                modifyRegistry.Write(backupKey, defaultFolder);
+                backupFolderPath = defaultFolder;
             }
             // A root the user picked outside the data folder gets a fixed subfolder name added,
             // unless the path already contains it. For example, "E:\Backup" becomes
@@ -758,6 +761,10 @@ namespace WinSkattDialogs
             date = new DateTime();
             if (backupFolder.Length != 0 && System.IO.Directory.Exists(backupFolder) || WinSkattMain.Instance.BasInfo.BackupFolderPath.Length != 0 && System.IO.Directory.Exists(WinSkattMain.Instance.BasInfo.BackupFolderPath))
             {
+                if (backupFolder.Length == 0)
+                {
+                    backupFolder = WinSkattMain.Instance.BasInfo.BackupFolderPath;
+                }
 
                 System.Collections.Generic.List<string> files = GetBackupFileNames();
                 for (int i = 0; i < files.Count; i++)
@@ -785,7 +792,7 @@ namespace WinSkattDialogs
         }
         /// <summary>
         /// Returns the names (without path) of the ".sk7" files in backupFolder, newest first. It
-        /// returns null after showing a message when the folder cannot be read. The extension match
+        /// returns an empty list after showing a message when the folder cannot be read. The extension match
         /// is case-sensitive.
         /// </summary>
         private System.Collections.Generic.List<string> GetBackupFileNames()
@@ -841,7 +848,7 @@ namespace WinSkattDialogs
                 {
                     QuickMessage.Show("Fel vid sparning av fil", "Fel", QuickMessage.Type.OK, QuickMessage.Image.Warning);
                 }
-                return null;
+                return new System.Collections.Generic.List<string>();
             }
         }
         /// <summary>
@@ -1113,6 +1120,11 @@ namespace WinSkattDialogs
                                     extension = "";
                                 }
                                 // File.Move throws if a file with the new name already exists.
+                                if (!backupFileName.Equals(inputDlg.FileName + extension, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(backupFolder + "\\" + inputDlg.FileName + extension))
+                                {
+                                    QuickMessage.Show("Det finns redan en fil med det namnet!", "Byt namn", QuickMessage.Type.OK, QuickMessage.Image.Warning);
+                                    return;
+                                }
                                 System.IO.File.Move(backupFolder + "\\" + backupFileName, backupFolder + "\\" + inputDlg.FileName + extension);
                                 listBoxItem.Content = inputDlg.FileName + extension;
                             }
@@ -1152,6 +1164,11 @@ namespace WinSkattDialogs
                                 if (inputDlg.FileName.EndsWith(".sk7"))
                                 {
                                     extension = "";
+                                }
+                                if (!backupFileName.Equals(inputDlg.FileName + extension, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(backupFolder + "\\" + inputDlg.FileName + extension))
+                                {
+                                    QuickMessage.Show("Det finns redan en fil med det namnet!", "Byt namn", QuickMessage.Type.OK, QuickMessage.Image.Warning);
+                                    return;
                                 }
                                 System.IO.File.Move(backupFolder + "\\" + backupFileName, backupFolder + "\\" + inputDlg.FileName + extension);
                                 listBoxItem.Content = inputDlg.FileName + extension;
@@ -1270,6 +1287,10 @@ namespace WinSkattDialogs
                     {
                         int index1 = path.IndexOf(@"\", 0, 3, StringComparison.OrdinalIgnoreCase);
                         int index2 = path.IndexOf(@"\", path.Length / 2, StringComparison.OrdinalIgnoreCase);
+                        if (index2 < 0)
+                        {
+                            index2 = path.LastIndexOf(@"\", StringComparison.OrdinalIgnoreCase);
+                        }
                         tempPath = path.Substring(0, index1 + 1) + "..." + path.Remove(0, index2);
                     }
                     else
@@ -1282,6 +1303,7 @@ namespace WinSkattDialogs
                 st.Width = 450;
                 st.Description = path;
                 LabelPathExtern.ToolTip = st;
+                InitBackupFolderPath(IsIntern, true);
             }
         }
         //******************************************************************************
