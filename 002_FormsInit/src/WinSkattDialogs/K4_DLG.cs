@@ -302,10 +302,16 @@ namespace WinSkattDialogs
                                       "Forspris",
                                       "Omkostbelopp",
                                       "Vinst",
-                                      "Forlust"};
+                                      "Forlust",
+                                      "Omkostnad",
+                                      "Genomsnittspris",
+                                      "Id",
+                                      "Vardepapper"};
             // Setup table columns types
             object[] columnTypes = {  typeof(string), typeof(string), typeof(string),
-                                      typeof(string), typeof(string), typeof(string)};
+                                      typeof(string), typeof(string), typeof(string),
+                                      typeof(object), typeof(object), typeof(object),
+                                      typeof(object)};
 
             // Add columns to the table.
             for (int i = 0; i < columnTypes.Length; i++) K4DataTable.Columns.Add(columnNames[i], (Type)columnTypes[i]);
@@ -318,12 +324,11 @@ namespace WinSkattDialogs
         {
 
             // Tabs are removed from the last one down to index 1, so the "K4" tab stays. The
-            // initiated entries are removed in step, which assumes the two lists share the same
-            // order.
+            // initiated entry for each removed copy is removed with it, if there is one.
             for (int i = K4MainTabCtrl.Items.Count; i > 1; i--)
             {
                 this.K4MainTabCtrl.Items.RemoveAt(i - 1);
-                this.initiated.RemoveAt(i - 1);
+                this.initiated.Remove(i.ToString());
             }
             Forms.P_K4DIALOG_1 d1 = new Forms.P_K4DIALOG_1(226000, 1);
             // Copy 1 is made sure to exist before the form is rebuilt from transactions.
@@ -411,6 +416,7 @@ namespace WinSkattDialogs
                         fBelopp = Kvant * OmkPris;
                         // Förlust blir omkostnad vid försäljning
                         realVinst -= fBelopp;
+                        realForlust -= fBelopp;
                         // Sales are shown as negative amounts and quantities, for example -400 and
                         // -4.
                         fBelopp = -fBelopp;
