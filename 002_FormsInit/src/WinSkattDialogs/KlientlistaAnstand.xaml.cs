@@ -1152,7 +1152,7 @@ namespace WinSkattDialogs
                     string apiNyckel = "";
 
                     string[] split = sLine.Split(delimiters, System.StringSplitOptions.None);
-                    if (isNewFile)
+                    if (isNewFile && split.Length > 6)
                     {
                         kundnrInklared = (split[0].Trim() != "\"null\"" ? split[0].Trim() : "");
                         kundnrInklared = kundnrInklared.Replace("\"", "");
@@ -1170,7 +1170,7 @@ namespace WinSkattDialogs
                             apiNyckel = apiNyckel.Replace("\"", "");
                         }
                     }
-                    else if (isOldFile)
+                    else if (isOldFile && split.Length > 5)
                     {
                         // In the older layout a row is taken only when it matches a chosen filter:
                         // an INK1 form in field 4 or "true" in field 5. Rows matching neither keep
@@ -1577,7 +1577,7 @@ namespace WinSkattDialogs
                 // test whether an application date is present.
                 if (((handFind == "Alla") || (dr[4].ToString() == handFind))
                     &&
-                    ((cbStatus == "Alla") || ((cbStatus == "Ej påbörjad") && (dr[2].ToString().StartsWith("Ej påbörjad"))) || ((cbStatus == "Påbörjad") && (dr[2].ToString().StartsWith("Påbörjad"))) || ((cbStatus == "Klar") && (dr[2].ToString().StartsWith("Klar"))) || ((cbStatus == "Hos klient") && (dr[2].ToString().StartsWith("Hos klient"))) || ((cbStatus == "Underskriven") && (dr[2].ToString().StartsWith("Underskriven"))) || ((cbStatus == "Lämnad till SKV") && (dr[2].ToString().StartsWith("Lämnad till SKV"))))
+                    ((cbStatus == "Alla") || ((cbStatus == "Ej påbörjad") && (dr[2].ToString().StartsWith("Ej påbörjad", StringComparison.OrdinalIgnoreCase))) || ((cbStatus == "Påbörjad") && (dr[2].ToString().StartsWith("Påbörjad"))) || ((cbStatus == "Klar") && (dr[2].ToString().StartsWith("Klar"))) || ((cbStatus == "Hos klient") && (dr[2].ToString().StartsWith("Hos klient"))) || ((cbStatus == "Underskriven") && (dr[2].ToString().StartsWith("Underskriven"))) || ((cbStatus == "Lämnad till SKV") && (dr[2].ToString().StartsWith("Lämnad till SKV"))))
                     &&
                     ((cbAnstand == "Alla") || ((cbAnstand == "Redan sökta") && (dr[3].ToString() != "")) || ((cbAnstand == "Ej sökta") && (dr[3].ToString() == "")))
                     )
@@ -1627,6 +1627,10 @@ namespace WinSkattDialogs
                     {
                         if (WinSkattCloudManager.Instance.IsConnected())
                         {
+                            if (loistaMoln == null)
+                            {
+                                loistaMoln = WinSkattCloudManager.Instance.GetAllFenraRexFiles(true);
+                            }
 
                             for (int j = 0; j < loistaMoln.Count; j++)
                             {
