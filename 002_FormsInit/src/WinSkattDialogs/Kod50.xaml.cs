@@ -230,12 +230,14 @@ namespace WinSkattDialogs
 				WinSkattMain.Instance.ActiveForm.SetShowZero(false, 102000041);
 
 			// The values are written back as doubles, but the total on screen was summed as longs.
-			WinSkattMain.Instance.ActiveForm.SetField(102000907,  FormatString.StringToDouble(Text3.Text));
+			if (Text3.Visibility == Visibility.Visible)
+				WinSkattMain.Instance.ActiveForm.SetField(102000907,  FormatString.StringToDouble(Text3.Text));
 			WinSkattMain.Instance.ActiveForm.SetField(102000904,  FormatString.StringToDouble(Text4.Text));
 			WinSkattMain.Instance.ActiveForm.SetField(102000902,  FormatString.StringToDouble(Text5.Text));
 			WinSkattMain.Instance.ActiveForm.SetField(102000906,  FormatString.StringToDouble(Text6.Text));
 			
-			WinSkattMain.Instance.ActiveForm.SetField(102000940,  FormatString.StringToDouble(Text2.Text));
+			if (Text2.Visibility == Visibility.Visible)
+				WinSkattMain.Instance.ActiveForm.SetField(102000940,  FormatString.StringToDouble(Text2.Text));
 			WinSkattMain.Instance.ActiveForm.SetField(102000909,  FormatString.StringToDouble(Text8.Text));
 			WinSkattMain.Instance.ActiveForm.SetField(102000730,  FormatString.StringToDouble(Text9.Text));
 		}
