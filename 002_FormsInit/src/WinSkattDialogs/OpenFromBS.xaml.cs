@@ -16,6 +16,7 @@ namespace WinSkattDialogs
         /// </summary>
         public static bool cloud=false;
         public static bool ok = true;
+        private bool buttonUsed = false;
 
         public OpenFromBS()
         {
@@ -60,6 +61,8 @@ namespace WinSkattDialogs
                 ofb.useCloud.IsChecked = true;
             }
             ofb.ShowDialog();
+            if (!ofb.buttonUsed)
+                OpenFromBS.ok = false;
             ofb = null;
             return;
         }
@@ -70,6 +73,7 @@ namespace WinSkattDialogs
         /// </summary>
         private void Ok(object sender, RoutedEventArgs e)
         {
+            buttonUsed = true;
             //Cancel
             if ((sender as Button).Name == "btnAvbryt")
                 OpenFromBS.ok = false;
