@@ -230,12 +230,12 @@ namespace WinSkattDialogs
                     element = new Text();
                     element.Width = 130;
                     element.Content = "BL Skatt 2017.7.103";
-                    element.ForceSetPosY = pageNumberInfo.ForceSetPosY;
+                    element.ForceSetPosY = pageNumberInfo.ForceSetPosY - 30;
                     element.UserData = "IgnoreForHeaderStyle";
                     element.TextAlignment = TextAlignment.Right;
                     // The version is right-aligned so its right edge meets the page number's right
-                    // edge on the same row. The two share that spot, so the width is set first and
-                    // PosX is derived from it.
+                    // edge, two rows above it, so the right column stacks version, date and page
+                    // number. The width is set first and PosX is derived from it.
                     element.PosX = PageSizeX - PageXOffset - element.Width;
                     headerDataList.Add(element);
                 }
