@@ -204,7 +204,7 @@ namespace WinSkattDialogs
                             currentUIObject = CreateUIElement(obj);
                             tempHeight = GetElementSize(currentUIObject, prepCanvas).Height;
 
-                            if (CurrentRow == dataList.Count - 1)
+                            if (CurrentRow == dataList.Count - 1 && CurrentCarrierRow == carrier.Elements.Count - 1)
                             {
                                 Continue = false;
                             }
@@ -226,7 +226,7 @@ namespace WinSkattDialogs
                                 // index is reset.
                                 CurrentRow++;
 
-                                if (CurrentRow == dataList.Count - 1)
+                                if (CurrentRow == dataList.Count)
                                 {
                                     Continue = false;
                                 }
@@ -241,6 +241,7 @@ namespace WinSkattDialogs
                             // carrier element and the split always moves forward.
                             if (IsElementOutsidePage(YPos, 0))
                             {
+                                CurrentCarrierRow++;
                                 return mainCanvas;
                             }
 
@@ -273,8 +274,9 @@ namespace WinSkattDialogs
                         if (!ignoreHeightOnCalculations)
                         {
                             // Returns before CurrentRow++. The element that does not fit is
-                            // therefore the first one drawn on the next page.
-                            if (IsElementOutsidePage(YPos, tempHeight))
+                            // therefore the first one drawn on the next page. On a page that is
+                            // still empty it is drawn anyway, so a too tall element cannot stall.
+                            if (IsElementOutsidePage(YPos, tempHeight) && mainCanvas.Children.Count > 0)
                             {
                                 return mainCanvas;
                             }
@@ -353,7 +355,7 @@ namespace WinSkattDialogs
                             // page starts with the element after it.
                             CurrentRow++;
 
-                            if (CurrentRow == dataList.Count - 1)
+                            if (CurrentRow == dataList.Count)
                             {
                                 Continue = false;
                             }
@@ -449,9 +451,9 @@ namespace WinSkattDialogs
 
                 List<PageContent> pageContents = new List<PageContent>();
 
-                // Pages are built until CreateVisual clears Continue. A null page is skipped
-                // without ending the loop. Rows keep advancing through the resumable state, so the
-                // loop still progresses.
+                // Pages are built until CreateVisual clears Continue. A null page is skipped, and
+                // it ends the loop only when Continue is cleared. Rows keep advancing through the
+                // resumable state, so the loop still progresses.
                 while (true)
                 {
                     bool Continue = true;
@@ -467,6 +469,8 @@ namespace WinSkattDialogs
                     if (pageCont == null)
                     {
                         pageCont = null;
+                        if (!Continue)
+                            break;
                         continue;
                     }
 
