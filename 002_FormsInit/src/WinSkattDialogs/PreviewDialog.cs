@@ -137,13 +137,12 @@ namespace WinSkattDialogs
                 PageContent pageContent = new PageContent();
                 FixedPage newFixedPage = new FixedPage();
 
-                // Worksheet canvases are moved rather than copied: clearing the source page
-                // detaches the canvas so it can be parented by the new page. After this step the
-                // source document no longer shows that page.
+                // Worksheet canvases are copied as a whole, so the source document keeps showing
+                // that page.
                 if (canvas.Tag != null && canvas.Tag.ToString().Contains("Worksheet"))
                 {
-                    fixedPage.Children.Clear();
-                    newFixedPage.Children.Add(canvas);
+                    Canvas canvasCopy = (Canvas)XamlReader.Parse(XamlWriter.Save(canvas));
+                    newFixedPage.Children.Add(canvasCopy);
                     ((IAddChild)pageContent).AddChild(newFixedPage);
                     newFixedDocument.Pages.Add(pageContent);
 
