@@ -300,6 +300,10 @@ namespace WinSkattDialogs
 							Text3.Text = WinSkattForm.FormatInput(CTMath.RoundUp(1, FormatString.StringToDouble(Text1.Text) * FormatString.StringToDouble(Text2.Text)));
 							Text3.IsEnabled = false;
 							Text3.Focusable = false;
+							Text17.Text = WinSkattForm.FormatInput(CTMath.PosValue(FormatString.StringToDouble(Text3.Text) + FormatString.StringToDouble(Text8.Text) + 
+                                                                   FormatString.StringToDouble(Text9.Text) + FormatString.StringToDouble(Text10.Text) + 
+                                                                   FormatString.StringToDouble(Text12.Text) + FormatString.StringToDouble(Text14.Text) +
+                                                                   FormatString.StringToDouble(Text16.Text)));
 						}
 						else
 						{
