@@ -56,11 +56,12 @@ namespace WinSkattDialogs
 
             // Initialized fires inside InitializeComponent, before ShowDialog, so Owner is set in
             // time for CenterOwner.
-            Owner = WinSkattMain.Instance.MainWindow;
+            Window ownerWindow = WinSkattMain.Instance.MainWindow;
             // The last owned window is taken as owner, so this dialog stacks on top of any dialog
             // already open over the main window.
             if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count > 0)
-                Owner = WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
+                ownerWindow = WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
+            Owner = ownerWindow;
         }
 
         /// <summary>
