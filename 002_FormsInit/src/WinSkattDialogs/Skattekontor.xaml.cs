@@ -82,7 +82,7 @@ namespace WinSkattDialogs
       {
         // Rows are cleared before the new list is built, so the old table shows no stale entries.
         dt.Rows.Clear();
-        SkattekontorList.ItemsSource = null;
+        SkattekontorList.DataContext = null;
       }
       if (rb == null)
         return;
