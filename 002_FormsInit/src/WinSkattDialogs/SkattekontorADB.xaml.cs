@@ -132,10 +132,9 @@ namespace WinSkattDialogs
 					line = reader.ReadLine();
 					if (line != null)
 					{
-						// A line with fewer than five non-empty parts throws
-						// IndexOutOfRangeException. That exception is not an IOException, so the
-						// catch below does not handle it.
+						// A line with fewer than five non-empty parts is skipped.
 						String[] SplitLine = line.Split(DELIMITER_COLUMN, StringSplitOptions.RemoveEmptyEntries);
+						if (SplitLine.Length < 5) continue;
 						Name1.Add(SplitLine[0].Trim());
 						Name2.Add(SplitLine[1].Trim());
 						Name3.Add((SplitLine[2].Trim() + " " + SplitLine[3].Trim()).Trim());
