@@ -532,7 +532,7 @@ namespace WinSkattDialogs
                 {
                     if (dateFound == true) // precis som "köp" i rutin.
                     {
-                        double TIDIGARERESKP = double.Parse(row[6].ToString());
+                        double TIDIGARERESKP = FormatString.StringToDouble(row[6].ToString().Replace(".", ","));
                         double m_dSportfoljKop = 0; //Anskaffningsvärdet från resultatet
                         
                         string initialVärde = "";
@@ -643,6 +643,7 @@ namespace WinSkattDialogs
 
             if (sender.GetType() == typeof(ComboBox))
             {
+                (sender as ComboBox).SelectionChanged -= new SelectionChangedEventHandler(HandelseComboBox_SelectionChanged);
                 (sender as ComboBox).SelectionChanged += new SelectionChangedEventHandler(HandelseComboBox_SelectionChanged);
             }
         }
