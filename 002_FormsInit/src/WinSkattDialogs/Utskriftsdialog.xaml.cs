@@ -377,6 +377,8 @@ namespace WinSkattDialogs
                 cbStangEfterUtskrift.Visibility = System.Windows.Visibility.Collapsed;
 
                 Width = 552;
+                InitializeStangCheckbox();
+                InitializeSkrivareCombo();
                 return;
             }
 
@@ -1924,7 +1926,7 @@ namespace WinSkattDialogs
                         bNamnen = true;
                     }
 
-                    else if ((tmpInkbnr != long.Parse(dRow[1].ToString()) && tmpÅret != long.Parse(dRow[2].ToString()) && tmpDfar != long.Parse(dRow[3].ToString())) || tmpBolagsdel != long.Parse(dRow[4].ToString()))
+                    else if ((tmpInkbnr != long.Parse(dRow[1].ToString()) || tmpÅret != long.Parse(dRow[2].ToString()) || tmpDfar != long.Parse(dRow[3].ToString())) || tmpBolagsdel != long.Parse(dRow[4].ToString()))
                     {
                         // Nytt blad
                         tmpInkbnr = long.Parse(dRow[1].ToString());
@@ -2258,7 +2260,7 @@ namespace WinSkattDialogs
                     // The instance ordinal comes from the " - n" suffix that GetFullVisualFormName
                     // appends. For "R2 - 3 sida 1", the two characters after "- " are "3 ", which
                     // trims to "3". Only one or two digits are read.
-                    string sMult = reportText.Substring(reportText.IndexOf("-") + 2, 2).Trim();
+                    string sMult = reportText.Substring(reportText.IndexOf("-") + 2, Math.Min(2, reportText.Length - reportText.IndexOf("-") - 2)).Trim();
                     multNo = GetRealMultNo(formNo, sMult);
                 }
 
