@@ -169,7 +169,9 @@ namespace WinSkattDialogs
 		{
             List<string> dataFieldsList = new List<string>();
 
-            // Assumes the table holds a row; if no single transaction matched, Rows[0] throws.
+            // Nothing is printed when no single transaction matched and the table is empty.
+            if (VinstForlustDataTable.Rows.Count == 0)
+                return;
             DataRow row = VinstForlustDataTable.Rows[0];
             for (int r = 0; r < row.ItemArray.Length; r++)
             {
