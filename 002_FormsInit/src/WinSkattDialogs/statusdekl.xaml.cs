@@ -506,6 +506,10 @@ namespace WinSkattDialogs
                 {
                     QuickMessage.Show(e.ToString());
                 }
+                catch (ArgumentException e)
+                {
+                    QuickMessage.Show(e.ToString());
+                }
 
                 string fullList = "";
                 // Detaching the handler keeps Clear and the index reset from running SorteraUt on
