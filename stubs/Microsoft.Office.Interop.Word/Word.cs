@@ -8,6 +8,7 @@ namespace Microsoft.Office.Interop.Word
     public enum WdFieldType { wdFieldNumPages = 26, wdFieldPage = 33 }
     public enum WdLineSpacing { wdLineSpaceSingle = 0 }
     public enum WdParagraphAlignment { wdAlignParagraphLeft = 0 }
+    public enum WdSaveOptions { wdDoNotSaveChanges = 0 }
     public enum WdSeekView { wdSeekCurrentPageFooter = 10 }
 
     public interface _Application
@@ -15,6 +16,7 @@ namespace Microsoft.Office.Interop.Word
         Documents Documents { get; }
         Window ActiveWindow { get; }
         bool Visible { get; set; }
+        void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument);
     }
 
     /// <summary>Word itself. Not available: the constructor throws the COM error "class not registered".</summary>
@@ -28,6 +30,7 @@ namespace Microsoft.Office.Interop.Word
         public Documents Documents => null;
         public Window ActiveWindow => null;
         public bool Visible { get; set; }
+        public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
     }
 
     public interface Documents

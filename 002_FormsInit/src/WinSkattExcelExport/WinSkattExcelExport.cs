@@ -1001,6 +1001,8 @@ namespace WinSkattExcelExport
                 CoreSharedResources.Dialogs.LoadingDlg.SetText("Konverterar sida " + (page + 1));
                 if (CoreSharedResources.Dialogs.LoadingDlg.Cancel == true)
                 {
+                    object doNotSave = Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges;
+                    oWord.Quit(ref doNotSave, ref missing, ref missing);
                     return;
                 }
                 Canvas canvas = fixedDocument.Pages[page].Child.Children[0] as Canvas;
@@ -1170,6 +1172,16 @@ namespace WinSkattExcelExport
 
                         rng.Paragraphs.LineSpacing = (float)12;
                     }
+                }
+
+                if (rowString != "" && rowString != "noAdd")
+                {
+                    rng.InsertParagraphAfter();
+                    rng.SetRange(rng.End, rng.End);
+                    rng.Text = rowString;
+                    rng.Font.Size = (float)lastRowFontSize;
+                    rng.Font.Bold = (lastRowBold == true ? 1 : 0);
+                    rng.Italic = (lastRowItalic == true ? 1 : 0);
                 }
 
                 rowString = "";
