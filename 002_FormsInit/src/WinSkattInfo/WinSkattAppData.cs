@@ -1,6 +1,7 @@
 using CoreInfo;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Constants = CoreFileSerializer.FileSerializer.Constants;
 
 namespace WinSkattInfo
@@ -158,17 +159,15 @@ namespace WinSkattInfo
         // The import key is spelled "LfkKod" while the property is LkfKod; the import must send
         // this exact spelling.
         case "AppData.LfkKod": LkfKod = value; break;
-        // Swaps '.' for ',' before parsing, so the import can send "32.12" and still be read under
-        // a culture whose decimal mark is a comma. Under a culture that uses '.', the swapped
-        // comma may be taken as a group separator and the rate comes out a hundred times too
-        // large, so the culture decides which form is read correctly.
-        case "AppData.KommunSkatt": KommunSkatt = Double.Parse(value.Replace('.', ',')); break;
-        // Same decimal handling as KommunSkatt: a dot in the import is turned into a comma before
-        // Double.Parse.
-        case "AppData.ForsamlingsSkatt": ForsamlingsSkatt = Double.Parse(value.Replace('.', ',')); break;
-        // Same decimal handling as KommunSkatt: a dot in the import is turned into a comma before
-        // Double.Parse.
-        case "AppData.BegravSkatt": BegravningsSkatt = Double.Parse(value.Replace('.', ',')); break;
+        // Swaps ',' for '.' and parses with the invariant culture, so the import can send "32.12"
+        // or "32,12" and the rate is read the same whatever the current culture is.
+        case "AppData.KommunSkatt": KommunSkatt = Double.Parse(value.Replace(',', '.'), CultureInfo.InvariantCulture); break;
+        // Same decimal handling as KommunSkatt: a comma in the import is turned into a dot before
+        // Double.Parse with the invariant culture.
+        case "AppData.ForsamlingsSkatt": ForsamlingsSkatt = Double.Parse(value.Replace(',', '.'), CultureInfo.InvariantCulture); break;
+        // Same decimal handling as KommunSkatt: a comma in the import is turned into a dot before
+        // Double.Parse with the invariant culture.
+        case "AppData.BegravSkatt": BegravningsSkatt = Double.Parse(value.Replace(',', '.'), CultureInfo.InvariantCulture); break;
         case "AppData.EgenKommunalSkatt": UseEgenKommunalSkatt = value == "1"; break;
         case "AppData.NotWK": NotWK = value == "1"; break;
       }
