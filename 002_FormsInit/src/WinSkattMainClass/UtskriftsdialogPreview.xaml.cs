@@ -489,9 +489,9 @@ namespace WinSkattMainClass {
                         tempPoint = CPrintSettingsManager.GetMargins(2, isSKV);
                     }
                     // The canvas is turned 90° or 270° below, so the stored Y margin is applied
-                    // horizontally and X vertically. The signs flip between the first two pages
-                    // and the rest because pages 2 and 3 may be rotated the other way for duplex.
-                    if (i == 0 || i == 1) {
+                    // horizontally and X vertically. The signs flip for pages 2 and 3 when they
+                    // are rotated the other way for duplex.
+                    if (!((i == 2 || i == 3) && CPrintSettingsManager.GetPageDetails().A3_Duplex != 0)) {
                         childCanvasPre.Margin = new Thickness(-((tempPoint.Y) * _dpiScaleY), ((tempPoint.X) * _dpiScaleX), 0, 0);
                     } else {
                         childCanvasPre.Margin = new Thickness(((tempPoint.Y) * _dpiScaleY), -((tempPoint.X) * _dpiScaleX), 0, 0);
