@@ -848,6 +848,8 @@ namespace WinSkattMainClass
             foreach (System.Collections.DictionaryEntry de in e.Data)
                 sw.WriteLine(tabs + "\t{0} : {1}", de.Key, de.Value);
 
+            sw.Close();
+
             Exception newEx = e.InnerException;
 
             // Each inner exception is logged by a recursive call. At the outermost level the loop
