@@ -255,6 +255,7 @@ namespace WinSkattMainClass
                         while (true)
                         {
                             rowNode = rowList.Item(rowIndex);
+                            if (rowNode == null) break;
                             cellList = rowNode.ChildNodes;
 
                             if (cellList.Count > 0)
