@@ -56,7 +56,7 @@ namespace WinSkattMainClass
                 return;
             }
             // 1920 up to 1969 is a separate group from 1900–1919. Accounts 1970–1972 match no
-            // group and no listed gap, so they are neither summed nor reported.
+            // group, so they are reported in the list at the end.
             if (KontoNo > 1919 && KontoNo < 1970)
             {
                 EU99IBkonto1920_1969 = EU99IBkonto1920_1969 + IB;
@@ -216,10 +216,9 @@ namespace WinSkattMainClass
                 EU99UBkonto2180_2196__2199 = EU99UBkonto2180_2196__2199 + -UB;
                 return;
             }
-            // These accounts are reported rather than summed. The bounds are exclusive, so edge
-            // values such as 999, 1100, 1199, 1300, 1800, 2100 and 2200 match neither a group nor
-            // this list, and nothing happens to them.
-            if ((((KontoNo > 0 && KontoNo < 999) || (KontoNo > 1100 && KontoNo < 1199) || (KontoNo > 1300 && KontoNo < 1309) || (KontoNo > 1360 && KontoNo < 1379) || (KontoNo > 1800 && KontoNo < 1899) || (KontoNo > 1980 && KontoNo < 1999) || (KontoNo > 2100 && KontoNo < 2149) || KontoNo == 2198 || (KontoNo > 2200 && KontoNo < 2299) || (KontoNo > 2520 && KontoNo < 2599) || (KontoNo > 2670 && KontoNo < 2699) || (KontoNo > 2720 && KontoNo < 2729) || KontoNo == 2185)))
+            // These accounts are reported rather than summed. The bounds are inclusive, so edge
+            // values such as 999, 1100, 1199, 1300, 1800, 2100 and 2200 are reported as well.
+            if ((((KontoNo > 0 && KontoNo <= 999) || (KontoNo >= 1100 && KontoNo <= 1199) || (KontoNo >= 1300 && KontoNo <= 1309) || (KontoNo >= 1360 && KontoNo <= 1379) || (KontoNo >= 1800 && KontoNo <= 1899) || (KontoNo >= 1970 && KontoNo <= 1999) || (KontoNo >= 2100 && KontoNo <= 2149) || KontoNo == 2198 || (KontoNo >= 2200 && KontoNo <= 2299) || (KontoNo >= 2520 && KontoNo <= 2599) || (KontoNo >= 2670 && KontoNo <= 2699) || (KontoNo >= 2720 && KontoNo <= 2729) || KontoNo == 2185)))
             {
                 // Accounts with zero balances in both IB and UB are not reported.
                 if (IB != 0.0 || UB != 0.0)
@@ -284,13 +283,13 @@ namespace WinSkattMainClass
                 if (connected)
                 {
                     // When connected, the load list comes from the cloud and the local ImportFile
-                    // call is skipped, because the `||` short-circuits. If the cloud returns null,
-                    // objectList stays null and indexing it below fails.
+                    // call is skipped. If the cloud returns null, objectList stays null and
+                    // nothing is imported.
                     objectList = WinSkatt.WinSkattCloudManager.Instance.GetLoadListFromCloud(importFranFil.openPath, ".sk7", true) as List<object>;
                     if (objectList != null)
                         objectList = WinSkattMain.Instance.GetLoadList(objectList, false);
                 }
-                if ((connected == true || this.ImportFile(importFranFil.openPath, ref objectList) == true))
+                if ((connected == true ? objectList != null : this.ImportFile(importFranFil.openPath, ref objectList) == true))
                 {
                     // Element 1 of the load list is expected to hold the source return's
                     // FormModel.
@@ -334,13 +333,16 @@ namespace WinSkattMainClass
                                 // Har vi redan med denna blankett?
                                 if (this.AnyForm.FormExist(formNoOrg, blankett.multNo))
                                 {
-                                    // If the user declines, the existing form stays, and the
-                                    // imported copy is still added after it with the same multiple
-                                    // number.
+                                    // If the user declines, the existing form stays and the
+                                    // imported copy is skipped.
                                     if (QuickMessage.Show("Blankett " + blankett.blankettNamn + " finns redan vill du ersätta den befintliga blanketten i BL Skatt?", "", QuickMessage.Type.YES_NO, QuickMessage.Image.QUESTION, true, "NEJ") == QuickMessage.ReturnValue.YES)
                                     {
                                         this.DeleteForm(formNoOrg, blankett.multNo);
                                         this.DeleteTabItemToWorksheet(formNoOrg, blankett.multNo);
+                                    }
+                                    else
+                                    {
+                                        continue;
                                     }
                                 }
                             }
