@@ -189,7 +189,7 @@ namespace WinSkattMainClass
                             Form form614 = null;
                             // Form 614 instance 1 is created at most once. Later 249 forms write
                             // into the same instance.
-                            if (!Instance.AnyForm.FormExist(614, 1))
+                            if (tmpFormModel.GetForm(614, 1) == null)
                             {
                                 form614 = Instance.CreateForm(614, 1);
                             }
