@@ -607,8 +607,8 @@ namespace WinSkattMainClass
 
         public void SchemalagdBackup(object sender, RoutedEventArgs e)
         {
-            // Both timers are stopped while the dialog is open. They are only restarted if a
-            // backup-on-close setting is "1" afterwards.
+            // Both timers are stopped while the dialog is open. They are restarted afterwards if a
+            // backup-on-close setting is "1" or an interval backup is set.
             PauseTimer();
             PauseTimerExtern();
             ScheduledBackupDlg dlg = new ScheduledBackupDlg();
@@ -619,7 +619,8 @@ namespace WinSkattMainClass
 
             ModifyRegistry modReg = GetRegistry();
             modReg.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar";
-            if (modReg.Read("backupFileOnClose") == "1" || modReg.Read("backupAllFilesOnClose") == "1")
+            if (modReg.Read("backupFileOnClose") == "1" || modReg.Read("backupAllFilesOnClose") == "1"
+                || modReg.Read("timeIntervalIntern") != "Ingen kopiering" || modReg.Read("timeIntervalExtern") != "Ingen kopiering")
             {
                 StartTimer("");
             }
