@@ -581,6 +581,7 @@ namespace WinSkattMainClass {
                 if (latestBackupFileName != "") {
                   
                         DateTime saveDate = File.GetLastWriteTime(latestBackupFileName);
+                        msg = "";
 
                         // The warning prefix is added only when the backup is older than the
                         // internal backup interval. A newer backup is offered with the plain text
@@ -776,8 +777,8 @@ namespace WinSkattMainClass {
             quotes.Columns.Add("PrisHistoric", typeof(string));
 
             DataColumn[] primaryKeyColumnsQuotes = new DataColumn[1];
-            // Quotes are keyed on column 4, IsInkod, but the Find on the next pass searches by the
-            // Identitet value. That only finds a row when the two values are equal.
+            // Quotes are keyed on column 4, IsInkod, and the Find on the next pass searches by the
+            // same IsInkod value.
             primaryKeyColumnsQuotes[0] = quotes.Columns[4];
 
             quotes.PrimaryKey = primaryKeyColumnsQuotes;
@@ -808,7 +809,7 @@ namespace WinSkattMainClass {
                         // Duplicate keys are skipped, so the first line for an instrument wins. A
                         // short line throws IndexOutOfRange, which the catch in GetAktieKurser
                         // reports.
-                        if (quotes.Rows.Find(columns1[1]) == null) {
+                        if (quotes.Rows.Find(columns1[21]) == null) {
                             DataRow row1 = quotes.NewRow();
 
                             row1[0] = columns1[1];
@@ -925,8 +926,8 @@ namespace WinSkattMainClass {
                 item.Content = row.ItemArray[0];
                 cBoxHandlaggare.Items.Add(item);
 
-                // The index is shifted by 1 because of the blank first item. Once a sort is added
-                // for a new entry, that index refers to the sorted order.
+                // The index is shifted by 1 because of the blank first item. When a new entry is
+                // added and sorted, the index is taken again from the sorted order.
                 if (add == item.Content.ToString()) {
                     selectedIndex = i + 1;
                 }
@@ -937,6 +938,7 @@ namespace WinSkattMainClass {
                 cBoxHandlaggare.Items.Add(item);
 
                 cBoxHandlaggare.Items.SortDescriptions.Add(new SortDescription("Content", ListSortDirection.Ascending));
+                selectedIndex = cBoxHandlaggare.Items.IndexOf(item);
             }
 
             cBoxHandlaggare.SelectedIndex = selectedIndex;
