@@ -372,9 +372,9 @@ namespace WinSkattMainClass
             }
             
           }
-          // Page 3 data is taken to exist only if a 2018 row was found. The 2017 row is then used
-          // without a null check, so a table with 2018 but no 2017 ends here.
-          if(hasSida3data == true)
+          // Page 3 data is taken to exist only if a 2018 row was found. The 2017 row is also
+          // required, since most page 3 values are read from it.
+          if(hasSida3data == true && row2017 != null)
           { 
             Instance.ActiveForm.CheckBoxSetStatus(205000917, true);
             Instance.ActiveForm.CheckBoxSetStatus(205005918 ,true);
