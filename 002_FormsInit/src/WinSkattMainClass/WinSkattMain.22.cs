@@ -633,7 +633,7 @@ namespace WinSkattMainClass {
                                 noOfStocks = CTMath.RoundDecimals(4, noOfStocks);
                                 // A sale removes its quantity times the average cost. For example,
                                 // selling 50 at an average of 10 lowers the cost by 500.
-                                anskaffning = anskaffning - genomsnitt * curAntal * proc;
+                                anskaffning = anskaffning - genomsnitt * Math.Abs(curAntal) * proc;
 
                             } else {
                                 // A split combined with redemption revalues the holding by
