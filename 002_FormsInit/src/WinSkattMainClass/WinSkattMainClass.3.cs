@@ -408,7 +408,7 @@ namespace WinSkattMainClass
 
                 Boolean once = false;
 
-                if (silent || CanQuit())
+                if (silent || openList != null || CanQuit())
                 {
                     once = true;
                     string wantedVersion = "";
@@ -454,6 +454,8 @@ namespace WinSkattMainClass
 
                     if (isOlder)
                     {
+                        if (!silent && openList != null && !CanQuit())
+                            return false;
                         // The old file is unlocked only when a new document replaces a named one.
                         if (isNewDocument && Instance.FileName != "")
                             FileUtilities.UnLockFile(Instance.FileName);
