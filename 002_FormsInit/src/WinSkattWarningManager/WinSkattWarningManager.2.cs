@@ -62,6 +62,7 @@ namespace WinSkattWarningManager {
                     // The sum is reset for each 650 instance, so totals do not carry over between
                     // instances.
                     tmpDecrementAnnualMaintAmount = 0.0;
+                    tmpMultNoInForm2 = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(196);
                     tmpDecrementAnnualMaintAfterFormerExp = WinSkattMain.Instance.AnyForm.GetField(650000139, tmpMultNoInForm);
                     if (NEFormMade)
                         tmpDecrementAnnualMaintAmount += WinSkattMain.Instance.AnyForm.GetField(187005062, 1);
