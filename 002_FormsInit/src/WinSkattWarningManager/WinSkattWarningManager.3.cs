@@ -340,6 +340,7 @@ namespace WinSkattWarningManager
                 long klFormId = 535;
                 long fromholine = 0;
                 bool foundMessage = false;
+                long foundKLNo = 0;
                 long klFormNo = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(klFormId);
 
                 while (klFormNo != 0)
@@ -357,6 +358,7 @@ namespace WinSkattWarningManager
                             }
                         }
                     }
+                    if (foundMessage && foundKLNo == 0) foundKLNo = klFormNo;
                     klFormNo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(klFormId, klFormNo);
                 }
                 // The second group of rows is looked at only when the first group found nothing on
@@ -395,6 +397,7 @@ namespace WinSkattWarningManager
                                 foundMessage = true;
                             }
                         }
+                        if (foundMessage && foundKLNo == 0) foundKLNo = klFormNo;
                         klFormNo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(klFormId, klFormNo);
                     }
                 }
@@ -403,7 +406,7 @@ namespace WinSkattWarningManager
                     messageType = "Varning";
                     briefDesc = "På blankett KL har du angivit mer i preliminär skatt än vad inkomsten är.";
                     fullDesc = "";
-                    messageList.Add(new FormMessage(messageType, briefDesc, fullDesc, WinSkattMain.Instance.AnyForm.FormModel.GetForm(klFormId, klFormNo), 535000004));
+                    messageList.Add(new FormMessage(messageType, briefDesc, fullDesc, WinSkattMain.Instance.AnyForm.FormModel.GetForm(klFormId, foundKLNo), 535000004));
                 }
             }
         }
