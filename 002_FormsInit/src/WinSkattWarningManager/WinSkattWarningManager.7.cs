@@ -48,7 +48,7 @@ namespace WinSkattWarningManager
 					}
 
 					neNo = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(neFormNo);
-					while (neNo != 0 && hasSetKapForInkomstslag == false)
+					while (neNo != 0)
 					{
 						localKap += WinSkattMain.Instance.AnyForm.GetField(196005026, neNo);
 
@@ -65,8 +65,8 @@ namespace WinSkattWarningManager
 						}
 
 						// The first test adds nothing, because any value above 50000 is also above
-						// -50000. A base above 50 000 on one N3A stops the loop, so the totals
-						// after that point hold only the forms read so far.
+						// -50000. A base above 50 000 on one N3A sets the flag, and the loop
+						// still reads every form into the totals.
 						if ((WinSkattMain.Instance.AnyForm.GetField(196005026, neNo) > -50000) && (WinSkattMain.Instance.AnyForm.GetField(196005026, neNo) > 50000))
 						{
 							hasSetKapForInkomstslag = true;
@@ -75,9 +75,8 @@ namespace WinSkattWarningManager
 						neNo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(neFormNo, neNo);
 					}
 					// When no N3A went over the limit, the capital fields on form 185 are tried
-					// next. The test on 185000034 is true for any value above -50000, including 0,
-					// so the flag is set in almost every case. That value is subtracted from
-					// localKap.
+					// next. The test on 185000034 is true for any value above 50000. That value
+					// is subtracted from localKap.
 					if (!hasSetKapForInkomstslag)
 					{
 						if  ((WinSkattMain.Instance.AnyForm.GetField(185000016, 1)>50000)) 
@@ -85,7 +84,7 @@ namespace WinSkattWarningManager
 							hasSetKapForInkomstslag = true;
 							localKap += WinSkattMain.Instance.AnyForm.GetField(185000016, 1);
 						}
-						if  ((WinSkattMain.Instance.AnyForm.GetField(185000034, 1)>-50000)) 
+						if  ((WinSkattMain.Instance.AnyForm.GetField(185000034, 1)>50000)) 
 						{
 							hasSetKapForInkomstslag = true;
 							localKap -= WinSkattMain.Instance.AnyForm.GetField(185000034, 1);
@@ -100,9 +99,8 @@ namespace WinSkattWarningManager
 							titleString = "Varning";
 							longString = "Totalt sett blir ditt kapitalunderlag under 50 000 kr";
 							shortString = "Du har både en NE och en N3A till din inkomstdeklaration.\nI en av förvärvskällorna överstiger kapitalunderlaget för räntefördelning 50 000 kr,\nmen totalt sett är det under 50 000. Du kan behöva korrigera detta manuellt";
-							// neNo is 0 if the loop walked every N3A. If the loop stopped early,
-							// it is the multiple after the one that went over the limit. Either
-							// way it may not be the form that caused the warning.
+							// neNo is 0 here, because the loop walks every N3A, so the message
+							// is not tied to the form that caused the warning.
 							messageList.Add(new FormMessage(titleString, longString, shortString, WinSkattMain.Instance.AnyForm.FormModel.GetForm(neFormNo, neNo), pinkFormNo));
 						}
 					}
