@@ -469,6 +469,7 @@ namespace WinSkattWarningManager
 					// AppData.RakenAr, but only when both date parts are present; dashes are
 					// removed before rejoining, so "2017-01-01" and "2017-12-31" become
 					// "20170101-20171231".
+					text = WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr;
 					formNo = this.IsConnectedToNEA(num3, num4);
 					num = this.IsConnectedToNE(num3, num4);
 					if (num != 0L || formNo != 0L)
