@@ -523,12 +523,10 @@ namespace CoreConversionManager
 
                 QuickMessage.Show(errorDetails + details + ".", errorDetails, QuickMessage.Type.OK, QuickMessage.Image.Error, false);
 
-                // Control never leaves this loop normally. The return statements written after
+                // Control never leaves this method normally. The return statements written after
                 // Error calls in this class are there only to satisfy the compiler.
-                while (true)
-                {
-                    Instance.GetMainWindow().Close();
-                }
+                Instance.GetMainWindow().Close();
+                System.Environment.Exit(1);
             }
             public void Deinitialize(bool openToApplication, ref FormModel tmpModel)
             {
@@ -946,7 +944,7 @@ namespace CoreConversionManager
                     // The result type is decided only by the first original token, before values
                     // are substituted. "P_text+P_num" therefore concatenates, and "P_num+P_text"
                     // tries arithmetic.
-                    returnTypeOfValue = GetTypeOfField(calculations[0], multNo);
+                    returnTypeOfValue = GetTypeOfField(calculations[0].Replace("(", "").Replace(")", ""), multNo);
                 }
                 catch
                 {
