@@ -312,7 +312,7 @@ namespace CoreFileSerializer
                 List<object> child = new List<object>();
                 // Children are read until their matching end marker returns 2, so blocks nest to
                 // any depth.
-                while(Load(reader, child, root, onlyBasInfo)!= 2)
+                while(Load(reader, child, root, onlyBasInfo) == 1)
                 {
                     
                 }
@@ -323,11 +323,13 @@ namespace CoreFileSerializer
                 parent.Add(value);
             }
 
-            // Only the root level continues reading by recursion. Nested levels are driven by the
+            // Only the root level continues reading, in a loop. Nested levels are driven by the
             // while loop above, so each block stops at its own end marker.
-            if(parent == root && !reader.EndOfStream && !onlyBasInfo)
+            if(parent == root && !onlyBasInfo)
             {
-                Load(reader, parent, root, onlyBasInfo);
+                while(!reader.EndOfStream && Load(reader, parent, null, onlyBasInfo) != 2)
+                {
+                }
             }
 
             return 1;
