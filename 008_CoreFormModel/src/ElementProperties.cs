@@ -259,9 +259,8 @@ namespace CoreFormModel
         public void FromSaveList(List<object> saveList)
         {
             int i = 0;
-            // Dots are replaced with commas before parsing, so the result depends on the current
-            // culture's decimal separator.
-            FontSize = System.Double.Parse((((string)saveList[i++]).Replace(".", ",")));
+            // Dots are replaced with the current culture's decimal separator before parsing.
+            FontSize = System.Double.Parse((((string)saveList[i++]).Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)));
             if(FontSize == 0) FontSize = -1;
 
             //Width
@@ -282,7 +281,7 @@ namespace CoreFormModel
             if (((string)saveList[i]) == "<!^^null^^!>")
                 Height = -1;
             else
-                Height = System.Double.Parse((((string)saveList[i]).Replace(".", ",")));
+                Height = System.Double.Parse((((string)saveList[i]).Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)));
             i++;
 
             TextAlignment = (BL_TextAlignment)Int32.Parse((string)saveList[i++]);
