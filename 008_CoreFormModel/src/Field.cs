@@ -181,12 +181,12 @@ namespace CoreFormModel
                 }
                 IsUserChangedField = Constants.StringToBool((string)saveList[i++]);
 
-                // Each optional entry is read only if at least one more entry follows it, so a
-                // list of exactly nine entries leaves ShowTextOnly at its default.
-                if (saveList.Count > i + 1) DefaultText = Constants.FixNewlineSigns((string)saveList[i++]);
-                if (saveList.Count > i + 1) IsEnabled = Constants.StringToBool((string)saveList[i++]);
-                if (saveList.Count > i + 1) IsReadOnly = Constants.StringToBool((string)saveList[i++]);
-                if (saveList.Count > i + 1) ShowTextOnly = Constants.StringToBool((string)saveList[i++]);
+                // Each optional entry is read only if it is present in the list, so older lists
+                // leave the missing settings at their defaults.
+                if (saveList.Count > i) DefaultText = Constants.FixNewlineSigns((string)saveList[i++]);
+                if (saveList.Count > i) IsEnabled = Constants.StringToBool((string)saveList[i++]);
+                if (saveList.Count > i) IsReadOnly = Constants.StringToBool((string)saveList[i++]);
+                if (saveList.Count > i) ShowTextOnly = Constants.StringToBool((string)saveList[i++]);
             }
         }
 
