@@ -401,11 +401,11 @@ namespace CoreFormModel
                             {
                                 if (j != i)
                                 {
-                                    Link += links[j];
-                                    // When the removed entry is last, the remaining text ends with
-                                    // a comma.
-                                    if (j != links.Length - 1)
+                                    // A comma goes before every kept entry except the first one
+                                    // kept.
+                                    if (j != (i == 0 ? 1 : 0))
                                         Link += ",";
+                                    Link += links[j];
                                 }
                             }
                             break;
