@@ -278,14 +278,14 @@ namespace CoreFormModel
                 String textValue = "";
                 IEnumerator<Block> blocks = richTextBox.Document.Blocks.GetEnumerator();
                 blocks.Reset();
-                // Each block is taken to be a Paragraph whose first inline is a Run. Paragraph
+                // Each block is taken to be a Paragraph, and all of its text is read. Paragraph
                 // texts are joined with "\n", for example two paragraphs "A" and "B" give "A\nB".
-                // Any other block or inline kind makes the cast throw.
+                // Any other block kind makes the cast throw.
                 if (blocks.MoveNext() && richTextBox.Document.Blocks.Count > 0)
                 {
                     while (true)
                     {
-                        textValue += (((Run)((Paragraph)blocks.Current).Inlines.FirstInline).Text);
+                        textValue += new TextRange(((Paragraph)blocks.Current).ContentStart, ((Paragraph)blocks.Current).ContentEnd).Text;
                         if (!blocks.MoveNext())
                             break;
                         textValue += "\n";
@@ -546,7 +546,7 @@ namespace CoreFormModel
                 {
                     while (true)
                     {
-                        textValue += (((Run)((Paragraph)blocks.Current).Inlines.FirstInline).Text);
+                        textValue += new TextRange(((Paragraph)blocks.Current).ContentStart, ((Paragraph)blocks.Current).ContentEnd).Text;
                         if (!blocks.MoveNext())
                             break;
                         textValue += "\n";
