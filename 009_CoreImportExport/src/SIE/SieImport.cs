@@ -811,7 +811,7 @@ namespace CoreImportExport.SIE
         }
 
         /// <summary>
-        /// Builds "YYMMDD-NNNN". A short date part is padded with zeros on the right. A serial
+        /// Builds "YYMMDD-NNNN". A short date part is padded with zeros on the left. A serial
         /// number is padded with zeros on the left, for example 42 becomes "0042". A serial of 0
         /// ends up as "0000".
         /// </summary>
@@ -823,7 +823,7 @@ namespace CoreImportExport.SIE
             //YYMMDD
             while (s.Length < 6)
             {
-                s += "0";
+                s = "0" + s;
             }
 
             l2 = CTMath.AbsValue(l2);
