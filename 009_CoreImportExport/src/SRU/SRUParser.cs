@@ -64,8 +64,8 @@ namespace CoreImportExport.SRU
         }
 
         /// <summary>
-        /// Returns false only when no reader exists. A bad line is reported by Statement and does
-        /// not stop the loop here. CancelImport is set there but is not checked by this loop.
+        /// Returns false when no reader exists or when the import is cancelled. A bad line is
+        /// reported by Statement, and the loop stops if CancelImport was set there.
         /// </summary>
         public bool Compile(string PREV_BESKATTNINGS_AR_STR, bool fullImport = true)
         {
@@ -102,6 +102,11 @@ namespace CoreImportExport.SRU
                     }
                 }
                 Statement(line, PREV_BESKATTNINGS_AR_STR);
+                if(CancelImport)
+                {
+                    tr.Close();
+                    return false;
+                }
                 line = tr.ReadLine();
             }
             tr.Close();
