@@ -102,6 +102,9 @@ namespace CoreInfo
             _checkBoxExternCopy = false;
             _checkBoxExternExit = false;
 
+            _timeRangeIntern = 0;
+            _timeRangeExtern = 0;
+
             _scheduledBackupIntervalIntern = 0;
             _scheduledBackupIntervalExtern = 0;
 
