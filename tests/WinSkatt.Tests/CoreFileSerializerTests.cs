@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.IO;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using CoreFileSerializer;
 using CoreTableModel;
 using Xunit;
@@ -40,6 +42,16 @@ namespace WinSkatt.Tests
             var opened = new TableModel();
             opened.FromSaveList((List<object>)loaded[4]);
             Assert.Equal(new object[] { "Företaget AB", 120 }, opened.GetTable("Aktier").Rows[0].ItemArray);
+        }
+
+        [Fact]
+        public void ACutOffFileWhoseLastBlockHasNoEndStopsAtTheEnd()
+        {
+            var root = new List<object>();
+            var reader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes("556036-0793\n~<~\n2017\n")));
+
+            Assert.True(Task.Run(() => FileSerializer.Load(reader, root, root)).Wait(10000));
+            Assert.Equal(new object[] { "556036-0793", new List<object> { "2017" } }, root);
         }
     }
 }

@@ -45,6 +45,28 @@ namespace WinSkatt.Tests
         }
 
         [Fact]
+        public void AFieldShownAsTextOnlyReadsBackShownAsTextOnly()
+        {
+            var value = new Field.FieldObject(null, "Anna", "X") { ShowTextOnly = true };
+
+            Assert.True(ReadBack(value).ShowTextOnly);
+        }
+
+        [Fact]
+        public void RemovingTheLastOfSeveralLinksLeavesTheOthersReadable()
+        {
+            var form = new Form { FormNo = 226 };
+            form.AddLink("546-1");
+            form.AddLink("546-2");
+            form.AddLink("136-1");
+
+            form.RemoveLink("136-1");
+
+            Assert.Equal("546-1,546-2", form.Link);
+            Assert.False(form.IsLinkedTo(136L));
+        }
+
+        [Fact]
         public void AFieldShowsTheValueOfTheCurrentFormModeAndFallsBackToTheDefault()
         {
             var field = new Field(136005057, 57, 0, "", "L", "");

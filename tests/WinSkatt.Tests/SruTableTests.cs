@@ -60,5 +60,15 @@ namespace WinSkatt.Tests
             Assert.Equal("0", sieImport.SruNoToConrolNoString(8101));
             Assert.Equal("P_4DU_1_40", LoadShippedTable("4DU_k").SruNoToConrolNoString(8100));
         }
+
+        // SruParser hands #IDENTITET 0501011234 on as the numbers 50101 and 1234.
+        [Fact]
+        public void AnIdentityBornInTheTwoThousandsKeepsItsLeadingZero()
+        {
+            var sieImport = new SieImport();
+            sieImport.SetPersonNo(50101, 1234);
+
+            Assert.Equal("050101-1234", sieImport.personNo);
+        }
     }
 }
