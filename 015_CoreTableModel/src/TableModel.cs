@@ -363,7 +363,7 @@ namespace CoreTableModel
                             // default (DBNull) instead of being parsed.
                             if (val != "")
                             {
-                                newRow[i] = double.Parse(val.Replace(".", ","));
+                                newRow[i] = double.Parse(val.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
                             }
                         }
                         else if (t == typeof(bool))
