@@ -25,6 +25,7 @@ namespace Forms
         /// stays at the last match once set, so read it only after that call has returned true.
         /// </summary>
         private long multNoNEA = 0L;
+        private long multNoNE = 0L;
         public P_1200IF_1(Int64 pageNo, Int64 multNo)
             : base(pageNo, multNo)
         {
@@ -164,7 +165,15 @@ namespace Forms
         private bool IsConnectedToNE()
         {
             //NE
-            return FormModel.IsLinkedTo(FormNo, GetMultNo(), 187L, GetFirstMultNoInForm(187L));
+            for (long NE_mult = GetFirstMultNoInForm(187L); NE_mult != 0; NE_mult = GetNextMultNoInForm(187L, NE_mult))
+            {
+                if (FormModel.IsLinkedTo(FormNo, GetMultNo(), 187L, NE_mult))
+                {
+                    multNoNE = NE_mult;
+                    return true;
+                }
+            }
+            return false;
 
         }
         /// <summary>
@@ -206,7 +215,7 @@ namespace Forms
                     string strField4 = string.Empty;
                     if (tmpNE == true)
                     {
-                         long tmpMultNo = GetFirstMultNoInForm(187L);
+                         long tmpMultNo = multNoNE;
                         
                         // Dashes are removed from each date so the joined result has exactly one
                         // dash between start and end.
