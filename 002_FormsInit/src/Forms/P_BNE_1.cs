@@ -24,6 +24,7 @@ namespace Forms
 		/// previous value.
 		/// </summary>
 		private long multNoNEA;
+		private long multNoNE;
     #endregion
 
     #region constructor(s)
@@ -312,7 +313,7 @@ namespace Forms
 
         if (connectedToNE == true)
         {
-          long firstMultNoInNE = GetFirstMultNoInForm(187);
+          long firstMultNoInNE = multNoNE;
           string fromField19_1 = GetXField(187000012, firstMultNoInNE).Replace("-", ""); // Period
           string toField19_2 = GetXField(187000013, firstMultNoInNE).Replace("-", "");
 
@@ -343,8 +344,16 @@ namespace Forms
     }
     private bool IsConnectedToNE()
     {
-      // Checks only the first NE instance, unlike NEA where every instance is searched.
-      return FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, GetFirstMultNoInForm(187));
+      // Like NEA, every NE instance is searched and the first linked one is kept in multNoNE.
+      for (long neMultNo = GetFirstMultNoInForm(187); neMultNo != 0; neMultNo = GetNextMultNoInForm(187, neMultNo))
+      {
+        if (FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, neMultNo))
+        {
+          multNoNE = neMultNo;
+          return true;
+        }
+      }
+      return false;
     }
 
     private bool IsConnectedToNEA()
