@@ -22,6 +22,7 @@ namespace Forms
         /// only after that call has set it.
         /// </summary>
         private long multNoNEA;
+        private long multNoNE;
         private bool WarningShowed;
         /// <summary>
         /// Cleared by UpdatePage while it recalculates every row, so GetDayFactor shows one summary
@@ -410,13 +411,20 @@ namespace Forms
 		#endregion Private Methods
 
         /// <summary>
-        /// Only the first NE_1 instance is checked.
+        /// Walks every NE_1 instance until one is linked to this form and keeps it in multNoNE.
         /// </summary>
         bool IsConnectedToNE()
         {
             long neFormID = NE_1.FormID;
-            long neMultNo = GetFirstMultNoInForm(neFormID);
-            return FormModel.IsLinkedTo(FormNo, GetMultNo(), neFormID, neMultNo);
+            for (long neMultNo = GetFirstMultNoInForm(neFormID); neMultNo != 0; neMultNo = GetNextMultNoInForm(neFormID, neMultNo))
+            {
+                if (FormModel.IsLinkedTo(FormNo, GetMultNo(), neFormID, neMultNo))
+                {
+                    multNoNE = neMultNo;
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
@@ -453,8 +461,7 @@ namespace Forms
                 {
                     if (ne)
                     {
-                        long neFormID = NE_1.FormID;
-                        long neMultNo = GetFirstMultNoInForm(neFormID);
+                        long neMultNo = multNoNE;
                         string neFrom = GetXField(187000012, neMultNo).Replace("-", "");
                         string neTo = GetXField(187000013, neMultNo).Replace("-", "");
                         date = neFrom + "-" + neTo;
