@@ -426,6 +426,7 @@ namespace Forms
         private bool WarningShowed = false;
         //Multnr för den NEA-blankett som blanketten är kopplad till
         private long multNoNEA;
+        private long multNoNE;
 
         //Styr om varningsmeddelande skall visas för datum som överskrider räkenskapsår i PageLoop
         private bool showNormalWarning = true;
@@ -437,7 +438,15 @@ namespace Forms
         /// <returns>false om blanketten inte är kopplad, true om blanketten är kopplad</returns>
         private Boolean IsConnectedToNE()
         {
-            return FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, GetFirstMultNoInForm(187));
+            for (long multNo = GetFirstMultNoInForm(187); multNo != 0; multNo = GetNextMultNoInForm(187, multNo))
+            {
+                if (FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, multNo))
+                {
+                    multNoNE = multNo;
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
@@ -482,7 +491,7 @@ namespace Forms
                     String from = String.Empty;
                     if (neConnected)
                     {
-                        Int64 multNo = GetFirstMultNoInForm(187);
+                        Int64 multNo = multNoNE;
                         String NE1Tom = GetXField(187000012, multNo).Replace("-", "");
                         String NE1From = GetXField(187000013, multNo).Replace("-", "");
                         // Built as "from-to" from the linked form's fields 12 and 13; if both NE
