@@ -14,6 +14,7 @@ public class P_1150 : WinSkattFormWorksheet
 {
     private bool WarningShowed = false;
     private long multNoNEA = 0;
+    private long multNoNE = 0;
     private bool showNormalWarning = true;
 
     /// <summary>
@@ -203,8 +204,8 @@ public class P_1150 : WinSkattFormWorksheet
                 // last.
                 if (NEPage)
                 {
-                    //Get first multNo from NE
-                    long neFormMultNo = GetFirstMultNoInForm(187);
+                    //Get linked multNo from NE
+                    long neFormMultNo = multNoNE;
                     string startDate = GetXField(187000012, neFormMultNo).Replace("-", "");
                     string endDate = GetXField(187000013, neFormMultNo).Replace("-", "");
                     finalString = startDate + "-" + endDate;
@@ -248,7 +249,15 @@ public class P_1150 : WinSkattFormWorksheet
     /// <returns></returns>
     private bool IsConnectedToNE()
     {
-        return FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, GetFirstMultNoInForm(187));
+        for (long tmpMultNo = GetFirstMultNoInForm(187); tmpMultNo != 0; tmpMultNo = GetNextMultNoInForm(187, tmpMultNo))
+        {
+            if (FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, tmpMultNo))
+            {
+                multNoNE = tmpMultNo;
+                return true;
+            }
+        }
+        return false;
     }
    
 
