@@ -348,7 +348,7 @@ namespace Forms
             {
                 // Setting the field to its own value keeps a lower amount the user entered and
                 // skips the cap.
-                if (GetField(controlNo + 2) < avskrPerAmountRounded)
+                if (GetField(controlNo + 2) < CoreCommonTypes.CTMath.MinValue(avskrPerAmountRounded, ansVardMIAvk))
                 {
                     SetField(controlNo + 2, GetField(controlNo + 2));
                     return;
