@@ -354,9 +354,9 @@ namespace Forms
             double beraknad = CTMath.RoundAvskr(aret * percent);
 
 
-            // When allowLess is set and the stored amount is below the computed one, the entered
-            // amount is kept. Otherwise the lesser of computed and remaining value is written.
-            if (allowLess && GetField(controlNo + 3) < beraknad)
+            // When allowLess is set and the stored amount is below both the computed one and the
+            // remaining value, the entered amount is kept. Otherwise the lesser of computed and remaining value is written.
+            if (allowLess && GetField(controlNo + 3) < CTMath.MinValue(beraknad, restGlvf))
             {
                 SetField(controlNo + 3, GetField(controlNo + 3));
             }
