@@ -54,7 +54,7 @@ public class P_1150 : WinSkattFormWorksheet
         // before controlNo. For example, 100000 × 0.25 × factor 0.5 gives 12500.
         double maxAvskrivning = CTMath.RoundAvskr(GetField(controlNo) * v * GetDayFactor(controlNo - 4));
         // the field controlNo + 2 may be changed by user. Then the avskaffnings-avsättning may not be set automatically
-        if (allowLess && (GetField(controlNo + 2) < maxAvskrivning))
+        if (allowLess && (GetField(controlNo + 2) < CTMath.MinValue(maxAvskrivning, kvarvarde)))
         {
             SetField(controlNo + 2, GetField(controlNo + 2));
         }
