@@ -91,7 +91,7 @@ namespace Forms
         {
             string bornYear = this.GetXField((Int64)RutanR.R5C1_Uppgifter_om_fysisk_person_15);
 
-            return (bornYear.Length <= 2 || FormatString.StringToDouble("19" + bornYear.Substring(0, 2)) >= FormatString.StringToDouble("1953"));
+            return (bornYear.Length <= 2 || FormatString.StringToDouble((this.BornAfter2000(bornYear) ? "20" : "19") + bornYear.Substring(0, 2)) >= FormatString.StringToDouble("1953"));
         }
         // Om den fysiska personen är födda 1938-1952		
         public bool IsBornPensionsYear()
