@@ -287,11 +287,11 @@ namespace Forms
               SetField(ctrlNo, "Total skatt på ackumulerad inkomst:");
               ctrlNo = ctrlNo + 10;
               
-              // The multiplier is the uncapped sum of backward and forward years, while the
-              // divisors above cap at 10.
+              // The multiplier is the sum of backward and forward years, capped at 10 like the
+              // divisors above.
               ctrlNo = SetRow(ctrlNo, FormatString.DoubleToString(CTMath.PosValue(CTMath.Round(0.2 * (beraknunderlag - GetField(910010007, 1)))))+ " x " +
-                                      FormatString.DoubleToString(((GetField(910000046, 1) + GetField(910000047, 1)))),
-                CTMath.PosValue(0.2 * (beraknunderlag - GetField(910010007, 1))) * ((GetField(910000046, 1) + GetField(910000047, 1))), offset);
+                                      FormatString.DoubleToString(CTMath.MinValue(10, (GetField(910000046, 1) + GetField(910000047, 1)))),
+                CTMath.PosValue(0.2 * (beraknunderlag - GetField(910010007, 1))) * CTMath.MinValue(10, (GetField(910000046, 1) + GetField(910000047, 1))), offset);
               
               ctrlNo = ctrlNo + 10;
 
