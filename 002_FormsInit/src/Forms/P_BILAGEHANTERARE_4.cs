@@ -443,11 +443,15 @@ namespace Forms
                 // item as valid.
                 if (found == false)
                 {
-                    DisconnectChildren(item, 0);
-                    // After this removal the loop index still advances, so the item that moved
-                    // into this slot is not checked on this pass.
+                    while (item.Items.Count > 0)
+                    {
+                        DisconnectChildren(item, 0);
+                    }
+                    // After this removal the item that moved into this slot is checked next, so
+                    // the index is stepped back.
                     RemoveElement(item);
                     removed = true;
+                    i--;
                 }                
                 else
                 {
@@ -481,9 +485,12 @@ namespace Forms
                 }
                 else if (item.Items.Count > 0)
                 {
-                    // The result of the search in the subtree overwrites the flag, and the loop
-                    // continues with the next sibling.
+                    // A hit in the subtree ends the search, so a later sibling cannot overwrite it.
                     found = CheckForMissingForms(form, item);
+                    if (found)
+                    {
+                        break;
+                    }
                 }                
             }
 
