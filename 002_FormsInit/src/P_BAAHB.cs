@@ -35,7 +35,7 @@ public class P_BAAHB : CommonWinSkattFunctions.WinSkattFormWorksheet {
         // Then search through all Registervärde, to see if a match is found
         long field = 548005008;
         long endField = 548005216;
-        while (field < endField) {
+        while (field <= endField) {
             // if the ID matches, and the No is negative (försäljning), and the No matches the first parameter, it's a match
             if((GetXField(field-7) == anskaffId) && (GetXField(field-6) == anskaffDate) && (GetField(field-4) < 0) && (CTMath.AbsValue(GetField(field-4)) == anskaffNo)) {
                 result = true;
@@ -55,10 +55,12 @@ public class P_BAAHB : CommonWinSkattFunctions.WinSkattFormWorksheet {
         // The BAAB sums are taken only when the first BAAB instance is linked to this page.
         // Otherwise the sum fields are cleared.
         if (FormModel.IsLinkedTo(547,multNo,548,GetMultNo())) {
-            // Looping through all instances of BAAB
+            // Looping through all instances of BAAB linked to this page
             while (multNo != 0) {
-                sum1 += GetField(547000153,multNo);
-                sum2 += GetField(547000154,multNo);
+                if (FormModel.IsLinkedTo(547,multNo,548,GetMultNo())) {
+                    sum1 += GetField(547000153,multNo);
+                    sum2 += GetField(547000154,multNo);
+                }
                 multNo = GetNextMultNoInForm(547,multNo);
             }
             SetField(548000310,sum1);
