@@ -70,7 +70,7 @@ namespace ObdeLin
             if (noVal == 0 || idVal.Length == 0 || dateVal.Length == 0)
                 return response;
 
-            while (firstControlNo < lastControlNo)
+            while (firstControlNo <= lastControlNo)
             {
                 if (GetXField(firstControlNo - 7) == idVal && GetXField(firstControlNo - 6) == dateVal && (GetField(firstControlNo - 4) < 0) && (CTMath.AbsValue(GetField(firstControlNo - 4)) == noVal))
                 {
