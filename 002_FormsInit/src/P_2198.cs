@@ -148,7 +148,7 @@ public class P_2198 : WinSkattFormWorksheet
         {
             // Kolla sista raden i år
             controlno = 228005209; //Förs-kolumnen sist nuv år
-            while (!foundRow && controlno > 228005001)
+            while (!foundRow && controlno >= 228005001)
             {
                 a = this.GetXField(controlno, lastMult);
                 if (a.Length > 0)
@@ -160,7 +160,7 @@ public class P_2198 : WinSkattFormWorksheet
             if (!foundRow)  // Kolla sista raden förra året
             {
                 controlno = 228000169; //Förs-kolumnen sist förra året
-                while (!foundRow && controlno > 228000001)
+                while (!foundRow && controlno >= 228000001)
                 {
                     a = this.GetXField(controlno, lastMult);
                     if (a.Length > 0)
@@ -203,7 +203,7 @@ public class P_2198 : WinSkattFormWorksheet
         long thisMult = base.GetMultNo();
 
         controlno = 228000169;
-        while (!foundRow && controlno > 228000001)
+        while (!foundRow && controlno >= 228000001)
         {
             a = this.GetXField(controlno, thisMult);
             if (a.Length > 0)
