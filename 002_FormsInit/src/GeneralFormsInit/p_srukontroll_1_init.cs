@@ -105,6 +105,10 @@ namespace GeneralFormsInit
                     }
                 }
             }
+            else
+            {
+                base.OnKeyDown(e);
+            }
 
         }
 
