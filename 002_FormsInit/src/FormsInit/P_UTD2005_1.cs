@@ -12,16 +12,16 @@ namespace FormsInit
   using Forms;
 
   /// <summary>
-  /// Grid type referenced by the page's XAML; its overrides leave key handling with no action.
+  /// Grid type referenced by the page's XAML; its key handling is the base DataGrid's.
   /// </summary>
   public class P_UTD2005_1_DataGrid : DataGrid
   {
     /// <summary>
-    /// Overriding without calling the base method means Enter, Tab and other keys get no default
-    /// DataGrid handling here.
+    /// Enter, Tab and other keys get the default DataGrid handling.
     /// </summary>
     protected override void OnKeyDown(KeyEventArgs e)
     {
+      base.OnKeyDown(e);
     }
 
     private void Tab(FocusNavigationDirection direction)
