@@ -48,6 +48,24 @@ namespace WinSkatt.Tests
         }
 
         [Fact]
+        public void Fysiker_UtlSkatt_CapitalPaymentLeavesRestOfCapitalTaxWhenOtherPaymentIsLarge()
+        {
+            var fysIn = new Fysiker_Indata
+            {
+                utlMetodCredit = true,
+                inkomstTjanst = 100000, utlForvarsInk = 100000,
+                beskattningsbarInkomstKap = 10000, utlKapitalInk = 10000,
+                utlBetKapitalSkatt = 400, utlBetOvrigSkatt = 2600
+            };
+            var fysUt = new Fysiker_Utdata { StatligSkattKap = 1000, statligInkomstSkatt = 500, KommunalSkatt = 2000, FastighetsSkatt = 1000 };
+            var fys = new Fysiker(fysIn, fysUt);
+
+            fys.UtlSkatt();
+            Assert.Equal(600, fysUt.StatligSkattKap);
+            Assert.Equal(900, fysUt.FastighetsSkatt);
+        }
+
+        [Fact]
         public void Aktiebolag_BolagsSkatt_OnBaseRoundedDownToTensAndForeignTaxCredited()
         {
             var aktIn = new Aktiebolag_Indata { underlagBolagsSkatt = 100009, utlSummaSkatt = 5000 };
