@@ -102,7 +102,7 @@ namespace WinSkattDialogs
             if (FRIsConnected || RUIsConnected)
             {
                 // With FR or RU linked, A and B are hidden and forced to 0 so they add nothing to
-                // the total; B's form value is then overwritten with 0 on OK.
+                // the total; B's form value is left as stored on OK.
                 Text1.Text = "0";
                 Text2.Text = "0";
                 Text3.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMain.Instance.ActiveForm.GetField(102000917));
@@ -132,7 +132,8 @@ namespace WinSkattDialogs
                 Text1.Visibility = Visibility.Visible;
                 Text2.Visibility = Visibility.Visible;
                 Text3.Visibility = Visibility.Hidden;
-                // Row C is hidden here and set to 0, so on OK its field is written as 0.
+                // Row C is hidden here and set to 0, so it adds nothing to the total; its field is
+                // left as stored on OK.
                 Text3.Text = "0";
                 Text2.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMain.Instance.ActiveForm.GetField(102000948));
                 // Lower block sits right under row B; the window shrinks by one row height, 19.65,
@@ -199,10 +200,13 @@ namespace WinSkattDialogs
                 WinSkattMain.Instance.ActiveForm.SetShowZero(false, 102000051);
             }
 
-            // Row A and Summa are shown but never written back; only C, D, B and E are stored.
-            WinSkattMain.Instance.ActiveForm.SetField(102000917, FormatString.StringToDouble(Text3.Text));
+            // Row A and Summa are shown but never written back; only C, D, B and E are stored, and
+            // C and B only while they are shown.
+            if (Text3.Visibility == Visibility.Visible)
+                WinSkattMain.Instance.ActiveForm.SetField(102000917, FormatString.StringToDouble(Text3.Text));
             WinSkattMain.Instance.ActiveForm.SetField(102000912, FormatString.StringToDouble(Text4.Text));
-            WinSkattMain.Instance.ActiveForm.SetField(102000948, FormatString.StringToDouble(Text2.Text));
+            if (Text2.Visibility == Visibility.Visible)
+                WinSkattMain.Instance.ActiveForm.SetField(102000948, FormatString.StringToDouble(Text2.Text));
             WinSkattMain.Instance.ActiveForm.SetField(102000731, FormatString.StringToDouble(Text6.Text));
 
         }
