@@ -18,6 +18,7 @@ namespace Forms
     // Member variables
     //================================================================
     private long multNoNEA;
+    private long multNoNE;
 
     //================================================================
     // Constructors
@@ -384,7 +385,15 @@ namespace Forms
     }
         private bool IsConnectedToNE()
         {
-            return FormModel.IsLinkedTo(this.FormNo, GetMultNo(), 187, GetFirstMultNoInForm(187));
+            for (long neMultNo = GetFirstMultNoInForm(187); neMultNo != 0; neMultNo = GetNextMultNoInForm(187, neMultNo))
+            {
+                if (FormModel.IsLinkedTo(this.FormNo, GetMultNo(), 187, neMultNo))
+                {
+                    multNoNE = neMultNo;
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
@@ -425,7 +434,7 @@ namespace Forms
 
                     if (formNeIsLinked)
                     {
-                        long mNoNe = GetFirstMultNoInForm(187);
+                        long mNoNe = multNoNE;
                         string RAR1F = GetXField(187000012, mNoNe).Replace("-", "");
                         string RAR1T = GetXField(187000013, mNoNe).Replace("-", "");
                         firstPart = RAR1F + "-" + RAR1T;
