@@ -17,6 +17,7 @@ namespace Forms
     public class P_1233_1 : WinSkattFormWorksheet
     {
         long multNoNEA;
+        long multNoNE;
         bool WarningShowed = false;
         bool showNormalWarning= true;
         public P_1233_1(long pageNo, long multNo)
@@ -406,7 +407,15 @@ namespace Forms
 
         bool IsConnectedToNE()
         {
-            return (FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, GetFirstMultNoInForm(187)));
+            for (long neMultNo = GetFirstMultNoInForm(187); neMultNo != 0; neMultNo = GetNextMultNoInForm(187, neMultNo))
+            {
+                if (FormModel.IsLinkedTo(FormNo, GetMultNo(), 187, neMultNo))
+                {
+                    multNoNE = neMultNo;
+                    return true;
+                }
+            }
+            return false;
         }
 
         bool IsConnectedToNEA()
@@ -441,7 +450,7 @@ namespace Forms
                     string newYear = string.Empty;
                     if (NE_Linked)
                     {
-                        long multNONE = GetFirstMultNoInForm(187);
+                        long multNONE = multNoNE;
                         string field1 = GetXField(187000012, multNONE).Replace("-", "");
                         string field2 = GetXField(187000013, multNONE).Replace("-", "");
                         newYear = field1 + "-" + field2;
