@@ -225,9 +225,14 @@ namespace WinSkattWarningManager
 			double fPFTotVal = 0;
 			while ((pFondFormNo != 0) && !hasTaxFPF)
 			{
-				// Only links to the first NE are tested, and the first linked reserve form ends
+				// Links to every NE are tested, and the first linked reserve form ends
 				// the search.
-				if (WinSkattMain.Instance.AnyForm.FormModel.IsLinkedTo(730, pFondFormNo, 187, WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(187)))
+				long neMultNo = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(187);
+				while ((neMultNo != 0) && !WinSkattMain.Instance.AnyForm.FormModel.IsLinkedTo(730, pFondFormNo, 187, neMultNo))
+				{
+					neMultNo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(187, neMultNo);
+				}
+				if (neMultNo != 0)
 				{
 					fPFTotVal = WinSkattMain.Instance.AnyForm.GetField(730000016, pFondFormNo);
 
