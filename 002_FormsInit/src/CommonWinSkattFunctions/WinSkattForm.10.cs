@@ -408,7 +408,7 @@ namespace CommonWinSkattFunctions
 		public bool IsPensionar(string pNo = "")
 		{
 			// An empty argument falls back to the stored personal number. Only the first two
-			// digits are used as the birth year, and they are always prefixed with "19".
+			// digits are used as the birth year, and the century comes from BornAfter2000.
 			if (pNo.Length == 0)
 			{
 				pNo = WinSkattMain.Instance.BasInfo.PersonNo;
@@ -419,7 +419,7 @@ namespace CommonWinSkattFunctions
 
 			// A pensioner is anyone born 1951 or earlier (19yy < 1952), or anyone over a hundred,
 			// whose two-digit year would otherwise read as a young "19" year.
-			return (pNo.Length > 2 && FormatString.StringToDouble("19" + pNo.Substring(0, 2)) < FormatString.StringToDouble("1952"));
+			return (pNo.Length > 2 && FormatString.StringToDouble((BornAfter2000(pNo) ? "20" : "19") + pNo.Substring(0, 2)) < FormatString.StringToDouble("1952"));
 		}
 
 		public static bool IsGamlaSystemet(string pNo = "")
@@ -430,7 +430,7 @@ namespace CommonWinSkattFunctions
 			}
 
 			// returnera true om man är född 1937 eller tidigare
-			return (pNo.Length > 2 && FormatString.StringToDouble("19" + pNo.Substring(0, 2)) <= FormatString.StringToDouble("1937"));
+			return (pNo.Length > 2 && FormatString.StringToDouble((WinSkattMain.Instance.AnyForm.BornAfter2000(pNo) ? "20" : "19") + pNo.Substring(0, 2)) <= FormatString.StringToDouble("1937"));
 		}
 
 		public static bool IsUndantagPension(string pNo = "")
@@ -469,8 +469,7 @@ namespace CommonWinSkattFunctions
 			string fullYear = "";
 			if (pNo.Length > 2)
 			{
-				// The century comes from BornAfter2000, unlike the pension checks, which always
-				// assume "19".
+				// The century comes from BornAfter2000.
 				if (BornAfter2000(pNo))
 					fullYear = "20";
 				else
@@ -493,7 +492,7 @@ namespace CommonWinSkattFunctions
 				return true;
 
 			// Next year's cutoff is one year later: born 1952 or earlier.
-			return (pNo.Length > 2 && FormatString.StringToLong("19" + pNo.Substring(0, 2)) < FormatString.StringToLong("1953"));
+			return (pNo.Length > 2 && FormatString.StringToLong((BornAfter2000(pNo) ? "20" : "19") + pNo.Substring(0, 2)) < FormatString.StringToLong("1953"));
 		}
 
 		public static bool IsUndantagPensionNextYear()
