@@ -45,9 +45,9 @@ namespace SkatteberakningMain
         public bool IsBorn1938OrLater()
         {
             // A personal number with two or fewer characters counts as born 1938 or later. The
-            // year always gets the prefix 19 here.
+            // century prefix comes from BornAfter2000.
             if (indata.pNr.Length > 2)
-                return (FormatString.StringToDouble("19" + indata.pNr.Substring(0, 2)) >= 1938);
+                return (FormatString.StringToDouble((WinSkattMain.Instance.AnyForm.BornAfter2000(indata.pNr) ? "20" : "19") + indata.pNr.Substring(0, 2)) >= 1938);
 
             return true;
         }
