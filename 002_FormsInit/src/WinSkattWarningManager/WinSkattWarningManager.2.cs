@@ -162,12 +162,11 @@ namespace WinSkattWarningManager {
                 bool tmpSelfemplLivPensionRetNo = FormatString.DoubleToBool(WinSkattMain.Instance.AnyForm.GetField(900000067, 1));
                 string personNo = WinSkattMain.Instance.BasInfo.PersonNo;
                 if (!WinSkattForm.OverHundredYearsOld(personNo)) {
-                    // The birth year is "19" plus the first two digits of the personal number. The
-                    // over-hundred check above keeps a two-digit year from being read in the wrong
-                    // century. With 2017 − 60 = 1957, only people born 1958 or later trigger the
-                    // warning. The length test stops Substring from throwing on a short or empty
-                    // number.
-                    if ((personNo.Length > 2) && (FormatString.StringToLong("19" + personNo.Substring(0, 2)) > FormatString.StringToLong("2017") - 60) && tmpSelfemplLivPensionRetNo) {
+                    // The birth year is the first two digits of the personal number, with the
+                    // century from BornAfter2000. With 2017 − 60 = 1957, only people born 1958 or
+                    // later trigger the warning. The length test stops Substring from throwing on
+                    // a short or empty number.
+                    if ((personNo.Length > 2) && (FormatString.StringToLong((WinSkattMain.Instance.AnyForm.BornAfter2000(personNo) ? "20" : "19") + personNo.Substring(0, 2)) > FormatString.StringToLong("2017") - 60) && tmpSelfemplLivPensionRetNo) {
                         dollar = "Varning";
                         message = "Du har angivit att deklaranten har tagit ut hel ålderspension under hela 2017 (förtida uttag).";
                         helpText = "Kontrollera att det verkligen stämmer då deklaranten inte var 61 år vid beskattningsårets ingång.\nFör att få nedsättning av egenavgifterna måste du ha tagit ut förtida uttag hela beskattningsåret med början senast i januari.\nMan får normalt inte ta förtida uttag förrän man har fyllt 61 år.";
