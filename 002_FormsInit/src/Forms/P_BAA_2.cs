@@ -90,6 +90,7 @@ namespace Forms {
                 SetField(controlNo, GetXField(controlNo - 8));
               } //End If
             } //End If
+            ProcessOneRow((controlNo + 7));
             break;
           case 2:
             CheckDate(controlNo);
