@@ -75,6 +75,7 @@ namespace Forms
                         // row above.
                         if (controlNo > 547005008 && (GetXField(controlNo) == "\"" || GetXField(controlNo) == "+"))
                             SetField(controlNo, GetXField(controlNo - 8));
+                        ProcessOneRow(controlNo + 7);
                     }
                     break;
                 case 2:
