@@ -880,6 +880,10 @@ namespace WinSkattDialogs
             {
                 QuickMessage.Show(ioe.ToString());
             }
+            catch (ArgumentException ioe)
+            {
+                QuickMessage.Show(ioe.ToString());
+            }
 
 
 
@@ -1762,6 +1766,10 @@ namespace WinSkattDialogs
                                 }
                             }
                             catch (IOException ioe)
+                            {
+                                QuickMessage.Show(ioe.ToString());
+                            }
+                            catch (ArgumentException ioe)
                             {
                                 QuickMessage.Show(ioe.ToString());
                             }
