@@ -976,9 +976,8 @@ namespace CoreMain
 
             TabItem0.Header = g;
             TabItem0.Name = wsName;
-            // For other series the Tag is the highest existing copy number, which equals multNo
-            // when the newest copy is being added.
-            TabItem0.Tag = isReportSheet ? multNo : FormModel.GetLastMultNo(formNo);
+            // The Tag is the copy number for every series.
+            TabItem0.Tag = multNo;
             TabItem0.Content = CreateGUIPage(formNo, pageNo, fieldNo, multNo);
 
             //Report sheet should be hidden
