@@ -382,7 +382,7 @@ namespace CoreMainForm
                         // L family: Backspace at the end of a negative one-digit value leaves "-0"
                         // instead of a bare sign. Example: "-5" with the caret at 2 becomes "-0"
                         // with the caret at 1.
-                        if (txt.Text[1] != '0' && length == 2 && caretIndex == 2)
+                        if (length == 2 && caretIndex == 2 && txt.Text[1] != '0')
                         {
                             string text = txt.Text;
                             text = text.Remove(1, 1);
@@ -392,7 +392,7 @@ namespace CoreMainForm
                             e.Handled = true;
                             return;
                         }
-                        else if (txt.Text[1] == '0' && length == 2 && caretIndex == 2)
+                        else if (length == 2 && caretIndex == 2 && txt.Text[1] == '0')
                         {
                             // Backspace on "-0" with the caret at the end only moves the caret
                             // before the 0, so the sign keeps a digit.
@@ -548,7 +548,7 @@ namespace CoreMainForm
                 #region DecimalClass
 
                 if (tag == "D" || tag == "DS" || tag == "DDS" ||
-                    tag == "DD" || tag == "F" || tag == "FD")
+                    tag == "DD" || tag == "F" || tag == "FD" || tag == "FS")
                 {
                     int commaPos = txt.Text.IndexOf(',');
 
