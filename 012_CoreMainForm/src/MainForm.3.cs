@@ -48,10 +48,9 @@ namespace CoreMainForm {
                         // digits; "temp" is how many trailing characters to cut.
                         int decimals = CoreCommonTypes.FormatString.NoOfDecimals((type == "D" || type == "DS" ? 2 : 4), tempNumber);
                         int temp = (decimals == 1 ? 2 : decimals);
-                        temp = (type == "D" || type == "DS") ? 2 - temp : 4 - temp;
-                        // For D with decimals 2, temp becomes 0 and nothing is cut. This assumes
-                        // the text holds exactly the allowed number of decimals; fewer characters
-                        // than temp would make the length negative and throw.
+                        temp = System.Math.Max(0, System.Math.Min((type == "D" || type == "DS") ? 2 : 4, txtBox.Text.Length - txtBox.Text.IndexOf(',') - 1) - temp);
+                        // For D with decimals 2, temp becomes 0 and nothing is cut. Text holding
+                        // fewer decimals than allowed is cut only down to the kept decimals.
                         string tempText = txtBox.Text.Substring(0, txtBox.Text.Length - temp);
                         txtBox.Text = CoreCommonTypes.FormatString.ThousandSeparator(tempText);
                     }
