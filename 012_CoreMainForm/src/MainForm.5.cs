@@ -804,11 +804,11 @@ namespace CoreMainForm
             string controlType = txtBox.Tag.ToString();
             if (controlType == "D" || controlType == "DD" || controlType == "DS" || controlType == "DDS" || controlType == "F" || controlType == "FD")
             {
-                // With no comma IndexOf gives -1, so any caret position counts as after the
-                // decimal separator.
+                // With no comma IndexOf gives -1, and the typed key is left to the normal
+                // insert path.
                 int index = txtBox.Text.IndexOf(',');
 
-                if (txtBox.CaretIndex > index)
+                if (index >= 0 && txtBox.CaretIndex > index)
                 {
                     string newChar = "";
 
