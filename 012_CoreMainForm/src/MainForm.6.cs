@@ -621,10 +621,11 @@ namespace CoreMainForm {
 						} else if (fld.Type == "C" || fld.Type == "CN" || fld.Type == "CS" || fld.Type == "RB" || fld.Type == "RBS") {
 							if (data != null) {
 								fld.GetCurrent().Value = Convert.ToDouble(data);
-								// Text is written only for a value of 1. Any other value updates
-								// Value and leaves the previous Text as it was.
+								// Text is "X" for a value of 1 and empty for any other value.
 								if (fld.GetCurrent().Value == 1) {
 									fld.GetCurrent().Text = "X";
+								} else {
+									fld.GetCurrent().Text = "";
 								}
 							} else {
 								fld.GetCurrent().Value = null;
@@ -717,10 +718,9 @@ namespace CoreMainForm {
 				if (pge != null) {
 					Field fld = pge.GetField(fieldNo);
 					if (fld != null) {
-						// Text is returned only when the field holds a Value. SetField never sets
-						// Value for plain text types, so such a field reads back as empty here
-						// unless Value was set elsewhere.
-						if (fld.GetCurrent().Value.HasValue) {
+						// Text is returned when the field holds a Value or non-empty Text. SetField
+						// never sets Value for plain text types, so their Text is checked as well.
+						if (fld.GetCurrent().Value.HasValue || !string.IsNullOrEmpty(fld.GetCurrent().Text)) {
 							return fld.GetCurrent().Text;
 						} else {
 							return "";
