@@ -593,10 +593,13 @@ namespace CoreMainForm
         {
             if (e.ChangedButton == System.Windows.Input.MouseButton.Left)
             {
-                // Only text blocks have their menu opened here. A text box hooked to this handler
-                // gets a null sender after the cast.
-                TextBlock target = sender as TextBlock;
-                target.ContextMenu.IsOpen = true;
+                // Text blocks and text boxes have their menu opened here. A text box gets its
+                // menu built first if it has none yet.
+                FrameworkElement target = sender as FrameworkElement;
+                if (target is TextBox)
+                    TxtBoxContextMenu(target, e);
+                if (target != null && target.ContextMenu != null)
+                    target.ContextMenu.IsOpen = true;
             }
         }
 
@@ -716,7 +719,7 @@ namespace CoreMainForm
         {
             // Runs only when focus really moves between two elements. Numeric boxes have their
             // spaces stripped and are left-aligned for editing. D and DS boxes are shown with 2
-            // decimals, and F with 4. double.Parse throws if the text is not numeric.
+            // decimals, and F with 4. Text that is not numeric is left as it is.
             if (e.NewFocus != null && e.OldFocus != null && e.NewFocus != e.OldFocus)
             {
                 TextBox textBox = sender as TextBox;
@@ -734,17 +737,17 @@ namespace CoreMainForm
 
                 if (tag == "D" || tag == "DS")
                 {
-                    if (textBox.Text != "")
+                    double i;
+                    if (textBox.Text != "" && double.TryParse(textBox.Text, out i))
                     {
-                        double i = double.Parse(textBox.Text);
                         textBox.Text = String.Format("{0:0.00}", i);
                     }
                 }
                 else if (tag == "F")
                 {
-                    if (textBox.Text != "")
+                    double i;
+                    if (textBox.Text != "" && double.TryParse(textBox.Text, out i))
                     {
-                        double i = double.Parse(textBox.Text);
                         textBox.Text = String.Format("{0:0.0000}", i);
                     }
                 }
