@@ -13,6 +13,7 @@ namespace CoreSharedResources.Dialogs
         public NyhandlaggareDlg(string initialer="", string name="")
         {
             InitializeComponent();
+            Initialer = "";
             tBoxInitialer.Text = initialer;
             tBoxNamn.Text = name;
         }
