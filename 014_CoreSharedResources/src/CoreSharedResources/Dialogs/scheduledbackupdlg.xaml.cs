@@ -180,10 +180,10 @@ namespace CoreSharedResources.Dialogs
                         if (file.EndsWith(ProgramExtension))
                         {
                             FileInfo tf = new FileInfo(file);
-                            // The target name is built by replacing the source path text inside
-                            // the full file name. For example, C:\data\a.x with target E:\bak
+                            // The target name is built by joining the target folder with the
+                            // file name. For example, C:\data\a.x with target E:\bak
                             // gives E:\bak\a.x. Existing target files are overwritten.
-                            FileInfo tf2 = new FileInfo(file.Replace(tBoxPathWhatToSave.Text, tBoxPathWhereToSave.Text));
+                            FileInfo tf2 = new FileInfo(Path.Combine(tBoxPathWhereToSave.Text, tf.Name));
                             System.IO.File.Copy(tf.FullName, tf2.FullName, true);
                         }
                     }
