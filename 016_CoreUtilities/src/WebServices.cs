@@ -357,6 +357,18 @@ namespace CoreUtilities
 
             }
 
+            catch (WebException ex)
+            {
+                if (ex.Response is HttpWebResponse)
+                {
+                    ErrorHandlerBV((HttpWebResponse)ex.Response);
+                }
+                else
+                {
+                    MessageBox.Show(ex.Message);
+                    LogException(ex);
+                }
+            }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
@@ -476,7 +488,7 @@ namespace CoreUtilities
                         personnummer = pNr,
                         angerTjanstenSelv = false,
                         epostAdresser = epostAdresser,
-                        dokument = Encoding.UTF8.GetBytes(iXbrl)
+                        dokument = Convert.ToBase64String(Encoding.UTF8.GetBytes(iXbrl))
                     });
                     streamWriter.Write(json);
                 }
