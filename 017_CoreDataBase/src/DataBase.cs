@@ -1203,9 +1203,9 @@ namespace CoreDataBase
             {
                 return false;
             }
+            OleDbConnection connection = GetOleDbConnection(GetDataBaseType());
             try
             {
-                OleDbConnection connection = GetOleDbConnection(GetDataBaseType());
                 if (connection == null)
                 {
                     throw new Exception();
@@ -1216,6 +1216,11 @@ namespace CoreDataBase
             {
                 QuickMessage.Show("Fel i funktionen ExecuteQuestion.  Kontrollera att Klient är korrekt installerad!");
                 return false;
+            }
+            finally
+            {
+                if (connection != null)
+                    connection.Close();
             }
             return true;
         }
