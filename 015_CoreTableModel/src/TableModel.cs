@@ -219,7 +219,8 @@ namespace CoreTableModel
             bool returnValue = false;
             if (fromTable != null && toTable != null)
             {
-                toTable = fromTable.Copy();
+                toTable.Clear();
+                toTable.Merge(fromTable);
                 toTable.AcceptChanges();
                 return returnValue = true;
             }
