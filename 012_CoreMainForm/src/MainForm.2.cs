@@ -1113,21 +1113,21 @@ namespace CoreMainForm
                     }
                 }
 
+                double doubleValue;
                 if (tag == "D" || tag == "DS")
                 {
-                    if (txt.Text != "")
+                    if (txt.Text != "" && double.TryParse(txt.Text, out doubleValue))
                     {
-                        // Parses with the current culture. Non-numeric text throws here. Example:
-                        // "1234,5" is shown as "1234,50" when the culture uses a decimal comma.
-                        double doubleValue = double.Parse(txt.Text);
+                        // Parses with the current culture; text that is not numeric is left as
+                        // it is. Example: "1234,5" is shown as "1234,50" when the culture uses a
+                        // decimal comma.
                         txt.Text = string.Format("{0:0.00}", doubleValue);
                     }
                 }
                 else if (tag == "F")
                 {
-                    if (txt.Text != "")
+                    if (txt.Text != "" && double.TryParse(txt.Text, out doubleValue))
                     {
-                        double doubleValue = double.Parse(txt.Text);
                         txt.Text = string.Format("{0:0.0000}", doubleValue);
                     }
                 }
