@@ -410,6 +410,10 @@ namespace CoreUtilities
 
             }
 
+            catch (WebException ex) when (ex.Response is HttpWebResponse)
+            {
+                ErrorHandlerBV((HttpWebResponse)ex.Response);
+            }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
@@ -462,6 +466,10 @@ namespace CoreUtilities
 
             }
 
+            catch (WebException ex) when (ex.Response is HttpWebResponse)
+            {
+                ErrorHandlerBV((HttpWebResponse)ex.Response);
+            }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
@@ -516,6 +524,10 @@ namespace CoreUtilities
 
             }
 
+            catch (WebException ex) when (ex.Response is HttpWebResponse)
+            {
+                ErrorHandlerBV((HttpWebResponse)ex.Response);
+            }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
