@@ -444,7 +444,7 @@ namespace WinSkatt
             if (themeIndexString != null && themeIndexString != "")
                 WinSkattMainClass.WinSkattMain.Instance.ThemeManager.CurrentTheme = int.Parse(themeIndexString);
 
-            WinSkattMainClass.WinSkattMain.Instance.ThemeManager.SetTheme((WinSkattMainWindow)this);
+            WinSkattMainClass.WinSkattMain.Instance.ThemeManager.SetTheme(this);
             themeComboBox.SelectedIndex = WinSkattMainClass.WinSkattMain.Instance.ThemeManager.CurrentTheme;
 
             // These casts assume the named elements exist with the expected types; a missing

@@ -1123,7 +1123,7 @@ namespace WinSkattExcelExport
                                 rng.SetRange(rng.End, rng.End);
                                 rng.Text = rowString;
                                 rng.Font.Name = fontFamily;
-                                rng.Font.Size = (float)lastRowFontSize;
+                                rng.Font.Size = lastRowFontSize;
                                 rng.Font.Bold = (lastRowBold == true ? 1 : 0);
                                 rng.Italic = (lastRowItalic == true ? 1 : 0);
 
@@ -1134,12 +1134,12 @@ namespace WinSkattExcelExport
                                     rng.InsertParagraphAfter();
                                     rng.SetRange(rng.End, rng.End);
                                     rng.Text = "";
-                                    rng.Font.Size = (float)lastRowFontSize;
+                                    rng.Font.Size = lastRowFontSize;
                                 }
                             }
                             else if (rowString != "noAdd")
                             {
-                                rng.Paragraphs.LineSpacing = (float)12;
+                                rng.Paragraphs.LineSpacing = 12;
                                 rng.SetRange(rng.End, rng.End);
                                 rng.Text = "\n";
                             }
@@ -1170,7 +1170,7 @@ namespace WinSkattExcelExport
                         lastRowItalic = fontItalic;
                         lastIndex = column;
 
-                        rng.Paragraphs.LineSpacing = (float)12;
+                        rng.Paragraphs.LineSpacing = 12;
                     }
                 }
 
@@ -1179,7 +1179,7 @@ namespace WinSkattExcelExport
                     rng.InsertParagraphAfter();
                     rng.SetRange(rng.End, rng.End);
                     rng.Text = rowString;
-                    rng.Font.Size = (float)lastRowFontSize;
+                    rng.Font.Size = lastRowFontSize;
                     rng.Font.Bold = (lastRowBold == true ? 1 : 0);
                     rng.Italic = (lastRowItalic == true ? 1 : 0);
                 }

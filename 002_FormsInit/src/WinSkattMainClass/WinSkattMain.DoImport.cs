@@ -401,7 +401,7 @@ namespace WinSkattMainClass
                         SieKontoParser sieKontoParser = new SieKontoParser(sieKontoImport, filePath, true);
                         if (sieKontoParser.Compile(false))
                         {
-                            fName = ((SieImport)sieKontoImport).name;
+                            fName = sieKontoImport.name;
                             ImportKontoValue(sieKontoImport, sieImport);
                         }
                         sieKontoParser = null;
@@ -730,7 +730,7 @@ namespace WinSkattMainClass
                     if (sieImport.lastYear.Length > 0 && sieImport.lastYear != "0-0")
                         AppData.FRakenAr = sieImport.lastYear;
                 }
-                ((WinSkattAppData)(object)AppData).SieImported = true;
+                ((WinSkattAppData)AppData).SieImported = true;
             }
 
             return importOk;

@@ -270,7 +270,7 @@ namespace WinSkattMainClass
                         {
                             // The template is built from the first page of the form and its
                             // multiple number, whatever page the field lies on.
-                            WinSkattForm wsForm = ((WinSkattMain)WinSkattMain.Instance).CreateTemplateForm((formData.PageList[0] as CoreFormModel.Page).PageNo, formData.MultNo);
+                            WinSkattForm wsForm = WinSkattMain.Instance.CreateTemplateForm((formData.PageList[0] as CoreFormModel.Page).PageNo, formData.MultNo);
                             if (wsForm is WinSkattFormWorksheet)
                                 ((wsForm as WinSkattFormWorksheet)).SumAll();
                             else if (wsForm is WinSkattGeneralFormWorksheet)

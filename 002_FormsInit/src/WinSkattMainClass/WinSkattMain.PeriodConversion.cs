@@ -218,7 +218,7 @@ namespace WinSkattMainClass
                     long pageNoTo = newForm * 1000 + (j - 1) * 5;
 
                     if (hybrid)
-                        pageNoTo = newForm * 1000 + (long)(formPages - j) * 5;
+                        pageNoTo = newForm * 1000 + (formPages - j) * 5;
 
                     // Field numbers are pageNo * 1000 + 1..999, so page 135005 holds fields
                     // 135005001 to 135005999.

@@ -61,10 +61,10 @@ namespace WinSkattMainClass
                     {
                         PageContent pageContent = new PageContent();
                         child = new FixedPage();
-                        child.Width = (double)WinSkattDialogs.PreviewDialog.DataInformation.PageSizeX;
-                        child.Height = (double)WinSkattDialogs.PreviewDialog.DataInformation.PageSizeY;
+                        child.Width = WinSkattDialogs.PreviewDialog.DataInformation.PageSizeX;
+                        child.Height = WinSkattDialogs.PreviewDialog.DataInformation.PageSizeY;
                         child.Cursor = System.Windows.Input.Cursors.Arrow;
-                        ((System.Windows.Markup.IAddChild)pageContent).AddChild((object)child);
+                        ((System.Windows.Markup.IAddChild)pageContent).AddChild(child);
                         fixedDocument.Pages.Add(pageContent);
                         // Builds a new document whose pages are, in order, source pages 3, 0, 2,
                         // 1, so A3 booklet sheets print in the order that folding needs. The
@@ -77,11 +77,11 @@ namespace WinSkattMainClass
                         // one, because a WPF element can have only one visual parent and Add would
                         // throw otherwise.
                         fixedPage.Children.Clear();
-                        child.Children.Add((System.Windows.UIElement)canvas);
-                        child.Tag = (object)tag;
+                        child.Children.Add(canvas);
+                        child.Tag = tag;
                         canvas.UpdateLayout();
-                        FixedPage.SetLeft((System.Windows.UIElement)canvas, 0.0);
-                        FixedPage.SetTop((System.Windows.UIElement)canvas, 0.0);
+                        FixedPage.SetLeft(canvas, 0.0);
+                        FixedPage.SetTop(canvas, 0.0);
                         // Fixed visiting order 3 -> 0 -> 2 -> 1; the loop ends after page 1 has
                         // been moved, so exactly four pages are produced.
                         if (index == 3)

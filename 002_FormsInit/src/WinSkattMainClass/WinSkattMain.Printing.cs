@@ -389,7 +389,7 @@ namespace WinSkattMainClass
                 fileNameTyp = "XPS Files(*.xps)|*.xps";
             }
             regInst.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\filNamn\\filNamnTyp";
-            string filename = Instance.GetFileName((string)regInst.Read("filNamnTyp"), null, null, null, null);
+            string filename = Instance.GetFileName(regInst.Read("filNamnTyp"), null, null, null, null);
             if (filename.Length == 0)
             {
                 filename = "Företag";

@@ -163,8 +163,8 @@ namespace WinSkattMainClass
                                 Form currForm = Instance.FormModel.Formlist[i] as Form;
                                 if (OkToExportViaSRUELDA(currForm.FormNo))
                                 {
-                                    if(Instance.AnyForm.GetIsFieldValid(MainForm.MakeControlNo((long)currForm.FormNo * 1000, 950), currForm.MultNo))
-                                        if (Instance.AnyForm.GetField(MainForm.MakeControlNo((long)currForm.FormNo * 1000, 950), currForm.MultNo) == 1)
+                                    if(Instance.AnyForm.GetIsFieldValid(MainForm.MakeControlNo(currForm.FormNo * 1000, 950), currForm.MultNo))
+                                        if (Instance.AnyForm.GetField(MainForm.MakeControlNo(currForm.FormNo * 1000, 950), currForm.MultNo) == 1)
                                         {
                                             ((WinSkattAppData)AppData).ContainsFormForExportSRU = true;
                                             break;
@@ -236,8 +236,8 @@ namespace WinSkattMainClass
                             Form currForm = Instance.FormModel.Formlist[i] as Form;
                             if (OkToExportViaSRUELDA(currForm.FormNo))
                             {
-                                if (Instance.AnyForm.GetIsFieldValid(MainForm.MakeControlNo((long)currForm.FormNo * 1000, 950), currForm.MultNo))
-                                    if (Instance.AnyForm.GetField(MainForm.MakeControlNo((long)currForm.FormNo * 1000, 950), currForm.MultNo) == 1)
+                                if (Instance.AnyForm.GetIsFieldValid(MainForm.MakeControlNo(currForm.FormNo * 1000, 950), currForm.MultNo))
+                                    if (Instance.AnyForm.GetField(MainForm.MakeControlNo(currForm.FormNo * 1000, 950), currForm.MultNo) == 1)
                                     {
                                         ((WinSkattAppData)AppData).ContainsFormForExportSRU = true;
                                         break;
@@ -409,8 +409,8 @@ namespace WinSkattMainClass
                                 Form currForm = Instance.FormModel.Formlist[i] as Form;
                                 if (OkToExportViaSRUELDA(currForm.FormNo))
                                 {
-                                    if (Instance.AnyForm.GetIsFieldValid(MainForm.MakeControlNo((long)currForm.FormNo * 1000, 950), currForm.MultNo))
-                                        if (Instance.AnyForm.GetField(MainForm.MakeControlNo((long)currForm.FormNo * 1000, 950), currForm.MultNo) == 1)
+                                    if (Instance.AnyForm.GetIsFieldValid(MainForm.MakeControlNo(currForm.FormNo * 1000, 950), currForm.MultNo))
+                                        if (Instance.AnyForm.GetField(MainForm.MakeControlNo(currForm.FormNo * 1000, 950), currForm.MultNo) == 1)
                                         {
                                             ((WinSkattAppData)AppData).ContainsFormForExportSRU = true;
                                             break;
@@ -512,8 +512,8 @@ namespace WinSkattMainClass
                             Form currForm = Instance.FormModel.Formlist[i] as Form;
                             if (OkToExportViaSRUELDA(currForm.FormNo))
                             {
-                                if (Instance.AnyForm.GetIsFieldValid(MainForm.MakeControlNo((long)currForm.FormNo * 1000, 950), currForm.MultNo))
-                                    if (Instance.AnyForm.GetField(MainForm.MakeControlNo((long)currForm.FormNo * 1000, 950), currForm.MultNo) == 1)
+                                if (Instance.AnyForm.GetIsFieldValid(MainForm.MakeControlNo(currForm.FormNo * 1000, 950), currForm.MultNo))
+                                    if (Instance.AnyForm.GetField(MainForm.MakeControlNo(currForm.FormNo * 1000, 950), currForm.MultNo) == 1)
                                     {
                                         ((WinSkattAppData)AppData).ContainsFormForExportSRU = true;
                                         break;

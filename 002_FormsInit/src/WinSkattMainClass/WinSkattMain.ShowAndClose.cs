@@ -180,8 +180,7 @@ namespace WinSkattMainClass
             openFileDialog.Title = "Välj företag att ta bort";
             if (openFileDialog.ShowDialog() == DialogResult.OK)
                 succeeded = true;
-            string[] fileNamesToDelete = openFileDialog.FileNames;
-            return fileNamesToDelete;
+            return openFileDialog.FileNames;
         }
 
         /// <summary>

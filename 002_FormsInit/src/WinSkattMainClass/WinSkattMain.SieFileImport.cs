@@ -110,7 +110,7 @@ namespace WinSkattMainClass
 
         public override List<object> GetSaveList(bool showLoadingDialog = false)
         {
-            return ((ConversionManager)WinSkattConversionManager.WinSkattConversionManager.Instance).GetSaveList(showLoadingDialog);
+            return WinSkattConversionManager.WinSkattConversionManager.Instance.GetSaveList(showLoadingDialog);
         }
 
         public override List<object> GetSaveList(bool showLoadingDialog = false, BasInfo basInfoOverride = null, FormModel formModelOverride = null, AppData appDataOverride = null, DocSettings docSettingsOverride = null, TableModel tableModelOverride = null, object specificOverride = null)
