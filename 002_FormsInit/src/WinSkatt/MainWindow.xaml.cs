@@ -905,7 +905,7 @@ namespace WinSkatt
 			// The status popup initializes its radio buttons here. The status radio buttons
 			// themselves use Click, which fires only on user action, so setting IsChecked from
 			// code during initialization does not call Status_Changed.
-			SatusInitialized(rpbStatusPopupButton, System.EventArgs.Empty);
+			StatusInitialized(rpbStatusPopupButton, System.EventArgs.Empty);
 			rpbEjPaBorjad.Click += Status_Changed;
 			rpbPaBorjad.Click += Status_Changed;
 			rpbInlamnad.Click += Status_Changed;

@@ -683,7 +683,7 @@ namespace WinSkatt
 			WorksheetAppearanceInitializing = false;
 		}
 
-		private void SatusInitialized(object sender, EventArgs e) {
+		private void StatusInitialized(object sender, EventArgs e) {
 			WinSkattMainClass.WinSkattMain.Instance.StatusInitialized(sender, e);
 		}
 

@@ -73,17 +73,18 @@ namespace WinSkattMainClass {
                     // The connection state is read once here to decide whether to ask about cloud
                     // files. The loop below checks it again on purpose, because the user may log
                     // in partway through.
-                    bool flag = WinSkatt.WinSkattCloudManager.Instance.IsConnected();
-                    // flag2 means the user chose to log in for cloud files. flag3 means the
-                    // question has already been asked, so it appears at most once per run however
-                    // many cloud rows are selected. flag4 means a shared database connection
-                    // exists, and the shared client rows are updated only then.
-                    bool flag2 = false;
-                    bool flag3 = false;
-                    bool flag4 = false;
+                    bool connectedAtStart = WinSkatt.WinSkattCloudManager.Instance.IsConnected();
+                    // loginForCloudFiles means the user chose to log in for cloud files.
+                    // cloudQuestionAsked means the question has already been asked, so it appears at
+                    // most once per run however many cloud rows are selected. hasSharedDatabase means
+                    // a shared database connection exists, and the shared client rows are updated
+                    // only then.
+                    bool loginForCloudFiles = false;
+                    bool cloudQuestionAsked = false;
+                    bool hasSharedDatabase = false;
                     if (DataBase.GetGenericConnection(DataBase.GetDataBaseType()) != null)
                     {
-                        flag4 = true;
+                        hasSharedDatabase = true;
                     }
                     for (int i = 0; i < this.KlientListaAnstandTable.Rows.Count; i++)
                     {
@@ -103,18 +104,18 @@ namespace WinSkattMainClass {
                                 // the cloud file id.
                                 if (dataRow[10].ToString().StartsWith("moln\\"))
                                 {
-                                    if (!flag && !flag3)
+                                    if (!connectedAtStart && !cloudQuestionAsked)
                                     {
                                         // The ABORT return value stands for the affirmative
                                         // answer, the same as in the other ABORTRETRYIGNORE
                                         // prompts here.
                                         if (CoreSharedResources.Dialogs.QuickMessage.Show("Du har deklarationsfiler lagrade i molnet som du söker anstånd för. Vill du logga in och även i deklarationfilerna lagra ner att anstånd är sökt?", "Deklarationsfiler i molnet", QuickMessage.Type.ABORTRETRYIGNORE, QuickMessage.Image.HELP, false, "") == CoreSharedResources.Dialogs.QuickMessage.ReturnValue.ABORT)
                                         {
-                                            flag2 = true;
+                                            loginForCloudFiles = true;
                                         }
-                                        flag3 = true;
+                                        cloudQuestionAsked = true;
                                     }
-                                    if (flag2 && !WinSkatt.WinSkattCloudManager.Instance.IsConnected())
+                                    if (loginForCloudFiles && !WinSkatt.WinSkattCloudManager.Instance.IsConnected())
                                     {
                                         WinSkattDialogs.CloudLogin.Open();
                                     }
@@ -131,10 +132,10 @@ namespace WinSkattMainClass {
                                             // Every cloud file is downloaded to the same temporary
                                             // path, so each row overwrites the previous download.
                                             string path = base.GetTemporaryFileDirectory() + "\\FileContentFromCloud.tmp";
-                                            bool flag5 = WinSkatt.WinSkattCloudManager.Instance.DownloadFileFromCloud(fileId, path, false);
+                                            bool downloaded = WinSkatt.WinSkattCloudManager.Instance.DownloadFileFromCloud(fileId, path, false);
                                             List<object> list = null;
                                             WinSkattAppData winSkattAppData = new WinSkattAppData();
-                                            if (flag5)
+                                            if (downloaded)
                                             {
                                                 list = FileSerializer.Deserialize(path, false, false);
                                             }
@@ -145,8 +146,8 @@ namespace WinSkattMainClass {
                                                 WinSkattDocSettings winSkattDocSettings = new WinSkattDocSettings();
                                                 TableModel tableModelObj = new TableModel();
                                                 List<ForetagFAAB> listAb1040Data = new List<ForetagFAAB>();
-                                                List<Forms.P_BILAGEHANTERARE.DeklarationObjects> list2 = new List<Forms.P_BILAGEHANTERARE.DeklarationObjects>();
-                                                if (WinSkattMain.Instance.GetObjectsFromFile(path, ref basInfoObj, ref formModelData, ref winSkattAppData, ref winSkattDocSettings, ref tableModelObj, ref listAb1040Data, ref list2, false))
+                                                List<Forms.P_BILAGEHANTERARE.DeklarationObjects> deklarationObjects = new List<Forms.P_BILAGEHANTERARE.DeklarationObjects>();
+                                                if (WinSkattMain.Instance.GetObjectsFromFile(path, ref basInfoObj, ref formModelData, ref winSkattAppData, ref winSkattDocSettings, ref tableModelObj, ref listAb1040Data, ref deklarationObjects, false))
                                                 {
                                                     // The date is stored in the file with its dashes
                                                     // removed, for example 2024-03-15 becomes 20240315.
@@ -164,12 +165,12 @@ namespace WinSkattMainClass {
                                                     list[3] = winSkattDocSettings;
                                                     list[4] = tableModelObj;
                                                     list[5] = listAb1040Data;
-                                                    list[6] = list2;
+                                                    list[6] = deklarationObjects;
                                                     WinSkatt.WinSkattCloudManager.Instance.SaveToCloudSpecific(true, list, fileId, false);
                                                     // Only clients flagged notWK also have their shared
                                                     // database rows updated. ExtraText9 holds the date
                                                     // the extension was requested.
-                                                    if (flag4 && WinSkatt.WinSkattCloudManager.Instance.GetFilePropertyValue(filePropertiesFromCloud, "notWK") == "1")
+                                                    if (hasSharedDatabase && WinSkatt.WinSkattCloudManager.Instance.GetFilePropertyValue(filePropertiesFromCloud, "notWK") == "1")
                                                     {
                                                         DataRow basInfo = DataBase.GetBasInfo(dataRow[0].ToString());
                                                         if (basInfo != null)
@@ -177,12 +178,12 @@ namespace WinSkattMainClass {
                                                             basInfo["ExtraText9"] = DateTime.Today.Date.ToShortDateString();
                                                             DataBase.SetBasInfo(basInfo);
                                                         }
-                                                        DataRow dataRow2 = null;
-                                                        dataRow2 = DataBase.GetAppData(dataRow[0].ToString(), "winskatt");
-                                                        if (dataRow2 != null)
+                                                        DataRow appDataRow = null;
+                                                        appDataRow = DataBase.GetAppData(dataRow[0].ToString(), "winskatt");
+                                                        if (appDataRow != null)
                                                         {
-                                                            dataRow2["Anstand"] = WinSkattAppData.AnstandStatus.ENLIGTPLAN;
-                                                            DataBase.SetAppData(dataRow2);
+                                                            appDataRow["Anstand"] = WinSkattAppData.AnstandStatus.ENLIGTPLAN;
+                                                            DataBase.SetAppData(appDataRow);
                                                         }
                                                     }
                                                 }
@@ -200,26 +201,26 @@ namespace WinSkattMainClass {
                                 }
                                 else
                                 {
-                                    string text = dataRow[10].ToString();
+                                    string filePath = dataRow[10].ToString();
                                     BasInfo basInfoObj2 = new BasInfo();
                                     FormModel formModelData2 = new FormModel();
                                     WinSkattAppData winSkattAppData2 = new WinSkattAppData();
                                     WinSkattDocSettings winSkattDocSettings2 = new WinSkattDocSettings();
                                     TableModel tableModelObj2 = new TableModel();
                                     List<ForetagFAAB> listAb1040Data2 = new List<ForetagFAAB>();
-                                    List<Forms.P_BILAGEHANTERARE.DeklarationObjects> list3 = new List<Forms.P_BILAGEHANTERARE.DeklarationObjects>();
-                                    if (System.IO.File.Exists(text))
+                                    List<Forms.P_BILAGEHANTERARE.DeklarationObjects> deklarationObjects2 = new List<Forms.P_BILAGEHANTERARE.DeklarationObjects>();
+                                    if (System.IO.File.Exists(filePath))
                                     {
-                                        if (WinSkattMain.Instance.GetObjectsFromFile(text, ref basInfoObj2, ref formModelData2, ref winSkattAppData2, ref winSkattDocSettings2, ref tableModelObj2, ref listAb1040Data2, ref list3, false))
+                                        if (WinSkattMain.Instance.GetObjectsFromFile(filePath, ref basInfoObj2, ref formModelData2, ref winSkattAppData2, ref winSkattDocSettings2, ref tableModelObj2, ref listAb1040Data2, ref deklarationObjects2, false))
                                         {
                                             // The last write time is captured before the save and
                                             // restored afterwards, so recording the extension does
                                             // not look like an edit of the return.
-                                            FileInfo fileInfo = new FileInfo(text);
+                                            FileInfo fileInfo = new FileInfo(filePath);
                                             DateTime lastWriteTime = fileInfo.LastWriteTime;
                                             winSkattAppData2.DatumAnstandSokt = DateTime.Today.Date.ToShortDateString().Replace("-", "");
                                             winSkattAppData2.StatusAnstand = WinSkattAppData.AnstandStatus.ENLIGTPLAN;
-                                            WinSkattMain.Instance.SaveObjectsToFile(text, basInfoObj2, formModelData2, winSkattAppData2, winSkattDocSettings2, tableModelObj2, listAb1040Data2, list3);
+                                            WinSkattMain.Instance.SaveObjectsToFile(filePath, basInfoObj2, formModelData2, winSkattAppData2, winSkattDocSettings2, tableModelObj2, listAb1040Data2, deklarationObjects2);
                                             fileInfo.LastWriteTime = lastWriteTime;
                                             WinSkattMain.deklarationFileMetaDataReader deklarationFileMetaDataReader = new WinSkattMain.deklarationFileMetaDataReader();
                                             // The folder's metadata index is refreshed only if
@@ -229,7 +230,7 @@ namespace WinSkattMainClass {
                                             {
                                                 new FileMetadataStore(fileInfo.Directory.ToString(), ".sk7".Replace(".", ""), deklarationFileMetaDataReader, false).AddUpdateFileInfo(deklarationFileMetaDataReader.CreateMetadataFromFile(fileInfo.FullName), true);
                                             }
-                                            if (flag4 && winSkattAppData2.NotWK)
+                                            if (hasSharedDatabase && winSkattAppData2.NotWK)
                                             {
                                                 DataRow basInfo2 = DataBase.GetBasInfo(dataRow[0].ToString());
                                                 if (basInfo2 != null)
@@ -237,19 +238,19 @@ namespace WinSkattMainClass {
                                                     basInfo2["ExtraText9"] = DateTime.Today.Date.ToShortDateString();
                                                     DataBase.SetBasInfo(basInfo2);
                                                 }
-                                                DataRow dataRow3 = null;
-                                                dataRow3 = DataBase.GetAppData(dataRow[0].ToString(), "winskatt");
-                                                if (dataRow3 != null)
+                                                DataRow appDataRow2 = null;
+                                                appDataRow2 = DataBase.GetAppData(dataRow[0].ToString(), "winskatt");
+                                                if (appDataRow2 != null)
                                                 {
-                                                    dataRow3["Anstand"] = WinSkattAppData.AnstandStatus.ENLIGTPLAN;
-                                                    DataBase.SetAppData(dataRow3);
+                                                    appDataRow2["Anstand"] = WinSkattAppData.AnstandStatus.ENLIGTPLAN;
+                                                    DataBase.SetAppData(appDataRow2);
                                                 }
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        CoreSharedResources.Dialogs.QuickMessage.Show("Datum anstånd sökt kunde inte lagras ner i filen: " + text, QuickMessage.Image.ERROR);
+                                        CoreSharedResources.Dialogs.QuickMessage.Show("Datum anstånd sökt kunde inte lagras ner i filen: " + filePath, QuickMessage.Image.ERROR);
                                     }
                                 }
                             }
@@ -400,35 +401,35 @@ namespace WinSkattMainClass {
             StreamWriter streamWriter = null;
             Mouse.SetCursor(Cursors.Wait);
             LoadingDlg.Open(0, false, "Skapar filer");
-            string text = "";
-            text = this.GetRegValue("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\basuppgifterSRU\\bibliotekEtjanst", "bibliotekEtjanst");
+            string exportFolder = "";
+            exportFolder = this.GetRegValue("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\basuppgifterSRU\\bibliotekEtjanst", "bibliotekEtjanst");
             // If no e-service folder is set, it defaults to "etjänst" under the data folder and is
             // saved to the registry before being read back.
-            if (text == "")
+            if (exportFolder == "")
             {
                 string regValue = this.GetRegValue("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data", "data");
                 ModifyRegistry modifyRegistry = new ModifyRegistry();
                 modifyRegistry.BaseRegistryKey = Microsoft.Win32.Registry.CurrentUser;
                 this.SetRegValue(modifyRegistry, "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\basuppgifterSRU\\bibliotekEtjanst", "bibliotekEtjanst", regValue + "\\etjänst");
             }
-            text = this.GetRegValue("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\basuppgifterSRU\\bibliotekEtjanst", "bibliotekEtjanst");
+            exportFolder = this.GetRegValue("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\basuppgifterSRU\\bibliotekEtjanst", "bibliotekEtjanst");
             // The timestamp makes each export folder unique. Colons are removed because paths
             // cannot contain them, for example "anstånd 2024-03-15 143005". The format depends on
             // the current culture.
-            string text2 = DateTime.Now.ToString();
-            text2 = text2.Replace(":", "");
-            text = text + "\\anstånd " + text2;
+            string timeStamp = DateTime.Now.ToString();
+            timeStamp = timeStamp.Replace(":", "");
+            exportFolder = exportFolder + "\\anstånd " + timeStamp;
             // The path is lower-cased so the folder name is consistent. Windows paths are
             // case-insensitive.
-            text = text.ToLower();
-            if (!Directory.Exists(text))
+            exportFolder = exportFolder.ToLower();
+            if (!Directory.Exists(exportFolder))
             {
-                Directory.CreateDirectory(text);
+                Directory.CreateDirectory(exportFolder);
                 // CreateDirectory throws rather than returning on failure. This second check only
                 // guards the case where it returns without the folder existing.
-                if (!Directory.Exists(text))
+                if (!Directory.Exists(exportFolder))
                 {
-                    QuickMessage.Show("Biblioteket " + text + " existerar inte");
+                    QuickMessage.Show("Biblioteket " + exportFolder + " existerar inte");
                     return false;
                 }
             }
@@ -436,7 +437,7 @@ namespace WinSkattMainClass {
             {
                 // The files are written in ISO-8859-1 to match the format the agency reads.
                 // Swedish letters fit in this single-byte encoding.
-                streamWriter = new StreamWriter(text + "\\blanketter.anst", false, Encoding.GetEncoding("ISO-8859-1"));
+                streamWriter = new StreamWriter(exportFolder + "\\blanketter.anst", false, Encoding.GetEncoding("ISO-8859-1"));
             }
             catch (Exception ex)
             {
@@ -448,8 +449,8 @@ namespace WinSkattMainClass {
             {
                 // The firm name from the registry is preferred. When it is empty, the open
                 // document's BasInfo name is used.
-                string region = (this.GetRegValue("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\byrauppgifter\\namn", "namn") != "") ? this.GetRegValue("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\byrauppgifter\\namn", "namn") : base.BasInfo.Name;
-                GalmeVik.ByraAnstand byraAnstand = new GalmeVik.ByraAnstand(streamWriter, base.FormModel, region, organisationsnummer);
+                string byraNamn = (this.GetRegValue("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\byrauppgifter\\namn", "namn") != "") ? this.GetRegValue("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\byrauppgifter\\namn", "namn") : base.BasInfo.Name;
+                GalmeVik.ByraAnstand byraAnstand = new GalmeVik.ByraAnstand(streamWriter, base.FormModel, byraNamn, organisationsnummer);
                 // Form number 385 identifies the extension application form to the exporter.
                 byraAnstand.ExportFormNo = 385L;
                 byraAnstand.SetInfo1(organisationsnummer, foretag, gatuadress, postnummer, postort);
@@ -463,7 +464,7 @@ namespace WinSkattMainClass {
                 }
                 try
                 {
-                    streamWriter = new StreamWriter(text + "\\info.anst", false, Encoding.GetEncoding("ISO-8859-1"));
+                    streamWriter = new StreamWriter(exportFolder + "\\info.anst", false, Encoding.GetEncoding("ISO-8859-1"));
                 }
                 catch (Exception ex2)
                 {
@@ -494,13 +495,13 @@ namespace WinSkattMainClass {
             {
                 // The agency web page opens only when the export dialog was not cancelled and an
                 // address is set in the registry.
-                ExportSRUDialog.Open(text, false, true);
+                ExportSRUDialog.Open(exportFolder, false, true);
                 if (!ExportSRUDialog.Cancel)
                 {
-                    string text3 = this.GetRegValue("Software\\BL\\winsystem\\internet\\skatteverketAdress", "");
-                    if (!string.IsNullOrEmpty(text3))
+                    string skatteverketAdress = this.GetRegValue("Software\\BL\\winsystem\\internet\\skatteverketAdress", "");
+                    if (!string.IsNullOrEmpty(skatteverketAdress))
                     {
-                        System.Diagnostics.Process.Start(text3);
+                        System.Diagnostics.Process.Start(skatteverketAdress);
                     }
                 }
             }

@@ -136,14 +136,14 @@ namespace WinSkattMainClass
                         string name = nameList[i];
                         object value = valueList[i];
 
-                        string g2 = "";
+                        string groupName = "";
 
-                        if (g == 0) g2 = "Ribbon";
-                        else if (g == 1) g2 = "Wizard";
-                        else if (g == 2) g2 = "ExplorerBar";
-                        else if (g == 3) g2 = "NavigationBar";
+                        if (g == 0) groupName = "Ribbon";
+                        else if (g == 1) groupName = "Wizard";
+                        else if (g == 2) groupName = "ExplorerBar";
+                        else if (g == 3) groupName = "NavigationBar";
 
-                        string data = g2 + "¤" + name + "¤" + BrushToString(value);
+                        string data = groupName + "¤" + name + "¤" + BrushToString(value);
 
                         sw.WriteLine(data);
                     }

@@ -307,10 +307,10 @@ namespace WinSkattMainClass
                             string[] seperators = { ":" };
                             int fromPage = 0;
                             int toPage = 0;
-                            string[] list1 = printList[i].ToString().Split(seperators, StringSplitOptions.RemoveEmptyEntries);
+                            string[] pageRange = printList[i].ToString().Split(seperators, StringSplitOptions.RemoveEmptyEntries);
 
-                            fromPage = int.Parse(list1[0].Trim());
-                            toPage = int.Parse(list1[1].Trim());
+                            fromPage = int.Parse(pageRange[0].Trim());
+                            toPage = int.Parse(pageRange[1].Trim());
                             bool doubleCheck = (bool)pTrue[i];
                             PrintTicket newPt = tickets[i] as PrintTicket;
                             for (int j = fromPage; j < precalculatedDocument.Count; j++)

@@ -434,7 +434,7 @@ namespace WinSkattMainClass
         {
           SetContextButtonDefaultStatus(formNo, multNo);
           // sätter ngr defaultvärden baserat på Registry.
-          SetDefualtValuesInFields(formNo, multNo);
+          SetDefaultValuesInFields(formNo, multNo);
         }
 
         // Creating a form can mark the document dirty, so the autosave timers are checked on every
@@ -496,7 +496,7 @@ namespace WinSkattMainClass
     /// "1", and when neither is set both fields are cleared. Field ids begin with the form number,
     /// such as 137000130 for form 137. Form 187 has only the first pair.
     /// </summary>
-    public void SetDefualtValuesInFields(long formNo, long multNo)
+    public void SetDefaultValuesInFields(long formNo, long multNo)
     {
       var reg = GetRegistry();
 

@@ -681,9 +681,9 @@ namespace WinSkattMainClass
 							properties["containsFormForExportSRU"] = "1";
 						}
 
-						object flag;
-						properties.TryGetValue("containsFormForExportSRU", out flag);
-						if (flag.ToString() == "0")
+						object containsFormForExportSRU;
+						properties.TryGetValue("containsFormForExportSRU", out containsFormForExportSRU);
+						if (containsFormForExportSRU.ToString() == "0")
 							for (var y = 0; y < formModel.Formlist.Count; y++)
 							{
 								var tmpForm = formModel.Formlist[y] as Form;
