@@ -29,7 +29,7 @@ namespace WinSkatt
         // Global gränssnitt: fångar upp alla oväntade exceptions som kommer när man använder programmet
         public void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            WinSkattMainClass.WinSkattMain.Instance.HandleException(e, "<user>", "<password>", "BL Skatt", "2017.7.103");
+            WinSkattMainClass.WinSkattMain.Instance.HandleException(e, "<user>", "<password>", WinSkattConstants.Constants.APPNAME, WinSkattConstants.Constants.PROGRAM_VERSION);
         }
 
     } // END instans

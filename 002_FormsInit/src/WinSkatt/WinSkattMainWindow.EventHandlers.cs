@@ -73,7 +73,7 @@ namespace WinSkatt
         {
             if (WinSkattMainClass.WinSkattMain.Instance.BasInfo.ProgramVersion == "")
             {
-                WinSkattMainClass.WinSkattMain.Instance.BasInfo.ProgramVersion = "2017.7.103";
+                WinSkattMainClass.WinSkattMain.Instance.BasInfo.ProgramVersion = WinSkattConstants.Constants.PROGRAM_VERSION;
             }
             WinSkattMainClass.WinSkattMain.Instance.SendFile("Exempelskatt 2017.7.103", @"Software\BL\BL Skatt\BL Skatt besk 2017\filNamn\filNamnTyp", ".sk7", @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data");
         }

@@ -458,7 +458,7 @@ namespace WinSkatt
             {
                 string latestversion = GetLatestWebVersion();
                 long webversion = latestversion != "" ? long.Parse(latestversion.Replace(".", "")) : 0;
-                if (WinSkattMain.Instance.CheckIfNewVersionExist(long.Parse("2017.7.103".Replace(".", "")), webversion))
+                if (WinSkattMain.Instance.CheckIfNewVersionExist(long.Parse(WinSkattConstants.Constants.PROGRAM_VERSION.Replace(".", "")), webversion))
                 {
                     if (VersionDlg.Show() == VersionDlg.ReturnValue.Yes)
                     {

@@ -278,7 +278,7 @@ namespace WinSkattConversionManager
             // The version must have three dot-separated parts, otherwise indexing the second or
             // third part throws.
             string[] rawVersion = controlVersion.Split('.');
-            string[] rawProgram = "2017.7.103".Split('.');
+            string[] rawProgram = WinSkattConstants.Constants.PROGRAM_VERSION.Split('.');
 
             long fileYear = FormatString.StringToLong(rawVersion[0]);
             long programYear = FormatString.StringToLong(rawProgram[0]);
@@ -393,7 +393,7 @@ namespace WinSkattConversionManager
 
                 // A file already at the current version is not pruned against the template in the
                 // last step. Only converted files have stray fields removed.
-                bool fullCompliance = controlVersion == "2017.7.103";
+                bool fullCompliance = controlVersion == WinSkattConstants.Constants.PROGRAM_VERSION;
 
                 bool retryTransitions = false;
                 bool conversionDone = false;

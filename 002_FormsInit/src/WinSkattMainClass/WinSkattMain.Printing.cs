@@ -677,7 +677,7 @@ namespace WinSkattMainClass
             {
                 return "2017.7.103 Företag 20" + kundNrKundnamn;
             }
-            return "2017.7.103" + kundNrKundnamn;
+            return WinSkattConstants.Constants.PROGRAM_VERSION + kundNrKundnamn;
         }
 
         public void UpdateApplicationTitle()

@@ -37,7 +37,7 @@ namespace WinSkattMainClass
             // This write is unconditional, so the stored version always matches this build even if
             // an older value exists. It is kept out of the copy-from-2016 calls so the previous
             // year's version is never carried over.
-            reg.Write("programversion", "2017.7.103");
+            reg.Write("programversion", WinSkattConstants.Constants.PROGRAM_VERSION);
             // The program folder, which opening a file from the command line changes to.
             ModifyRegistry program = GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\program");
             if (program.Read("program") == null)

@@ -149,7 +149,7 @@ namespace WinSkattMainClass
                         if (TryAddLimitedVersion() == false)
                             return false;
                        
-                        BasInfo.ProgramVersion = "2017.7.103";
+                        BasInfo.ProgramVersion = WinSkattConstants.Constants.PROGRAM_VERSION;
 
                         // The progress step count is twice the number of tables plus four. For
                         // example, 10 tables gives (4 + 10) * 2 = 28 steps.
@@ -225,7 +225,7 @@ namespace WinSkattMainClass
 
                     CoreUtilities.FileUtilities.UnLockFile(FileName);
                         
-                    BasInfo.ProgramVersion = "2017.7.103";
+                    BasInfo.ProgramVersion = WinSkattConstants.Constants.PROGRAM_VERSION;
                     LoadingDlg.Open((4 + Instance.TableModel.TableList.Count) * 2, false, "Sparar...");
 
                     ((WinSkattAppData)AppData).ContainsFormForExportSRU = false;
@@ -397,7 +397,7 @@ namespace WinSkattMainClass
                         if (TryAddLimitedVersion() == false)
                             return false;
 
-                        BasInfo.ProgramVersion = "2017.7.103";
+                        BasInfo.ProgramVersion = WinSkattConstants.Constants.PROGRAM_VERSION;
 
                         LoadingDlg.Open((4 + Instance.TableModel.TableList.Count) * 2, false, "Sparar...");
                         // resetta denna och den sätts sen till true om det finns en skattekonto ruta som är angiven
@@ -500,7 +500,7 @@ namespace WinSkattMainClass
                     // upload.
                     CoreUtilities.FileUtilities.UnLockFile(FileName);
 
-                    BasInfo.ProgramVersion = "2017.7.103";
+                    BasInfo.ProgramVersion = WinSkattConstants.Constants.PROGRAM_VERSION;
 
                     LoadingDlg.Open((4 + Instance.TableModel.TableList.Count) * 2, false, "Sparar...");
                     // resetta denna och den sätts sen till true om det finns en skattekonto ruta som är angiven

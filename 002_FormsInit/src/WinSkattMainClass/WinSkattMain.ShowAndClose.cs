@@ -427,7 +427,7 @@ namespace WinSkattMainClass
                                 wantedVersion = wantedVersion.Split('=')[1];
 
                             string[] as_array = wantedVersion.Split('.');
-                            string[] client_array = "2017.7.103".Split('.');
+                            string[] client_array = WinSkattConstants.Constants.PROGRAM_VERSION.Split('.');
                             long server_year = CoreCommonTypes.FormatString.StringToLong(as_array[0]);
                             long client_year = CoreCommonTypes.FormatString.StringToLong(client_array[0]);
                             long server_quartile = CoreCommonTypes.FormatString.StringToLong(as_array[1]);

@@ -338,7 +338,7 @@ namespace WinSkattMainClass
             ApplicationInfo.FormInfo = new FormInfo();
             // The name carries the program version, so it has to be changed together with each
             // release.
-            ApplicationInfo.PROGRAM_NAME = "BL Skatt 2017.7.103";
+            ApplicationInfo.PROGRAM_NAME = WinSkattConstants.Constants.PROGRAM_NAME;
             // The program folder is the folder of the WPF resource assembly, not the current
             // working directory, so it stays the same however the program is started.
             this.ApplicationPath = Path.GetDirectoryName(System.Windows.Application.ResourceAssembly.Location);
