@@ -338,7 +338,7 @@ namespace WinSkattWarningManager
             {
                 long i;
                 long klFormId = 535;
-                long fromholine = 0;
+                long income = 0;
                 bool foundMessage = false;
                 long foundKLNo = 0;
                 long klFormNo = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(klFormId);
@@ -351,8 +351,8 @@ namespace WinSkattWarningManager
                     {
                         if (WinSkattMain.Instance.AnyForm.GetField(i, klFormNo) != 0 && WinSkattMain.Instance.AnyForm.GetField(i + 1, klFormNo) != 0)
                         {
-                            fromholine = (long)WinSkattMain.Instance.AnyForm.GetField(i, klFormNo);
-                            if ((long)WinSkattMain.Instance.AnyForm.GetField(i + 1, klFormNo) > fromholine)
+                            income = (long)WinSkattMain.Instance.AnyForm.GetField(i, klFormNo);
+                            if ((long)WinSkattMain.Instance.AnyForm.GetField(i + 1, klFormNo) > income)
                             {
                                 foundMessage = true;
                             }
@@ -375,8 +375,8 @@ namespace WinSkattWarningManager
                             if (WinSkattMain.Instance.AnyForm.GetField(i, klFormNo) != 0 &&
                                 WinSkattMain.Instance.AnyForm.GetField(i + 1, klFormNo) != 0)
                             {
-                                fromholine = (long)WinSkattMain.Instance.AnyForm.GetField(i, klFormNo);
-                                if ((long)WinSkattMain.Instance.AnyForm.GetField(i + 1, klFormNo) > fromholine)
+                                income = (long)WinSkattMain.Instance.AnyForm.GetField(i, klFormNo);
+                                if ((long)WinSkattMain.Instance.AnyForm.GetField(i + 1, klFormNo) > income)
                                 {
                                     foundMessage = true;
                                 }
@@ -386,13 +386,13 @@ namespace WinSkattWarningManager
                         // is reported here; once any hit is found, later copies skip these pairs.
                         if (!foundMessage)
                         {
-                            fromholine = (long)WinSkattMain.Instance.AnyForm.GetField(535000056, klFormNo);
-                            if ((long)WinSkattMain.Instance.AnyForm.GetField(535000057, klFormNo) > fromholine)
+                            income = (long)WinSkattMain.Instance.AnyForm.GetField(535000056, klFormNo);
+                            if ((long)WinSkattMain.Instance.AnyForm.GetField(535000057, klFormNo) > income)
                             {
                                 foundMessage = true;
                             }
-                            fromholine = (long)WinSkattMain.Instance.AnyForm.GetField(535000059, klFormNo);
-                            if ((long)WinSkattMain.Instance.AnyForm.GetField(535000060, klFormNo) > fromholine)
+                            income = (long)WinSkattMain.Instance.AnyForm.GetField(535000059, klFormNo);
+                            if ((long)WinSkattMain.Instance.AnyForm.GetField(535000060, klFormNo) > income)
                             {
                                 foundMessage = true;
                             }
@@ -536,24 +536,24 @@ namespace WinSkattWarningManager
             string messageType;
             string briefDesc;
             string fullDesc;
-            bool BrOlink = false;
+            bool bn6LinkedToBre = false;
 
             // Both BN6 copy 1 and BRE copy 1 must exist, otherwise no FN6 is checked at all.
             if (WinSkattMain.Instance.AnyForm.FormExist(585, 1) && WinSkattMain.Instance.AnyForm.FormExist(185, 1))
             {
-                long _31NChlink = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(585);
-                while (_31NChlink != 0)
+                long bn6MultNo = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(585);
+                while (bn6MultNo != 0)
                 {
-                    if (WinSkattMain.Instance.AnyForm.FormModel.IsLinkedTo(585, _31NChlink, 185, 1))
+                    if (WinSkattMain.Instance.AnyForm.FormModel.IsLinkedTo(585, bn6MultNo, 185, 1))
                     {
-                        BrOlink = true;
+                        bn6LinkedToBre = true;
                     }
-                    _31NChlink = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(585, _31NChlink);
+                    bn6MultNo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(585, bn6MultNo);
                 }
                 long _fn6nr = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(590);
-                // When no BN6 is linked to the BRE, BrOlink is false and the FN6 loop does not
+                // When no BN6 is linked to the BRE, bn6LinkedToBre is false and the FN6 loop does not
                 // run, so FN6 forms linked directly to the BRE are accepted then.
-                while (_fn6nr != 0 && BrOlink)
+                while (_fn6nr != 0 && bn6LinkedToBre)
                 {
                     if (WinSkattMain.Instance.AnyForm.FormModel.IsLinkedTo(590, _fn6nr, 185, 1))
                     {

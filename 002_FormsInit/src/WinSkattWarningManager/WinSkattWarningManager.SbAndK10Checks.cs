@@ -21,8 +21,8 @@ namespace WinSkattWarningManager {
             // Only the existence of the first instance is checked. The loop then walks every
             // instance, and GetNextMultNoInForm returns 0 after the last one.
             if (WinSkattMain.Instance.AnyForm.FormExist(266, WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(266))) {
-                string tmpDollar;
-                string tmpMoney;
+                string tmpMessageType;
+                string tmpMessage;
                 string tmpHelpText;
 
                 long tmpMultNoInForm = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(266);
@@ -31,11 +31,11 @@ namespace WinSkattWarningManager {
                     // Any non-zero value here marks an instance that had tax computed
                     // automatically. A message is added for each such instance.
                     if (WinSkattMain.Instance.AnyForm.GetField(266000492, tmpMultNoInForm) != 0) {
-                        tmpDollar = "Varning";
-                        tmpMoney = "På bilaga RU har det automatiskt beräknats avdragen preliminär skatt på schablonintäkterna.\nDetta har nu ändrats.";
+                        tmpMessageType = "Varning";
+                        tmpMessage = "På bilaga RU har det automatiskt beräknats avdragen preliminär skatt på schablonintäkterna.\nDetta har nu ändrats.";
                         tmpHelpText = "Den avdragna preliminära skatten som tidigare beräknades på schablointäkterna har nu tagits bort.\nKontrollera så att du har rätt värden i dialogen \"Prel. skatt besk 2017\" och på RU-bilagan.";
 
-                        messageList.Add(new FormMessage(tmpDollar, tmpMoney, tmpHelpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(266, tmpMultNoInForm), 266000091));
+                        messageList.Add(new FormMessage(tmpMessageType, tmpMessage, tmpHelpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(266, tmpMultNoInForm), 266000091));
                     }
                     tmpMultNoInForm = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(266, tmpMultNoInForm);
                 }
@@ -43,8 +43,8 @@ namespace WinSkattWarningManager {
         }
 
         private void CheckAretsAvdragPaBPN(ref List<FormMessage> messageList) {
-            string tmpDollar;
-            string tmpMoney;
+            string tmpMessageType;
+            string tmpMessage;
             string tmpHelpText;
 
             bool NEFormMade = WinSkattMain.Instance.AnyForm.FormExist(187, 1);
@@ -73,10 +73,10 @@ namespace WinSkattWarningManager {
 
                     // Check if the amount is bigger than the allowed for this event area
                     if (tmpDecrementAnnualMaintAfterFormerExp < tmpDecrementAnnualMaintAmount) {
-                        tmpDollar = "Varning";
-                        tmpMoney = "Årets avdrag på BPN understiger de sammanlagda beloppen i ruta R38 på NE och 23 på N3A";
+                        tmpMessageType = "Varning";
+                        tmpMessage = "Årets avdrag på BPN understiger de sammanlagda beloppen i ruta R38 på NE och 23 på N3A";
                         tmpHelpText = "";
-                        messageList.Add(new FormMessage(tmpDollar, tmpMoney, tmpHelpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(650, 1), 650000139));
+                        messageList.Add(new FormMessage(tmpMessageType, tmpMessage, tmpHelpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(650, 1), 650000139));
                     }
 
                     // Get next form
@@ -91,7 +91,7 @@ namespace WinSkattWarningManager {
         /// </summary>
         /// <param name="messageList">Taxpayer message list</param>
         private void CheckSB(ref List<FormMessage> messageList) {
-            string dollar;
+            string messageType;
             string message;
             string helpText;
 
@@ -140,10 +140,10 @@ namespace WinSkattWarningManager {
                             }
 
                             if (fastighetsAvgiftReduktion > fastighetAvgiftKostnadHalvaFormanProcentGrundAvdragBelopp) {
-                                dollar = "Varning";
+                                messageType = "Varning";
                                 message = "Deklaranten är pensionär och äger en permanentbostad.";
                                 helpText = "Om du vill att programmet ska räkna reduktion på fastighetsavgiften\nmed automatik kontrollera att villkoren uppfylls och kryssa i så fall i det på INK1 sid 1.";
-                                messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(102, 1), 102000035));
+                                messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(102, 1), 102000035));
                             }
                         }
                     }
@@ -152,10 +152,10 @@ namespace WinSkattWarningManager {
                 // A positive value means part of the tax reduction was left unused. The message is
                 // attached to no form, using field −5.
                 if (WinSkattMain.Instance.AnyForm.GetField(900005064, 1) > 0) {
-                    dollar = "Varning";
+                    messageType = "Varning";
                     message = "Hela skattereduktionen utnyttjas inte";
                     helpText = "Summan av Kommunalskatt, statlig inkomstskatt och fastighetsskatt understiger den maximala skattereduktionssumman.\nOmfördela underskott av kapital eller husavdrag till maka om det är möjligt.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, null, -5));
+                    messageList.Add(new FormMessage(messageType, message, helpText, null, -5));
                 }
 
                 // Self-employment pension
@@ -167,20 +167,20 @@ namespace WinSkattWarningManager {
                     // later trigger the warning. The length test stops Substring from throwing on
                     // a short or empty number.
                     if ((personNo.Length > 2) && (FormatString.StringToLong((WinSkattMain.Instance.AnyForm.BornAfter2000(personNo) ? "20" : "19") + personNo.Substring(0, 2)) > FormatString.StringToLong("2017") - 60) && tmpSelfemplLivPensionRetNo) {
-                        dollar = "Varning";
+                        messageType = "Varning";
                         message = "Du har angivit att deklaranten har tagit ut hel ålderspension under hela 2017 (förtida uttag).";
                         helpText = "Kontrollera att det verkligen stämmer då deklaranten inte var 61 år vid beskattningsårets ingång.\nFör att få nedsättning av egenavgifterna måste du ha tagit ut förtida uttag hela beskattningsåret med början senast i januari.\nMan får normalt inte ta förtida uttag förrän man har fyllt 61 år.";
-                        messageList.Add(new FormMessage(dollar, message, helpText, null, 0));
+                        messageList.Add(new FormMessage(messageType, message, helpText, null, 0));
                     }
                 }
 
                 // More than 10 years
                 double antalArFastredigenT = WinSkattMain.Instance.AnyForm.GetField(900000046, 1) + WinSkattMain.Instance.AnyForm.GetField(900000047, 1);
                 if (antalArFastredigenT > 10) {
-                    dollar = "Varning";
+                    messageType = "Varning";
                     message = "Du har angett fler än 10 fördelningsår.";
                     helpText = "Vid särskild beräkning med ackumulerad inkomst får du maximalt använda dig av 10 år totalt.\nSkatteberäkningen tar bara hänsyn till maximalt 10 år trots att du angett fler år.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, null, 0));
+                    messageList.Add(new FormMessage(messageType, message, helpText, null, 0));
                 }
             }
             // The same 10-year check is repeated for form 910. It runs even when form 900 is
@@ -188,16 +188,16 @@ namespace WinSkattWarningManager {
             if (WinSkattMain.Instance.AnyForm.FormExist(910, 1) && WinSkattMain.Instance.AnyForm.GetMainForm() == 102) {
                 double antalArFastredigenMT = WinSkattMain.Instance.AnyForm.GetField(910000046, 1) + WinSkattMain.Instance.AnyForm.GetField(910000047, 1);
                 if (antalArFastredigenMT > 10) {
-                    dollar = "Varning";
+                    messageType = "Varning";
                     message = "Du har angett fler än 10 fördelningsår.";
                     helpText = "Vid särskild beräkning med ackumulerad inkomst får du maximalt använda dig av 10 år totalt.\nSkatteberäkningen tar bara hänsyn till maximalt 10 år trots att du angett fler år.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, null, 0));
+                    messageList.Add(new FormMessage(messageType, message, helpText, null, 0));
                 }
             }
         }
 
         private void CheckK10(ref List<FormMessage> messageList) {
-            string dollar = "";
+            string messageType = "";
             string message = "";
             string helpText = "";
 
@@ -222,10 +222,10 @@ namespace WinSkattWarningManager {
                     // The error is raised as soon as a second form with the rule is found. The
                     // break keeps it to a single message, however many forms use the rule.
                     if (tmpCountFofyra > 1) {
-                        dollar = "Fel";
+                        messageType = "Fel";
                         message = "Du har använt dig av Förenklingsregeln på mer än en K10-blankett";
                         helpText = "Beräkning enligt Förenklingsregeln (sida 1 K10) får endast göras på ett bolag.\nI övriga bolag måste årets gränsbelopp beräknas enligt huvudregeln som finns på sidan 2.";
-                        messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, ii), 205000005));
+                        messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, ii), 205000005));
                         break;
                     }
                     i = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(205, i);
@@ -241,36 +241,36 @@ namespace WinSkattWarningManager {
                 // shares was entered. Shares sold under that condition cannot be reflected in the
                 // page 3 calculation.
                 if (WinSkattMain.Instance.AnyForm.GetField(205000907, i) - WinSkattMain.Instance.AnyForm.GetField(205000905, i) == 0 && WinSkattMain.Instance.AnyForm.GetField(205010001, i) > 0) {
-                    dollar = "Varning";
+                    messageType = "Varning";
                     message = "Du har angett " + WinSkattMain.Instance.AnyForm.GetField(205010001, i) + " sålda aktier men inte angett någon förändring av antalet under Grunddata.";
                     helpText = "För att få korrekt beräkning på sidan 3 bör du\nange din förändring av antalet aktier under knappen Grunddata.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205010001));
+                    messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205010001));
                 }
                 if (WinSkattMain.Instance.AnyForm.GetField(205010001, i) != 0) {
                     // The warning only appears when both cost fields are zero. An amount in either
                     // one, ordinary or alternative, is enough.
                     if (WinSkattMain.Instance.AnyForm.GetField(205000306, i) == 0 && WinSkattMain.Instance.AnyForm.GetField(205010902, i) == 0) {
-                        dollar = "Varning";
+                        messageType = "Varning";
                         message = "Du har angett " + WinSkattMain.Instance.AnyForm.GetField(205010001, i) + " sålda aktier men inte angett något omkostnadsbelopp under knappen Grunddata.";
                         helpText = "För att få korrekt beräkning vid försäljning bör omkostnadsbeloppet anges.\nI vissa fall (exempelvis då både köp och försäljning skett under året)\nkan du behöva ange alternativt beräknat omkostnadsbelopp för dina aktier.";
-                        messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205010001));
+                        messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205010001));
                     }
                 }
                 if (WinSkattMain.Instance.AnyForm.IsXSet(205000008, i) && WinSkattMain.Instance.AnyForm.GetField(205000306, i) == 0) {
-                    dollar = "Varning";
+                    messageType = "Varning";
                     message = "Du har ej angett aktiernas omkostnadsbelopp för korrekt beräkning av huvudregeln.";
                     helpText = "Vid beräkning av gränsbelopp enligt huvudregeln får du även\nberäkna " + 0.09269999999999999 + " multiplicerat med ditt omkostnadsbelopp (vanligtvis din anskaffningskostnad).\nAnge omkostnadsbeloppet under knappen Grunddata.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205005050));
+                    messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205005050));
                 }
 
                 // Either condition means no rule choice was carried over from the previous year.
                 // In that case saved dividend room was not brought in automatically.
                 if ((WinSkattMain.Instance.AnyForm.GetField(205000015, i) == 0 && WinSkattMain.Instance.AnyForm.GetField(205000901, i) != 0) ||
                     (WinSkattMain.Instance.AnyForm.GetField(205005902, i) != 0 && !WinSkattMain.Instance.AnyForm.IsXSet(205000917, i) && !WinSkattMain.Instance.AnyForm.IsXSet(205005918, i))) {
-                    dollar = "Varning";
+                    messageType = "Varning";
                     message = "Du valde inte vilken regel du ville tillämpa (i föregående års BL Skatt)\npå blankett K10 för " + WinSkattMain.Instance.AnyForm.GetXField(205000005, i) + ". Fyll i eventuellt sparat utdelningsutrymme\nmanuellt under knappen Grunddata";
                     helpText = "I föregående års BL Skatt fanns sparat utdelningsutrymme kvar vid årets\nutgång. Du valde dock inte vilken regel du ville tillämpa, så inget sparat\nutdelningsutrymme har kommit in automatiskt.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205000005));
+                    messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205000005));
                 }
 
                 // This only runs when a relative's personal number is filled in and a salary above
@@ -290,10 +290,10 @@ namespace WinSkattWarningManager {
                     totalugn1 = CTMath.MinValue(totalugn1, totalugn2);
 
                     if (varuppgekontant < totalugn1) {
-                        dollar = "Varning";
+                        messageType = "Varning";
                         message = "Kontrollera att närstående klarar lönekravet";
                         helpText = "Du har angett att närstående har en lön på " + varuppgekontant + " kr och att totala kontanta ersättningen under " + (FormatString.StringToDouble("2017") - 1) + " är " + WinSkattMain.Instance.AnyForm.GetField(205015125, i) + " kr.\nOm lönekravet beräknas på samma belopp klarar inte närstående kravet. Kontrollera detta och om närstående inte klarar lönekravet ta bort dennes personnummer vid punkt D1.";
-                        messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205015002));
+                        messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205015002));
                     }
                 }
 
@@ -302,7 +302,7 @@ namespace WinSkattWarningManager {
         }
 
         private void Check2196(ref List<FormMessage> messageList) {
-            string dollar = "";
+            string messageType = "";
             string message = "";
             string helpText = "";
 
@@ -312,17 +312,17 @@ namespace WinSkattWarningManager {
                 // The year-end fund is only checked against the maximum on the same instance.
                 // Exactly equal amounts are allowed.
                 if (WinSkattMain.Instance.AnyForm.GetField(184005063, rNo2196) > WinSkattMain.Instance.AnyForm.GetField(184005043, rNo2196)) {
-                    dollar = "Fel";
+                    messageType = "Fel";
                     message = "Din expansionsfond vid årets utgång överstiger din maximala expansionsfond.";
                     helpText = "På hjälpblankett 2196 har du angett en ökning av expansionsfond som överstiger din maximala expansionsfond.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(184, rNo2196), 184005063));
+                    messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(184, rNo2196), 184005063));
                 }
                 rNo2196 = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(184, rNo2196);
             }
         }
 
         private static void CheckPF(long cNo1, long cNo2, ref List<FormMessage> messageList) {
-            string dollar = "";
+            string messageType = "";
             string message = "";
             string helpText = "";
             // The form number is the field number with its last six digits removed. For example,
@@ -366,23 +366,23 @@ namespace WinSkattWarningManager {
                 // allows 60,000. Entering more gives an error, entering less gives a tip, and
                 // exactly the limit gives nothing.
                 if (WinSkattMain.Instance.AnyForm.GetField(cNo1, rFigureNo) > CTMath.Round(CTMath.PosValue(WinSkattMain.Instance.AnyForm.GetField(cNo2, rFigureNo)) * 0.3)) {
-                    dollar = "Fel";
+                    messageType = "Fel";
                     message = "Avsättning till periodiseringsfond överstiger 30 % av inkomsten på blankett " + ApplicationInfo.FormInfo.GetWorksheetName(formNo).Replace("P_", "");
                     helpText = "Maximal avsättning till periodiseringsfond är 30% av inkomsten före avsättning.\nI ditt fall innebär det att maximal avsättning är " + FormatString.DoubleToString(max) + " kr.\nDu kan klicka på fältet för avsättning till periodiseringsfond med\nhöger musknapp så beräknar programmet den maximala avsättningen.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, rFigureNo), cFigureNo));
+                    messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, rFigureNo), cFigureNo));
                 }
                 else if (WinSkattMain.Instance.AnyForm.GetField(cNo1, rFigureNo) < CTMath.Round(CTMath.PosValue(WinSkattMain.Instance.AnyForm.GetField(cNo2, rFigureNo)) * 0.3)) {
-                    dollar = "Tips";
+                    messageType = "Tips";
                     message = "Du kan göra större avsättning till periodiseringsfond på blankett " + ApplicationInfo.FormInfo.GetWorksheetName(formNo).Replace("P_", "");
                     helpText = "Till periodiseringsfond kan du maximalt sätta av 30% av inkomsten före avsättning.\nI ditt fall innebär det att maximal avsättning är " + FormatString.DoubleToString(max) + " kr.\nDu har satt av " + FormatString.DoubleToString(tmpAssigned) + " kr och kan således sätta av ytterligare " + remainingTransferToTaxAllocationFunds + " kr.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, rFigureNo), cFigureNo));
+                    messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, rFigureNo), cFigureNo));
                 }
                 rFigureNo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(formNo, rFigureNo);
             }
         }
 
         private static void CheckEgenavgifter(ref List<FormMessage> messageList) {
-            string dollar;
+            string messageType;
             string message;
             string helpText;
 
@@ -405,10 +405,10 @@ namespace WinSkattWarningManager {
                         if (WinSkattMain.Instance.AnyForm.GetField(cFigPersAvgSchablon, rFigureNo) >
                             CTMath.RoundUp(WinSkattMain.Instance.AnyForm.GetField(cFigPersAvgBeraknatN3A, rFigureNo) *
                                            WinSkattMain.Instance.AnyForm.GetField(cFigPersAvgPercent, rFigureNo) / 100)) {
-                            dollar = "Fel";
+                            messageType = "Fel";
                             message = "Avsättningen till egenavgifterna på blankett " + ApplicationInfo.FormInfo.GetWorksheetName(formNo).Replace("P_", "") + " överstiger " + FormatString.DoubleToString(WinSkattMain.Instance.AnyForm.GetField(cFigPersAvgPercent, rFigureNo)) + " procent";
                             helpText = "Årets beräknade avdrag för egenavgifter överstiger" + FormatString.DoubleToString(WinSkattMain.Instance.AnyForm.GetField(cFigPersAvgPercent, rFigureNo)) + " % . (Avdrag medges maximalt med 25%) ";
-                            messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, rFigureNo), cFigPersAvgPercent));
+                            messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, rFigureNo), cFigPersAvgPercent));
                         }
 
                     rFigureNo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(formNo, rFigureNo);
@@ -417,7 +417,7 @@ namespace WinSkattWarningManager {
         }
 
         private static void CheckNettoIntakt(long formNo, ref List<FormMessage> messageList) {
-            string dollar;
+            string messageType;
             string message;
             string helpText;
 
@@ -444,10 +444,10 @@ namespace WinSkattWarningManager {
             if (formNo != 0 && WinSkattMain.Instance.AnyForm.FormExist(formNo, 1) &&
                 (WinSkattMain.Instance.AnyForm.GetField(cFigBeraknatN3A, 1) - WinSkattMain.Instance.AnyForm.GetField(cFigVB, 1)) < 1000 &&
                 WinSkattMain.Instance.AnyForm.GetField(cFigVB, 1) > 0) {
-                dollar = "Varning";
+                messageType = "Varning";
                 message = "Nettointäkten exklusive sjukpenning understiger 1000 kr";
                 helpText = "Nettointäkten exklusive sjukpenning understiger 1000 kr.\nDu kommer ej att påföras egenavgifter.";
-                messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, 1), cFigVB));
+                messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, 1), cFigVB));
             }
 
             if (formNo != 0 && WinSkattMain.Instance.AnyForm.FormExist(formNo, 1) && WinSkattMain.Instance.AnyForm.FormExist(900, 1)) {
@@ -458,10 +458,10 @@ namespace WinSkattWarningManager {
                 // The band only targets taxpayers just under the 40,000 limit. Pensioners and
                 // young people are excluded because the 26–65 reduction does not apply to them.
                 if (skatt <= 40000 && skatt >= 36000 && !WinSkattMain.Instance.AnyForm.IsPensionar("") && !WinSkattMain.Instance.AnyForm.IsUngdom("")) {
-                    dollar = "Varning";
+                    messageType = "Varning";
                     message = "Du har en näringsinkomst precis under gränsen för nedsättning egenavgifter för åldersgruppen 26-65 år";
                     helpText = "Ditt underlag för egenavgifter är " + FormatString.DoubleToString(skatt) + " kr.\nDu kommer inte att få någon nedsättning av egenavgifterna på 7.5 procent.\nDu kanske kan minska ditt schablonavdrag för egenavgifterna så du kommer över 40 000 kr.";
-                    messageList.Add(new FormMessage(dollar, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, 1), cFigVB));
+                    messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, 1), cFigVB));
                 }
             }
         }
