@@ -288,10 +288,10 @@ namespace WinSkattFaab
         {
             // A year string that does not parse as an int gets the factor 1, the same as years
             // after 1990.
-            int restNojr = 0;
+            int yearValue = 0;
 
-            if (int.TryParse(year, out restNojr))
-                return GetIndex(restNojr);
+            if (int.TryParse(year, out yearValue))
+                return GetIndex(yearValue);
             else
                 return 1;
 

@@ -215,13 +215,13 @@ namespace WinSkattFaab
                     double underlag = 0;
                     double tillkommerAnsKost = 0;
                     double uppraknatSp = 0;
-                    double uppraknatSolet = 0;
+                    double slrUppraknat = 0;
                     double aretsG = 0;
                     double uttUtd = 0;
                     double utnNvarde = 0;
                     double kvarVarde = 0;
                     double indexVarde = 0;
-                    double schablonEjAnv = 0;
+                    double schablonBelopp = 0;
                     double min1 = 0;
                     double ek93 = 0;
                     double uppHuvud = 0;
@@ -229,8 +229,8 @@ namespace WinSkattFaab
                     double lonebaserat = 0;
                     double aretsHuv = 0;
                     string anvRegel = "";
-                    double utgifForeKopAktier = 1;
-                    double slrUtanHuvudRegel = 1;
+                    double utdForeFSG = 1;
+                    double utdForeKop = 1;
 
                     // Each pass builds one year's row in dependency order. Moving a call above the
                     // call that fills a column it reads would make it read the default value set
@@ -246,15 +246,15 @@ namespace WinSkattFaab
                         // Column 9 is a 0/1 flag. It is 0 when a sale or outgoing gift in this
                         // year is dated before the year's first dated dividend. It is also 0 when
                         // no dividend is recorded for the year at all.
-                        utgifForeKopAktier = GetUtdForeFSG(loopYear);
-                        drOut[9] = utgifForeKopAktier;
+                        utdForeFSG = GetUtdForeFSG(loopYear);
+                        drOut[9] = utdForeFSG;
 
                         // Column 27 is a 0/1 flag. It is 0 when a purchase or incoming gift falls
                         // before the dividend cut-off, or when no dividend is recorded. Both flags
                         // must be set before the cost helpers below, because those helpers read
                         // them.
-                        slrUtanHuvudRegel = GetUtdForeKop(loopYear);
-                        drOut[27] = slrUtanHuvudRegel;
+                        utdForeKop = GetUtdForeKop(loopYear);
+                        drOut[27] = utdForeKop;
 
                         bool isStartYear = loopYear == firstYear;
 
@@ -282,11 +282,11 @@ namespace WinSkattFaab
                         drOut[3] = anskKostnad;
                         subsVarde = GetSubstansVarde(loopYear);
                         drOut[18] = subsVarde;
-                        uppraknatSolet = GetSLRUppraknat(loopYear);
-                        drOut[5] = uppraknatSolet;
+                        slrUppraknat = GetSLRUppraknat(loopYear);
+                        drOut[5] = slrUppraknat;
 
-                        schablonEjAnv = GetSchablonBelopp(loopYear);
-                        drOut[13] = schablonEjAnv;
+                        schablonBelopp = GetSchablonBelopp(loopYear);
+                        drOut[13] = schablonBelopp;
 
                         // indexVarde is reused here for the carried-over 0/1 flag in column 14. It
                         // is reassigned for column 19 further down.
@@ -824,8 +824,8 @@ namespace WinSkattFaab
         /// </summary>
         private static double GetUtnyttjatSparat(DataRow drIn, int loopYear)
         {
-            double saktadUtrymme = 0;
-            double ocknadeForetrade = 0;
+            double kvarvarandeUtrymme = 0;
+            double utnyttjatSparat = 0;
 
             DataTable dt1_ = null;
             DataTable dt2_ = null;
@@ -910,7 +910,7 @@ namespace WinSkattFaab
                                 {
                                     if (dr[1].ToString() == "Gåva/arv (+)")
                                     {
-                                        ocknadeForetrade -= (double)dr[9];
+                                        utnyttjatSparat -= (double)dr[9];
                                     }
 
                                     loop_amount = (double)dr[3];
@@ -927,12 +927,12 @@ namespace WinSkattFaab
                                             }
                                         }
 
-                                        saktadUtrymme = CTMath.PosValue((double)drIn[2] + (double)drIn[6] + ins_loop_amount - defAmountArray - ocknadeForetrade);
+                                        kvarvarandeUtrymme = CTMath.PosValue((double)drIn[2] + (double)drIn[6] + ins_loop_amount - defAmountArray - utnyttjatSparat);
                                         // With no shares held before the change there is nothing
                                         // to divide by, so nothing is added.
                                         if (utg_Utd_Amount > 0)
                                         {
-                                            ocknadeForetrade += saktadUtrymme * (CTMath.AbsNegValue(loop_amount) / utg_Utd_Amount);
+                                            utnyttjatSparat += kvarvarandeUtrymme * (CTMath.AbsNegValue(loop_amount) / utg_Utd_Amount);
                                         }
                                     }
 
@@ -950,7 +950,7 @@ namespace WinSkattFaab
                 }
             }
 
-            return ocknadeForetrade;
+            return utnyttjatSparat;
         }
 
         /// <summary>
@@ -1172,11 +1172,11 @@ namespace WinSkattFaab
             double a_anskafftning = (double)dr[3];
             double tillkommer = (double)dr[5];
             double loneb = (double)dr[23];
-            double schan = (double)dr[20];
+            double ek93 = (double)dr[20];
 
             double uppraknat_s = (double)dr[6];
             double uppraknat_ans_utg = (double)dr[17];
-            double konk = (double)dr[24];
+            double aretsHuv = (double)dr[24];
 
             if (loopYear < 2006)
             {
@@ -1186,11 +1186,11 @@ namespace WinSkattFaab
             {
                 if (loopYear < 2016)
                 {
-                    return CTMath.RoundUp(1,CTMath.MaxValue(uppraknat_ans_utg, konk));
+                    return CTMath.RoundUp(1,CTMath.MaxValue(uppraknat_ans_utg, aretsHuv));
                 }
                 else
                 {
-                    return CTMath.TruncValue(CTMath.MaxValue(uppraknat_ans_utg, konk));
+                    return CTMath.TruncValue(CTMath.MaxValue(uppraknat_ans_utg, aretsHuv));
                 }
             }
            
