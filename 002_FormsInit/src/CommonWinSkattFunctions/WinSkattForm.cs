@@ -20,39 +20,39 @@ namespace CommonWinSkattFunctions
 
         public static void UpdateBilBilagor(string value)
         {
-            var dup = WinSkattMain.Instance.AnyForm;
+            var anyForm = WinSkattMain.Instance.AnyForm;
             // The loop only runs when instance 1 exists; if the first instance is missing, later
             // instances of this form get no value.
-            if (dup.FormExist(855, 1))
+            if (anyForm.FormExist(855, 1))
             {
                 // Instances are walked as a chain: start from the first multNo and follow each
                 // successor until 0 is returned, so 0 ends the loop and is never written to.
-                for (var multNo = dup.GetFirstMultNoInForm(855); multNo != 0; multNo = dup.GetNextMultNoInForm(855, multNo))
+                for (var multNo = anyForm.GetFirstMultNoInForm(855); multNo != 0; multNo = anyForm.GetNextMultNoInForm(855, multNo))
                 {
                     // Field id is the form number times 1,000,000 plus 4, here 855 * 1000000 + 4 =
                     // 855000004.
-                    dup.SetField(855000004, value, multNo);
+                    anyForm.SetField(855000004, value, multNo);
                 }
             }
-            if (dup.FormExist(850, 1))
+            if (anyForm.FormExist(850, 1))
             {
-                for (var multNo = dup.GetFirstMultNoInForm(850); multNo != 0; multNo = dup.GetNextMultNoInForm(850, multNo))
+                for (var multNo = anyForm.GetFirstMultNoInForm(850); multNo != 0; multNo = anyForm.GetNextMultNoInForm(850, multNo))
                 {
-                    dup.SetField(850000004, value, multNo);
+                    anyForm.SetField(850000004, value, multNo);
                 }
             }
-            if (dup.FormExist(865, 1))
+            if (anyForm.FormExist(865, 1))
             {
-                for (var multNo = dup.GetFirstMultNoInForm(865); multNo != 0; multNo = dup.GetNextMultNoInForm(865, multNo))
+                for (var multNo = anyForm.GetFirstMultNoInForm(865); multNo != 0; multNo = anyForm.GetNextMultNoInForm(865, multNo))
                 {
-                    dup.SetField(865000004, value, multNo);
+                    anyForm.SetField(865000004, value, multNo);
                 }
             }
-            if (dup.FormExist(860, 1))
+            if (anyForm.FormExist(860, 1))
             {
-                for (var multNo = dup.GetFirstMultNoInForm(860); multNo != 0; multNo = dup.GetNextMultNoInForm(860, multNo))
+                for (var multNo = anyForm.GetFirstMultNoInForm(860); multNo != 0; multNo = anyForm.GetNextMultNoInForm(860, multNo))
                 {
-                    dup.SetField(860000004, value, multNo);
+                    anyForm.SetField(860000004, value, multNo);
                 }
             }
 
