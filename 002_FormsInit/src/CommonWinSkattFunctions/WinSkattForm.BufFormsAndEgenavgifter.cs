@@ -33,13 +33,13 @@ namespace CommonWinSkattFunctions
             aFormNo = 565;
             // This walks every instance of the attachment form. A multiple number of 0 means there
             // are no more instances, so an attachment with no instances is never entered.
-            long aMNo = (long)GetFirstMultNoInForm(aFormNo);
+            long aMNo = GetFirstMultNoInForm(aFormNo);
             while (aMNo != 0)
             {
                 // An instance counts only if it is linked to this father form and to the father's
                 // current multiple number. Instances linked to another copy of the same father
                 // form are not added here.
-                if (FormModel.IsLinkedTo(aFormNo, aMNo, aFatherFormNo, (long)GetMultNo()))
+                if (FormModel.IsLinkedTo(aFormNo, aMNo, aFatherFormNo, GetMultNo()))
                 {
                     // Each field is added per linked instance. For example, two linked instances
                     // holding 1200 and 300 give a sum of 1500.
@@ -51,10 +51,10 @@ namespace CommonWinSkattFunctions
             }
 
             aFormNo = 560;
-            aMNo = (long)GetFirstMultNoInForm(aFormNo);
+            aMNo = GetFirstMultNoInForm(aFormNo);
             while (aMNo != 0)
             {
-                if (FormModel.IsLinkedTo(aFormNo, aMNo, aFatherFormNo, (long)GetMultNo()))
+                if (FormModel.IsLinkedTo(aFormNo, aMNo, aFatherFormNo, GetMultNo()))
                 {
                     // Form 560 feeds four separate sums, one per source field. Each sum goes to a
                     // different target field on each father form.
@@ -68,10 +68,10 @@ namespace CommonWinSkattFunctions
             }
 
             aFormNo = 570;
-            aMNo = (long)GetFirstMultNoInForm(aFormNo);
+            aMNo = GetFirstMultNoInForm(aFormNo);
             while (aMNo != 0)
             {
-                if (FormModel.IsLinkedTo(aFormNo, aMNo, aFatherFormNo, (long)GetMultNo()))
+                if (FormModel.IsLinkedTo(aFormNo, aMNo, aFatherFormNo, GetMultNo()))
                 {
                     aSumBudgetChange += GetField(570000147, aMNo);
                 }
@@ -80,10 +80,10 @@ namespace CommonWinSkattFunctions
             }
 
             aFormNo = 575;
-            aMNo = (long)GetFirstMultNoInForm(aFormNo);
+            aMNo = GetFirstMultNoInForm(aFormNo);
             while (aMNo != 0)
             {
-                if (FormModel.IsLinkedTo(aFormNo, aMNo, aFatherFormNo, (long)GetMultNo()))
+                if (FormModel.IsLinkedTo(aFormNo, aMNo, aFatherFormNo, GetMultNo()))
                 {
                     // Both partner sums come from the same linked instances, so they always
                     // describe the same set of rows.

@@ -322,7 +322,7 @@ namespace WinSkattWarningManager
 
                         // Must run for every instance, linked or not. Otherwise the loop would
                         // never reach 0 and would not end.
-                        formIndex = (long)WinSkattMain.Instance.FormModel.GetNextMultNo(formNo, formIndex);
+                        formIndex = WinSkattMain.Instance.FormModel.GetNextMultNo(formNo, formIndex);
 
                     }//while (formIndex != 0)
 

@@ -222,7 +222,7 @@ namespace WinSkattWarningManager {
 
 			for (int index = 0; index < formsIdList.Count; index++)
             {
-                form_id = (long)formsIdList[index];
+                form_id = formsIdList[index];
 				// Existence is tested on the first instance number from FormModel. The walk below
 				// uses the same numbering, so a form type with no instances is skipped.
 				if (WinSkattMain.Instance.AnyForm.FormExist(form_id, WinSkattMain.Instance.FormModel.GetFirstMultNo(form_id)))				
