@@ -413,7 +413,7 @@ namespace CommonWinSkattFunctions
                 // Used only when the main form's date does not already mark a broken year.
                 if (FormExist(595, rubrikNo))
                 {
-                    string localxtest = GetXField(595000007) as string;
+                    string localxtest = GetXField(595000007);
                     if (localxtest.Length == 8 && FormatString.StringToDouble(localxtest.Substring(3, 1)) < FormatString.StringToDouble(beskars.Substring(3, 1)))
                     {
                         retVal = true;
