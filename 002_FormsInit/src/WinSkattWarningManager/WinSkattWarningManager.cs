@@ -53,8 +53,8 @@ namespace WinSkattWarningManager
 		public override WarningManager.FormWarningType GetWarningType(long formNo, long multNo)
 		{
 			CoreFormModel.Form form = WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(formNo, multNo);
-			bool flag = false;
-			bool flag2 = false;
+			bool hasWarning = false;
+			bool hasError = false;
 			// A serie-1 form gathers every model entry with this form and mult number. An Error
 			// sets RED and wins over Warning, and a type that is neither leaves the status
 			// unchanged. The lookup dereferences the form before any null check, so a form number
@@ -81,13 +81,13 @@ namespace WinSkattWarningManager
 						{
 							if (deklarationObjects.type == "Fel")
 							{
-								flag2 = true;
+								hasError = true;
 							}
 							else
 							{
 								if (deklarationObjects.type == "Varning")
 								{
-									flag = true;
+									hasWarning = true;
 								}
 							}
 						}
@@ -105,23 +105,23 @@ namespace WinSkattWarningManager
 					{
 						if (deklarationObjects2.type == "Fel")
 						{
-							flag2 = true;
+							hasError = true;
 						}
 						else
 						{
 							if (deklarationObjects2.type == "Varning")
 							{
-								flag = true;
+								hasWarning = true;
 							}
 						}
 					}
 				}
 			}
-			if (flag2)
+			if (hasError)
 			{
 				return WarningManager.FormWarningType.ERROR;
 			}
-			if (flag)
+			if (hasWarning)
 			{
 				return WarningManager.FormWarningType.WARNING;
 			}
@@ -419,21 +419,21 @@ namespace WinSkattWarningManager
 		}
 		private void CheckK12(ref List<FormMessage> tmpMessageList)
 		{
-			long num = 206L;
-			long num2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(num);
-			while (num2 != 0L)
+			long formNo = 206L;
+			long multNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(formNo);
+			while (multNo != 0L)
 			{
-				// num3 is field 50 minus field 51, so the test holds exactly when field 51 is
+				// difference is field 50 minus field 51, so the test holds exactly when field 51 is
 				// positive. No call in SetupFormMessages runs this check.
-				double num3 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(206005050L, num2, null) - WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(206005051L, num2, null);
-				if (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(206005050L, num2, null) > num3)
+				double difference = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(206005050L, multNo, null) - WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(206005051L, multNo, null);
+				if (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(206005050L, multNo, null) > difference)
 				{
-					string text = "Varning";
-					string text2 = "K12";
+					string type = "Varning";
+					string titel = "K12";
 					string description = "K12";
-					tmpMessageList.Add(new FormMessage(text, text2, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(num, num2), 206005050L));
+					tmpMessageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, multNo), 206005050L));
 				}
-				num2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(num, num2);
+				multNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(formNo, multNo);
 			}
 		}
 		private void CheckRakenOnAvskrivningar(ref List<FormMessage> messageList)
@@ -447,75 +447,75 @@ namespace WinSkattWarningManager
 			list.Add(500L);
 			list.Add(505L);
 			list.Add(527L);
-			long formNo = 0L;
-			long num = 0L;
-			string text = WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr;
-			string text2 = string.Empty;
+			long neaMultNo = 0L;
+			long neMultNo = 0L;
+			string rakenAr = WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr;
+			string formRakenAr = string.Empty;
 			// The fiscal-year field is field 6 on every form in the list except 527, which uses
 			// field 4. Once set, the value stays 4 because 527 is last in the list.
-			long num2 = 6L;
+			long rakenArFieldNo = 6L;
 			int i = 0;
 			while (i < list.Count)
 			{
-				long num3 = list[i];
-				long num4 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(num3);
-				if (num3 == 527L)
+				long formNo = list[i];
+				long multNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(formNo);
+				if (formNo == 527L)
 				{
-					num2 = 4L;
+					rakenArFieldNo = 4L;
 				}
-				while (num4 != 0L)
+				while (multNo != 0L)
 				{
 					// A linked NEA period overrides a linked NE period. Both override
 					// AppData.RakenAr, but only when both date parts are present; dashes are
 					// removed before rejoining, so "2017-01-01" and "2017-12-31" become
 					// "20170101-20171231".
-					text = WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr;
-					formNo = this.IsConnectedToNEA(num3, num4);
-					num = this.IsConnectedToNE(num3, num4);
-					if (num != 0L || formNo != 0L)
+					rakenAr = WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr;
+					neaMultNo = this.IsConnectedToNEA(formNo, multNo);
+					neMultNo = this.IsConnectedToNE(formNo, multNo);
+					if (neMultNo != 0L || neaMultNo != 0L)
 					{
-						if (num != 0L)
+						if (neMultNo != 0L)
 						{
-							string text3 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(187000012L, num, null).Replace("-", "");
-							string text4 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(187000013L, num, null).Replace("-", "");
-							if (text3.Length != 0 && text4.Length != 0)
+							string neFrom = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(187000012L, neMultNo, null).Replace("-", "");
+							string neTo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(187000013L, neMultNo, null).Replace("-", "");
+							if (neFrom.Length != 0 && neTo.Length != 0)
 							{
-								text = text3 + "-" + text4;
+								rakenAr = neFrom + "-" + neTo;
 							}
 						}
-						if (formNo != 0L)
+						if (neaMultNo != 0L)
 						{
-							string text5 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(188000012L, formNo, null).Replace("-", "");
-							string text6 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(188000013L, formNo, null).Replace("-", "");
-							if (text5.Length != 0 && text6.Length != 0)
+							string neaFrom = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(188000012L, neaMultNo, null).Replace("-", "");
+							string neaTo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(188000013L, neaMultNo, null).Replace("-", "");
+							if (neaFrom.Length != 0 && neaTo.Length != 0)
 							{
-								text = text5 + "-" + text6;
+								rakenAr = neaFrom + "-" + neaTo;
 							}
 						}
 					}
-					text2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(CoreMainForm.MainForm.MakeControlNo(num3 * 1000L, num2), num4, null);
-					double noOfExactDaysBetweenDays = CoreCommonTypes.Date.GetNoOfExactDaysBetweenDays(text);
-					double noOfExactDaysBetweenDays2 = CoreCommonTypes.Date.GetNoOfExactDaysBetweenDays(text2);
+					formRakenAr = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(CoreMainForm.MainForm.MakeControlNo(formNo * 1000L, rakenArFieldNo), multNo, null);
+					double noOfExactDaysBetweenDays = CoreCommonTypes.Date.GetNoOfExactDaysBetweenDays(rakenAr);
+					double noOfExactDaysBetweenDays2 = CoreCommonTypes.Date.GetNoOfExactDaysBetweenDays(formRakenAr);
 					// A period length of 0 days counts as unreadable, and no warning is raised.
 					// Equal lengths also produce no warning.
 					if (noOfExactDaysBetweenDays2 > noOfExactDaysBetweenDays && noOfExactDaysBetweenDays2 != 0.0 && noOfExactDaysBetweenDays != 0.0)
 					{
 						string type = "Varning";
-						string titel = "Blankett " + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(num3).Replace("P_", "") + " har ett längre räkenskapsår än på NE(NEA).";
-						string description = "På blankett " + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(num3).Replace("P_", "") + " är räkenskapsåret " + text2 + " och påblankett NE är räkenskapsåret " + text;
-						messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(num3, num4), CoreMainForm.MainForm.MakeControlNo(num3 * 1000L, num2)));
+						string titel = "Blankett " + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(formNo).Replace("P_", "") + " har ett längre räkenskapsår än på NE(NEA).";
+						string description = "På blankett " + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(formNo).Replace("P_", "") + " är räkenskapsåret " + formRakenAr + " och påblankett NE är räkenskapsåret " + rakenAr;
+						messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, multNo), CoreMainForm.MainForm.MakeControlNo(formNo * 1000L, rakenArFieldNo)));
 					}
 					else
 					{
 						if (noOfExactDaysBetweenDays2 < noOfExactDaysBetweenDays && noOfExactDaysBetweenDays2 != 0.0 && noOfExactDaysBetweenDays != 0.0)
 						{
 							string type = "Varning";
-							string titel = "Blankett " + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(num3).Replace("P_", "") + " har ett kortare räkenskapsår än på NE(NEA).";
-							string description = "På blankett " + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(num3).Replace("P_", "") + " är räkenskapsåret " + text2 + " och påblankett NE är räkenskapsåret " + text;
-							messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(num3, num4), CoreMainForm.MainForm.MakeControlNo(num3 * 1000L, num2)));
+							string titel = "Blankett " + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(formNo).Replace("P_", "") + " har ett kortare räkenskapsår än på NE(NEA).";
+							string description = "På blankett " + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(formNo).Replace("P_", "") + " är räkenskapsåret " + formRakenAr + " och påblankett NE är räkenskapsåret " + rakenAr;
+							messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, multNo), CoreMainForm.MainForm.MakeControlNo(formNo * 1000L, rakenArFieldNo)));
 						}
 					}
-					num4 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(num3, num4);
+					multNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(formNo, multNo);
 				}
 				i++;
 			}
@@ -531,19 +531,19 @@ namespace WinSkattWarningManager
 		}
 		private long IsConnectedToNEA(long formNo, long multNo)
 		{
-			long num = 188L;
-			long num2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(num);
-			while (num2 != 0L)
+			long neaFormNo = 188L;
+			long neaMultNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(neaFormNo);
+			while (neaMultNo != 0L)
 			{
 				// The method returns the mult number of the first linked NEA, or 0 when the loop
 				// runs out.
-				if (WinSkattMainClass.WinSkattMain.Instance.FormModel.IsLinkedTo(formNo, multNo, num, num2))
+				if (WinSkattMainClass.WinSkattMain.Instance.FormModel.IsLinkedTo(formNo, multNo, neaFormNo, neaMultNo))
 				{
 					break;
 				}
-				num2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(num, num2);
+				neaMultNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(neaFormNo, neaMultNo);
 			}
-			return num2;
+			return neaMultNo;
 		}
 		private void CheckRaken(ref List<FormMessage> messageList)
 		{
@@ -559,26 +559,26 @@ namespace WinSkattWarningManager
 				string description = "Fältet för räkenskapsår i basuppgifterna måste vara ifyllt för att du ska få korrekt streckkod på dina blanketter samt för att få rätt blankettnamn vid export av SRU-uppgifter.";
 				messageList.Add(new FormMessage(type, titel, description, null, -1L));
 			}
-			string[] array = rakenAr.Split(new char[]
+			string[] rakenArParts = rakenAr.Split(new char[]
 			{
 				'-'
 			});
-			string text = (array.Length > 1) ? array[1] : "";
-			text = CoreCommonTypes.Date.GetYearFromFullDate(text);
+			string endYear = (rakenArParts.Length > 1) ? rakenArParts[1] : "";
+			endYear = CoreCommonTypes.Date.GetYearFromFullDate(endYear);
 			// The year check looks only at the end date, the part after the first dash.
-			if (text != "" && !text.Contains("2017") && mainForm != 0L)
+			if (endYear != "" && !endYear.Contains("2017") && mainForm != 0L)
 			{
 				string type = "Varning";
 				string titel = "Räkenskapsåret avslutas inte under 2017";
 				string description = "Det räkenskapsår som angivits under Basuppgifter för deklarant avslutas inte under 2017. Denna version av programmet är avsett för inkomstdeklarationer för räkenskapsår som avslutas under 2017. Ska du göra något annat än en inkomstdeklaration kan du bortse från varningen.";
 				messageList.Add(new FormMessage(type, titel, description, null, -1L));
 			}
-			long num = 197L;
-			long num2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(num);
-			while (num2 != 0L)
+			long formNo = 197L;
+			long multNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(formNo);
+			while (multNo != 0L)
 			{
-				string xField = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(197000006L, num2, null);
-				string xField2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(197000007L, num2, null);
+				string xField = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(197000006L, multNo, null);
+				string xField2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(197000007L, multNo, null);
 				string[] array2 = WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr.Split(new char[]
 				{
 					'-'
@@ -595,7 +595,7 @@ namespace WinSkattWarningManager
 						string type = "Varning";
 						string titel = "Blankett N3B ska inte lämnas nu";
 						string description = "Enligt nya regler i IL 1 kap 14 § ska inkomster från ett\nhandelsbolag beskattas hos delägarna det beskattningsår som motsvarar\nhandelsbolagets eller om beskattningsåret inte avser samma period - det\nbeskattningsår som går ut närmaste efter handelsbolagets räkenskapsår.";
-						messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(num, num2), 197000007L));
+						messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, multNo), 197000007L));
 					}
 				}
 				// When both dates are missing, the start field (6) is marked; when only the end is
@@ -610,17 +610,17 @@ namespace WinSkattWarningManager
 					string type = "Varning";
 					string titel = "Handelsbolagets räkenskapsår saknas på N3B";
 					string description = "Handelsbolagets räkenskapsår är en obligatorisk uppgift på blankett N3B";
-					messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(num, num2), affectedControlNo));
+					messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, multNo), affectedControlNo));
 				}
-				num2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(num, num2);
+				multNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(formNo, multNo);
 			}
 			// Form 241 gets the same checks as 197, and its messages carry the same N3B titles.
-			num = 241L;
-			num2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(num);
-			while (num2 != 0L)
+			formNo = 241L;
+			multNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(formNo);
+			while (multNo != 0L)
 			{
-				string xField3 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(241000006L, num2, null);
-				string xField4 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(241000007L, num2, null);
+				string xField3 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(241000006L, multNo, null);
+				string xField4 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(241000007L, multNo, null);
 				string[] array3 = WinSkattMainClass.WinSkattMain.Instance.AppData.RakenAr.Split(new char[]
 				{
 					'-'
@@ -634,7 +634,7 @@ namespace WinSkattWarningManager
 						string type = "Varning";
 						string titel = "Blankett N3B ska inte lämnas nu";
 						string description = "Enligt nya regler i IL 1 kap 14 § ska inkomster från ett\nhandelsbolag beskattas hos delägarna det beskattningsår som motsvarar\nhandelsbolagets eller om beskattningsåret inte avser samma period - det\nbeskattningsår som går ut närmaste efter handelsbolagets räkenskapsår.";
-						messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(num, num2), 241000007L));
+						messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, multNo), 241000007L));
 					}
 				}
 				if (xField3.Length == 0 || xField4.Length == 0)
@@ -647,9 +647,9 @@ namespace WinSkattWarningManager
 					string type = "Varning";
 					string titel = "Handelsbolagets räkenskapsår saknas på N3B";
 					string description = "Handelsbolagets räkenskapsår är en obligatorisk uppgift på blankett N3B";
-					messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(num, num2), affectedControlNo));
+					messageList.Add(new FormMessage(type, titel, description, WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormModel.GetForm(formNo, multNo), affectedControlNo));
 				}
-				num2 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(num, num2);
+				multNo = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(formNo, multNo);
 			}
 		}
 		private void CheckOvrigSkatt(ref List<FormMessage> messageList)
