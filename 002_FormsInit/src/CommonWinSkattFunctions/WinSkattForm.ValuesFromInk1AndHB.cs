@@ -236,17 +236,17 @@ namespace CommonWinSkattFunctions
 				return;
 			string companyKey = GetXField(196000002);
 			List<object> objectList = new List<object>();
-			bool flag = false;
+			bool fileExists = false;
 			// When a cloud connection exists, only the cloud copy is checked and a local file with
 			// the same name is ignored.
 			if (WinSkattCloudManager.Instance.IsConnected())
 			{
 				if (WinSkattCloudManager.Instance.HasFileOnCloud(fileName))
-					flag = true;
+					fileExists = true;
 			}
 			else if (File.Exists(fileName))
-				flag = true;
-			if (flag && WinSkattMain.Instance.ImportFile(fileName, ref objectList))
+				fileExists = true;
+			if (fileExists && WinSkattMain.Instance.ImportFile(fileName, ref objectList))
 			{
 				// Assumes ImportFile returns basic info first and the form model second.
 				BasInfo basInfo = objectList[0] as BasInfo;
@@ -394,10 +394,10 @@ namespace CommonWinSkattFunctions
 					// A null result means the file could not be deserialized; a message is shown
 					// and an empty string returned.
 					objectList = FileSerializer.Deserialize(fileName, true, false);
-					bool flag = true;
-					if (flag)
-						flag = objectList != null;
-					if (!flag)
+					bool isLoaded = true;
+					if (isLoaded)
+						isLoaded = objectList != null;
+					if (!isLoaded)
 					{
 						QuickMessage.Show("Filen verkar inte vara en deklarationsfil eller så har något gått fel när filen har sparats.", "Fel vid öppnande av fil",
 							QuickMessage.Type.OK, QuickMessage.Image.Error, false, "");
