@@ -1,530 +1,841 @@
-using CoreCommonTypes;
 using System;
 using System.Collections.Generic;
-using CoreFormModel;
-using System.IO;
+using System.Linq;
 using System.Windows;
-using CoreSharedResources.Dialogs;
-using CoreUtilities;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
 
+using CoreFormModel;
 
-using WinSkatt;
+using CoreMainForm;
+
 using WinSkattMainClass;
-using CoreFileSerializer;
 
 
 namespace CommonWinSkattFunctions
 {
-    public partial class WinSkattForm : CoreMainForm.MainForm
+    /// <summary>
+    /// Shared base for worksheet pages. Control numbers in this class are page number times 1000
+    /// plus a field number, so 545005209 is field 209 on page 545005, and the first page of form
+    /// 545 is page 545000.
+    /// </summary>
+    public class WinSkattFormWorksheet : WinSkattForm
     {
-        #region Hjälpmetoder för checkfunktioner
+        #region Public fields
+
+
         /// <summary>
-        /// returnerar summan av alla fält (controlNo) i multipler (formNo) som angivit sig från faderformuläret fatherFormNo.
-        /// Funktionen jämför CheckControlNo med chkStr enligt action.
+        /// These three fields record the elements picked through AddElementToPopupMenuString.
+        /// CreatePopupMenuString reads them to write the row-menu setup text. The counter element
+        /// is only used to work out the step size.
         /// </summary>
-        /// <remarks>action 0, 800 och 1 betyder '', '<>' och '=' resp. Kan lätt utökas genom att lägga till i switchen samt kontrollerna innan denna funktion anropas</remarks>
-        public Double SumSpecialFieldsOnAllMultiples(long fatherFormNo, long formNo, long CheckControlNo, long ControlNo, string chkStr, long action)
+        public object PopupMenuString_CounterElement;
+        public List<object> PopupMenuString_ElementList = new List<object>();
+        
+        public object PopupMenuString_EndElement;
+
+        /// <summary>
+        /// Each of the three row menus keeps its first-row control numbers, one step size per
+        /// control, and the last control number the rows may reach. ProcessRightMouseButtonDown
+        /// checks menu 1, then menu 2, then menu 3, and the first one that holds the control wins.
+        /// </summary>
+        public long[] PopupMenu1Elements;
+        public long PopupMenu1EndElement;
+        public long[] PopupMenu1StepSize;
+        public bool PopupMenu1Used;
+
+        public long[] PopupMenu2Elements;
+
+        public long PopupMenu2EndElement;
+        public long[] PopupMenu2StepSize;
+        public bool PopupMenu2Used;
+
+        public long[] PopupMenu3Elements;
+        public long PopupMenu3EndElement;
+        public long[] PopupMenu3StepSize;
+        public bool PopupMenu3Used;
+
+
+        #endregion
+
+        #region Private Members
+
+        /// <summary>
+        /// Holds the mainFormInstance value saved by a SetupTemporary call so that CleanTemporary
+        /// can put it back. There is only one slot, so a second setup before cleanup replaces the
+        /// saved value.
+        /// </summary>
+        private static MainForm setupTemporaryHelper;
+
+        #endregion
+
+        #region Constructor
+
+        public WinSkattFormWorksheet(long pageNo, long multNo) : base(pageNo, multNo)
         {
-            // Returns 0 when no father copy exists or no linked child matches.
-            Double sum = 0;
-            var fatherMultNo = GetFirstMultNoInForm(fatherFormNo);
-            while (fatherMultNo != 0)
+            // Every new worksheet makes itself the popup target owner. The temporary setups below
+            // depend on this and put the value back afterwards.
+            MainForm.InitializePopupMenuTargetManager.mainFormInstance = this;
+        }
+
+        #endregion
+
+        #region Processing methods
+
+        public override int PreProcessForm()
+        {
+            base.PreProcessForm();
+            SetHeader();
+
+            if (!IsFarProcess)
             {
-                if (FormModel.GetForm(fatherFormNo, fatherMultNo) == null)
-                {
-                    fatherMultNo = GetNextMultNoInForm(fatherFormNo, fatherMultNo);
-                    continue;
-                }
-                var multno = GetFirstMultNoInForm(formNo);
-                while (multno != 0)
-                {
-                    // Only child copies linked to the current father copy count, so a child linked
-                    // to several father copies is summed once per link.
-                    if (!FormModel.IsLinkedTo(formNo, multno, fatherFormNo, fatherMultNo)) //Summera endast sådana blanketter
-                    {                        //som är länkade till en multipel i en faderblankett.
-                        multno = GetNextMultNoInForm(formNo, multno);
-                        continue;
-                    }
-                    // The check field must be a text field; a numeric one aborts the whole sum
-                    // with a warning and returns 0, discarding any partial total.
-                    if (IsNumericFld(CheckControlNo, multno))
-                    {
-                        QuickMessage.Show("En eller fler av parametrarna till sumSpecialFieldsOnAllMultiples är numerisk.", QuickMessage.Image.Warning);
+                WinSkattMain.Instance.UpdateZoom();
 
-                        return 0;
-                    }
-                    // Action codes: 0 empty, 1 equal, 2 greater, 4 less, 8 empty or equal, 10
-                    // empty or greater, 20 empty or less, 40 greater or equal, 80 less or equal,
-                    // 800 not empty. Any other code adds nothing.
-                    switch (action)
-                    {
-                        case 0:
-                            if (GetXField(CheckControlNo, multno).Length==0)
-                                sum+= GetField(ControlNo, multno);
-                            break;
-                        case 1:
-                            if ( GetXField(CheckControlNo, multno) == chkStr)
-                                sum+=GetField(ControlNo, multno);
-                            break;
-                        // Numeric comparisons go through StringToDouble on both sides, so chkStr
-                        // must be a number string for these codes; with chkStr "100", a check
-                        // value "150" is summed under code 2 but not under code 4.
-                        case 2:
-                            if (GetXField(CheckControlNo, multno).Length != 0 && FormatString.StringToDouble(GetXField(CheckControlNo, multno)) > FormatString.StringToDouble(chkStr))
-                                sum += GetField(ControlNo, multno);
-                            break;
-                        case 4:
-                            if (GetXField(CheckControlNo, multno).Length != 0 && FormatString.StringToDouble(GetXField(CheckControlNo, multno)) < FormatString.StringToDouble(chkStr))
-                                sum += GetField(ControlNo, multno);
-                            break;
-                        case 8:
-                            if (GetXField(CheckControlNo, multno).Length == 0 || GetXField(CheckControlNo, multno) == chkStr)
-                                sum += GetField(ControlNo, multno);
-                            break;
-                        // An empty check field is accepted before the numeric comparison is
-                        // evaluated, so blank entries always count under codes 8, 10 and 20.
-                        case 10:
-                            if (GetXField(CheckControlNo, multno).Length == 0 || FormatString.StringToDouble(GetXField(CheckControlNo, multno)) > FormatString.StringToDouble(chkStr))
-                                sum += GetField(ControlNo, multno);
-                            break;
-                        case 20:
-                            if ((GetXField(CheckControlNo, multno).Length != 0 && FormatString.StringToDouble(GetXField(CheckControlNo, multno)) < FormatString.StringToDouble(chkStr)) ||
-                               GetXField(CheckControlNo, multno).Length == 0)
-                                sum += GetField(ControlNo, multno);
-                            break;
-                        case 40:
-                            if (GetXField(CheckControlNo, multno).Length != 0 && FormatString.StringToDouble(GetXField(CheckControlNo, multno)) >= FormatString.StringToDouble(chkStr))
-                                sum += GetField(ControlNo, multno);
-                            break;
-                        case 80:
-                            if (GetXField(CheckControlNo, multno).Length != 0 && FormatString.StringToDouble(GetXField(CheckControlNo, multno)) <= FormatString.StringToDouble(chkStr))
-                                sum += GetField(ControlNo, multno);
-                            break;
-                        case 800:
-                            if (GetXField(CheckControlNo, multno).Length != 0)
-                                sum += GetField(ControlNo, multno);
-                            break;
-                        default:
-                            break;
-                    }
-
-                    multno = GetNextMultNoInForm(formNo, multno);
+                // Runs before the warning and line setup so that the row menus match the page now
+                // shown.
+                this.SetupInfogaTaBortPopupMenu(FormNo, PageNo);
+                // These forms are left out of the warning manager update. All other forms refresh
+                // their warnings for the current page.
+                if (FormNo != 510 && FormNo != 515 && FormNo != 525 && FormNo != 500 && FormNo != 526 && FormNo != 527 && FormNo != 501 && FormNo != 505 && FormNo != 330)
+                {
+                    CoreWarningManager.WarningManager.Instance.UpdateCurrentForm(FormNo, MultNo, PageNo);
                 }
-                fatherMultNo = GetNextMultNoInForm(fatherFormNo, fatherMultNo);
+
+                WinSkattMain.Instance.SetupBerakningshjalpUIElements(Canvas);
+
+                // The final false is passed on unchanged. PostProcessForm clears these lines
+                // again.
+                WinSkattMain.CCrossOverLineUIElementManager.Setup(this, Canvas, WinSkattMain.Instance.FormModel.GetForm(FormNo, MultNo).GetPage(PageNo), false);
+            }
+            return 0;
+        }
+
+        public override int PostProcessForm()
+        {
+            base.PostProcessForm();
+
+            WinSkattMain.CCrossOverLineUIElementManager.Clear(Canvas, null);
+
+            WinSkattMain.Instance.UpdateTabItemToWorksheetStatus(FormNo, MultNo);
+
+            return 0;
+        }
+
+
+
+        public override int ProcessControl(long controlNo)
+        {
+            base.ProcessControl(controlNo);
+
+            // Only the first page of a form reacts here. For form 545 that is page 545000, and
+            // every other page returns at once.
+            if (FormNo * 1000 != PageNo)
+            {
+                return 0;
             }
 
-            return sum;
-        }
-
-        /// <summary>
-        /// Summerar alla fält med värdet controlNo i fältet över alla multiplar
-        /// </summary>
-        public Double SumFieldsOnAllMultiples(long controlNo)
-        {
-            // Totals one field across every copy of the form that owns the control number; returns
-            // 0 when the form has no copies.
-            var sum = (double)0;
-            // The form number is derived from the control number, so only controlNo is needed.
-            var formNo = ControlNoToFormNo(controlNo);
-            var multno = GetFirstMultNoInForm(formNo);
-            while (multno != 0)
+            // With page 545000 and control 545000888, fieldNo is 888, which is the finished
+            // checkbox.
+            long fieldNo = controlNo - PageNo * 1000;
+            if (fieldNo == 888)
             {
-                sum += GetField(controlNo, multno);
-                multno = GetNextMultNoInForm(formNo, multno);
-            };
-            return sum;
-        }
+                FormFinishedCheckboxClicked(controlNo);
+            }
 
-        /// <summary>
-        /// childformNo sätts sist i blanketten i varje multipel av fatherFormNo. Är sumChidForm true så summeras de blanketteter som angivit sig från
-        /// childFormNo.
-        /// </summary>
-        public void SumLinkedForms(long fatherFormNo, long childFormNo, 
-            bool sumChildForm = false)
-        {
-            // Without sumChildForm, every father copy that the current child copy links to is
-            // recalculated; with it, every child copy linked to the current father copy is
-            // recalculated.
-            if (!sumChildForm)
+            var lineArray = WinSkattMain.CCrossOverLineUIElementManager.GetList();
+            // The lines are redrawn whenever either end of a line is the changed control. If the
+            // control ends several lines, Setup runs once for each of them.
+            for (int i = 0; i < lineArray.Count; i++)
             {
-                var multno = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(fatherFormNo);
-                while (multno != 0)
+                if (lineArray[i][0] == controlNo || lineArray[i][1] == controlNo)
                 {
-                    if (FormModel.IsLinkedTo(childFormNo, GetMultNo(), fatherFormNo, multno))
+                    WinSkattMain.CCrossOverLineUIElementManager.Setup(this, Canvas, WinSkattMain.Instance.FormModel.GetForm(FormNo, MultNo).GetPage(PageNo), false);
+                }
+            }
+            // This clears the list object that GetList returned.
+            lineArray.Clear();
+
+            return 0;
+        }
+
+        public override int ProcessRightMouseButtonDown(long controlNo, long choice)
+        {
+            base.ProcessButtonClicked(controlNo);
+
+            // Stays 1 unless an insert runs. A delete, an unknown choice, or control number 0 all
+            // return 1.
+            int returnState = 1;
+            if (controlNo != 0)
+            {
+                if (IsControlNoIn(controlNo, PopupMenu1StepSize, PopupMenu1EndElement, PopupMenu1Elements))
+                {
+                    // Choice 1 inserts and choice 2 deletes. Any other choice changes no rows, but
+                    // the totals below are still recalculated.
+                    if (choice == 1)
                     {
-                        CoreFormModel.Form g = FormModel.GetForm(fatherFormNo, multno);
-                        // The form is recalculated through a temporary worksheet on its first page
-                        // and released afterwards, so each call must be paired with
-                        // CleanTemporary.
-                        var multForm = WinSkattFormWorksheet.SetupTemporary
-                            (g.GetFirstPageNo(), g.MultNo);
+                        // Insert row, at the location of the control number.
+                        returnState = InsertRow(PopupMenu1Elements, controlNo, PopupMenu1StepSize, PopupMenu1EndElement);
+                    }
+                    else if (choice == 2)
+                    {
+                        // Delete row, at the location of the control number.
+                        DeleteRow(PopupMenu1Elements, controlNo, PopupMenu1StepSize, PopupMenu1EndElement);
+                    }
+                }
+                else if (IsControlNoIn(controlNo, PopupMenu2StepSize, PopupMenu2EndElement, PopupMenu2Elements))
+                {
+                    if (choice == 1)
+                    {
+                        //controlNo is in the asegmented ctrolNo_Array.
+                        returnState = InsertRow(PopupMenu2Elements, controlNo, PopupMenu2StepSize, PopupMenu2EndElement);
+                    }
+                    else if (choice == 2)
+                    {
+                        //controlNo is in the asegmented ctrolNo_Array.
+                        DeleteRow(PopupMenu2Elements, controlNo, PopupMenu2StepSize, PopupMenu2EndElement);
+                    }
+                }
+                else if (IsControlNoIn(controlNo, PopupMenu3StepSize, PopupMenu3EndElement, PopupMenu3Elements))
+                {
+                    if (choice == 1)
+                    {
+                        //controlNo is in the asegmented ctrolNo_Array.
+                        returnState = InsertRow(PopupMenu3Elements, controlNo, PopupMenu3StepSize, PopupMenu3EndElement);
+                    }
+                    else if (choice == 2)
+                    {
+                        //controlNo is in the asegmented ctrolNo_Array.
+                        DeleteRow(PopupMenu3Elements, controlNo, PopupMenu3StepSize, PopupMenu3EndElement);
+                    }
+                }
+            }
 
-                        multForm.FarPreProcessForm();
-                        // Form 102 only gets preprocessing on the first page; its full summation
-                        // is done on the last page below.
-                        if (fatherFormNo != 102)
-                            multForm.FarSumAll();
+            // Generate a housekeeping worksheet to sum all.
+            var tmpWorkhseet = WinSkattFormWorksheet.SetupTemporary(WinSkattMain.Instance.ActiveForm as WinSkattFormWorksheet);
+            
+            // Totals are recalculated on a temporary copy of the active worksheet after every
+            // call, including when no row changed. CleanTemporary must follow so that the popup
+            // target owner is restored.
+            tmpWorkhseet.SumAll();
 
-                        //det blir ingen korrekt inkomstberäkning om inte detta görs
-                        //NE
-                        WinSkattFormWorksheet.CleanTemporary(multForm);
-                        // Forms 102 and 187 also need their last page recalculated, otherwise the
-                        // income calculation is not correct.
-                        if (fatherFormNo == 102 ||
-                            fatherFormNo == 187)
+            CleanTemporary(tmpWorkhseet);
+
+            return returnState;
+        }
+
+        #endregion
+
+        #region Public Methods
+
+
+        public virtual void GetValueFromForm(long index)
+        {
+        }
+
+        public virtual string[] GetContextButtonPopupItems()
+        {
+            return null;
+        }
+
+        public override void SumAll()
+        {
+        }
+
+        public long GetFormNoFromHyperlinkText(string formName)
+        {
+            // Add leading P_, needed by FormInfo.GetWorksheetNo.
+            if (!formName.Contains("P_"))
+            {
+                formName = formName.Insert(0, "P_");
+            }
+
+            // Get FormNo with current period number extract.
+            long formNoTmp = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(formName);
+            // Turns the base worksheet number into the form number for the current period.
+            formNoTmp = CoreInfo.ApplicationInfo.FormInfo.GetPeriodFormNo(formNoTmp, WinSkattMain.Instance.Period);
+
+            return formNoTmp;
+        }
+
+        public void FormFinishedCheckboxClicked(long controlNo)
+        {
+            // The Form object comes from the model, so Finished is kept on the form, not on this
+            // page.
+            Form thisForm = this.FormModel.GetForm(FormNo, MultNo);
+
+            // Update finished based on the current field value.
+            if (this.GetField(controlNo, this.MultNo, null) == 1)
+            {
+                thisForm.Finished = true;
+            }
+            else
+            {
+                thisForm.Finished = false;
+            }
+
+            // Update the header.
+            WinSkattMain.Instance.UpdateTabItemToWorksheetStatus(FormNo, MultNo);
+        }
+
+        /// <summary>
+        /// Specific process pre print function. Override made by the worksheet that needs it.
+        /// </summary>
+        /// <param name="dr">DataRow with all values.</param>
+        public virtual void PrepareForPrint(System.Data.DataRow dr)
+        {
+        }
+
+        /// <summary>
+        /// Generates the worksheets from transactions.
+        /// </summary>
+        public virtual void MakeFromTransactions()
+        {
+        }
+
+        /// <summary>
+        /// Generates the K4 worksheets.
+        /// </summary>
+        public virtual void MakeK4FromBAT()
+        {
+        }
+        
+        public virtual void SetPrelSkatt()
+        {
+        }
+
+        /// <summary>
+        /// Get the vardepapper collection, if it exists.
+        /// </summary>
+        /// <returns>Returns null if there is no vardepapper collection on this page.</returns>
+        public virtual System.Collections.ObjectModel.ObservableCollection<Forms.VardepapperCollectionObject> GetVardepapperCollection()
+        {
+            return null;
+        }
+
+        #endregion
+
+        #region Popup methods
+
+
+
+        /// <summary>
+        /// Set as start element in the popup menu string. 
+        /// </summary>
+        public void AddElementToPopupMenuString(bool setAsEndElement, bool setAsCounterElement)
+        {
+            // Get the current element.
+            FrameworkElement sourceElement = Mouse.DirectlyOver as FrameworkElement;
+            if (sourceElement == null)
+            {
+                sourceElement = Keyboard.FocusedElement as FrameworkElement;
+            }
+
+
+            if (sourceElement == null)
+            {
+                return;
+            }
+
+            // Walks up from the hit element to the nearest TextBox whose name contains "P_", or to
+            // a RichTextBox or DataGrid. If none is found, the original element is kept.
+            var tmp = sourceElement as DependencyObject;
+            while (tmp != null)
+            {
+                if (tmp is TextBox && (tmp as TextBox).Name.Contains("P_"))
+                {
+                    break;
+                }
+                else if (tmp is RichTextBox)
+                {
+                    break;
+                }
+                else if (tmp is DataGrid)
+                {
+                    break;
+                }
+                tmp = VisualTreeHelper.GetParent(tmp);
+            }
+            if (tmp != null)
+            {
+                sourceElement = tmp as FrameworkElement;
+            }
+
+
+            // Check if type is textbox.
+            if (sourceElement != null && sourceElement.GetType() == typeof(TextBox))
+            {
+                if (setAsEndElement)
+                {
+                    if (PopupMenuString_EndElement != null && PopupMenuString_EndElement.GetType() == typeof(TextBox))
+                    {
+                        (PopupMenuString_EndElement as TextBox).BorderBrush = Brushes.White;
+                    }
+                    PopupMenuString_EndElement = sourceElement;
+                    if (sourceElement.GetType() == typeof(TextBox))
+                    {
+                        (sourceElement as TextBox).BorderBrush = Brushes.Blue;
+                    }
+                }
+                else if (setAsCounterElement)
+                {
+                    if (PopupMenuString_CounterElement != null && PopupMenuString_CounterElement.GetType() == typeof(TextBox))
+                    {
+                        (PopupMenuString_CounterElement as TextBox).BorderBrush = Brushes.White;
+                    }
+                    PopupMenuString_CounterElement = sourceElement;
+                    if (sourceElement.GetType() == typeof(TextBox))
+                    {
+                        (sourceElement as TextBox).BorderBrush = Brushes.Green;
+                    }
+                }
+                else
+                {
+
+
+                    if (!PopupMenuString_ElementList.Contains(sourceElement))
+                    {
+                        // Check if it does not exist in the list. Then add.
+                        PopupMenuString_ElementList.Add(sourceElement);
+                        if (sourceElement.GetType() == typeof(TextBox))
+                {
+                            (sourceElement as TextBox).BorderBrush = Brushes.Red;
+                        }
+                    }
+                    else
+                {
+                        // Remove if it already exists.
+                        PopupMenuString_ElementList.Remove(sourceElement);
+                        if (sourceElement.GetType() == typeof(TextBox))
                         {
-                            // The last page uses a template form instead of SetupTemporary but is
-                            // still released through CleanTemporary.
-                            multForm = (WinSkattFormWorksheet)WinSkattMainClass.WinSkattMain.Instance.CreateTemplateForm(g.GetLastPageNo(), g.MultNo);
-                            multForm.FarPreProcessForm();
-                            multForm.FarSumAll();
-                            WinSkattFormWorksheet.CleanTemporary(multForm);
+                            (sourceElement as TextBox).BorderBrush = Brushes.White;
+
                         }
 
-
-
                     }
-                    multno = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(fatherFormNo, multno);
-                }
-            }
-            else
-            {
-                var multno = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(childFormNo);
-                while (multno != 0)
-                {
-                    if (FormModel.IsLinkedTo(childFormNo, multno, fatherFormNo, GetMultNo()))
-                    {
-                        CoreFormModel.Form g = FormModel.GetForm(childFormNo, multno);
-                        var multForm = WinSkattFormWorksheet.SetupTemporary
-                            (g.GetFirstPageNo(), g.MultNo);
-                        multForm.FarPreProcessForm();
-                        multForm.FarSumAll();
-
-                        WinSkattFormWorksheet.CleanTemporary(multForm);
-
-                    }
-                    multno = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(childFormNo, multno);
                 }
             }
         }
 
-        /// <summary>
-        /// Copies business values from NE (187) or NEA (188) into form 354. When both exist the
-        /// user chooses; when neither exists nothing changes.
-        /// </summary>
-        public void GetValuesFromNENEA()
+        public void CreatePopupMenuString()
         {
-            long fromFormNo = 0;
-            // Defaults to the first NEA copy; replaced only if the user picks another copy below.
-            long multNo188 = GetFirstMultNoInForm(188);
-            if (FormExist(187, 0) && FormExist(188, 0))
+            // Nothing is written until an end element, a counter element and at least one member
+            // are all set.
+            if (PopupMenuString_EndElement == null || PopupMenuString_CounterElement == null || PopupMenuString_ElementList.Count == 0)
             {
-                // Ok selects NE; Cancel selects NEA rather than aborting.
-                if (QuickMessage.Show("Du har skapat både en NE och en NEA. 2150 kan hämta från någon av dessa blanketter. Vill du hämta från NE?", "",
-                    QuickMessage.Type.OkCancel, QuickMessage.Image.Question) == QuickMessage.ReturnValue.Ok)
-                {
-                    fromFormNo = 187;
-                }
-                else
-                {
-                    fromFormNo = 188;
-                }
-            }
-            else if (FormExist(187, 0) && !FormExist(188, 0))
-            {
-                fromFormNo = 187;
-            }
-            else if (!FormExist(187, 0) && FormExist(188, 0))
-            {
-                fromFormNo = 188;
-            }
-
-            if (fromFormNo == 0)
-                return;
-            // The copy dialog is shown only for NEA with more than one copy. Cancelling keeps the
-            // first copy.
-            if (fromFormNo == 188 &&
-                GetNextMultNoInForm(188, multNo188) != 0)  //ask if there are more than one
-            {
-                var form1Text = "Välj vilken NEA att hämta från";
-                WinSkattDialogs.AskForMultiple.Open(fromFormNo, form1Text);
-                if (!WinSkattDialogs.AskForMultiple.Cancel)
-                {
-                    multNo188 = WinSkattDialogs.AskForMultiple.GetMultNo();
-                }
-            }
-
-            if (fromFormNo == 187)
-            {
-                // Field 354000009 is cleared on each fetch, and the two text fields are marked
-                // user changed so the copied values are kept.
-                SetField(354000009, "");
-                SetField(354000012, GetXField(187000012, 1));
-                SetUserChangedField(354000012, true);
-                SetField(354000013, GetXField(187000013, 1));
-                SetUserChangedField(354000013, true);
-
-                // NE values are always read from copy 1.
-                SetField(354000030, GetField(187000030, 1));
-                SetField(354000031, GetField(187000031, 1));
-                SetField(354000032, GetField(187000032, 1));
-                SetField(354000033, GetField(187000033, 1));
-                SetField(354000034, GetField(187000034, 1));
-                SetField(354000040, GetField(187000040, 1));
-                SetField(354000041, GetField(187000041, 1));
-                SetField(354000042, GetField(187000042, 1));
-                SetField(354000043, GetField(187000043, 1));
-                SetField(354000050, GetField(187000050, 1));
-                SetField(354000051, GetField(187000051, 1));
-                SetField(354000052, GetField(187000052, 1));
-                SetField(354000053, GetField(187000053, 1));
-                SetField(354000060, GetField(187000060, 1));
-                SetField(354000061, GetField(187000061, 1));
-                SetField(354000062, GetField(187000062, 1));
-                SetField(354000063, GetField(187000063, 1));
-                SetField(354000070, GetField(187000070, 1));
-                SetField(354000100, GetField(187000100, 1));
-                SetField(354000101, GetField(187000101, 1));
-                SetField(354000102, GetField(187000102, 1));
-                SetField(354000103, GetField(187000103, 1));
-                SetField(354000110, GetField(187000110, 1));
-                SetField(354000111, GetField(187000111, 1));
-            }
-            else
-            {
-                SetField(354000009, "");
-                SetField(354000012, GetXField(188000012, multNo188));
-                SetUserChangedField(354000012, true);
-                SetField(354000013, GetXField(188000013, multNo188));
-                SetUserChangedField(354000013, true);
-
-                SetField(354000030, GetField(188000030, multNo188));
-                SetField(354000031, GetField(188000031, multNo188));
-                SetField(354000032, GetField(188000032, multNo188));
-                SetField(354000033, GetField(188000033, multNo188));
-                SetField(354000034, GetField(188000034, multNo188));
-                SetField(354000040, GetField(188000040, multNo188));
-                SetField(354000041, GetField(188000041, multNo188));
-                SetField(354000042, GetField(188000042, multNo188));
-                SetField(354000043, GetField(188000043, multNo188));
-                SetField(354000050, GetField(188000050, multNo188));
-                SetField(354000051, GetField(188000051, multNo188));
-                SetField(354000052, GetField(188000052, multNo188));
-                SetField(354000053, GetField(188000053, multNo188));
-                SetField(354000060, GetField(188000060, multNo188));
-                SetField(354000061, GetField(188000061, multNo188));
-                SetField(354000062, GetField(188000062, multNo188));
-                SetField(354000063, GetField(188000063, multNo188));
-                SetField(354000070, GetField(188000070, multNo188));
-                SetField(354000100, GetField(188000100, multNo188));
-                SetField(354000101, GetField(188000101, multNo188));
-                SetField(354000102, GetField(188000102, multNo188));
-                SetField(354000103, GetField(188000103, multNo188));
-                SetField(354000110, GetField(188000110, multNo188));
-                SetField(354000111, GetField(188000111, multNo188));
-            }
-
-            return;
-        }
-
-        /// <summary>
-        /// Returns true as soon as copy 1 of any listed form exists.
-        /// </summary>
-        public bool DisableRakenField()
-        {
-            List<long> forms = new List<long>();
-            forms.Add(135);
-            forms.Add(190);
-            forms.Add(140);
-            forms.Add(182);
-            forms.Add(214);
-            forms.Add(217);
-            for (int i = 0; i < forms.Count; i++)
-            {
-                if (FormModel.GetForm(forms[i], 1) != null)
-                    return true;
-            }
-            return false;
-        }
-
-        /// <summary>
-        /// With a cloud connection the file is picked from cloud storage; otherwise a local .sk7
-        /// file dialog is used.
-        /// </summary>
-        public void GetValuesFromHB()
-        {
-            string selectedFileName;
-
-            if (WinSkattCloudManager.Instance.IsConnected())
-            {
-                // These dialog settings are shared state, so they are reset after use to avoid
-                // affecting other cloud dialog callers.
-                WinSkattDialogs.CloudHandler.getFileNameOnly = true;
-                WinSkattDialogs.CloudHandler.selectedFileName = "";
-
-                WinSkattDialogs.CloudHandler.Open(true);
-
-                // An empty selected name means the user cancelled; both file name fields are then
-                // cleared and nothing is fetched.
-                if (WinSkattDialogs.CloudHandler.selectedFileName.Length != 0)
-                {
-                    selectedFileName = WinSkattDialogs.CloudHandler.selectedFileName;
-
-                    // In the cloud case both fields get the same name, since there is no local
-                    // path.
-                    SetField(196000942, selectedFileName);
-                    SetField(196000940, selectedFileName);
-
-                    GetIncomeFromHB();
-                }
-                else
-                {
-                    SetField(196000940, "");
-                    SetField(196000942, "");
-                }
-
-                WinSkattDialogs.CloudHandler.getFileNameOnly = false;
-                WinSkattDialogs.CloudHandler.selectedFileName = "";
-
-                // Returning here keeps the local dialog from opening after a cloud choice.
                 return;
             }
 
-            //Först läser vi var sk7-filerna finns. det står i registret hos
-            //installationen av Skatt.
-            var registry = new ModifyRegistry();
-            registry.BaseRegistryKey = Microsoft.Win32.Registry.CurrentUser;
-            registry.SubKey = "Software\\BL\\BL Skatt\\BL Skatt besk 2017\\mappar\\data";
-
-            string filter = "Deklarationsfiler (*.sk7)|*.sk7|Alla filer (*.*)|*.*";
-
-            System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
-
-            string dataMapp = registry.Read("data");
-            string docFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-
-            // Starts in the data folder from the registry if it exists, otherwise in the user's
-            // documents folder.
-            if (dataMapp != null && dataMapp.Length != 0 && Directory.Exists(dataMapp))
-                openFileDialog.InitialDirectory = dataMapp;
-            else
-                openFileDialog.InitialDirectory = docFolder;
-
-            openFileDialog.Filter = filter;
-            openFileDialog.FilterIndex = 1;
-            openFileDialog.RestoreDirectory = true;
-
-            if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            // Create list of all element id:s.
+            List<string> elementList = new List<string>();
+            string leftTop = null;
+            // Casting to TextBox holds because AddElementToPopupMenuString adds only TextBoxes.
+            foreach (TextBox tb in PopupMenuString_ElementList)
             {
-                string selectedFile = openFileDialog.FileName;
-                SetField(196000942, selectedFile);
-                // Field 196000942 holds the full path and 196000940 only the last path part; for
-                // "C:\\a\\b.sk7" that is "b.sk7".
-                string[] fullFilePath = selectedFile.Split('\\');
-                string filename = fullFilePath[fullFilePath.Length - 1];
-                SetField(196000940, filename);
-                // The fields are set before GetIncomeFromHB is called.
-                GetIncomeFromHB();
+                var id = tb.Name;
+
+                // The "left top" is the first member picked, not the one placed top-left on
+                // screen. The step size depends on picking order.
+                if (leftTop == null)
+                {
+                    leftTop = id;
+                }
+
+                elementList.Add(id);
             }
-            else
+
+            // Get the end element.
+            var endElement = (PopupMenuString_EndElement as TextBox).Name;
+
+            // Get the counter element.
+            var counterElement = (PopupMenuString_CounterElement as TextBox).Name;
+
+            // Calculate the step size
+            string[] leftTopElements = leftTop.Split(new char[] {'_'});
+
+            string[] counterElementElements = counterElement.Split(new char[] {'_'});
+
+            // Finally create the step size.
+            long stepSize = long.Parse(counterElementElements[counterElementElements.Length - 1]) - long.Parse(leftTopElements[leftTopElements.Length - 1]);
+
+            // Now create the element list.
+
+            string newPopupString = "";
+            // Builds a switch case that calls InitializePopupMenu with the step, the end control
+            // and tmpDefaultArray, followed by every member in picking order.
+            newPopupString += "case C." + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(FormNo) + ":\n";
+            newPopupString += "WinSkattMain.Instance.InitializePopupMenu(" + stepSize + ", C." + endElement + ", tmpDefaultArray";
+
+            for (int i = 0; i < elementList.Count; i++)
             {
-                SetField(196000940, "");
-                SetField(196000942, "");
+                // Add the element to the string.
+                newPopupString += ", ";
+                newPopupString += "C." + elementList[i];
+
             }
+
+            newPopupString += ");\n";
+
+            newPopupString += "break;";
+
+            elementList.Clear();
+
+            // Save a copy in the desktop.
+            var path = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\Popup menu information";
+            var file = path + "\\" + CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(FormNo) + ".txt";
+
+            // Ensure it exists.
+            var dirinfo = System.IO.Directory.CreateDirectory(path);
+            // Any earlier file for this worksheet is overwritten.
+            System.IO.StreamWriter sw = new System.IO.StreamWriter(file);
+
+            // Write a line of text
+            sw.Write(newPopupString);
+
+            // Close the file
+            sw.Close();
+
+            // Notify the user.
+            CoreSharedResources.Dialogs.QuickMessage.Show("Popup menu string initialized, created on the desktop.", "Popup menu string initialized, created on the desktop.");
         }
 
-        public void GetValuesFromINK2()
+        /// <summary>
+        /// Setup the standard three choices popup.
+        /// </summary>
+        public void SetupInfogaTaBortPopupMenu(long formNo, long pageNo)
         {
-            // Values are written to the copy of form 409 that is currently active; the source
-            // forms are always read from copy 1.
-            var multNo = WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo;
+            // Targets from the previous page are cleared first, so only the menus set up below
+            // stay active. Forms and pages not listed end up with no row menus.
+            MainForm.InitializePopupMenuTargetManager.Instance.Clear();
+            // Choice 1 is "Infoga rad" (insert) and choice 2 is "Ta bort rad" (delete). The order
+            // must match the choice numbers handled in ProcessRightMouseButtonDown.
+            string[] defaultPopupStrings = ToArray("Infoga rad", "Ta bort rad");
 
-            // In period P4 the values come from form 182; otherwise the same fields come from form
-            // 135.
-            if (WinSkattMainClass.WinSkattMain.Instance.Period == "P4")
+            if (formNo == 510)
             {
-                SetField(409000030, GetField(182000012, 1), multNo);
-                SetField(409000032, GetField(182000021, 1), multNo);
-                SetField(409000033, GetField(182000023, 1), multNo);
-                SetField(409000034, GetField(182000024, 1), multNo);
-                SetField(409000050, GetField(182000052, 1), multNo);
-                SetField(409000051, GetField(182000062, 1), multNo);
-                SetField(409000052, GetField(182000065, 1), multNo);
-                SetField(409000053, GetField(182000077, 1), multNo);
-                SetField(409000054, GetField(182000082, 1), multNo);
-                SetField(409000055, GetField(182000086, 1), multNo);
-                SetField(409000056, GetField(182000088, 1), multNo);
-                SetField(409000057, GetField(182000072, 1), multNo);
-                SetField(409000058, GetField(182000074, 1), multNo);
-                SetField(409000059, GetField(182000064, 1), multNo);
+                // Arguments are the step between rows, the last allowed control, the menu texts
+                // and the first-row controls. Here a row moves down 8 fields, up to field 162.
+                WinSkattMain.Instance.InitializePopupMenu(8, 510000162, defaultPopupStrings, new long[] {
+                    510000010,
+                    510000011,
+                    510000012,
+                    510000013,
+                    510000014,
+                    510000015,
+                    510000016,
+                    510000017});
             }
-            else
+            else if (formNo == 540)
+            {    //010
+                WinSkattMain.Instance.InitializePopupMenu(3, 540000072, defaultPopupStrings, new long[] {540000006,540000007});
+            }
+            else if (formNo == 542)
+            {    //010
+                WinSkattMain.Instance.InitializePopupMenu(3, 542000072, defaultPopupStrings, new long[] {542000006,542000007,542000008});
+            }
+            else if (formNo == 545)
+            {    //010
+                if (pageNo == 545000)
+                {
+                    // ToArray gives one step per control. 545000160 has step 1, while the others
+                    // move 7 per row.
+                    WinSkattMain.Instance.InitializePopupMenu(
+                        ToArray<long>(7, 7, 1, 7, 7, 7, 7), 
+                        545000141,
+                        defaultPopupStrings, 
+                        new long[] {545000008, 545000009, 545000160, 545000010, 545000011, 545000013, 545000014});
+
+                }
+                else if (pageNo == 545005)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(
+                        8, 
+                        545005209,
+                        defaultPopupStrings, 
+                        new long[] {545005001, 545005002, 545005003, 545005004, 545005005, 545005006, 545005007, 545005008});
+                }
+
+            }
+            else if (formNo == 546)
+            {    //010
+                WinSkattMain.Instance.InitializePopupMenu(
+                    10, 
+                    546000250, 
+                    defaultPopupStrings, 
+                    new long[] {546000010, 546000011, 546000012, 546000013, 546000014, 546000015, 546000016});
+            }
+            else if (formNo == 547)
+            {    //010&5
+                if (pageNo == 547000)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(
+                        ToArray<long>(7, 7, 1, 7, 7, 7, 7), 
+                        547000141, 
+                        defaultPopupStrings, 
+                        new long[] {547000008, 547000009, 547000160, 547000010, 547000011, 547000013, 547000014});
+                }
+                else if (pageNo == 547005)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(
+                        ToArray<long>(8, 8, 8, 8, 8, 8, 8, 8), 
+                        547005209, 
+                        defaultPopupStrings, 
+                        new long[] {547005001, 547005002, 547005003, 547005004, 547005005, 547005006, 547005007, 547005008});
+                }
+            }
+            else if (formNo == 548)
+            {    //010&5
+                if (pageNo == 548000)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(
+                        ToArray<long>(7, 7, 1, 7, 7, 7, 7), 
+                        548000064, 
+                        defaultPopupStrings, 
+                        new long[] {548000008, 548000009, 548000160, 548000010, 548000011, 548000013, 548000014});
+
+                    // This page has two separate row blocks, and each one registers its own menu.
+                    WinSkattMain.Instance.InitializePopupMenu(
+                        ToArray<long>(7, 7, 1, 7, 7, 7, 7), 
+                        548000106, 
+                        defaultPopupStrings, 
+                        new long[] {548000071, 548000072, 548000169, 548000073, 548000074, 548000076, 548000077});
+                }
+                else if (pageNo == 548005)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(
+                        8, 
+                        548005209, 
+                        defaultPopupStrings, 
+                        new long[] {548005001, 548005002, 548005003, 548005004, 548005005, 548005006, 548005007, 548005008});
+                }
+            }
+            else if (formNo == 613)
+            {    // 1
+                WinSkattMain.Instance.InitializePopupMenu(10, 613000359, defaultPopupStrings, new long[] { 613000009, 613000010, 613000011, 613000012, 613000014, 613000013 });
+            }
+            else if (formNo == 505)
+            {    //010
+                WinSkattMain.Instance.InitializePopupMenu(
+                    ToArray<long>(7, 7, 7, 7, 7, 7, 1, 7), 
+                    505000136, 
+                    defaultPopupStrings, 
+                    new long[] {505000010, 505000011, 505000012, 505000013, 505000014, 505000015, 505000160, 505000016});
+
+            }
+            else if (formNo == 515)
+            {   
+                WinSkattMain.Instance.InitializePopupMenu(7, 515000150, defaultPopupStrings, new long[] {515000017,515000018,515000019,515000020,515000021,515000022,515000023});
+            }
+            else if (formNo == 525)
+            {   
+                if (pageNo == 525000)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(10, 525000311, defaultPopupStrings, new long[] {525000101, 525000102, 525000104, 525000105, 525000106, 525000107, 525000108, 525000109});
+                }
+                // This is a plain if, not an else-if. Because the page numbers differ, at most one
+                // of the two branches runs.
+                if (pageNo == 525005)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(8, 525005210, defaultPopupStrings, new long[] { 525005010, 525005011, 525005013, 525005014, 525005015, 525005016, 525005017 });
+                }
+            }
+            else if (formNo == 527)
             {
-                SetField(409000030, GetField(135000012, 1), multNo);
-                SetField(409000032, GetField(135000021, 1), multNo);
-                SetField(409000033, GetField(135000023, 1), multNo);
-                SetField(409000034, GetField(135000024, 1), multNo);
-                SetField(409000050, GetField(135000052, 1), multNo);
-                SetField(409000051, GetField(135000062, 1), multNo);
-                SetField(409000052, GetField(135000065, 1), multNo);
-                SetField(409000053, GetField(135000077, 1), multNo);
-                SetField(409000054, GetField(135000082, 1), multNo);
-                SetField(409000055, GetField(135000086, 1), multNo);
-                SetField(409000056, GetField(135000088, 1), multNo);
-                SetField(409000057, GetField(135000072, 1), multNo);
-                SetField(409000058, GetField(135000074, 1), multNo);
-                SetField(409000059, GetField(135000064, 1), multNo);
+                WinSkattMain.Instance.InitializePopupMenu(10, 527000245, defaultPopupStrings, new long[] { 527000010, 527000011, 527000012, 527000013, 527000014, 527000015 });
+            }
+            else if (formNo == 330)
+            {  
+                WinSkattMain.Instance.InitializePopupMenu(7, 330000150, defaultPopupStrings, new long[] {330000017,330000018,330000019,330000020,330000021,330000022,330000023});
+            }
+            else if (formNo == 265)
+            {  
+                if (pageNo == 265000)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(5, 265000115, defaultPopupStrings,
+                        new long[] { 265000070, 265000071, 265000072, 265000073 });
+                }
+                else if (pageNo == 265005)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(10, 265005191, defaultPopupStrings,
+                        new long[] { 265005001, 265005002, 265005003, 265005004, 265005005, 265005006, 265005306 });
+                }
+                else if (pageNo == 265010)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(4, 265010073, defaultPopupStrings,
+                        new long[] { 265010001, 265010002, 265010003 });
+                }
+            }
+            else if (formNo == 272)
+            {  
+                WinSkattMain.Instance.InitializePopupMenu(10, 272000220, defaultPopupStrings, new long[] {272000020,272000021,272000022,272000023,272000024,272000025,272000026,272000027});
+            }
+            else if (formNo == 850)
+            {  
+                WinSkattMain.Instance.InitializePopupMenu(10, 850000220, defaultPopupStrings, new long[] {850000010,850000011,850000012,850000013,850000014,850000015,850000016});
+            }
+            else if (formNo == 865)
+            {  
+                WinSkattMain.Instance.InitializePopupMenu(10, 865000220, defaultPopupStrings, new long[] {865000010,865000011,865000012,865000013,865000014,865000015,865000016});
+            }
+            else if (formNo == 225)
+            {
+                if (pageNo == 225000)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(7, 225000064, defaultPopupStrings, new long[] { 225000008, 225000009, 225000010, 225000011, 225000013, 225000014 });
+                }
+                else if (pageNo == 225005)
+                {
+                    // Page 225005 has two row blocks with the same layout but different field
+                    // ranges.
+                    WinSkattMain.Instance.InitializePopupMenu(7, 225005211, defaultPopupStrings, new long[] { 225005169, 225005170, 225005172, 225005173, 225005174, 225005175 });
+                    WinSkattMain.Instance.InitializePopupMenu(7, 225005320, defaultPopupStrings, new long[] { 225005278, 225005279, 225005281, 225005282, 225005283, 225005284 });
+                }
+            }
+            else if (formNo == 228)
+            {
+                if (pageNo == 228000)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(8, 228000169, defaultPopupStrings, new long[] { 228000001, 228000002, 228000003, 228000004, 228000005, 228000006, 228000007, 228000008 });
+                }
+                else if (pageNo == 228005)
+                {
+                    WinSkattMain.Instance.InitializePopupMenu(8, 228005209, defaultPopupStrings, new long[] { 228005001, 228005002, 228005003, 228005004, 228005005, 228005006, 228005007, 228005008 });
+                }
             }
         }
 
         /// <summary>
-        /// Returns false only when the user cancels the choice between several K10 copies.
+        /// Builds a bare WinSkattFormWorksheet, not the page's own subclass, so page overrides such
+        /// as SumAll do not run on it.
         /// </summary>
-        public bool GetValuesFromK10()
+        public static WinSkattFormWorksheet SetupTemporaryLower(WinSkattFormWorksheet template)
         {
-            long itrMultNo = GetFirstMultNoInForm(205);
+            // The owner is saved before the constructor below replaces it with the new form.
+            setupTemporaryHelper = MainForm.InitializePopupMenuTargetManager.mainFormInstance;
 
-            // Having more than one copy is detected by comparing the first and last copy numbers.
-            if (itrMultNo != GetLastMultNoInForm(205))  //ask user if there are more than one K10
-            {
-                WinSkattDialogs.ChooseK10.Open();
-                if (!WinSkattDialogs.ChooseK10.Cancel)
-                    itrMultNo = WinSkattDialogs.ChooseK10.GetMultNo();
-                else
-                    return false;
-            }
+            var newForm = new WinSkattFormWorksheet(template.PageNo, template.MultNo);
+            // Undoes the constructor's change, so the template stays the popup target owner while
+            // the temporary form exists.
+            MainForm.InitializePopupMenuTargetManager.mainFormInstance = template;
+            newForm.FormNo = MainForm.PageNoToFormNo(template.PageNo);
+            newForm.PageNo = template.PageNo;
+            newForm.MultNo = template.MultNo;
 
-            // All target fields are cleared first so no old values remain.
-            SetField(784000020, null);
-            SetField(784000021, null);
-            SetField(784000022, null);
-            SetField(784000023, null);
+            // The list and the menu arrays are shared by reference. Row changes made through the
+            // temporary form act on the template's data.
+            newForm.PopupMenuString_ElementList = template.PopupMenuString_ElementList;
+            newForm.PopupMenuString_CounterElement = template.PopupMenuString_CounterElement;
+            newForm.PopupMenuString_EndElement = template.PopupMenuString_EndElement;
 
-            SetField(784000010, "");
-            SetField(784000011, "");
+            // This following is needed by ProcessRightMouseButtonDown. For now we just copy the needed information manually, but this should be fixed at a higher level later on if possible.
+            newForm.PopupMenu1Elements = template.PopupMenu1Elements;
+            newForm.PopupMenu1EndElement = template.PopupMenu1EndElement;
+            newForm.PopupMenu1StepSize = template.PopupMenu1StepSize;
+            newForm.PopupMenu1Used = template.PopupMenu1Used;
 
-            // Field 205000007 selects the value from 205000025 and 205000008 the value from
-            // 205005055; with neither set the user is warned and the larger one is used.
-            if (IsXSet(205000007, itrMultNo))
-                SetField(784000020, GetField(205000025, itrMultNo));
-            else if (IsXSet(205000008, itrMultNo))
-                SetField(784000020, GetField(205005055, itrMultNo));
-            else
-            {
-                QuickMessage.Show("Du har på blankett K10 inte valt vilken regel du vill tillämpa.\nVi har hämtat det högsta värdet av sidan 1 och 2.\nDu bör kontrollera detta!");
-                SetField(784000020, CTMath.MaxValue(GetField(205000025, itrMultNo), GetField(205005055, itrMultNo)));
-            }
-            SetField(784000021, GetField(205000905, itrMultNo));
-            SetField(784000022, GetField(205000011, itrMultNo));
-            // Negative differences are stored as 0 through PosValue; for 5000 minus 8000 the field
-            // gets 0.
-            SetField(784000023, CTMath.PosValue((GetField(205000306, itrMultNo) - GetField(205010021, itrMultNo))));
+            newForm.PopupMenu2Elements = template.PopupMenu2Elements;
+            newForm.PopupMenu2EndElement = template.PopupMenu2EndElement;
+            newForm.PopupMenu2StepSize = template.PopupMenu2StepSize;
+            newForm.PopupMenu2Used = template.PopupMenu2Used;
 
-            SetField(784000010, GetXField(205000005, itrMultNo));
-            SetField(784000011, GetXField(205000003, itrMultNo));
+            newForm.PopupMenu3Elements = template.PopupMenu3Elements;
+            newForm.PopupMenu3EndElement = template.PopupMenu3EndElement;
+            newForm.PopupMenu3StepSize = template.PopupMenu3StepSize;
+            newForm.PopupMenu3Used = template.PopupMenu3Used;
 
-            return true;
+            return newForm;
         }
+
+
+        /// <summary>
+        /// Builds the page's registered form type through CreateTemplateForm, so its SumAll
+        /// override is used. The popup state is shared with the template in the same way as in
+        /// SetupTemporaryLower.
+        /// </summary>
+        public static WinSkattFormWorksheet SetupTemporary(WinSkattFormWorksheet template)
+        {
+            setupTemporaryHelper = MainForm.InitializePopupMenuTargetManager.mainFormInstance;
+
+            // The as cast gives null if the created form is not a worksheet.
+            var newForm = WinSkattMain.Instance.CreateTemplateForm(template.PageNo, template.MultNo) as WinSkattFormWorksheet;
+            // The template stays the popup target owner, not the new form.
+            MainForm.InitializePopupMenuTargetManager.mainFormInstance = template;
+            newForm.FormNo = MainForm.PageNoToFormNo(template.PageNo);
+            newForm.PageNo = template.PageNo;
+            newForm.MultNo = template.MultNo;
+
+            newForm.PopupMenuString_ElementList = template.PopupMenuString_ElementList;
+            newForm.PopupMenuString_CounterElement = template.PopupMenuString_CounterElement;
+            newForm.PopupMenuString_EndElement = template.PopupMenuString_EndElement;
+
+            // This following is needed by ProcessRightMouseButtonDown. For now we just copy the needed information manually, but this should be fixed at a higher level later on if possible.
+            newForm.PopupMenu1Elements = template.PopupMenu1Elements;
+            newForm.PopupMenu1EndElement = template.PopupMenu1EndElement;
+            newForm.PopupMenu1StepSize = template.PopupMenu1StepSize;
+            newForm.PopupMenu1Used = template.PopupMenu1Used;
+
+            newForm.PopupMenu2Elements = template.PopupMenu2Elements;
+            newForm.PopupMenu2EndElement = template.PopupMenu2EndElement;
+            newForm.PopupMenu2StepSize = template.PopupMenu2StepSize;
+            newForm.PopupMenu2Used = template.PopupMenu2Used;
+
+            newForm.PopupMenu3Elements = template.PopupMenu3Elements;
+            newForm.PopupMenu3EndElement = template.PopupMenu3EndElement;
+            newForm.PopupMenu3StepSize = template.PopupMenu3StepSize;
+            newForm.PopupMenu3Used = template.PopupMenu3Used;
+
+            return newForm;
+        }
+
+        /// <summary>
+        /// Unlike the template overloads, this one makes the new form the popup target owner and
+        /// copies no popup state.
+        /// </summary>
+        public static WinSkattFormWorksheet SetupTemporary(long pageNo, long multNo)
+        {
+            setupTemporaryHelper = MainForm.InitializePopupMenuTargetManager.mainFormInstance;
+
+            var newForm = WinSkattMain.Instance.CreateTemplateForm(pageNo, multNo) as WinSkattFormWorksheet;
+            MainForm.InitializePopupMenuTargetManager.mainFormInstance = newForm;
+            newForm.FormNo = MainForm.PageNoToFormNo(pageNo);
+            newForm.PageNo = pageNo;
+            newForm.MultNo = multNo;
+
+            return newForm;
+        }
+
+        /// <summary>
+        /// Removes references and family to other properties that may not need to be kept. Call this function after the worksheet is not needed anymore.
+        /// </summary>
+        public static void CleanTemporary(WinSkattFormWorksheet worksheet)
+        {
+            // Puts back the owner saved by the last setup call. Cleanup must pair with the most
+            // recent setup.
+            MainForm.InitializePopupMenuTargetManager.mainFormInstance = setupTemporaryHelper;
+
+            // Only the temporary form's references are nulled. The template still holds the shared
+            // list and arrays.
+            worksheet.PopupMenuString_ElementList = null;
+            worksheet.PopupMenuString_CounterElement = null;
+            worksheet.PopupMenuString_EndElement = null;
+            worksheet.PopupMenu1Elements = null;
+            worksheet.PopupMenu2Elements = null;
+            worksheet.PopupMenu3Elements = null;
+        }
+
+        // A simple shortcut... This method of calling is a bit more complicated, so let's wrap it up in a single simple function to avoid confusion later on.
+        public static int ProcessRightMouseButtonDown_External(long controlNo, long choice, WinSkattFormWorksheet worksheet)
+        {
+            // Uses the bare base-class copy, so row insert and delete follow the template's menu
+            // data. The total recalculation inside uses the active form.
+            var temp = WinSkattFormWorksheet.SetupTemporaryLower(worksheet);
+            var savedHelper = setupTemporaryHelper;
+            int retVal = temp.ProcessRightMouseButtonDown(controlNo, choice);
+            setupTemporaryHelper = savedHelper;
+            WinSkattFormWorksheet.CleanTemporary(temp);
+            return retVal;
+        }
+
         #endregion
     }
 }
