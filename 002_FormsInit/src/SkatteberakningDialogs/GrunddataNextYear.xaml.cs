@@ -116,7 +116,7 @@ namespace SkatteberakningDialogs
                 Kommun.Text =           WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(933010131, 1);
                 Forsamling.Text =       WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(933010132, 1);
 
-                kyrkoavgiftSavedValue = (double)WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(933010134, 1);
+                kyrkoavgiftSavedValue = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(933010134, 1);
 
                 Kommunalskatt.Text = FormatValue(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(933010133, 1));
                 Begravningsavgift.Text = FormatValue(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(933010135, 1));
@@ -230,15 +230,15 @@ namespace SkatteberakningDialogs
 
                 WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010128, (Radio0.IsChecked == true ? 1 : 0), 1);
 
-                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010129, (string)KommunKod.Text, 1);
+                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010129, KommunKod.Text, 1);
                 WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010130, (MedlemKyrkan.IsChecked == true ? 1 : 0), 1);
-                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010131, (string)Kommun.Text, 1);
-                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010132, (string)Forsamling.Text, 1);
+                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010131, Kommun.Text, 1);
+                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010132, Forsamling.Text, 1);
 
                 WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010133, StringToDouble(Kommunalskatt.Text), 1);
                 // This saves the stored church fee whether or not membership is ticked, so
                 // unticking does not lose the amount.
-                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010134, (double)kyrkoavgiftSavedValue, 1);
+                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010134, kyrkoavgiftSavedValue, 1);
                 WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(933010135, StringToDouble(Begravningsavgift.Text), 1);
                 // Stores the total as shown, so CalculateTotalSkatt must have run after the last
                 // edit of any rate.

@@ -1114,9 +1114,9 @@ namespace SkatteberakningMain
 
             // kod120 income is part of the capped base but carries no fee, so it is taken off
             // before the fee. HUNDRA_AVRUNDNING is added before rounding down to 100.
-            long temp1 = (long)((double)indata.PENSIONSAVGIFT * CTMath.PosValue(pensionsUnderlagAnstallning - indata.kod120));
+            long temp1 = (long)(indata.PENSIONSAVGIFT * CTMath.PosValue(pensionsUnderlagAnstallning - indata.kod120));
             utdata.pensionsAvgiftAnstallning = CTMath.RoundDown(100, temp1 + indata.HUNDRA_AVRUNDNING);
-            long temp2 = (long)((double)indata.PENSIONSAVGIFT * pensionsUnderlagFormaga);
+            long temp2 = (long)(indata.PENSIONSAVGIFT * pensionsUnderlagFormaga);
             utdata.pensionsAvgiftAnnatForvarv = CTMath.RoundDown(100, temp2 + indata.HUNDRA_AVRUNDNING);
 
             // A total income below the basic-deduction weight times the base amount gives a zero
@@ -1152,9 +1152,9 @@ namespace SkatteberakningMain
             {
                 // The fee is recomputed from the possibly zeroed bases. The result from lines
                 // 997–1000 stays in the separate employment and other-work fields.
-                temp1 = (long)((double)indata.PENSIONSAVGIFT * CTMath.PosValue(pensionsUnderlagAnstallning - indata.kod120));
+                temp1 = (long)(indata.PENSIONSAVGIFT * CTMath.PosValue(pensionsUnderlagAnstallning - indata.kod120));
                 utdata.pensionsAvgift = CTMath.RoundDown(100, temp1 + indata.HUNDRA_AVRUNDNING);
-                temp2 = (long)((double)indata.PENSIONSAVGIFT * pensionsUnderlagFormaga);
+                temp2 = (long)(indata.PENSIONSAVGIFT * pensionsUnderlagFormaga);
                 utdata.pensionsAvgift += CTMath.RoundDown(100, temp2 + indata.HUNDRA_AVRUNDNING);
             }
 

@@ -124,14 +124,14 @@ namespace SkatteberakningMain
             // Each base is rounded down to whole hundreds before the rate is applied. For example,
             // 12 345 at 15% becomes 12 300 * 0.15 = 1 845.
             temp = 0.15 * CTMath.RoundDown(100, temp);
-            double temp1 = (double)WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000010, 1);
+            double temp1 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000010, 1);
             temp += 0.3 * CTMath.RoundDown(100, temp1);
             //add cfc
-            double tempCfc = (double)WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000018, 1);//Blankett.CFC Andel i handelsbolag m.m., 30%
+            double tempCfc = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000018, 1);//Blankett.CFC Andel i handelsbolag m.m., 30%
             // The CFC fields get the opposite rates to their labels: 375000018 is taxed at 15% and
             // 375000019 at 30%.
             temp += 0.15 * CTMath.RoundDown(100, tempCfc);
-            double temp1Cfc = (double)WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000019, 1);//Blankett.CFC Andel i handelsbolag m.m., 15%
+            double temp1Cfc = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000019, 1);//Blankett.CFC Andel i handelsbolag m.m., 15%
             temp += 0.3 * CTMath.RoundDown(100, temp1Cfc);
             // The yield tax is stored without rounding to whole kronor, unlike the payroll and
             // property tax below.

@@ -25,7 +25,7 @@ namespace SkatteberakningMain
             // The main form code chooses which family of controls had handlers attached. Each case
             // must name the same controls the opening path wired for that code; a control left out
             // of its case keeps its handlers after close.
-            switch ((long)WinSkattMain.Instance.AnyForm.GetMainForm(null))
+            switch (WinSkattMain.Instance.AnyForm.GetMainForm(null))
             {
                 //Privatperson try
                 case 102L:
