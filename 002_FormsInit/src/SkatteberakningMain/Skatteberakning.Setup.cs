@@ -318,15 +318,16 @@ namespace SkatteberakningMain
         //Initialize
         public void Initialize(long formNo)
         {
-            // Starts from appearance value 4. When another form is active and the appearance is 1,
-            // that value is kept and the worksheet is switched to 2 while the dialog is in use.
-            lastWorsheetAppearance = (CoreMain.MainCore.WorksheetAppearanceEnum) 4;
+            // Starts from appearance INVALID. When another form is active and the appearance is
+            // CENTER, that value is kept and the worksheet is switched to VÄNSTER while the dialog
+            // is in use.
+            lastWorsheetAppearance = CoreMain.MainCore.WorksheetAppearanceEnum.INVALID;
             if (WinSkattMain.Instance.ActiveForm != null)
             {
-                if (WinSkattMain.Instance.ActiveForm.FormNo != 1 && WinSkattMain.Instance.WorksheetAppearance == (CoreMain.MainCore.WorksheetAppearanceEnum) 1)
+                if (WinSkattMain.Instance.ActiveForm.FormNo != 1 && WinSkattMain.Instance.WorksheetAppearance == CoreMain.MainCore.WorksheetAppearanceEnum.CENTER)
                 {
             lastWorsheetAppearance = WinSkattMain.Instance.WorksheetAppearance;
-                    WinSkattMain.Instance.SetWorksheetAppearanceStatus((CoreMain.MainCore.WorksheetAppearanceEnum) 2);
+                    WinSkattMain.Instance.SetWorksheetAppearanceStatus(CoreMain.MainCore.WorksheetAppearanceEnum.VÄNSTER);
                 }
             }
 
