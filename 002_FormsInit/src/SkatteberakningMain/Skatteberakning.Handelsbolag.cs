@@ -72,40 +72,40 @@ namespace SkatteberakningMain {
                 // whole number.
                 var blankettnumret = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetXField(370000003, 1, null).Split(new char[] {
                             '-'});
-                long att = 1;
+                long multNo = 1;
                 if (blankettnumret.Length > 1) {
-                    att = long.Parse(blankettnumret[1]);
+                    multNo = long.Parse(blankettnumret[1]);
                 }
-                if ((WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormExist(409, att) 
+                if ((WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormExist(409, multNo) 
                             && blankettnumret[0].Trim().Equals("4313"))) {
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000170, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000052, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000060, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000057, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000061, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000058, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000062, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000059, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000063, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000050, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000064, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000051, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000067, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000055, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000065, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000053, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000066, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000054, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000068, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000056, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000010, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000034, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000011, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000033, att, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000170, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000052, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000060, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000057, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000061, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000058, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000062, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000059, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000063, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000050, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000064, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000051, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000067, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000055, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000065, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000053, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000066, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000054, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000068, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000056, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000010, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000034, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000011, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000033, multNo, null), 1, null);
                     // Here the payroll tax base is copied directly without the PosValue clamp, and
                     // the tax deduction field 370000032 is filled as well, which the INK4 branches
                     // leave alone.
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000015, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000032, att, null), 1, null);
-                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000032, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000035, att, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000015, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000032, multNo, null), 1, null);
+                    WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000032, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(409000035, multNo, null), 1, null);
                 }
             }
             // Yield tax base: the fields 370000011 and 370000018 are taxed at 0.15 and 370000010
             // and 370000019 at 0.3, each rounded down with RoundDown(100, ...) before weighting.
             // Taking that to floor to whole hundreds, 12 345 in 370000011 and 20 000 in 370000010
             // give 0.15*12 300 + 0.3*20 000 = 1 845 + 6 000 = 7 845.
-            double investAvkastning1 = 0.15 * CoreCommonTypes.CTMath.RoundDown(100, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000011, 1, null)) 
+            double avkastningsskatt = 0.15 * CoreCommonTypes.CTMath.RoundDown(100, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000011, 1, null)) 
                         + 0.3 * CoreCommonTypes.CTMath.RoundDown(100, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000010, 1, null)) 
                         + 0.15 * CoreCommonTypes.CTMath.RoundDown(100, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000018, 1, null)) 
                         + 0.3 * CoreCommonTypes.CTMath.RoundDown(100, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000019, 1, null));
-            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000012, investAvkastning1, 1, null);
+            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000012, avkastningsskatt, 1, null);
             // Payroll tax is 24.26% of the base, rounded down to whole units. For example, a base
             // of 100 000 gives 24 260.
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000016, CoreCommonTypes.CTMath.RoundDown(1, 0.2426 * WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000015, 1, null)), 1, null);
@@ -130,7 +130,7 @@ namespace SkatteberakningMain {
             // Called with 0 after the totals are stored, because the fields it reads (for example
             // 370000201 and 370000034 to 370000038) are used right after.
             HandelsbolagSummering(0);
-            double skattereduktion = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000034, 1, null) 
+            double kompletteringsbetalning = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000034, 1, null) 
                         + (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000036, 1, null) + WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000038, 1, null));
             // 370000158 = 1 means the amount in 370000157 is taken as given, and 370000160 decides
             // its sign: positive when 1, negative otherwise. When 370000158 is 0 and 370000160 is
@@ -148,24 +148,25 @@ namespace SkatteberakningMain {
                         && (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000160, 1, null) == 1))) {
                 WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000159, (0 - CoreCommonTypes.CTMath.AbsValue(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000159, 1, null))), 1, null);
             }
-            double paBetala = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000159, 1, null);
-            // Remaining or excess tax equals final tax minus deducted tax minus reductions plus
-            // 370000069. A value of 0 or more counts as Kvarskatt, below 0 as excess tax.
+            double ranta = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000159, 1, null);
+            // Remaining or excess tax equals final tax minus deducted tax minus supplementary
+            // payments plus 370000069. A value of 0 or more counts as Kvarskatt, below 0 as excess
+            // tax.
             double overskKvarSkatt = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000201, 1, null) 
                         - WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000032, 1, null) 
-                        - skattereduktion 
+                        - kompletteringsbetalning 
                         + WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000069, 1, null);
             // Signs are captured before the AbsValue calls below, because only absolute amounts
             // are stored and shown. The labels written at the end are what keep the direction.
-            double attBeraknaKvarSkatt = (overskKvarSkatt - paBetala);
+            double attBetala = (overskKvarSkatt - ranta);
             bool showKvarSkattRed = (overskKvarSkatt >= 0);
-            bool gladjeChecked = (attBeraknaKvarSkatt >= 0);
+            bool isAttBetala = (attBetala >= 0);
             overskKvarSkatt = CoreCommonTypes.CTMath.AbsValue(overskKvarSkatt);
-            paBetala = CoreCommonTypes.CTMath.AbsValue(paBetala);
-            attBeraknaKvarSkatt = CoreCommonTypes.CTMath.AbsValue(attBeraknaKvarSkatt);
+            ranta = CoreCommonTypes.CTMath.AbsValue(ranta);
+            attBetala = CoreCommonTypes.CTMath.AbsValue(attBetala);
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000040, overskKvarSkatt, 1, null);
-            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000042, paBetala, 1, null);
-            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000044, attBeraknaKvarSkatt, 1, null);
+            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000042, ranta, 1, null);
+            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000044, attBetala, 1, null);
             HB_Loneskatt.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000016, 1, null));
             HB_Avkastningsskatt.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000012, 1, null));
             HB_Fastighetsskatt.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000026, 1, null));
@@ -175,7 +176,7 @@ namespace SkatteberakningMain {
             HB_Skattereduktion.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000200, 1, null), true);
             HB_Slutlig_skatt.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000201, 1, null));
             HB_Skatteavdrag.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000032, 1, null));
-            HB_Kompletteringsbetalning.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(skattereduktion);
+            HB_Kompletteringsbetalning.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(kompletteringsbetalning);
             HB_overskjutandeskatt.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000040, 1, null));
             HB_Ranta.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000042, 1, null), true);
             HB_ATT_fa_betala.Text = CommonWinSkattFunctions.WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(370000044, 1, null), true);
@@ -212,7 +213,7 @@ namespace SkatteberakningMain {
                 HB_Overskjutande_KvarSkatt.Text = "Överskjutande skatt";
                 WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000053, "Överskjutande skatt", 1, null);
             }
-            if (gladjeChecked) {
+            if (isAttBetala) {
                 HB_AttFa_AttBetalaBlock.Text = "Att betala";
                 WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(370000052, "Att betala", 1, null);
             }
