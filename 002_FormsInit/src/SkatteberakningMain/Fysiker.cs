@@ -980,8 +980,7 @@ namespace SkatteberakningMain
 
             // The day is not zero-padded, but every branch above sets day to 12 or more, so the
             // result always has eight digits.
-            string myResult = FormatString.LongToString(year) + myResultMonth + FormatString.LongToString(day);
-            return myResult;
+            return FormatString.LongToString(year) + myResultMonth + FormatString.LongToString(day);
         }
 
         public void KommunalSkatt()
