@@ -79,10 +79,10 @@ namespace SkatteberakningDialogs
         }
         private void WindowClosed(object sender, EventArgs e)
         {
-            WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text1 as TextBox);
-            WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text2 as TextBox);
-            WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text3 as TextBox);
-            WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text4 as TextBox);
+            WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text1);
+            WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text2);
+            WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text3);
+            WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text4);
             if (Cancel)
             {
                 // Writes the snapshot back and pushes it to the form, so edits made while open are
@@ -166,10 +166,10 @@ namespace SkatteberakningDialogs
 
         private void SetupEvents()
         {
-            WinSkattMain.Instance.AnyForm.SetupDialogTextboxEvents(Text1 as TextBox);
-            WinSkattMain.Instance.AnyForm.SetupDialogTextboxEvents(Text2 as TextBox);
-            WinSkattMain.Instance.AnyForm.SetupDialogTextboxEvents(Text3 as TextBox);
-            WinSkattMain.Instance.AnyForm.SetupDialogTextboxEvents(Text4 as TextBox);
+            WinSkattMain.Instance.AnyForm.SetupDialogTextboxEvents(Text1);
+            WinSkattMain.Instance.AnyForm.SetupDialogTextboxEvents(Text2);
+            WinSkattMain.Instance.AnyForm.SetupDialogTextboxEvents(Text3);
+            WinSkattMain.Instance.AnyForm.SetupDialogTextboxEvents(Text4);
         }
 
         private void SetupControls()
