@@ -55,7 +55,7 @@ namespace WinSkattDialogs
         {
             if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
             {
-                this.Owner = (Window)WinSkattMain.Instance.MainWindow;
+                this.Owner = WinSkattMain.Instance.MainWindow;
             }
             else
             {

@@ -63,10 +63,10 @@ namespace  WinSkattDialogs
 		{		
 			// The owner is the window the main window opened last, so this dialog stays above any
 			// dialog already open on top of the main window.
-			if (((System.Windows.Window)WinSkattMain.Instance.MainWindow).OwnedWindows.Count == 0)
-				this.Owner = (System.Windows.Window)WinSkattMain.Instance.MainWindow;
+			if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
+				this.Owner = WinSkattMain.Instance.MainWindow;
 			else
-				this.Owner = ((System.Windows.Window)WinSkattMain.Instance.MainWindow).OwnedWindows[((System.Windows.Window)WinSkattMain.Instance.MainWindow).OwnedWindows.Count - 1];
+				this.Owner = WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
 		}
 		
 		private void WindowUnLoaded(object sender, RoutedEventArgs e)

@@ -58,7 +58,7 @@ namespace WinSkattDialogs
     void WindowInitialized(object sender, System.EventArgs e)
     {
       if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
-        this.Owner = (Window)WinSkattMain.Instance.MainWindow;
+        this.Owner = WinSkattMain.Instance.MainWindow;
       else
         this.Owner = WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
     }

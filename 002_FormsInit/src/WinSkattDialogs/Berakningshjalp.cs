@@ -547,7 +547,7 @@ namespace WinSkattDialogs
         {
             // An owner is needed for CenterOwner placement and to keep the dialog above the main
             // window.
-            this.Owner = (Window)WinSkattMain.Instance.MainWindow;
+            this.Owner = WinSkattMain.Instance.MainWindow;
         }
 
         private void WindowLoaded(object sender, RoutedEventArgs e)

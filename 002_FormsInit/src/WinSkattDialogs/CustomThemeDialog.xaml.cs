@@ -39,7 +39,7 @@ namespace WinSkattDialogs
 
         void WindowInitialized(object sender, EventArgs e)
         {
-            Owner = (Window)WinSkattMain.Instance.MainWindow;
+            Owner = WinSkattMain.Instance.MainWindow;
         }
 
         void WindowLoaded(object sender, RoutedEventArgs e)

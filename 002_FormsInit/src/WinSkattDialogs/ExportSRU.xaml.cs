@@ -52,13 +52,13 @@ namespace WinSkattDialogs
         {
             // The dialog is owned by the topmost window owned by the main window, so it stays
             // above any dialog that is already open.
-            if (((Window) WinSkattMain.Instance.MainWindow).OwnedWindows.Count == 0)
+            if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
             {
-                base.Owner = (Window) WinSkattMain.Instance.MainWindow;
+                base.Owner = WinSkattMain.Instance.MainWindow;
             }
             else
             {
-                base.Owner = ((Window) WinSkattMain.Instance.MainWindow).OwnedWindows[((Window) WinSkattMain.Instance.MainWindow).OwnedWindows.Count - 1];
+                base.Owner = WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
             }
         }
 

@@ -20,7 +20,7 @@ namespace WinSkattDialogs
 		public FAAB47ALoneunderlag()
 		{
 			InitializeComponent();
-			GeneralDialogFunctions.DialogZoomManager.Instance.Initialize((Window) this);
+			GeneralDialogFunctions.DialogZoomManager.Instance.Initialize(this);
 			// Cancel is static, so it is reset per instance; it stays true unless OK is pressed,
 			// and callers read it after ShowDialog returns.
 			Cancel = true;
@@ -30,7 +30,7 @@ namespace WinSkattDialogs
 
 		private void WindowLoaded(object sender, RoutedEventArgs e)
 		{
-			DialogInitializeManager.Add((Window) this);
+			DialogInitializeManager.Add(this);
 		}
 
 		private void WindowInitialized(object sender, EventArgs e)
@@ -58,7 +58,7 @@ namespace WinSkattDialogs
 			WinSkattMainClass.WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text37);
 			WinSkattMainClass.WinSkattMain.Instance.AnyForm.ClearDialogTextboxEvents(Text38);
 
-			GeneralDialogFunctions.DialogZoomManager.Instance.Deinitialize((Window) this);
+			GeneralDialogFunctions.DialogZoomManager.Instance.Deinitialize(this);
 		}
 
 		#endregion

@@ -37,7 +37,7 @@ namespace WinSkattDialogs
     #region Event Handlers
     private void WindowLoaded(object sender, RoutedEventArgs e)
     {
-      CoreDialogFunctions.DialogInitializeManager.Add((Window)this);
+      CoreDialogFunctions.DialogInitializeManager.Add(this);
     }
 
     private void WindowInitialized(object sender, System.EventArgs e)
@@ -46,7 +46,7 @@ namespace WinSkattDialogs
       // whichever dialog opened it.
       if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
       {
-        Owner = (Window)WinSkattMain.Instance.MainWindow;
+        Owner = WinSkattMain.Instance.MainWindow;
       }
       else
       {

@@ -43,7 +43,7 @@ namespace WinSkattDialogs
         {
             // The owner is set to the most recently opened owned window, so the dialog centres
             // over and stays above any dialog already open, not the main window.
-            Window mainWindow = (Window)WinSkattMainClass.WinSkattMain.Instance.MainWindow;
+            Window mainWindow = WinSkattMainClass.WinSkattMain.Instance.MainWindow;
 
             if (mainWindow.OwnedWindows.Count == 0)
             {

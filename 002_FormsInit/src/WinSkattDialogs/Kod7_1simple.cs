@@ -51,7 +51,7 @@ namespace WinSkattDialogs
         /// </summary>
         private void WindowInitialized(object sender, EventArgs e)
         {
-            Window mainWindow = (Window)WinSkattMainClass.WinSkattMain.Instance.MainWindow;
+            Window mainWindow = WinSkattMainClass.WinSkattMain.Instance.MainWindow;
             if (mainWindow.OwnedWindows.Count == 0)
             {
                 this.Owner = mainWindow;

@@ -41,7 +41,7 @@ namespace WinSkattDialogs
             // Save our owner
             if (WinSkattMainClass.WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
             {
-                this.Owner = (Window)WinSkattMainClass.WinSkattMain.Instance.MainWindow;
+                this.Owner = WinSkattMainClass.WinSkattMain.Instance.MainWindow;
             }
             else
             {

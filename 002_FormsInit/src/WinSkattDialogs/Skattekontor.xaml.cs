@@ -45,7 +45,7 @@ namespace WinSkattDialogs
       // Owner is the main window's most recently owned window, so this dialog stacks above any
       // dialog already open.
       if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
-        this.Owner = (Window)WinSkattMain.Instance.MainWindow;
+        this.Owner = WinSkattMain.Instance.MainWindow;
       else
         this.Owner = WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
     }

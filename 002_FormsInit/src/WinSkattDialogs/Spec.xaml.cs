@@ -119,10 +119,10 @@ namespace WinSkattDialogs
 
             // With no owned windows the main window is the owner; otherwise the last window it
             // owns is.
-            if (((Window)WinSkattMain.Instance.MainWindow).OwnedWindows.Count == 0)
-				this.Owner = WinSkattMain.Instance.MainWindow as Window;
+            if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
+				this.Owner = WinSkattMain.Instance.MainWindow;
 			else
-				this.Owner = ((Window)WinSkattMain.Instance.MainWindow).OwnedWindows[((Window)WinSkattMain.Instance.MainWindow).OwnedWindows.Count - 1];
+				this.Owner = WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
 		}
 
 		//

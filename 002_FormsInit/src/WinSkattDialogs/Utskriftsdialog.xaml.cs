@@ -223,7 +223,7 @@ namespace WinSkattDialogs
         /// </summary>
         private void WindowLoaded(object sender, RoutedEventArgs e)
         {
-            CoreSharedResources.Dialogs.CoreDialogFunctions.DialogInitializeManager.Add((Window)this);
+            CoreSharedResources.Dialogs.CoreDialogFunctions.DialogInitializeManager.Add(this);
 
             List<object> control = GetAllControls();
             for (int i = 0; i < control.Count; i++)

@@ -25,7 +25,7 @@ namespace WinSkattDialogs
         private void WindowInitialized(object sender, System.EventArgs e)
         {
             if (WinSkattMainClass.WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
-                Owner = (Window)WinSkattMainClass.WinSkattMain.Instance.MainWindow;
+                Owner = WinSkattMainClass.WinSkattMain.Instance.MainWindow;
             else
                 Owner = WinSkattMainClass.WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMainClass.WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
         }

@@ -63,7 +63,7 @@ namespace WinSkattDialogs
 
 		private void WindowLoaded(object sender, RoutedEventArgs e)
 		{
-			DialogInitializeManager.Add(this as Window);
+			DialogInitializeManager.Add(this);
 		}
 
 		private void WindowInitialized(object sender, EventArgs e)

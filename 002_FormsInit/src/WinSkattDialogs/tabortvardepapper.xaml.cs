@@ -34,7 +34,7 @@ namespace WinSkattDialogs
         {
           // The dialog is owned by the most recently opened owned window, or by the main window if
           // none is open, so that it stays above the top dialog.
-          System.Windows.Window mainWindow = (System.Windows.Window)WinSkattMain.Instance.MainWindow;
+          System.Windows.Window mainWindow = WinSkattMain.Instance.MainWindow;
           if (mainWindow.OwnedWindows.Count > 0)
               Owner = mainWindow.OwnedWindows[mainWindow.OwnedWindows.Count - 1];
           else

@@ -33,7 +33,7 @@ namespace WinSkattDialogs
     {
       // The dialog is owned by the last window owned by the main window, or by the main window
       // itself.
-      Window mainWindow = (Window)WinSkattMain.Instance.MainWindow;
+      Window mainWindow = WinSkattMain.Instance.MainWindow;
       if (mainWindow.OwnedWindows.Count > 0)
           Owner = mainWindow.OwnedWindows[mainWindow.OwnedWindows.Count - 1];
       else
