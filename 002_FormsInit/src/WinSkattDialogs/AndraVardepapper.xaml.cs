@@ -229,7 +229,7 @@ namespace WinSkattDialogs
             // the dialog is closed.
             if (WinSkattMain.Instance.ActiveForm.FormNo == 750)
             {
-                (WinSkattMain.Instance.ActiveForm as FormControlEvent).PreProcessForm();
+                WinSkattMain.Instance.ActiveForm.PreProcessForm();
             }
             return true;
         }
@@ -278,7 +278,7 @@ namespace WinSkattDialogs
 
             if (WinSkattMain.Instance.ActiveForm.FormNo == 750)
             {
-                (WinSkattMain.Instance.ActiveForm as FormControlEvent).PreProcessForm();
+                WinSkattMain.Instance.ActiveForm.PreProcessForm();
             }
         }
 

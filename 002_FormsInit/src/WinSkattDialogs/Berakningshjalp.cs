@@ -58,7 +58,7 @@ namespace WinSkattDialogs
                 WinSkattMain.Instance.CreateForm(0xc1L, 1L);
                 Form item = WinSkattMain.Instance.FormModel.GetForm(0xc1L, 1L);
                 WinSkattFormWorksheet wraperDummy = (WinSkattFormWorksheet) WinSkattMain.Instance.CreateTemplateForm(item.GetFirstPageNo(), item.MultNo);
-                ((FormControlEvent) wraperDummy).PreProcessForm();
+                wraperDummy.PreProcessForm();
                 wraperDummy.UpdateCtrls();
                 list.Add(item);
                 WinSkattMain.Instance.Print(list, true, true, false);
@@ -388,7 +388,7 @@ namespace WinSkattDialogs
             // The field number is the fourth underscore-separated part of the target's name, so a
             // name like "X_Y_Z_12" gives field 12. long.Parse throws if the name has fewer than
             // four parts or that part is not numeric.
-            this.currentBerakningshjalp = MainCore.BerakningshjalpObject.GetBerakningshjalp(WinSkattMain.Instance.ActiveForm.FormNo, ((FormControlEvent) WinSkattMain.Instance.ActiveForm).MultNo, ((FormControlEvent) WinSkattMain.Instance.ActiveForm).PageNo, long.Parse(target.Name.Split(new char[] { '_' })[3]), null);
+            this.currentBerakningshjalp = MainCore.BerakningshjalpObject.GetBerakningshjalp(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo, WinSkattMain.Instance.ActiveForm.PageNo, long.Parse(target.Name.Split(new char[] { '_' })[3]), null);
             this.UpdateToDialog(this.currentBerakningshjalp);
             this.UpdateSum();
             string hintTextStr = "Rubrik kan anges här";
@@ -526,7 +526,7 @@ namespace WinSkattDialogs
                     if (ApplicationInfo.FormInfo.GetSerie(this.currentBerakningshjalp.FormNo) == 1L)
                     {
                         WinSkattFormWorksheet wraperDummy = WinSkattFormWorksheet.SetupTemporary(new WinSkattFormWorksheet(this.currentBerakningshjalp.PageNo, this.currentBerakningshjalp.MultNo));
-                        ((FormControlEvent) wraperDummy).ProcessControl(MainForm.MakeControlNo(this.currentBerakningshjalp.PageNo, this.currentBerakningshjalp.FieldNo));
+                        wraperDummy.ProcessControl(MainForm.MakeControlNo(this.currentBerakningshjalp.PageNo, this.currentBerakningshjalp.FieldNo));
                         WinSkattFormWorksheet.CleanTemporary(wraperDummy);
                     }
                     WinSkattMain.Instance.ActiveForm.UpdateCtrls();

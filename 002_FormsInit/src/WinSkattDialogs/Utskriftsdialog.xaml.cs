@@ -448,14 +448,14 @@ namespace WinSkattDialogs
             // minor setting asks for pages. Only forms in series 1 are suggested.
             if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm != null)
             {
-                Form activeForm = WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, ((FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).MultNo);
+                Form activeForm = WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo);
                 if (activeForm.SerieNo == 1)
                 {
                     string defaultBil = ApplicationInfo.FormInfo.GetVisualFormName(ApplicationInfo.FormInfo.GetWorksheetName(activeForm.FormNo));
 
                     if (WinSkattMainClass.WinSkattMain.CPrintSettingsManager.GetMinorVariables().Foresla_sida_istallet_for_blankett_pa_utskriftsmenyn)
                     {
-                        long pageNo = CoreFormModel.Page.GetPageNo(activeForm.FormNo, ((FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).PageNo);
+                        long pageNo = CoreFormModel.Page.GetPageNo(activeForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PageNo);
                         defaultBil += "-" + pageNo.ToString();
                     }
 
@@ -1516,7 +1516,7 @@ namespace WinSkattDialogs
                                         // instance is added; otherwise every instance of the form
                                         // number is added.
                                         if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm != null && WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == bilagaNo)
-                                            multNo = ((FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).MultNo;
+                                            multNo = WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo;
 
                                         // Alla bilagorna ska läggas till
                                         if (multNo == 0)
@@ -1765,7 +1765,7 @@ namespace WinSkattDialogs
                                         long multNo = 0;
 
                                         if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm != null && WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == bilagaNo)
-                                            multNo = ((FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).MultNo;
+                                            multNo = WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo;
 
                                         // Alla bilagorna ska läggas till
                                         if (multNo == 0)
@@ -2026,7 +2026,7 @@ namespace WinSkattDialogs
                         // The worksheet is set up only temporarily to run PreProcessForm and
                         // UpdateCtrls on the new form, then released with CleanTemporary.
                         WinSkattFormWorksheet bil_802_ws = WinSkattFormWorksheet.SetupTemporary(new WinSkattFormWorksheet(103000, 1));
-                        ((FormControlEvent)bil_802_ws).PreProcessForm();
+                        bil_802_ws.PreProcessForm();
                         bil_802_ws.UpdateCtrls();
                         WinSkattFormWorksheet.CleanTemporary(bil_802_ws);
 
@@ -2040,7 +2040,7 @@ namespace WinSkattDialogs
                         // instance maps to its own generated form.
                         CoreFormModel.Form utdetaSkv = WinSkattMainClass.WinSkattMain.Instance.CreateForm(211, forms[i].MultNo);
                         WinSkattFormWorksheet utdetaSkv_ws = WinSkattFormWorksheet.SetupTemporary(new WinSkattFormWorksheet(utdetaSkv.GetFirstPageNo(), utdetaSkv.MultNo));
-                        ((FormControlEvent)utdetaSkv_ws).PreProcessForm();
+                        utdetaSkv_ws.PreProcessForm();
                         utdetaSkv_ws.UpdateCtrls();
                         WinSkattFormWorksheet.CleanTemporary(utdetaSkv_ws);
 

@@ -340,7 +340,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			CoreMainForm.MainForm activeForm = WinSkattMainClass.WinSkattMain.Instance.ActiveForm;
 			if (activeForm != null && activeForm.FormNo == 202L)
 			{
-				((CoreMainForm.FormControlEvent)activeForm).PreProcessForm();
+				activeForm.PreProcessForm();
 			}
 		}
 
@@ -960,7 +960,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			CoreMainForm.MainForm activeForm = WinSkattMainClass.WinSkattMain.Instance.ActiveForm;
 			if (activeForm != null && activeForm.FormNo == 142L)
 			{
-				((CoreMainForm.FormControlEvent)activeForm).PreProcessForm();
+				activeForm.PreProcessForm();
 				WinSkattMainClass.WinSkattMain.Instance.ActiveForm.UpdateCtrls();
 			}
 		}
