@@ -201,7 +201,7 @@ namespace WinSkattDialogs
 
             if (direction == FocusNavigationDirection.Next)
             {
-                i2 = (int)(indST + 1);
+                i2 = indST + 1;
                 // Ends on a usable box or after one full round. If the only usable one is the current box, the loop
                 // comes back around to it.
                 while (true)
@@ -232,7 +232,7 @@ namespace WinSkattDialogs
             }
             else if (direction == FocusNavigationDirection.Previous)
             {
-                i2 = (int)(indST - 1);
+                i2 = indST - 1;
                 while(true)
                 {
                     if (i2 < 0)

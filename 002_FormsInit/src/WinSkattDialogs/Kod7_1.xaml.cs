@@ -175,7 +175,7 @@ namespace WinSkattDialogs
             // computed or typed.
             long l6 = FormatString.StringToLong(this.Text2.Text) + FormatString.StringToLong(this.Text4.Text) + FormatString.StringToLong(this.Text6.Text);
             // Text7 is never written back to the form; it is only a displayed total.
-            this.Text7.Text = WinSkattForm.FormatInput((double)l6);
+            this.Text7.Text = WinSkattForm.FormatInput(l6);
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace WinSkattDialogs
                         break;
                 }
                 long l7 = FormatString.StringToLong(this.Text2.Text) + FormatString.StringToLong(this.Text4.Text) + FormatString.StringToLong(this.Text6.Text);
-                this.Text7.Text = WinSkattForm.FormatInput((double)l7);
+                this.Text7.Text = WinSkattForm.FormatInput(l7);
             }
         }
 

@@ -121,7 +121,7 @@ namespace WinSkattDialogs
             this.Box1.IsChecked = new bool?(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.IsShowZero(102000031L, 0L));
             this.Text2.Text = WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.GetField(102000741L, 1L, null));
             long l5 = FormatString.StringToLong(this.Text1.Text) + FormatString.StringToLong(this.Text2.Text);
-            this.Text3.Text = WinSkattForm.FormatInput((double)l5);
+            this.Text3.Text = WinSkattForm.FormatInput(l5);
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace WinSkattDialogs
                 if (name == "Text2")
                 {
                     long l6 = FormatString.StringToLong(this.Text1.Text) + FormatString.StringToLong(this.Text2.Text);
-                    this.Text3.Text = WinSkattForm.FormatInput((double)l6);
+                    this.Text3.Text = WinSkattForm.FormatInput(l6);
                 }
             }
         }
@@ -165,7 +165,7 @@ namespace WinSkattDialogs
             WinSkattMainClass.WinSkattMain.Instance.ActiveForm.SetField(102000741L, FormatString.StringToDouble(this.Text2.Text), null);
             // PosValue keeps the sum from going below zero before it is stored. Example: 5000 +
             // (-8000) stores 0.
-            double lvalue = CTMath.PosValue((double)(FormatString.StringToLong(this.Text1.Text) + FormatString.StringToLong(this.Text2.Text)));
+            double lvalue = CTMath.PosValue(FormatString.StringToLong(this.Text1.Text) + FormatString.StringToLong(this.Text2.Text));
             // When the sum equals field 102000030, that is when Text2 contributes nothing, 0 is
             // stored in field 102000031 instead of repeating the same amount.
             if (lvalue != WinSkattMainClass.WinSkattMain.Instance.ActiveForm.GetField(102000030L, 1L, null))

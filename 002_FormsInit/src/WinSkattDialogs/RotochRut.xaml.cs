@@ -153,16 +153,16 @@ namespace WinSkattDialogs
 
 			// Each read-only subtotal is the sum of the two input boxes above it. For example, 12
 			// 000 in Text1 and 3 000 in Text2 gives 15 000 in Text3.
-			Text3.Text = WinSkattForm.FormatInput((double)(FormatString.StringToLong(Text1.Text) + FormatString.StringToLong(Text2.Text)));
-			Text6.Text = WinSkattForm.FormatInput((double)(FormatString.StringToLong(Text4.Text) + FormatString.StringToLong(Text5.Text)));
-			Text9.Text = WinSkattForm.FormatInput((double)(FormatString.StringToLong(Text7.Text) + FormatString.StringToLong(Text8.Text)));
-			Text12.Text = WinSkattForm.FormatInput((double)(FormatString.StringToLong(Text10.Text) + FormatString.StringToLong(Text11.Text)));
+			Text3.Text = WinSkattForm.FormatInput(FormatString.StringToLong(Text1.Text) + FormatString.StringToLong(Text2.Text));
+			Text6.Text = WinSkattForm.FormatInput(FormatString.StringToLong(Text4.Text) + FormatString.StringToLong(Text5.Text));
+			Text9.Text = WinSkattForm.FormatInput(FormatString.StringToLong(Text7.Text) + FormatString.StringToLong(Text8.Text));
+			Text12.Text = WinSkattForm.FormatInput(FormatString.StringToLong(Text10.Text) + FormatString.StringToLong(Text11.Text));
 			// The total is recomputed from the displayed subtotals, not from the raw inputs, so
 			// the subtotals must be filled first.
 			long TotalRotochRut = FormatString.StringToLong(Text3.Text) + FormatString.StringToLong(Text6.Text) + FormatString.StringToLong(Text9.Text) + FormatString.StringToLong(Text12.Text);
 			// The deduction is capped at 100 000. For example, subtotals of 60 000 and 55 000 sum
 			// to 115 000 but display 100 000.
-			Text13.Text = WinSkattForm.FormatInput(CTMath.MinValue((double)TotalRotochRut, 100000));
+			Text13.Text = WinSkattForm.FormatInput(CTMath.MinValue(TotalRotochRut, 100000));
 		}
 
 		/// <summary>
@@ -182,26 +182,26 @@ namespace WinSkattDialogs
 			{
 				case "Text1":
 				case "Text2":
-					Text3.Text = WinSkattForm.FormatInput((double)(FormatString.StringToLong(Text1.Text) + FormatString.StringToLong(Text2.Text)));
+					Text3.Text = WinSkattForm.FormatInput(FormatString.StringToLong(Text1.Text) + FormatString.StringToLong(Text2.Text));
 					break;
 
 				case "Text4":
 				case "Text5":
-					Text6.Text = WinSkattForm.FormatInput((double)(FormatString.StringToLong(Text4.Text) + FormatString.StringToLong(Text5.Text)));
+					Text6.Text = WinSkattForm.FormatInput(FormatString.StringToLong(Text4.Text) + FormatString.StringToLong(Text5.Text));
 					break;
 
 				case "Text7":
 				case "Text8":
-					Text9.Text = WinSkattForm.FormatInput((double)(FormatString.StringToLong(Text7.Text) + FormatString.StringToLong(Text8.Text)));
+					Text9.Text = WinSkattForm.FormatInput(FormatString.StringToLong(Text7.Text) + FormatString.StringToLong(Text8.Text));
 					break;
 
 				case "Text10":
 				case "Text11":
-					Text12.Text = WinSkattForm.FormatInput((double)(FormatString.StringToLong(Text10.Text) + FormatString.StringToLong(Text11.Text)));
+					Text12.Text = WinSkattForm.FormatInput(FormatString.StringToLong(Text10.Text) + FormatString.StringToLong(Text11.Text));
 					break;
 			}
 			long TotalRotochRut = FormatString.StringToLong(Text3.Text) + FormatString.StringToLong(Text6.Text) + FormatString.StringToLong(Text9.Text) + FormatString.StringToLong(Text12.Text);
-			Text13.Text = WinSkattForm.FormatInput(CTMath.MinValue((double)TotalRotochRut, 100000));
+			Text13.Text = WinSkattForm.FormatInput(CTMath.MinValue(TotalRotochRut, 100000));
 		}
 
 		/// <summary>

@@ -797,7 +797,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			{
 				WinSkattMainClass.WinSkattMain.CPrintSettingsManager.PageDetailsObject pageDetails = WinSkattMainClass.WinSkattMain.CPrintSettingsManager.GetPageDetails();
 				WinSkattMainClass.WinSkattMain.CPrintSettingsManager.SetPageDetails(new WinSkattMainClass.WinSkattMain.CPrintSettingsManager.PageDetailsObject(
-					(int)pageDetails.A4_Orientering, (int)pageDetails.A4_Duplex, (int)0, (int)pageDetails.A3_Orientering, (int)pageDetails.A3_Duplex, (int)0));
+					(int)pageDetails.A4_Orientering, (int)pageDetails.A4_Duplex, 0, (int)pageDetails.A3_Orientering, (int)pageDetails.A3_Duplex, 0));
 				EnablePrintSettings(Anvand_skrivarens_installningar.IsChecked.Value);
 				savedPrinterRegistry.Write("Skrivare", comboBox.SelectedItem.ToString());
 			}
