@@ -245,7 +245,7 @@ namespace WinSkattDialogs
 
 				// Element zero of the deserialized list holds the declaration fields searched for
 				// _personNo.
-				List<object>filesDecl			= ((List<object>)FileSerializer.Deserialize(openFileDialog1.FileName, false, true))[0] as List<object>;
+				List<object>filesDecl			= FileSerializer.Deserialize(openFileDialog1.FileName, false, true)[0] as List<object>;
 				string orgNo					= BasInfo.GetValueByName("_personNo", filesDecl);
 				// Only warns; the file stays selected and its number is still stored in
 				// orgNoBrowsed.

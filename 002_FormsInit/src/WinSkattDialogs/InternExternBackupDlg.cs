@@ -1331,7 +1331,7 @@ namespace WinSkattDialogs
         private void GoToBackupSettings(object sender, System.Windows.RoutedEventArgs e)
         {
             GuideInstallningar guide = new GuideInstallningar();
-            guide.Icon = new BitmapImage(new Uri(@"pack://application:,,,/FenraRex.ico", UriKind.RelativeOrAbsolute)) as ImageSource;
+            guide.Icon = new BitmapImage(new Uri(@"pack://application:,,,/FenraRex.ico", UriKind.RelativeOrAbsolute));
             guide.initBackup();
             guide.ShowDialog();
             InitBackupFolderPath(isIntern, true);

@@ -951,18 +951,18 @@ namespace WinSkattDialogs
                 string personFile = "";
                 string anstandFile = "";
                 string apiNyckelFile = "";
-                if (props.TryGetValue("orgNum", out obj))  personNrFile = (string)obj.ToString();
-                if (props.TryGetValue("fName", out obj)) nameFile = (string)obj.ToString();
+                if (props.TryGetValue("orgNum", out obj))  personNrFile = obj.ToString();
+                if (props.TryGetValue("fName", out obj)) nameFile = obj.ToString();
                 // Status and application date are taken only for the current year; older files
                 // start as "Ej påbörjad" without a date.
                 if (innevarandeAr && props.TryGetValue("status", out obj)) statusFile = GetStatus(obj.ToString());
                 else statusFile = "Ej påbörjad";
                 if (innevarandeAr && props.TryGetValue("datumAnstandSokt", out obj)) dateFile = Date.DateWithHyphen(obj.ToString());
-                if (props.TryGetValue("handlaggare", out obj)) handlaggareFile = (string)obj.ToString();
-                if (props.TryGetValue("customNo", out obj)) personFile = (string)obj.ToString();
-                if (props.TryGetValue("anstand", out obj)) anstandFile = (string)obj.ToString();
+                if (props.TryGetValue("handlaggare", out obj)) handlaggareFile = obj.ToString();
+                if (props.TryGetValue("customNo", out obj)) personFile = obj.ToString();
+                if (props.TryGetValue("anstand", out obj)) anstandFile = obj.ToString();
                 if (props.TryGetValue("notWK", out obj)) obj.ToString();
-                if (props.TryGetValue("clientAPIKey", out obj)) apiNyckelFile = (string)obj.ToString();
+                if (props.TryGetValue("clientAPIKey", out obj)) apiNyckelFile = obj.ToString();
 
                 if (personNrFile != null && personNrFile != "")
                 {
@@ -1112,7 +1112,7 @@ namespace WinSkattDialogs
             try
             {
                 string sLine = null;
-                TextReader myFile = (TextReader)new StreamReader(pathLocal, true);
+                TextReader myFile = new StreamReader(pathLocal, true);
                 sLine = myFile.ReadLine();
 
                 bool isNewFile = false;
@@ -1644,7 +1644,7 @@ namespace WinSkattDialogs
 
                                 string personNrFile = "";
                                 string statusFile = "";
-                                if (props.TryGetValue("orgNum", out obj)) personNrFile = (string)obj.ToString();
+                                if (props.TryGetValue("orgNum", out obj)) personNrFile = obj.ToString();
 
                                 if (orgNr == personNrFile)
                                 {

@@ -964,7 +964,7 @@ namespace WinSkattDialogs
                     {
                         // Only the first child of each page is treated as the page canvas;
                         // SetDemoText ignores it if it is not a Canvas.
-                        SetDemoText(((fd.Pages[i].Child as FixedPage).Children[0] as Canvas) as Canvas, @add);
+                        SetDemoText(fd.Pages[i].Child.Children[0] as Canvas, @add);
                     }
                 }
             }

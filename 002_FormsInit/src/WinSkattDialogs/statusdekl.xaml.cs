@@ -923,7 +923,7 @@ namespace WinSkattDialogs
         {
             if (e.OriginalSource is GridViewColumnHeader)
             {
-                GridViewColumn column = (e.OriginalSource as GridViewColumnHeader).Column as GridViewColumn;
+                GridViewColumn column = (e.OriginalSource as GridViewColumnHeader).Column;
                 if (column != null && column.Header.GetType() != typeof(CheckBox))
                 {
                     if (WinSkattMain.Instance.column_LastClicked != null)
@@ -1146,7 +1146,7 @@ namespace WinSkattDialogs
 
                 if (isUsingCloud)
                 {
-                    Dictionary<string, object> properties = (Dictionary<string, object>)WinSkattCloudManager.Instance.GetFilePropertiesFromCloud("klientlistaAnståndCloud.pg");
+                    Dictionary<string, object> properties = WinSkattCloudManager.Instance.GetFilePropertiesFromCloud("klientlistaAnståndCloud.pg");
                     if (properties.Count != 0)
                     {
                         if (WinSkattCloudManager.Instance.DownloadFileFromCloud("klientlistaAnståndCloud.pg", path + "\\klientlistaAnståndCloud.pg", true))

@@ -251,7 +251,7 @@ namespace WinSkatt.Guides.NyFåab
         /// </summary>
         private void DtpLostFocus(object sender, RoutedEventArgs e)
         {
-            TextBox t = (TextBox)tb_DateForvarvForsta;
+            TextBox t = tb_DateForvarvForsta;
 
             if (CoreCommonTypes.Date.IsValidDate(t.Text))
             {
@@ -466,7 +466,7 @@ namespace WinSkatt.Guides.NyFåab
                 if (Keyboard.FocusedElement.GetType() == typeof(RichTextBox))
                 {
                     selectAll = false;
-                    (((RichTextBox)(object)(Keyboard.FocusedElement as UIElement)) as UIElement).Focus();
+                    ((RichTextBox)(object)(Keyboard.FocusedElement as UIElement)).Focus();
                     break;
                 }
                 else if (Keyboard.FocusedElement.GetType() == typeof(Button))
@@ -476,7 +476,7 @@ namespace WinSkatt.Guides.NyFåab
                 }
                 else if (Keyboard.FocusedElement.GetType() == typeof(CheckBox))
                 {
-                    (((CheckBox)(object)(Keyboard.FocusedElement as UIElement)) as UIElement).Focus();
+                    ((CheckBox)(object)(Keyboard.FocusedElement as UIElement)).Focus();
                     selectAll = false;
                     break;
                 }
