@@ -34,7 +34,6 @@ public class P_R2P4 : WinSkattFormWorksheet
             183000084, 183000085, 183000086, 183000087, 183000088, 183000090, 183000091,
             183000092, 183000093, 183000094, 183000095, 183000096));
 
-        // Bug #3795
         System.Windows.Media.SolidColorBrush br = null;
         // The two totals are compared exactly as doubles; any difference, even a fraction, turns
         // both totals red.

@@ -29,7 +29,6 @@ public class P_R3P4 : WinSkattFormWorksheet
         SetField(194000090, GetField(194000050) + GetField(194000060) + GetField(194000061) + GetField(194000070) + GetField(194000071) +
             GetLoopValues(194000080, 194000084));
 
-        // Bug #3795
         System.Windows.Media.SolidColorBrush br = null;
         // An exact double comparison; totals are red unless the two sides match completely.
         if (GetField(194000040) != this.GetField(194000090))

@@ -51,7 +51,6 @@ public class P_R4P4 : WinSkattFormWorksheet
         SetField(219000054, SumFields(219000050, 219000051, 219000052) - GetField(219000053));
         SetField(219000088, SumFields(219000054, 219000060, 219000061, 219000070, 219000071, 219000072) +
             GetLoopValues(219000080, 219000087));
-        // Bug #3795
         System.Windows.Media.SolidColorBrush br = null;
         // The two totals must match exactly; any difference turns both red, otherwise they are
         // shown in grey.

@@ -143,7 +143,6 @@ namespace Forms
 					 * I K10 är det split om 81 och 111 samt om 61 och 91... i N3. Därför måste ett litet js till göras i N3. 
 					 * Dock ligger detta inte på ett separat multipelställe i N3, Eventuellt borde det det i N3. Men for now järnhåret räcker.
 					 */
-					//#306795
 					sumAvyttringarPrivatuttag += (GetField(189000081, pageNo) + GetField(189000111, pageNo));
 					// Values from two K10 fields are added per linked page. With no link,
 					// 202000029 stays editable with the user's value.

@@ -25,7 +25,6 @@ namespace Forms
             if (GetXField(595000007L, null) !=
                 WinSkattMain.Instance.AppData.RakenAr)
                 SetUserChangedField(595000192L, false, null);
-            //#00185
             base.PreProcessForm();
 
             SumAll();
@@ -70,7 +69,7 @@ namespace Forms
                 case 595000191L: // R Jamkningsbelopp revid
                     SumAll();
                     break;
-                case 595000192L: // R Periodiseringsfondsatertaxering #00185
+                case 595000192L: // R Periodiseringsfondsatertaxering
                     string concordanceReportsYear = WinSkattMain.Instance.AppData.RakenAr;
 
                     // Assumes the year string has at least 14 characters; a string of 4 to 13
