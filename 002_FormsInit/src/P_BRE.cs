@@ -747,11 +747,11 @@ public class P_BRE : WinSkattFormWorksheet
         // below.
         if (GetFirstMultNoInForm(196) == 0)
         {
-            SetReadOnlyOnControls(true, true, 185000050, 185000051);
+            SetReadOnlyOnControls(true, true, CONTROL_N0050, CONTROL_N0051);
         }
         else
         {
-            SetReadOnlyOnControls(false, false, 185000050, 185000051);
+            SetReadOnlyOnControls(false, false, CONTROL_N0050, CONTROL_N0051);
         }
 
 
@@ -761,28 +761,28 @@ public class P_BRE : WinSkattFormWorksheet
         // The amount is recalculated unless the user has entered a non-negative value. It stays 0
         // when |ResultGr| is 50000 or less. Otherwise it uses the positive part, so ResultGr
         // 100000 at a year length of 1 gives 6270, and at 0.5 gives 3135.
-        if (!IsUserChangedField(185000050) || NegativeField(185000050, 0))
+        if (!IsUserChangedField(CONTROL_N0050) || NegativeField(CONTROL_N0050, 0))
         {
             
-            SetField(185000050, 0d);
+            SetField(CONTROL_N0050, 0d);
 
             if (CTMath.AbsValue(ResultGr) > 50000)
             {
 
                 
-                SetField(185000050, CTMath.PosValue(ResultGr * fatherRYearLength) * 0.06269999999999999);
+                SetField(CONTROL_N0050, CTMath.PosValue(ResultGr * fatherRYearLength) * 0.06269999999999999);
 
             }
             // The user-changed flag is cleared after the automatic value is written. The next run
             // then recalculates instead of treating it as a user entry.
-            SetUserChangedField(185000050, false);
+            SetUserChangedField(CONTROL_N0050, false);
         }
         // The same rule applies to 185000051, but it uses the negative part of ResultGr. A
         // positive ResultGr gives 0.
-        if (!IsUserChangedField(185000051) || NegativeField(185000051, 0))
+        if (!IsUserChangedField(CONTROL_N0051) || NegativeField(CONTROL_N0051, 0))
         {
 
-            SetField(185000051, 0d);
+            SetField(CONTROL_N0051, 0d);
 
             double AGFkoll = 0.0127;
 
@@ -791,17 +791,17 @@ public class P_BRE : WinSkattFormWorksheet
             if (CTMath.AbsValue(ResultGr) > 50000)
             {
 
-                SetField(185000051, CTMath.AbsNegValue(ResultGr * fatherRYearLength) * AGFkoll);
+                SetField(CONTROL_N0051, CTMath.AbsNegValue(ResultGr * fatherRYearLength) * AGFkoll);
             }
-            SetUserChangedField(185000051, false);
+            SetUserChangedField(CONTROL_N0051, false);
         }
 
 
         SetField(185000052, GetField(185000032));
         // 185000053 and 185000054 split the same signed total into a positive part and a negative
         // part.
-        SetField(185000053, CTMath.PosValue(GetField(185000050) - GetField(185000051) + GetField(185000052)));
-        SetField(185000054, CTMath.AbsNegValue(GetField(185000050) - GetField(185000051) + GetField(185000052)));
+        SetField(185000053, CTMath.PosValue(GetField(CONTROL_N0050) - GetField(CONTROL_N0051) + GetField(185000052)));
+        SetField(185000054, CTMath.AbsNegValue(GetField(CONTROL_N0050) - GetField(CONTROL_N0051) + GetField(185000052)));
         // This repeats the earlier calculation of 185000056 because 185000053 has just changed.
         SetField(185000056, CTMath.PosValue(GetField(185000053) - GetField(185000055)));
 

@@ -393,13 +393,13 @@ namespace Forms
                 if (fatherForm == BPR_NE_1)
                 {
                     SetField(Ctrl50_1Debit, GetField(187005037, fatherMultNo) - GetField(187005040, fatherMultNo) + GetField(187005041, fatherMultNo));
-                    SetField(Ctrl50_2Debit, GetField(187005042, fatherMultNo));
+                    SetField(Ctrl50_2Debit, GetField(FIELD_NE1_WITH_PFOND_ADD, fatherMultNo));
                     SetField(Ctrl50_7Debit, GetField(187005050, fatherMultNo));
                 }
                 else if (fatherForm == BPR_N3A_1)
                 {
                     SetField(Ctrl50_1Debit, GetField(196000052, fatherMultNo));
-                    SetField(Ctrl50_2Debit, GetField(196000041, fatherMultNo));
+                    SetField(Ctrl50_2Debit, GetField(FIELD_N3A_WITH_PFOND_ADD, fatherMultNo));
                     SetField(Ctrl50_7Debit, GetField(196000038, fatherMultNo));
                 }
             }

@@ -95,7 +95,7 @@ namespace Forms
 
             switch (controlNo)
             {
-                case 205000015:                                       
+                case C.ID_K_delagare_nr:                                       
                 case 205000021:
                 case 205000024:                    
                 case 205000026:                    
