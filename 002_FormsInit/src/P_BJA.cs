@@ -46,7 +46,7 @@ public void UpdateVerksamhet(long controlNo)
 String value;
 // Read once before the loop. Every page gets the same value, including the page the change came
 // from.
-value = (String) this.GetXField(controlNo, null);
+value = this.GetXField(controlNo, null);
 for( ; controlNo <= 630110002; controlNo += 5000)
 {
 base.SetField(controlNo, value, null);

@@ -285,7 +285,7 @@ public class P_FR : CommonWinSkattFunctions.WinSkattFormWorksheet
             {
                 
                 form = FormModel.GetForm(266, multNo);
-                FormControlEvent ru = (FormControlEvent)(WinSkattFormWorksheet)WinSkattMain.Instance.CreateTemplateForm(form.GetFirstPageNo(), form.MultNo);
+                FormControlEvent ru = (WinSkattFormWorksheet)WinSkattMain.Instance.CreateTemplateForm(form.GetFirstPageNo(), form.MultNo);
                 ru.PreProcessForm();
                 ru.SumAll();
            }

@@ -809,7 +809,7 @@ public class P_NE : WinSkattFormWorksheet
             if (FormExist(591, 1))
             {
                 Form ntDep = FormModel.GetForm(591, 1);
-                FormControlEvent fce = (FormControlEvent)WinSkattMain.Instance.CreateTemplateForm(ntDep.GetFirstPageNo(), ntDep.MultNo);
+                FormControlEvent fce = WinSkattMain.Instance.CreateTemplateForm(ntDep.GetFirstPageNo(), ntDep.MultNo);
                 fce.PreProcessForm();
             }
         }
@@ -826,7 +826,7 @@ public class P_NE : WinSkattFormWorksheet
         if (FormExist(660, 1))
         {
             Form f660 = FormModel.GetForm(660, 1);
-            FormControlEvent fce = (FormControlEvent)WinSkattMain.Instance.CreateTemplateForm(f660.GetFirstPageNo(), f660.MultNo);
+            FormControlEvent fce = WinSkattMain.Instance.CreateTemplateForm(f660.GetFirstPageNo(), f660.MultNo);
             fce.PreProcessForm();
             fce.SumAll();
         }

@@ -37,14 +37,14 @@ namespace Forms
       base.PreProcessForm();
 
       // Tvådimensionell streckkod
-      SetField( 102000799, ( Object )ApplicationInfo.FormInfo.GetWorkSheetBarCode( 102, "1" ) );
-      SetField( 102005799, ( Object )ApplicationInfo.FormInfo.GetWorkSheetBarCode( 102, "2" ) );
+      SetField( 102000799, ApplicationInfo.FormInfo.GetWorkSheetBarCode( 102, "1" ) );
+      SetField( 102005799, ApplicationInfo.FormInfo.GetWorkSheetBarCode( 102, "2" ) );
 
       // An estate return (civil status containing "Dödsbo") gets the municipal tax rate copied in
       // and field 102000951 forced to zero.
       if( WinSkattMain.Instance.GetCivilStand( true ).Contains( "Dödsbo" ) )
       {
-        SetField( 102000950, ( Object )( ( WinSkattAppData )WinSkattMain.Instance.AppData ).KommunSkatt );
+        SetField( 102000950, ( ( WinSkattAppData )WinSkattMain.Instance.AppData ).KommunSkatt );
         
         SetZeroField( 102000951 );
       }
@@ -202,7 +202,7 @@ namespace Forms
           if( FormExist( 660 ) )
           {
             Form frm = FormModel.GetForm( 660, 1 );
-            FormControlEvent events = ( FormControlEvent )WinSkattMain.Instance.CreateTemplateForm( frm.GetFirstPageNo(), frm.MultNo );
+            FormControlEvent events = WinSkattMain.Instance.CreateTemplateForm( frm.GetFirstPageNo(), frm.MultNo );
             events.PreProcessForm();
             events.SumAll();
           }
@@ -221,11 +221,11 @@ namespace Forms
           // The "kWh" unit label is shown only while there is a value or an explicit zero.
           if( GetField( controlNo ) != 0 || IsShowZero( controlNo ) )
           {
-            SetField( 102000945, ( Object )"kWh" );
+            SetField( 102000945, "kWh" );
           }
           else
           {
-            SetField( 102000945, ( Object )"" );
+            SetField( 102000945, "" );
           }
           // An open tax calculation dialog is only flagged for update; otherwise the calculation
           // is rebuilt only when form 900 already exists, so editing never creates it.

@@ -41,7 +41,7 @@ namespace Forms
 
       // The personal identity number is always reset from the base information, so edits made on
       // this page do not persist.
-      SetField( 102005006, ( Object )WinSkattMain.Instance.BasInfo.PersonNo );
+      SetField( 102005006, WinSkattMain.Instance.BasInfo.PersonNo );
       SetHyperlinkText( 102005900, "NE/N3A" );
 
       // The menu items follow the order of the "NE/N3A" link text, so choice 1 opens NE and choice
@@ -200,7 +200,7 @@ namespace Forms
 
             // Only the deficit figure is written back; the surplus amount and the co-owner flag
             // are read but not used here.
-            SetField( 102005107, ( Object )nedsEgenAvgFastighetsbaseratUnderskott );
+            SetField( 102005107, nedsEgenAvgFastighetsbaseratUnderskott );
 
             UpdatePage1();
             updateSkatteberakning = true;

@@ -115,7 +115,7 @@ namespace Forms
                 case 181000903:
                 case 181000904:
                     string hyperLink = GetHyperlinkText(controlNo);
-                    long fieldNo = (long)0;
+                    long fieldNo = 0;
                     long formno = GetFormNoFromHyperlinkText(hyperLink);
                     // Default target is the first free copy of the form, which is used when no
                     // existing copy applies.

@@ -110,7 +110,7 @@ namespace Forms
                 case 181005903:
                 case 181005904:
                     string hyperLink = GetHyperlinkText(controlNo);
-                    long fieldNo = (long)0;
+                    long fieldNo = 0;
                     long formno = GetFormNoFromHyperlinkText(hyperLink);
                     // Starts from the first free copy; overridden below when a suitable copy
                     // already exists.

@@ -221,7 +221,7 @@ namespace Forms
 
             if (controlNo == C.ID_OpenB1 || controlNo == C.ID_Open2B)
             {
-                WinSkattMain.Instance.ShowForm((long)MainForm.WS2102, 0, MainForm.ControlNoToFieldNo(102000046), 1);
+                WinSkattMain.Instance.ShowForm(MainForm.WS2102, 0, MainForm.ControlNoToFieldNo(102000046), 1);
             }
 
             return RET_OK;
@@ -297,7 +297,7 @@ namespace Forms
             {
                 // Pushes the new result to the main return only on change, which avoids needless
                 // relinking.
-                SumLinkedForms((long)MainForm.WS2102, 110, false);
+                SumLinkedForms(MainForm.WS2102, 110, false);
             }
         }
         #endregion

@@ -40,7 +40,7 @@ public class P_3KP4_1: WinSkattFormWorksheet
 
     // Only the first four characters are read as the year. An empty RakenAr gives 0, which takes
     // the same branch as years from 2017 on.
-    long rYear = WinSkattMain.Instance.AppData.RakenAr.Length!=0 ? (long)Convert.ToInt64(WinSkattMain.Instance.AppData.RakenAr.Substring(0,4)) : 0;
+    long rYear = WinSkattMain.Instance.AppData.RakenAr.Length!=0 ? Convert.ToInt64(WinSkattMain.Instance.AppData.RakenAr.Substring(0,4)) : 0;
 
     double percent=0.0027;
     

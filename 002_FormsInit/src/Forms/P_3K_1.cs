@@ -61,7 +61,7 @@ namespace Forms
                 // The default is written only while the user has not edited the field, so a manual
                 // entry survives reloads.
                 SetField(203000104,
-                    CTMath.RoundDecimals(2, (tempPfPercentage * (double)0.72 * 100)));
+                    CTMath.RoundDecimals(2, (tempPfPercentage * 0.72 * 100)));
             }
 			// Linked values must be in place before SumAll, because SumAll reads
 			// 203000030–203000036.

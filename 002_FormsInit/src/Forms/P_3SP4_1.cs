@@ -42,7 +42,7 @@ namespace Forms
                 // The default is the rate times 0.72 as a percentage, rounded to two decimals:
                 // 0.005 gives 0.36 and 0.0027 gives 0.19. A value the user typed is never
                 // overwritten.
-                base.SetField(212000005L, CoreCommonTypes.CTMath.RoundDecimals(2, (double)((num2 * 0.72) * 100.0)), null);
+                base.SetField(212000005L, CoreCommonTypes.CTMath.RoundDecimals(2, (num2 * 0.72) * 100.0), null);
             }
             // Linked values go into 212000020 and 212000021 first, so that SumAll totals the
             // current figures.
@@ -151,14 +151,14 @@ namespace Forms
             // percent, with no year-length factor.
             if ((rakenAr.Length == 1L) || (rakenAr.Length == 0L))
             {
-                base.SetField(212000025L, (double) (base.GetField(212000005L, null) * (base.GetField(212000006L, null) / 100.0)), null);
+                base.SetField(212000025L, base.GetField(212000005L, null) * (base.GetField(212000006L, null) / 100.0), null);
             }
             else if ((rakenAr.Length == 17L) && (CoreCommonTypes.FormatString.StringToLong(str2) >= 2009L))
             {
                 // For years from 2009 on, the amount is scaled by the exact length of the fiscal
                 // year; for example 1.5 × 0.36 × (100000 / 100) = 540.
                 double exactAccountYearLength = CoreCommonTypes.Date.GetExactAccountYearLength(rakenAr, true);
-                base.SetField(212000025L, (double) ((exactAccountYearLength * base.GetField(212000005L, null)) * (base.GetField(212000006L, null) / 100.0)), null);
+                base.SetField(212000025L, (exactAccountYearLength * base.GetField(212000005L, null)) * (base.GetField(212000006L, null) / 100.0), null);
             }
             else
             {
@@ -190,7 +190,7 @@ namespace Forms
                 base.SetField(212000914L, "som ska deklareras senast år 2020", null);
                 // The amount still to declare is 212000035 minus (212000032 + 212000917), with a
                 // floor of 0; for example 10000 − (3000 + 2000) = 5000.
-                base.SetField(212000915L, CoreCommonTypes.CTMath.PosValue((double) (base.GetField(212000035L, null) - (base.GetField(212000032L, null) + base.GetField(212000917L, null)))), null);
+                base.SetField(212000915L, CoreCommonTypes.CTMath.PosValue(base.GetField(212000035L, null) - (base.GetField(212000032L, null) + base.GetField(212000917L, null))), null);
                 base.SetField(212000916L, "Tidigare års deklarerade intäkt", null);
                 base.SetReadOnlyOnControls(false, false, new long[] { 212000917L });
             }

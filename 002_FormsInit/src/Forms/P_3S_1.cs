@@ -50,7 +50,7 @@ namespace Forms
             if (!IsUserChangedField(202000005))
             {
                 SetField(202000005,
-                    CTMath.RoundDecimals(2, (tempPfPercentage * (double)0.72 * 100)));
+                    CTMath.RoundDecimals(2, (tempPfPercentage * 0.72 * 100)));
             }
             // Linked values must be set before SumAll reads 202000020/202000021.
             GetValuesFromLinkedForms();

@@ -77,11 +77,11 @@ namespace Forms {
 
 
       long remainder;
-      remainder = ((long)(fieldNo % 8));
+      remainder = (fieldNo % 8);
       long LocalSwitchVar = remainder;
       if (LocalSwitchVar > 7) {
       } else {
-        switch ((long)LocalSwitchVar) {
+        switch (LocalSwitchVar) {
           case 1: /*Händelse */
             //Händelserad
             if (controlNo > 545005008L) {

@@ -1512,7 +1512,7 @@ namespace Forms
         {
             button.ContextMenu.Items.Clear();
             {   //Multiple forms selected.
-                if (GetElementIsSelected((((button.Parent as StackPanel).Parent as TreeViewItem)) as TreeViewItem) && GetNumberOfElementsSelected() > 1)
+                if (GetElementIsSelected((button.Parent as StackPanel).Parent as TreeViewItem) && GetNumberOfElementsSelected() > 1)
                 {
                     MenuItem rightClickMenuItem = new MenuItem();
                     rightClickMenuItem.Name = "Goto";

@@ -1533,7 +1533,7 @@ namespace Forms
                         InitializeMessages(button);
                         // The finished state is also written to the form's control (1 means done,
                         // 0 means not done), so the form and the tree stay consistent.
-                        SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(button).Form.FormNo, 1, 888), (Int32)1, GetElementObject(button).Form.MultNo);
+                        SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(button).Form.FormNo, 1, 888), 1, GetElementObject(button).Form.MultNo);
                         WinSkattMainClass.WinSkattMain.Instance.UpdateTabItemToWorksheetStatus(GetElementObject(button).Form);
                     }
                     break;
@@ -1546,7 +1546,7 @@ namespace Forms
                         object n = GetCurrentForms();
                         WinSkattEventManager.WinSkattEventManager.Instance.Add(WinSkattMainClass.WinSkattMain.Instance.FormModel.GetForm(WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo), new CoreEventManager.Action(CoreEventManager.ActionType.FORM_TREE_CHANGE, new WinSkattEventManager.FormTreeChange_Value(o, n)));
                         InitializeMessages(button);
-                        SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(button).Form.FormNo, 1, 888), (Int32)0, GetElementObject(button).Form.MultNo);
+                        SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(button).Form.FormNo, 1, 888), 0, GetElementObject(button).Form.MultNo);
                         WinSkattMainClass.WinSkattMain.Instance.UpdateTabItemToWorksheetStatus(GetElementObject(button).Form);
                     }
                     break;
@@ -1649,7 +1649,7 @@ namespace Forms
                             long formNo = GetElementObject(button).Form.FormNo;
                             // The new instance's number is one past the current last one, and it
                             // inherits the source form's link.
-                            long multNo = ((long)FormModel.GetLastMultNo(formNo)) + 1;
+                            long multNo = FormModel.GetLastMultNo(formNo) + 1;
                             Form tempForm = WinSkattMainClass.WinSkattMain.Instance.CreateForm(formNo, multNo);
                             tempForm.Link = GetElementObject(button).Form.Link;
                             WinSkattMainClass.WinSkattMain.Instance.ShowForm(formNo, multNo);
@@ -1696,7 +1696,7 @@ namespace Forms
                             System.Windows.Controls.Button selButton = GetButton(selectedElements[j]);
                             GetElementObject(selButton).Form.Finished = true;
                             InitializeMessages(selButton);
-                            SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(selButton).Form.FormNo, 1, 888), (Int32)1, GetElementObject(selButton).Form.MultNo);
+                            SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(selButton).Form.FormNo, 1, 888), 1, GetElementObject(selButton).Form.MultNo);
                             WinSkattMainClass.WinSkattMain.Instance.UpdateTabItemToWorksheetStatus(GetElementObject(selButton).Form);
                         }
                         selectedElements.Clear();
@@ -1715,7 +1715,7 @@ namespace Forms
                             System.Windows.Controls.Button selButton = GetButton(selected[j]);
                             GetElementObject(selButton).Form.Finished = false;
                             InitializeMessages(selButton);
-                            SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(selButton).Form.FormNo, 1, 888), (Int32)0, GetElementObject(selButton).Form.MultNo);
+                            SetField(CoreMainForm.MainForm.FormNoToControlNo(GetElementObject(selButton).Form.FormNo, 1, 888), 0, GetElementObject(selButton).Form.MultNo);
                             WinSkattMainClass.WinSkattMain.Instance.UpdateTabItemToWorksheetStatus(GetElementObject(selButton).Form);
                         }
                         selected.Clear();

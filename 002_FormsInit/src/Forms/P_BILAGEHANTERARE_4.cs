@@ -779,7 +779,7 @@ namespace Forms
 
             for (int i = 0; i < tmp.stackPanel.Children.Count; i++)
             {
-                Type type = (Type)tmp.stackPanel.Children[i].GetType();
+                Type type = tmp.stackPanel.Children[i].GetType();
                 if (type == typeof(Button))
                 {
                     ((Button)tmp.stackPanel.Children[i]).Opacity = 0.5f;
@@ -1380,7 +1380,7 @@ namespace Forms
 
         private void CreatePopupMenuOnForm(Button button)
         {
-            (button.ContextMenu as ContextMenu).Items.Clear();
+            button.ContextMenu.Items.Clear();
 
             // The multi-selection menu is shown only when the clicked element is itself selected
             // together with at least one other element; otherwise the menu acts on the clicked

@@ -123,7 +123,7 @@ namespace Forms
                     if (FormExist(660))
                     {
                         Form of = FormModel.GetForm(660, 1);
-                        FormControlEvent nf = WinSkattMain.Instance.CreateTemplateForm(of.GetFirstPageNo(), of.MultNo) as FormControlEvent;
+                        FormControlEvent nf = WinSkattMain.Instance.CreateTemplateForm(of.GetFirstPageNo(), of.MultNo);
                         nf.PreProcessForm();
                         nf.SumAll();
                     }
@@ -344,7 +344,7 @@ namespace Forms
                 if (FormExist(185, 1))
                 {
                     Form fr = FormModel.GetForm(185, 1);
-                    FormControlEvent uf = WinSkattMain.Instance.CreateTemplateForm(fr.GetFirstPageNo(), fr.MultNo) as FormControlEvent;
+                    FormControlEvent uf = WinSkattMain.Instance.CreateTemplateForm(fr.GetFirstPageNo(), fr.MultNo);
                     uf.PreProcessForm();
                     uf.SumAll();
                 }

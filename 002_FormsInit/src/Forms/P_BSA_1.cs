@@ -97,7 +97,7 @@ namespace Forms
                 if (FormModel.IsLinkedTo(endFormNo, endMultNo, 270, GetMultNo()))
                 {
                     SetReadOnlyOnControl(P_BSA_1.CONTROL_N0004, true, true);
-                    SetField(P_BSA_1.CONTROL_N0004, GetXField(272000004, (Int64)endMultNo));
+                    SetField(P_BSA_1.CONTROL_N0004, GetXField(272000004, endMultNo));
                 }
                 endMultNo = GetNextMultNoInForm(endFormNo, endMultNo);
             }
@@ -146,7 +146,7 @@ namespace Forms
                         if (forstaBlankett)
                         {
                             // Only the first linked instance supplies this value.
-                            vardeForstaBlankett = GetField(272000027, (Int64) i);
+                            vardeForstaBlankett = GetField(272000027, i);
                             forstaBlankett = false;
                         }
 
@@ -155,15 +155,15 @@ namespace Forms
                         for (rowIndex = 272000017; rowIndex <= endLimit; rowIndex = rowIndex + 10)
                         {
                             //Läser av tillgängliga värden ifrån rutorna
-                            if (GetField(rowIndex, (Int64) i) != 0 || GetField(rowIndex - 5, (Int64) i) != 0)
+                            if (GetField(rowIndex, i) != 0 || GetField(rowIndex - 5, i) != 0)
                             {
-                                utdelning2335 = GetField(rowIndex, (Int64) i);
+                                utdelning2335 = GetField(rowIndex, i);
                             }
                             
                             // The first four characters of the text are compared with N0006. An
                             // empty cell keeps the previous row's value, so that row is matched to
                             // the earlier entry.
-                            tempString = GetXField(rowIndex - 7, (Int64) i);
+                            tempString = GetXField(rowIndex - 7, i);
                             if (tempString.Length != 0)
                             {
                                 personnummerDelagarruta = tempString.Substring(0, Math.Min(4, tempString.Length));
@@ -174,14 +174,14 @@ namespace Forms
                             // limit of 50 000, a dividend of 8 000 becomes 10 000 and is counted
                             // as a minimum. The remainder is 50 000 - 10 000 = 40 000; a dividend
                             // of 60 000 would give -10 000, which is counted as excess instead.
-                            if (GetField(rowIndex - 5, (Int64) i) < 0) //2334
+                            if (GetField(rowIndex - 5, i) < 0) //2334
                             {
                                 if (GetXField(P_BSA_1.CONTROL_N0006) == personnummerDelagarruta)
                                 {
-                                    summaUnderskott = summaUnderskott + CTMath.AbsValue((Int64)GetField(rowIndex - 5, (Int64) i));
+                                    summaUnderskott = summaUnderskott + CTMath.AbsValue((Int64)GetField(rowIndex - 5, i));
                                     antalPost2324++;
-                                    gransbelopp2342 = GetField(rowIndex - 2, (Int64) i);
-                                    utdelning2341 = CTMath.AbsValue(GetField(rowIndex - 3, (Int64) i));
+                                    gransbelopp2342 = GetField(rowIndex - 2, i);
+                                    utdelning2341 = CTMath.AbsValue(GetField(rowIndex - 3, i));
 
                                     if (utdelning2341 < gransbelopp2342 * 0.2)
                                     {
@@ -217,11 +217,11 @@ namespace Forms
                                 // not "IB".
                                 if (rowIndex != 272000017)
                                 {
-                                    egenskapBeskrivning3309 = GetXField(rowIndex - 6, (Int64) i);
+                                    egenskapBeskrivning3309 = GetXField(rowIndex - 6, i);
                                 }
                                 // Uppercased with the invariant culture so that "ib" also matches.
                                 egenskapBeskrivning3309 = egenskapBeskrivning3309.ToUpper(CultureInfo.InvariantCulture);
-                                if (egenskapBeskrivning3309 != "IB" && GetField(rowIndex - 5, (Int64) i) > 0) //2333 & 2334
+                                if (egenskapBeskrivning3309 != "IB" && GetField(rowIndex - 5, i) > 0) //2333 & 2334
                                 {
                                     antalPost3295++;
                                 }

@@ -171,7 +171,7 @@ namespace Forms{
 			base.ProcessButtonClicked(controlNo);
 
 			if (controlNo==840000024){  // Preliminär skatt inkl jobbskatteavdrag
-				base.SetField(controlNo,(object) 0);
+				base.SetField(controlNo,0);
 				base.SetUserChangedField(controlNo, false);
 
 				this.PreProcessForm();

@@ -499,7 +499,7 @@ namespace Forms
                 if (!finnsManuell)
                 {
                     DataRow dr = MyMainDataTable.NewRow();
-                    dr[0] = (int)1;
+                    dr[0] = 1;
                     dr[1] = "Manuellt värde";
                     // Bara årtal
                     dr[2] = manuelltStartAr.Length == 4 ? manuelltStartAr + @"0101" : manuelltStartAr;
@@ -531,7 +531,7 @@ namespace Forms
                 if (MyMainDataTable.Rows.Count == 0)
                 {
                     DataRow dr = MyMainDataTable.NewRow();
-                    dr[0] = (int)1;
+                    dr[0] = 1;
                     dr[1] = "Köp";
                     dr[2] = antalKopDatum;
                     dr[3] = antal;
@@ -650,7 +650,7 @@ namespace Forms
 
             for (int i = 0; i < MyMainDataTable.Rows.Count; i++)
             {
-                DataRow dr = (DataRow)MyMainDataTable.Rows[i];
+                DataRow dr = MyMainDataTable.Rows[i];
 
                 if (dr[3].ToString() != "")
                     totaltAntalSum += CoreCommonTypes.CTMath.RoundDecimals(2, (double)dr[3]);
@@ -711,7 +711,7 @@ namespace Forms
                 bool removed = false;
                 for (int i = 0; i < MyMainDataTable.Rows.Count; i++)
                 {
-                    if ((int)MyMainDataTable.Rows[i][7] == (int)CurrentUniqueID)
+                    if ((int)MyMainDataTable.Rows[i][7] == CurrentUniqueID)
                     {
                         removed = true;
                         break;
@@ -751,7 +751,7 @@ namespace Forms
             else
             {
                 DataRow dr = MyMainDataTable.NewRow();
-                dr[0] = (int)1;
+                dr[0] = 1;
                 dr[1] = "";
                 dr[2] = "";
                 dr[3] = 0;
@@ -959,7 +959,7 @@ namespace Forms
 
             // Om vi står i rätt blankett kör vi Ompostningen igen... av gamla vanan...
             if ((object)WinSkattMainClass.WinSkattMain.Instance.ActiveForm != null && (WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 786000 || WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 787000))
-                ((FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PreProcessForm();
 
 
             // No cancel was made

@@ -53,7 +53,7 @@ namespace Forms
       // fully prepared.
       this.preProcessDone = false;
       this.postProcessStarted = false;
-      TextBlock textBlock = base.GetControlObject((long) 771000001, null) as TextBlock;
+      TextBlock textBlock = base.GetControlObject(771000001, null) as TextBlock;
       textBlock.Text = WinSkattMain.Instance.BasInfo.Name;
 
       // The guide company is cleared whenever the list is shown.

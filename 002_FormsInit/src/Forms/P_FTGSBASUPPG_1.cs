@@ -749,7 +749,7 @@ namespace Forms
                 //	 Hämta från molnlagring
                 if (isConneted)
                 {
-                    Dictionary<string, object> fileMetaData = (Dictionary<string, object>)WinSkatt.WinSkattCloudManager.Instance.GetFilePropertiesFromCloud(@"klientlistaAnståndCloud.pg");
+                    Dictionary<string, object> fileMetaData = WinSkatt.WinSkattCloudManager.Instance.GetFilePropertiesFromCloud(@"klientlistaAnståndCloud.pg");
 
                     // An empty metadata result means the file is not in cloud storage, and then no
                     // date is found.
@@ -2035,7 +2035,7 @@ namespace Forms
                 }
                 else if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 1)
                 {
-                    if (((CoreMainForm.FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).PageNo == 1000)
+                    if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PageNo == 1000)
                     {
                         GeneralFormsInit.P_BILAGEHANTERARE_1_Init.GetActiveForm().SetPersonNameAndNr();
                         GeneralFormsInit.P_BILAGEHANTERARE_1_Init.GetActiveForm().UpdateCommentTreeView();

@@ -100,19 +100,19 @@ namespace Forms
                 // remaining link.
                 if (controlNo == C.ID_OpenD9)
                 {
-                    fieldNo = (long)(102000064);
+                    fieldNo = 102000064;
                 }
                 else
                     if (controlNo == C.ID_OpenF4)
                     {
-                        fieldNo = (long)(102000029);
+                        fieldNo = 102000029;
                     }
                     else
                     {
-                        fieldNo = (long)(102000042);
+                        fieldNo = 102000042;
                     }
 
-                WinSkattMain.Instance.ShowForm((long)MainForm.WS2102, 0, MainForm.ControlNoToFieldNo(fieldNo), 1);
+                WinSkattMain.Instance.ShowForm(MainForm.WS2102, 0, MainForm.ControlNoToFieldNo(fieldNo), 1);
             }
 
             return RET_OK;

@@ -113,14 +113,14 @@ namespace Forms
 
                 if (controlNo == C.ID_OpenL1)
                 {
-                    fieldNo = (long)(102000027);
+                    fieldNo = 102000027;
                 }
                 else
                 {
-                    fieldNo = (long)(102000040);
+                    fieldNo = 102000040;
                 }
 
-                WinSkattMain.Instance.ShowForm((long)MainForm.WS2102, 0, MainForm.ControlNoToFieldNo(fieldNo), 1);
+                WinSkattMain.Instance.ShowForm(MainForm.WS2102, 0, MainForm.ControlNoToFieldNo(fieldNo), 1);
             }
 
             return RET_OK;

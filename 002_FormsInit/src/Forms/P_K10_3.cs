@@ -99,19 +99,19 @@ namespace Forms
                 // The last branch covers the third link only.
                 if (controlNo == C.ID_OpenL1)
                 {
-                    fieldNo = (long)(102000029);
+                    fieldNo = 102000029;
                 }  
                 else
                 if (controlNo == C.ID_OpenA2)
                 {
-                    fieldNo = (long)(102000042);
+                    fieldNo = 102000042;
                 }
                 else
                 {
-                    fieldNo = (long)(102000057);
+                    fieldNo = 102000057;
                 }
 
-                WinSkattMain.Instance.ShowForm((long)MainForm.WS2102, 0, MainForm.ControlNoToFieldNo(fieldNo), 1);
+                WinSkattMain.Instance.ShowForm(MainForm.WS2102, 0, MainForm.ControlNoToFieldNo(fieldNo), 1);
             }
 
             return RET_OK;

@@ -76,7 +76,7 @@ namespace Forms
                         // it is relinked.
                         UpdatePage1();
 
-                        SumLinkedForms((long)MainForm.WS2102, 206, false);
+                        SumLinkedForms(MainForm.WS2102, 206, false);
                     }
                     break;
                 default:

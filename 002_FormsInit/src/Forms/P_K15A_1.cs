@@ -151,11 +151,11 @@ namespace Forms
             {
                 // Field numbers on form 102 are turned into field positions before the jump; the
                 // last argument opens copy 1.
-                WinSkattMain.Instance.ShowForm(102, 0, MainForm.ControlNoToFieldNo((long)102000064), 1);
+                WinSkattMain.Instance.ShowForm(102, 0, MainForm.ControlNoToFieldNo(102000064), 1);
             }
             else if (controlNo == 120000902)
             {
-                WinSkattMain.Instance.ShowForm(102, 0, MainForm.ControlNoToFieldNo((long)102000047), 1);
+                WinSkattMain.Instance.ShowForm(102, 0, MainForm.ControlNoToFieldNo(102000047), 1);
             }
 
             return 0;
@@ -400,7 +400,7 @@ namespace Forms
             if ((oldG40Value != GetField(120000030)) || (oldG41Value != GetField(120000031)))
             {
                 // Pushes the changed totals of form 120 to main form 102.
-                SumLinkedForms((long)102, (long)120, false);
+                SumLinkedForms(102, 120, false);
             }
         }
     }

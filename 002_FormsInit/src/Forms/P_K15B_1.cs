@@ -69,7 +69,7 @@ namespace Forms
         {
             base.ProcessControl(controlNo);
 
-            double fieldA76 = (double)0;
+            double fieldA76 = 0;
             // The three totals are read before the switch so that only a real change sums the
             // linked forms again.
             double oldAmountA44 = GetField(210000036);
@@ -133,7 +133,7 @@ namespace Forms
             if ((oldAmountA44 != GetField(210000036)) || (oldAmountA17 != GetField(210000021)))
             {
                 // Fields 036 and 021 feed form 102.
-                SumLinkedForms((long)102, (long)210, false);
+                SumLinkedForms(102, 210, false);
             }
             // Additional linked form(s) exists
             if (oldAmountA16 != GetField(210000020))
@@ -344,7 +344,7 @@ namespace Forms
         /// </summary>
         public override void SumAll()
         {
-            double fieldA76 = (double)0;
+            double fieldA76 = 0;
 
             fieldA76 = GetField(210000008) - GetField(210000009);
             SetField(210000010, CTMath.PosValue(fieldA76));

@@ -760,7 +760,7 @@ namespace Forms
             {
                 // The automatic cost amount is the larger of the current value and 20 % of the
                 // sale price. For example, a sale price of 10 000 and a cost of 1 500 give 2 000.
-                SetField(controlNo - 3, CTMath.MaxValue((double)GetField(controlNo - 3), (double)GetField(controlNo - 4) * 0.2));
+                SetField(controlNo - 3, CTMath.MaxValue(GetField(controlNo - 3), GetField(controlNo - 4) * 0.2));
             }
 
             // Only one of gain and loss is non-zero, and both are rounded down. For example, 10

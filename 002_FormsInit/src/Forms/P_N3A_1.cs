@@ -319,7 +319,7 @@ namespace Forms
                     if (FormExist(650))
                     {
                         Form f = FormModel.GetForm(650, 1);
-                        FormControlEvent fce = (FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.CreateTemplateForm(f.GetFirstPageNo(), f.MultNo);
+                        FormControlEvent fce = WinSkattMainClass.WinSkattMain.Instance.CreateTemplateForm(f.GetFirstPageNo(), f.MultNo);
                         fce.PreProcessForm();
                         fce.SumAll();
                     }

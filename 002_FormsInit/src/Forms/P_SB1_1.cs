@@ -121,19 +121,19 @@ namespace Forms
                                 {
                                     if (LastClickedControlNo == 540000017)
                                     {
-                                        SetField(102000014, (object)null, 1);
+                                        SetField(102000014, null, 1);
                                     }
                                     if (LastClickedControlNo == 540000008)
                                     {
-                                        SetField(102000016, (object)null, 1);
+                                        SetField(102000016, null, 1);
                                     }
                                     if (LastClickedControlNo == 540000014)
                                     {
-                                        SetField(102000018, (object)null, 1);
+                                        SetField(102000018, null, 1);
                                     }
                                     if (LastClickedControlNo == 540000011)
                                     {
-                                        SetField(102000709, (object)null, 1);
+                                        SetField(102000709, null, 1);
                                     }
                                 }
                                 // Form 102 is built and recalculated at once so it shows the new

@@ -151,19 +151,19 @@ namespace Forms
                                 {
                                     if (LastClickedControlNo == 542000095)
                                     {
-                                        SetField(102000014, (object)null, 1);
+                                        SetField(102000014, null, 1);
                                     }
                                     if (LastClickedControlNo == 542000090)
                                     {
-                                        SetField(102000016, (object)null, 1);
+                                        SetField(102000016, null, 1);
                                     }
                                     if (LastClickedControlNo == 542000092)
                                     {
-                                        SetField(102000018, (object)null, 1);
+                                        SetField(102000018, null, 1);
                                     }
                                     if (LastClickedControlNo == 542000091)
                                     {
-                                        SetField(102000709, (object)null, 1);
+                                        SetField(102000709, null, 1);
                                     }
                                 }
 

@@ -543,7 +543,7 @@ namespace Forms
                                 break;
                         }
 
-                        string tempStr = CoreInfo.ApplicationInfo.FormInfo.GetVisualFormName(CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName((long)formNo));
+                        string tempStr = CoreInfo.ApplicationInfo.FormInfo.GetVisualFormName(CoreInfo.ApplicationInfo.FormInfo.GetWorksheetName(formNo));
                         // For forms 183, 194 and 219 the suffix "P4" is appended to the visual
                         // form name, so the import mapping is looked up under that extended name.
                         if ((int)formNo == 183 || (int)formNo == 194 || (int)formNo == 219)
@@ -799,9 +799,9 @@ namespace Forms
             // grid has a current item.
             bool[] buttonVisibility = new bool[]
             {
-                (bool)true,
-                (bool)false,
-                (bool)true
+                true,
+                false,
+                true
             };
 
             WinSkattMainClass.WinSkattMain.Instance.UpdateContextPanelButtonsVisibility(buttonNames, buttonVisibility);
@@ -816,9 +816,9 @@ namespace Forms
                 };
                 bool[] buttonVisibility2 = new bool[]
                 {
-                    (bool)true,
-                    (bool)true,
-                    (bool)true
+                    true,
+                    true,
+                    true
                 };
 
                 WinSkattMainClass.WinSkattMain.Instance.UpdateContextPanelButtonsVisibility(buttonNames2, buttonVisibility2);

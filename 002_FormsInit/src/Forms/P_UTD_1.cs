@@ -174,7 +174,7 @@ namespace Forms
             if (int.TryParse(fromAr, out fromArInt))
             {
                 // Years before 2006 are raised to 2006; e.g. a start of 2003 lists 2006 to 2017.
-                fromArInt = (int)CTMath.MaxValue((double)fromArInt, 2006);
+                fromArInt = (int)CTMath.MaxValue(fromArInt, 2006);
                 // Ta med allt från och med fromAr
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {

@@ -58,17 +58,17 @@ namespace FormsInit
 
             // The sub-tab Tag goes through ToString and long.Parse, so a Tag whose text is not a
             // whole number throws FormatException here.
-            if (mainTab != null && long.Parse(((System.Windows.Controls.TabItem)sTab).Tag.ToString()) == 542000)
+            if (mainTab != null && long.Parse(sTab.Tag.ToString()) == 542000)
             {
                 {
-                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(((System.Windows.Controls.TabItem)mainTab).Name);
+                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(mainTab.Name);
                     // The offset added after multiplying by 1000 is 0 here. For example, a
                     // worksheet number of 542 gives formId 542000, which is the same value as the
                     // sub-tab check.
                     long formId = blankettnummer * 1000;
                     // The root tab Tag must hold a boxed long for this unboxing cast to succeed; a
                     // boxed int throws InvalidCastException. A null Tag yields form number 0.
-                    long formsNumber = ((System.Windows.Controls.TabItem)mainTab).Tag != null ? (long)((System.Windows.Controls.TabItem)mainTab).Tag : 0;
+                    long formsNumber = mainTab.Tag != null ? (long)mainTab.Tag : 0;
                     long lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(blankettnummer, formsNumber, formId);
                     
                     // The current form is passed in so it can be reused rather than recreated. The
@@ -129,14 +129,14 @@ namespace FormsInit
 
             // Matches the sub-tab tag 265000. The P_FR_2, P_FR_3 and P_FR_4 handlers use 265005,
             // 265010 and 265015 on the same worksheet range.
-            if (mainTab != null && long.Parse(((System.Windows.Controls.TabItem)sTab).Tag.ToString()) == 265000)
+            if (mainTab != null && long.Parse(sTab.Tag.ToString()) == 265000)
             {
                 {
-                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(((System.Windows.Controls.TabItem)mainTab).Name);
+                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(mainTab.Name);
                     // Offset 0. For example, worksheet number 265 gives formId 265000, which is
                     // the value the sub-tab check above expects.
                     long formId = blankettnummer * 1000;
-                    long formsNumber = ((System.Windows.Controls.TabItem)mainTab).Tag != null ? (long)((System.Windows.Controls.TabItem)mainTab).Tag : 0;
+                    long formsNumber = mainTab.Tag != null ? (long)mainTab.Tag : 0;
                     long lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(blankettnummer, formsNumber, formId);
                     
                     // Reuses the shared static form when one exists. A result of another type
@@ -193,14 +193,14 @@ namespace FormsInit
 
             // Matches only sub-tab tag 265005, which distinguishes this page from the other pages
             // under the same worksheet number.
-            if (mainTab != null && long.Parse(((System.Windows.Controls.TabItem)sTab).Tag.ToString()) == 265005)
+            if (mainTab != null && long.Parse(sTab.Tag.ToString()) == 265005)
             {
                 {
-                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(((System.Windows.Controls.TabItem)mainTab).Name);
+                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(mainTab.Name);
                     // Offset 5 must stay in step with the tag above. For example, worksheet 265
                     // gives 265 * 1000 + 5 = 265005.
                     long formId = blankettnummer * 1000 + 5;
-                    long formsNumber = ((System.Windows.Controls.TabItem)mainTab).Tag != null ? (long)((System.Windows.Controls.TabItem)mainTab).Tag : 0;
+                    long formsNumber = mainTab.Tag != null ? (long)mainTab.Tag : 0;
                     // The last focused element is looked up with the offset formId, so each page
                     // keeps its own focus position.
                     long lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(blankettnummer, formsNumber, formId);
@@ -254,13 +254,13 @@ namespace FormsInit
             System.Windows.Controls.TabItem sTab = WinSkattMainClass.WinSkattMain.Instance.GetSubTabItem();
 
             // Matches only sub-tab tag 265010.
-            if (mainTab != null && long.Parse(((System.Windows.Controls.TabItem)sTab).Tag.ToString()) == 265010)
+            if (mainTab != null && long.Parse(sTab.Tag.ToString()) == 265010)
             {
                 {
-                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(((System.Windows.Controls.TabItem)mainTab).Name);
+                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(mainTab.Name);
                     // Offset 10: worksheet 265 gives 265010, which equals the tag checked above.
                     long formId = blankettnummer * 1000 + 10;
-                    long formsNumber = ((System.Windows.Controls.TabItem)mainTab).Tag != null ? (long)((System.Windows.Controls.TabItem)mainTab).Tag : 0;
+                    long formsNumber = mainTab.Tag != null ? (long)mainTab.Tag : 0;
                     long lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(blankettnummer, formsNumber, formId);
                     
                     form = GeneralFunctions.OnLoadedCreateInstance(formId, formsNumber, form, sender) as Forms.P_FR_3;
@@ -311,14 +311,14 @@ namespace FormsInit
             System.Windows.Controls.TabItem sTab = WinSkattMainClass.WinSkattMain.Instance.GetSubTabItem();
 
             // Matches only sub-tab tag 265015.
-            if (mainTab != null && long.Parse(((System.Windows.Controls.TabItem)sTab).Tag.ToString()) == 265015)
+            if (mainTab != null && long.Parse(sTab.Tag.ToString()) == 265015)
             {
                 {
-                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(((System.Windows.Controls.TabItem)mainTab).Name);
+                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(mainTab.Name);
                     // Offset 15: worksheet 265 gives 265015, which equals the tag checked above.
                     // Changing either number alone means the form stops loading.
                     long formId = blankettnummer * 1000 + 15;
-                    long formsNumber = ((System.Windows.Controls.TabItem)mainTab).Tag != null ? (long)((System.Windows.Controls.TabItem)mainTab).Tag : 0;
+                    long formsNumber = mainTab.Tag != null ? (long)mainTab.Tag : 0;
                     long lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(blankettnummer, formsNumber, formId);
                     
                     form = GeneralFunctions.OnLoadedCreateInstance(formId, formsNumber, form, sender) as Forms.P_FR_4;
@@ -369,13 +369,13 @@ namespace FormsInit
             System.Windows.Controls.TabItem sTab = WinSkattMainClass.WinSkattMain.Instance.GetSubTabItem();
 
             // Acts only for sub-tab tag 535000.
-            if (mainTab != null && long.Parse(((System.Windows.Controls.TabItem)sTab).Tag.ToString()) == 535000)
+            if (mainTab != null && long.Parse(sTab.Tag.ToString()) == 535000)
             {
                 {
-                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(((System.Windows.Controls.TabItem)mainTab).Name);
+                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(mainTab.Name);
                     // Offset 0: worksheet 535 gives 535000.
                     long formId = blankettnummer * 1000;
-                    long formsNumber = ((System.Windows.Controls.TabItem)mainTab).Tag != null ? (long)((System.Windows.Controls.TabItem)mainTab).Tag : 0;
+                    long formsNumber = mainTab.Tag != null ? (long)mainTab.Tag : 0;
                     long lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(blankettnummer, formsNumber, formId);
                     
                     form = GeneralFunctions.OnLoadedCreateInstance(formId, formsNumber, form, sender) as Forms.P_KL_1;
@@ -427,13 +427,13 @@ namespace FormsInit
 
             // Acts only for sub-tab tag 266000. P_RU_2 uses 266005 under the same worksheet
             // number.
-            if (mainTab != null && long.Parse(((System.Windows.Controls.TabItem)sTab).Tag.ToString()) == 266000)
+            if (mainTab != null && long.Parse(sTab.Tag.ToString()) == 266000)
             {
                 {
-                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(((System.Windows.Controls.TabItem)mainTab).Name);
+                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(mainTab.Name);
                     // Offset 0: worksheet 266 gives 266000.
                     long formId = blankettnummer * 1000;
-                    long formsNumber = ((System.Windows.Controls.TabItem)mainTab).Tag != null ? (long)((System.Windows.Controls.TabItem)mainTab).Tag : 0;
+                    long formsNumber = mainTab.Tag != null ? (long)mainTab.Tag : 0;
                     long lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(blankettnummer, formsNumber, formId);
                     
                     form = GeneralFunctions.OnLoadedCreateInstance(formId, formsNumber, form, sender) as Forms.P_RU_1;
@@ -484,13 +484,13 @@ namespace FormsInit
             System.Windows.Controls.TabItem sTab = WinSkattMainClass.WinSkattMain.Instance.GetSubTabItem();
 
             // Matches only sub-tab tag 266005.
-            if (mainTab != null && long.Parse(((System.Windows.Controls.TabItem)sTab).Tag.ToString()) == 266005)
+            if (mainTab != null && long.Parse(sTab.Tag.ToString()) == 266005)
             {
                 {
-                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(((System.Windows.Controls.TabItem)mainTab).Name);
+                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(mainTab.Name);
                     // Offset 5 must stay in step with the tag above: worksheet 266 gives 266005.
                     long formId = blankettnummer * 1000 + 5;
-                    long formsNumber = ((System.Windows.Controls.TabItem)mainTab).Tag != null ? (long)((System.Windows.Controls.TabItem)mainTab).Tag : 0;
+                    long formsNumber = mainTab.Tag != null ? (long)mainTab.Tag : 0;
                     long lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(blankettnummer, formsNumber, formId);
                     
                     form = GeneralFunctions.OnLoadedCreateInstance(formId, formsNumber, form, sender) as Forms.P_RU_2;
@@ -541,13 +541,13 @@ namespace FormsInit
             System.Windows.Controls.TabItem sTab = WinSkattMainClass.WinSkattMain.Instance.GetSubTabItem();
 
             // Acts only for sub-tab tag 102000.
-            if (mainTab != null && long.Parse(((System.Windows.Controls.TabItem)sTab).Tag.ToString()) == 102000)
+            if (mainTab != null && long.Parse(sTab.Tag.ToString()) == 102000)
             {
                 {
-                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(((System.Windows.Controls.TabItem)mainTab).Name);
+                    long blankettnummer = CoreInfo.ApplicationInfo.FormInfo.GetWorksheetNo(mainTab.Name);
                     // Offset 0: worksheet 102 gives 102000.
                     long formId = blankettnummer * 1000;
-                    long formsNumber = ((System.Windows.Controls.TabItem)mainTab).Tag != null ? (long)((System.Windows.Controls.TabItem)mainTab).Tag : 0;
+                    long formsNumber = mainTab.Tag != null ? (long)mainTab.Tag : 0;
                     long lastFocusedElement = CoreEventManager.EventManager.Instance.GetLastFocusedElement(blankettnummer, formsNumber, formId);
                     
                     // Reuses the shared static form when one exists. A result that is not a P_1_1

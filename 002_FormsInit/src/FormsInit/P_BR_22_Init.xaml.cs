@@ -27,7 +27,7 @@ namespace FormsInit
             // null sub-tab or its Tag is not checked first.
             if (wsTabItem == null || long.Parse(wsSubTabItem.Tag.ToString()) != 586105) return;
 
-            var mainForm = (long)ApplicationInfo.FormInfo.GetWorksheetNo(wsTabItem.Name);
+            var mainForm = ApplicationInfo.FormInfo.GetWorksheetNo(wsTabItem.Name);
             // Field key = worksheet number times 1000 plus 105, e.g. worksheet 586 gives 586105.
             var mainRuta = mainForm * 1000 + 105;
             var mainFileNo = wsTabItem.Tag != null ? (long)wsTabItem.Tag : 0;

@@ -27,7 +27,7 @@ namespace FormsInit
             // null sub-tab or its Tag is not checked first.
             if (wsTabItem == null || long.Parse(wsSubTabItem.Tag.ToString()) != 144000) return;
 
-            var mainForm = (long)ApplicationInfo.FormInfo.GetWorksheetNo(wsTabItem.Name);
+            var mainForm = ApplicationInfo.FormInfo.GetWorksheetNo(wsTabItem.Name);
             // No offset is added here, so worksheet 144 gives key 144000.
             var mainRuta = mainForm * 1000;
             var mainFileNo = wsTabItem.Tag != null ? (long)wsTabItem.Tag : 0;

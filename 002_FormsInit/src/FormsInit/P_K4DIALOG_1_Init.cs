@@ -45,13 +45,13 @@ namespace FormsInit
 
             // The first page of a worksheet is numbered worksheetNo * 1000; the second page adds
             // 5.
-            long blankettNo = (long)appNo * 1000;
+            long blankettNo = appNo * 1000;
 
             //när fliken laddas läses senast fokuserade element
-            long focusedElementNo = CoreEventManager.EventManager.Instance.GetLastFocusedElement(appNo, (long)multNo, blankettNo);
+            long focusedElementNo = CoreEventManager.EventManager.Instance.GetLastFocusedElement(appNo, multNo, blankettNo);
             // The returned page replaces the static field, so a later unload releases whatever
             // this call produced.
-            form = GeneralFunctions.K4_OnLoaded(blankettNo, (long)multNo, focusedElementNo, form, sender, e) as P_K4DIALOG_1;
+            form = GeneralFunctions.K4_OnLoaded(blankettNo, multNo, focusedElementNo, form, sender, e) as P_K4DIALOG_1;
 
 
 

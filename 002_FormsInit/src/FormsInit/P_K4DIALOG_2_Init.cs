@@ -42,13 +42,13 @@ namespace FormsInit
 
             // The second page is worksheetNo * 1000 + 5, so for worksheet 225 it is 225005, and it
             // must not collide with the first page's 225000.
-            long blankettNo = (long)appNo * 1000 + 5;
+            long blankettNo = appNo * 1000 + 5;
 
             //när fliken laddas läses senast fokuserade element
-            long focusedElementNo = CoreEventManager.EventManager.Instance.GetLastFocusedElement(appNo, (long)multNo, blankettNo);
+            long focusedElementNo = CoreEventManager.EventManager.Instance.GetLastFocusedElement(appNo, multNo, blankettNo);
             // The returned page replaces the static field, so the next unload releases this
             // instance.
-            form = GeneralFunctions.K4_OnLoaded(blankettNo, (long)multNo, focusedElementNo, form, sender, e) as P_K4DIALOG_2;
+            form = GeneralFunctions.K4_OnLoaded(blankettNo, multNo, focusedElementNo, form, sender, e) as P_K4DIALOG_2;
 
 
 

@@ -36,7 +36,7 @@ namespace FormsInit
                 // worksheet 3 gives 3105.
                 long num2 = (worksheetNo * 0x3e8L) + 105L;
                 // An untagged root tab counts as 0.
-                long num3 = (rootTabItem.Tag != null) ? ((long) rootTabItem.Tag) : ((long) 0);
+                long num3 = (rootTabItem.Tag != null) ? ((long) rootTabItem.Tag) : 0;
                 long lastFocusedElement = EventManager.Instance.GetLastFocusedElement(worksheetNo, num3, num2);
 
                 // The stored form is passed in, so the helper can hand back the existing instance

@@ -150,7 +150,7 @@ namespace GalmeVik
         {
             // Cuts the value to maxLength characters, e.g. a 40-character name at 30 keeps its
             // first 30.
-            WriteStr(string1 + " " + string2.Substring(0, (int)CTMath.MinValue((double)maxLength, (double)string2.Length)));
+            WriteStr(string1 + " " + string2.Substring(0, (int)CTMath.MinValue(maxLength, string2.Length)));
         }
 
         private void WriteStr(string aString, long value1, double value2)
@@ -161,7 +161,7 @@ namespace GalmeVik
         private void WriteStr(string string1, long value, string string2)
         {
             // The field number is written through the double formatter; the value follows as text.
-            WriteStr(string1 + " " + FormatString.DoubleToString((double)value) + " " + string2);
+            WriteStr(string1 + " " + FormatString.DoubleToString(value) + " " + string2);
         }
 
         public void WriteStr(string text)

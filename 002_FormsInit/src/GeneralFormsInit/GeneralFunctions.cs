@@ -37,7 +37,7 @@ namespace GeneralFormsInit
         {
             WinSkattMain.Instance.ActiveFormDialog = null;
             activeForm.RemoveCtrlEvents();
-            ((CoreMainForm.FormControlEvent)activeForm).PostProcessForm();
+            activeForm.PostProcessForm();
             return activeForm;
         }
 

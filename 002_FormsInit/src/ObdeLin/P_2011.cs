@@ -112,7 +112,7 @@ namespace ObdeLin
 
             SetField(360015061, khsum);
 
-            long slutsumma = (long)(khsum - (long)(GetField(360015065) - GetField(360015066) - GetField(360015068) + GetField(360015069)));
+            long slutsumma = khsum - (long)(GetField(360015065) - GetField(360015066) - GetField(360015068) + GetField(360015069));
 
             // Resultat eller underskott
             if (slutsumma >= 0)

@@ -43,8 +43,8 @@ namespace ObdeLin
 
             // Example: 1000 and 200 give a difference of 800, which goes to controlNo-1, and 0 to
             // controlNo.
-            SetField(controlNo - 1, (long)CTMath.RoundDown((double)CTMath.PosValue(dTemp)));
-            SetField(controlNo, (long)CTMath.RoundDown((double)CTMath.AbsNegValue(dTemp)));
+            SetField(controlNo - 1, (long)CTMath.RoundDown(CTMath.PosValue(dTemp)));
+            SetField(controlNo, (long)CTMath.RoundDown(CTMath.AbsNegValue(dTemp)));
 
         }
 
