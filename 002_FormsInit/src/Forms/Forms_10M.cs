@@ -403,8 +403,7 @@ namespace Forms
 
         public override string[] ProcessDynamicContextPopUpMenuItems(long controlNo)
         {
-            string[] menuItems = null;
-            return menuItems;
+            return null;
         }
 
         /// <summary>

@@ -216,9 +216,7 @@ namespace Forms
 		 public override string[] GetContextButtonPopupItems()
 		 {
 			// The order must match the indexes handled in GetValueFromForm.
-			string[] popUpItems = {"Bil 1 från BBF", "Bil 2 från BBF", "Inget" };
-
-			return popUpItems;
+			return new string[] {"Bil 1 från BBF", "Bil 2 från BBF", "Inget" };
 		 }
 
 	}

@@ -453,27 +453,23 @@ namespace Forms
                     {
                         // The right-click menu text depends on the row. Each entry leads to the
                         // matching case in ProcessRightMouseButtonDown.
-                        string[] result = { "Beräkna maximal räntefördelning" };
-                        return result;
+                        return new string[] { "Beräkna maximal räntefördelning" };
                     }
                 case 759000142:
                 case 759000143:
                 case 759000152:
                 case 759000153:
                     {
-                        string[] result = { "Beräkna maximal avsättning" };
-                        return result;
+                        return new string[] { "Beräkna maximal avsättning" };
                     }
                 case 759000232:
                 case 759000233:
                     {
-                        string[] result = { "Minska all ingående expansionsfond" };
-                        return result;
+                        return new string[] { "Minska all ingående expansionsfond" };
                     }
                 default:
                     {
-                        string[] result = { "Beräkna maximal avsättning" };
-                        return result;
+                        return new string[] { "Beräkna maximal avsättning" };
                     }
             }
         }
@@ -495,13 +491,11 @@ namespace Forms
         {
             if (FormExist(187, GetFirstMultNoInForm(187)))
             {
-                string[] popUpContextMenu = { "inget", "från NE" };
-                return popUpContextMenu;
+                return new string[] { "inget", "från NE" };
             }
             else
             {
-                string[] popUpContextMenu = { "inget" };
-                return popUpContextMenu;
+                return new string[] { "inget" };
             }
         }
 

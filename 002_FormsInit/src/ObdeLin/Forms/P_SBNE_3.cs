@@ -21,9 +21,7 @@ namespace ObdeLin.Forms
         /// </summary>
         public new TableCollection GetAllExtraInfoTableCollection()
         {
-            TableCollection returnTableCollection = base.GetAllExtraInfoTableCollection();
-
-            return returnTableCollection;
+            return base.GetAllExtraInfoTableCollection();
         }
 
 
