@@ -279,23 +279,23 @@ public class P_BRE : WinSkattFormWorksheet
         bool FN6_05 = false;
         bool FN6_06 = false;
 
-        double Underlag_servitutersukom_mark = 0;
-        double Underlag_servitutersukom_byggn = 0;
-        double Underlag_servitutersukom_inv = 0;
-        double Underlag_servitutersukom_mask = 0;
-        double Underlag_servitutersukom_utrust = 0;
-        double Underlag_servitutersukom_forlMask = 0;
-        double Underlag_servitutersukom_forlUtrust = 0;
-        double Lockat_servitutersukom_avskrAnl = 0;
-        double Lockat_servitutersukom_avskrMtrl = 0;
-        double Lockat_servitutersukom_avsattningKarens = 0;
-        double Lockat_servitutersukom_infKarens = 0;
-        double Lockat_servitutersukom_avskrOvrigt = 0;
-        double Lockat_servitutersukom_avskrInv = 0;
-        double Lockat_servitutersukom_manTant = 0;
-        double Lockat_servitutersukom_argMerv = 0;
-        double Lockat_servitutersukom_argMinv = 0;
-        double Lockat_servitutersukom_ager68Ekirf = 0;
+        double UnderlagMark = 0;
+        double UnderlagByggn = 0;
+        double UnderlagInv = 0;
+        double UnderlagMask = 0;
+        double UnderlagUtrust = 0;
+        double UnderlagForlMask = 0;
+        double UnderlagForlUtrust = 0;
+        double LockatAvskrAnl = 0;
+        double LockatAvskrMtrl = 0;
+        double LockatAvsattningKarens = 0;
+        double LockatInfKarens = 0;
+        double LockatAvskrOvrigt = 0;
+        double LockatAvskrInv = 0;
+        double LockatManTant = 0;
+        double LockatArgMerv = 0;
+        double LockatArgMinv = 0;
+        double LockatAger68Ekirf = 0;
         multNoFormFN6 = GetFirstMultNoInForm(590);
 
         // FN6_06 becomes true when an instance numbered one above the first 590 instance exists.
@@ -330,29 +330,29 @@ public class P_BRE : WinSkattFormWorksheet
                     {
                         if (GetField(590000015, multNoFormFN6) > GetField(590000029, multNoFormFN6))
                         {
-                            Underlag_servitutersukom_mark = Underlag_servitutersukom_mark + GetField(590000110, multNoFormFN6);
-                            Underlag_servitutersukom_byggn = Underlag_servitutersukom_byggn + GetField(590000111, multNoFormFN6);
-                            Underlag_servitutersukom_inv = Underlag_servitutersukom_inv + GetField(590000112, multNoFormFN6);
-                            Underlag_servitutersukom_mask = Underlag_servitutersukom_mask + GetField(590000113, multNoFormFN6);
-                            Underlag_servitutersukom_utrust = Underlag_servitutersukom_utrust + GetField(590000114, multNoFormFN6);
-                            Underlag_servitutersukom_forlMask = Underlag_servitutersukom_forlMask + GetField(590000116, multNoFormFN6);
-                            Underlag_servitutersukom_forlUtrust = Underlag_servitutersukom_forlUtrust + GetField(590000115, multNoFormFN6);
+                            UnderlagMark = UnderlagMark + GetField(590000110, multNoFormFN6);
+                            UnderlagByggn = UnderlagByggn + GetField(590000111, multNoFormFN6);
+                            UnderlagInv = UnderlagInv + GetField(590000112, multNoFormFN6);
+                            UnderlagMask = UnderlagMask + GetField(590000113, multNoFormFN6);
+                            UnderlagUtrust = UnderlagUtrust + GetField(590000114, multNoFormFN6);
+                            UnderlagForlMask = UnderlagForlMask + GetField(590000116, multNoFormFN6);
+                            UnderlagForlUtrust = UnderlagForlUtrust + GetField(590000115, multNoFormFN6);
 
 
                         }
 
                         else
                         {
-                            Lockat_servitutersukom_avskrAnl = Lockat_servitutersukom_avskrAnl + GetField(590000120, multNoFormFN6);
-                            Lockat_servitutersukom_avskrMtrl = Lockat_servitutersukom_avskrMtrl + GetField(590000122, multNoFormFN6);
-                            Lockat_servitutersukom_avsattningKarens = Lockat_servitutersukom_avsattningKarens + GetField(590000123, multNoFormFN6);
-                            Lockat_servitutersukom_infKarens = Lockat_servitutersukom_infKarens + GetField(590000124, multNoFormFN6);
-                            Lockat_servitutersukom_avskrOvrigt = Lockat_servitutersukom_avskrOvrigt + GetField(590000125, multNoFormFN6);
-                            Lockat_servitutersukom_avskrInv = Lockat_servitutersukom_avskrInv + GetField(590000126, multNoFormFN6);
-                            Lockat_servitutersukom_manTant = Lockat_servitutersukom_manTant + GetField(590000127, multNoFormFN6);
-                            Lockat_servitutersukom_argMerv = Lockat_servitutersukom_argMerv + GetField(590000128, multNoFormFN6);
-                            Lockat_servitutersukom_ager68Ekirf = Lockat_servitutersukom_ager68Ekirf + GetField(590000132, multNoFormFN6);
-                            Lockat_servitutersukom_argMinv = Lockat_servitutersukom_argMinv + GetField(590000129, multNoFormFN6);
+                            LockatAvskrAnl = LockatAvskrAnl + GetField(590000120, multNoFormFN6);
+                            LockatAvskrMtrl = LockatAvskrMtrl + GetField(590000122, multNoFormFN6);
+                            LockatAvsattningKarens = LockatAvsattningKarens + GetField(590000123, multNoFormFN6);
+                            LockatInfKarens = LockatInfKarens + GetField(590000124, multNoFormFN6);
+                            LockatAvskrOvrigt = LockatAvskrOvrigt + GetField(590000125, multNoFormFN6);
+                            LockatAvskrInv = LockatAvskrInv + GetField(590000126, multNoFormFN6);
+                            LockatManTant = LockatManTant + GetField(590000127, multNoFormFN6);
+                            LockatArgMerv = LockatArgMerv + GetField(590000128, multNoFormFN6);
+                            LockatAger68Ekirf = LockatAger68Ekirf + GetField(590000132, multNoFormFN6);
+                            LockatArgMinv = LockatArgMinv + GetField(590000129, multNoFormFN6);
                         }
 
                     }
@@ -364,20 +364,20 @@ public class P_BRE : WinSkattFormWorksheet
                         // this instance.
                         if (GetField(590000012, multNoFormFN6) > GetField(590000026, multNoFormFN6))
                         {
-                            Underlag_servitutersukom_mark = Underlag_servitutersukom_mark + GetField(590000110, multNoFormFN6);
-                            Underlag_servitutersukom_byggn = Underlag_servitutersukom_byggn + GetField(590000111, multNoFormFN6);
-                            Underlag_servitutersukom_inv = Underlag_servitutersukom_inv + GetField(590000112, multNoFormFN6);
+                            UnderlagMark = UnderlagMark + GetField(590000110, multNoFormFN6);
+                            UnderlagByggn = UnderlagByggn + GetField(590000111, multNoFormFN6);
+                            UnderlagInv = UnderlagInv + GetField(590000112, multNoFormFN6);
 
                         }
 
                         else
                         {
-                            Lockat_servitutersukom_avskrAnl = Lockat_servitutersukom_avskrAnl + GetField(590000120, multNoFormFN6);
-                            Lockat_servitutersukom_avskrMtrl = Lockat_servitutersukom_avskrMtrl + GetField(590000122, multNoFormFN6);
-                            Lockat_servitutersukom_avsattningKarens = Lockat_servitutersukom_avsattningKarens + GetField(590000123, multNoFormFN6);
-                            Lockat_servitutersukom_infKarens = Lockat_servitutersukom_infKarens + GetField(590000124, multNoFormFN6);
-                            Lockat_servitutersukom_avskrOvrigt = Lockat_servitutersukom_avskrOvrigt + GetField(590000125, multNoFormFN6);
-                            Lockat_servitutersukom_avskrInv = Lockat_servitutersukom_avskrInv + GetField(590000126, multNoFormFN6);
+                            LockatAvskrAnl = LockatAvskrAnl + GetField(590000120, multNoFormFN6);
+                            LockatAvskrMtrl = LockatAvskrMtrl + GetField(590000122, multNoFormFN6);
+                            LockatAvsattningKarens = LockatAvsattningKarens + GetField(590000123, multNoFormFN6);
+                            LockatInfKarens = LockatInfKarens + GetField(590000124, multNoFormFN6);
+                            LockatAvskrOvrigt = LockatAvskrOvrigt + GetField(590000125, multNoFormFN6);
+                            LockatAvskrInv = LockatAvskrInv + GetField(590000126, multNoFormFN6);
                         }
                     }
                     #endregion
@@ -406,29 +406,29 @@ public class P_BRE : WinSkattFormWorksheet
                         {
                             if (GetField(590000015, multNoFormFN6) > GetField(590000029, multNoFormFN6))
                             {
-                                Underlag_servitutersukom_mark = Underlag_servitutersukom_mark + GetField(590000110, multNoFormFN6);
-                                Underlag_servitutersukom_byggn = Underlag_servitutersukom_byggn + GetField(590000111, multNoFormFN6);
-                                Underlag_servitutersukom_inv = Underlag_servitutersukom_inv + GetField(590000112, multNoFormFN6);
-                                Underlag_servitutersukom_mask = Underlag_servitutersukom_mask + GetField(590000113, multNoFormFN6);
-                                Underlag_servitutersukom_utrust = Underlag_servitutersukom_utrust + GetField(590000114, multNoFormFN6);
-                                Underlag_servitutersukom_forlMask = Underlag_servitutersukom_forlMask + GetField(590000116, multNoFormFN6);
-                                Underlag_servitutersukom_forlUtrust = Underlag_servitutersukom_forlUtrust + GetField(590000115, multNoFormFN6);
+                                UnderlagMark = UnderlagMark + GetField(590000110, multNoFormFN6);
+                                UnderlagByggn = UnderlagByggn + GetField(590000111, multNoFormFN6);
+                                UnderlagInv = UnderlagInv + GetField(590000112, multNoFormFN6);
+                                UnderlagMask = UnderlagMask + GetField(590000113, multNoFormFN6);
+                                UnderlagUtrust = UnderlagUtrust + GetField(590000114, multNoFormFN6);
+                                UnderlagForlMask = UnderlagForlMask + GetField(590000116, multNoFormFN6);
+                                UnderlagForlUtrust = UnderlagForlUtrust + GetField(590000115, multNoFormFN6);
 
 
                             }
 
                             else
                             {
-                                Lockat_servitutersukom_avskrAnl = Lockat_servitutersukom_avskrAnl + GetField(590000120, multNoFormFN6);
-                                Lockat_servitutersukom_avskrMtrl = Lockat_servitutersukom_avskrMtrl + GetField(590000122, multNoFormFN6);
-                                Lockat_servitutersukom_avsattningKarens = Lockat_servitutersukom_avsattningKarens + GetField(590000123, multNoFormFN6);
-                                Lockat_servitutersukom_infKarens = Lockat_servitutersukom_infKarens + GetField(590000124, multNoFormFN6);
-                                Lockat_servitutersukom_avskrOvrigt = Lockat_servitutersukom_avskrOvrigt + GetField(590000125, multNoFormFN6);
-                                Lockat_servitutersukom_avskrInv = Lockat_servitutersukom_avskrInv + GetField(590000126, multNoFormFN6);
-                                Lockat_servitutersukom_manTant = Lockat_servitutersukom_manTant + GetField(590000127, multNoFormFN6);
-                                Lockat_servitutersukom_argMerv = Lockat_servitutersukom_argMerv + GetField(590000128, multNoFormFN6);
-                                Lockat_servitutersukom_ager68Ekirf = Lockat_servitutersukom_ager68Ekirf + GetField(590000132, multNoFormFN6);
-                                Lockat_servitutersukom_argMinv = Lockat_servitutersukom_argMinv + GetField(590000129, multNoFormFN6);
+                                LockatAvskrAnl = LockatAvskrAnl + GetField(590000120, multNoFormFN6);
+                                LockatAvskrMtrl = LockatAvskrMtrl + GetField(590000122, multNoFormFN6);
+                                LockatAvsattningKarens = LockatAvsattningKarens + GetField(590000123, multNoFormFN6);
+                                LockatInfKarens = LockatInfKarens + GetField(590000124, multNoFormFN6);
+                                LockatAvskrOvrigt = LockatAvskrOvrigt + GetField(590000125, multNoFormFN6);
+                                LockatAvskrInv = LockatAvskrInv + GetField(590000126, multNoFormFN6);
+                                LockatManTant = LockatManTant + GetField(590000127, multNoFormFN6);
+                                LockatArgMerv = LockatArgMerv + GetField(590000128, multNoFormFN6);
+                                LockatAger68Ekirf = LockatAger68Ekirf + GetField(590000132, multNoFormFN6);
+                                LockatArgMinv = LockatArgMinv + GetField(590000129, multNoFormFN6);
                             }
 
                         }
@@ -437,20 +437,20 @@ public class P_BRE : WinSkattFormWorksheet
                         {
                             if (GetField(590000012, multNoFormFN6) > GetField(590000026, multNoFormFN6))
                             {
-                                Underlag_servitutersukom_mark = Underlag_servitutersukom_mark + GetField(590000110, multNoFormFN6);
-                                Underlag_servitutersukom_byggn = Underlag_servitutersukom_byggn + GetField(590000111, multNoFormFN6);
-                                Underlag_servitutersukom_inv = Underlag_servitutersukom_inv + GetField(590000112, multNoFormFN6);
+                                UnderlagMark = UnderlagMark + GetField(590000110, multNoFormFN6);
+                                UnderlagByggn = UnderlagByggn + GetField(590000111, multNoFormFN6);
+                                UnderlagInv = UnderlagInv + GetField(590000112, multNoFormFN6);
 
                             }
 
                             else
                             {
-                                Lockat_servitutersukom_avskrAnl = Lockat_servitutersukom_avskrAnl + GetField(590000120, multNoFormFN6);
-                                Lockat_servitutersukom_avskrMtrl = Lockat_servitutersukom_avskrMtrl + GetField(590000122, multNoFormFN6);
-                                Lockat_servitutersukom_avsattningKarens = Lockat_servitutersukom_avsattningKarens + GetField(590000123, multNoFormFN6);
-                                Lockat_servitutersukom_infKarens = Lockat_servitutersukom_infKarens + GetField(590000124, multNoFormFN6);
-                                Lockat_servitutersukom_avskrOvrigt = Lockat_servitutersukom_avskrOvrigt + GetField(590000125, multNoFormFN6);
-                                Lockat_servitutersukom_avskrInv = Lockat_servitutersukom_avskrInv + GetField(590000126, multNoFormFN6);
+                                LockatAvskrAnl = LockatAvskrAnl + GetField(590000120, multNoFormFN6);
+                                LockatAvskrMtrl = LockatAvskrMtrl + GetField(590000122, multNoFormFN6);
+                                LockatAvsattningKarens = LockatAvsattningKarens + GetField(590000123, multNoFormFN6);
+                                LockatInfKarens = LockatInfKarens + GetField(590000124, multNoFormFN6);
+                                LockatAvskrOvrigt = LockatAvskrOvrigt + GetField(590000125, multNoFormFN6);
+                                LockatAvskrInv = LockatAvskrInv + GetField(590000126, multNoFormFN6);
 
 
 
@@ -468,23 +468,23 @@ public class P_BRE : WinSkattFormWorksheet
 
             #endregion
             #region underlagBelopp
-            SetField(185005010, Underlag_servitutersukom_mark);
-            SetField(185005011, Underlag_servitutersukom_byggn);
-            SetField(185005012, Underlag_servitutersukom_inv);
-            SetField(185005013, Underlag_servitutersukom_mask);
-            SetField(185005014, Underlag_servitutersukom_utrust);
-            SetField(185005016, Underlag_servitutersukom_forlMask);
-            SetField(185005015, Underlag_servitutersukom_forlUtrust);
-            SetField(185005020, Lockat_servitutersukom_avskrAnl);
-            SetField(185005022, Lockat_servitutersukom_avskrMtrl);
-            SetField(185005023, Lockat_servitutersukom_avsattningKarens);
-            SetField(185005024, Lockat_servitutersukom_infKarens);
-            SetField(185005025, Lockat_servitutersukom_avskrOvrigt);
-            SetField(185005026, Lockat_servitutersukom_avskrInv);
-            SetField(185005027, Lockat_servitutersukom_manTant);
-            SetField(185005028, Lockat_servitutersukom_argMerv);
-            SetField(185005032, Lockat_servitutersukom_ager68Ekirf);
-            SetField(185005029, Lockat_servitutersukom_argMinv);
+            SetField(185005010, UnderlagMark);
+            SetField(185005011, UnderlagByggn);
+            SetField(185005012, UnderlagInv);
+            SetField(185005013, UnderlagMask);
+            SetField(185005014, UnderlagUtrust);
+            SetField(185005016, UnderlagForlMask);
+            SetField(185005015, UnderlagForlUtrust);
+            SetField(185005020, LockatAvskrAnl);
+            SetField(185005022, LockatAvskrMtrl);
+            SetField(185005023, LockatAvsattningKarens);
+            SetField(185005024, LockatInfKarens);
+            SetField(185005025, LockatAvskrOvrigt);
+            SetField(185005026, LockatAvskrInv);
+            SetField(185005027, LockatManTant);
+            SetField(185005028, LockatArgMerv);
+            SetField(185005032, LockatAger68Ekirf);
+            SetField(185005029, LockatArgMinv);
             #endregion
 
             // The four flags are gathered across all 590 instances, whether they are linked or

@@ -203,10 +203,10 @@ public class P_NEA : WinSkattFormWorksheet
     public void GetValuesFromAvskrivningBilagor()
     {
         bool k3Linked = false;
-        bool k2Fordran = false;
-        bool directostFordran = false;
-        bool smageneringFordran = false;
-        bool bostadsEjPermFordran = false;
+        bool k2MiljLinked = false;
+        bool k2AvskatterLinked = false;
+        bool k2BilLinked = false;
+        bool k2TeknikLinked = false;
         bool undantad = false;
 
         double k3HyrorFordran = 0;
@@ -235,7 +235,7 @@ public class P_NEA : WinSkattFormWorksheet
         {
             if (FormModel.IsLinkedTo(K2MILJ, m, NAGON_ANNAN_FASTIGHET, currentForm))
             {
-                k2Fordran = true;
+                k2MiljLinked = true;
 
                 // Both property lines of this form add into the same rent and lease totals as the
                 // other forms.
@@ -251,7 +251,7 @@ public class P_NEA : WinSkattFormWorksheet
         {
             if (FormModel.IsLinkedTo(K2AVSKATTER, m, NAGON_ANNAN_FASTIGHET, currentForm))
             {
-                directostFordran = true;
+                k2AvskatterLinked = true;
 
                 k3HyrorFordran += this.GetField(K2AVSKATTER_BELOPP_H, m);
                 k3ArrendeFordran += this.GetField(K2AVSKATTER_KOSTN_H, m);
@@ -265,7 +265,7 @@ public class P_NEA : WinSkattFormWorksheet
         {
             if (FormModel.IsLinkedTo(K2BIL, m, NAGON_ANNAN_FASTIGHET, currentForm))
             {
-                smageneringFordran = true;
+                k2BilLinked = true;
 
                 k3HyrorFordran += this.GetField(K2BIL_BELOPP_H, m);
                 k3ArrendeFordran += this.GetField(K2BIL_KOSTN_H, m);
@@ -279,7 +279,7 @@ public class P_NEA : WinSkattFormWorksheet
         {
             if (FormModel.IsLinkedTo(K2_TEKNIK, m, NAGON_ANNAN_FASTIGHET, currentForm))
             {
-                bostadsEjPermFordran = true;
+                k2TeknikLinked = true;
 
                 k3HyrorFordran += this.GetField(K2_TEKNIK_BELOPP_H, m);
                 k3ArrendeFordran += this.GetField(K2_TEKNIK_KOSTN_H, m);
@@ -313,7 +313,7 @@ public class P_NEA : WinSkattFormWorksheet
 
         // The four depreciation form kinds feed one shared pair of fields. Linking any one of them
         // is enough to lock both.
-        if (k3Linked || k2Fordran || directostFordran || smageneringFordran || bostadsEjPermFordran)
+        if (k3Linked || k2MiljLinked || k2AvskatterLinked || k2BilLinked || k2TeknikLinked)
         {
             SetReadOnlyOnControls(true, true, HYROR, ARRENDEINTAKT);
 
@@ -328,7 +328,7 @@ public class P_NEA : WinSkattFormWorksheet
             SetReadOnlyOnControls(false, false, UNDANTAGEN_FRAN_UTHYRNING, UNDANTAGEN_FRAN_UTHYRNING_AVKASTNINGSSKATT);
         }
 
-        if (!k3Linked && !k2Fordran && !directostFordran && !smageneringFordran && !bostadsEjPermFordran)
+        if (!k3Linked && !k2MiljLinked && !k2AvskatterLinked && !k2BilLinked && !k2TeknikLinked)
         {
             SetReadOnlyOnControls(false, false, HYROR, ARRENDEINTAKT);
         }

@@ -147,10 +147,10 @@ namespace Forms
                         double avskr = GetField(controlNo - 3);
                         // The percentage is scaled by the fiscal year's length factor. For
                         // example, 30 percent over a year factor of 1.5 gives 0.45.
-                        double bajs = avskr / 100 * AY;
-                        double bajs2 = CTMath.PosValue(GetField(controlNo - 2) - GetField(controlNo - 1));
+                        double avskrFactor = avskr / 100 * AY;
+                        double remainingBase = CTMath.PosValue(GetField(controlNo - 2) - GetField(controlNo - 1));
 
-                        double M2 = CTMath.MinValue(CTMath.RoundAvskr(GetField(controlNo - 2) * bajs), bajs2);
+                        double M2 = CTMath.MinValue(CTMath.RoundAvskr(GetField(controlNo - 2) * avskrFactor), remainingBase);
 
                         // A manual depreciation is only lowered, never raised, so it cannot go
                         // past the rate limit or the remaining base.
@@ -239,13 +239,13 @@ namespace Forms
                 avskrFactor = GetField(controlNo - 1) / 100.00;
             }
             
-            double bajs = CTMath.PosValue(GetField(controlNo) - GetField(controlNo + 1));
+            double remainingBase = CTMath.PosValue(GetField(controlNo) - GetField(controlNo + 1));
             double M = CTMath.RoundAvskr(GetField(controlNo) * avskrFactor);
 
           
             // The yearly depreciation never goes over what is left of the base after earlier
             // depreciation.
-            SetField(controlNo + 2, CTMath.MinValue(M, bajs));
+            SetField(controlNo + 2, CTMath.MinValue(M, remainingBase));
         }
 
         public override void SumAll()

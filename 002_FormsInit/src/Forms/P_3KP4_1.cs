@@ -267,8 +267,8 @@ public class P_3KP4_1: WinSkattFormWorksheet
     {
      // For periods from 2009 on, the amount is scaled by the period length returned by
      // GetExactAccountYearLength. Any other year format gives 0.
-     double plm=CommonTypes.Date.GetExactAccountYearLength(year,true);
-     SetField(213000042,plm*GetField(213000104)*(GetField(213000102)/100));  
+     double exactAccountYearLength=CommonTypes.Date.GetExactAccountYearLength(year,true);
+     SetField(213000042,exactAccountYearLength*GetField(213000104)*(GetField(213000102)/100));  
     }
    
     else
