@@ -40,7 +40,7 @@ public class P_3KP4_1: WinSkattFormWorksheet
 
     // Only the first four characters are read as the year. An empty RakenAr gives 0, which takes
     // the same branch as years from 2017 on.
-    long rYear = WinSkattMain.Instance.AppData.RakenAr.Length!=0 ? (long)Convert.ToInt64(WinSkattMain.Instance.AppData.RakenAr.Substring(0,4)) : 0;
+    long rYear = WinSkattMain.Instance.AppData.RakenAr.Length!=0 ? Convert.ToInt64(WinSkattMain.Instance.AppData.RakenAr.Substring(0,4)) : 0;
 
     double percent=0.0027;
     
@@ -267,8 +267,8 @@ public class P_3KP4_1: WinSkattFormWorksheet
     {
      // For periods from 2009 on, the amount is scaled by the period length returned by
      // GetExactAccountYearLength. Any other year format gives 0.
-     double plm=CommonTypes.Date.GetExactAccountYearLength(year,true);
-     SetField(213000042,plm*GetField(213000104)*(GetField(213000102)/100));  
+     double exactAccountYearLength=CommonTypes.Date.GetExactAccountYearLength(year,true);
+     SetField(213000042,exactAccountYearLength*GetField(213000104)*(GetField(213000102)/100));  
     }
    
     else
