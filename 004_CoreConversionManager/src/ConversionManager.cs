@@ -131,7 +131,7 @@ namespace CoreConversionManager
 
                                         for (int l = 0; l < fieldOld.FieldObjects.Count; l++)
                                         {
-                                            Field.FieldObject fo = new Field.FieldObject(fieldOld.FieldObjects[l] as Field.FieldObject);
+                                            Field.FieldObject fo = new Field.FieldObject(fieldOld.FieldObjects[l]);
                                             fieldNew.FieldObjects.Add(fo);
                                         }
                                         tmpPageNew.FieldList.Add(fieldNew);
@@ -182,7 +182,7 @@ namespace CoreConversionManager
 
                                             for (int l = 0; l < fieldOld.FieldObjects.Count; l++)
                                             {
-                                                Field.FieldObject fo = new Field.FieldObject(fieldOld.FieldObjects[l] as Field.FieldObject);
+                                                Field.FieldObject fo = new Field.FieldObject(fieldOld.FieldObjects[l]);
                                                 fieldNew.FieldObjects.Add(fo);
                                             }
                                             tmpPageNew.FieldList.Add(fieldNew);
@@ -190,11 +190,11 @@ namespace CoreConversionManager
 
                                         for (int l = 0; l < fieldOld.FieldObjects.Count; l++)
                                         {
-                                            Field.FieldObject fieldObjectOld = fieldOld.FieldObjects[l] as Field.FieldObject;
+                                            Field.FieldObject fieldObjectOld = fieldOld.FieldObjects[l];
                                             // A field object is copied only if the new field
                                             // already has one with the same Mode. Other modes are
                                             // left unchanged.
-                                            Field.FieldObject fieldObjectNew = (fieldNew.Get(fieldObjectOld.Mode) as Field.FieldObject);
+                                            Field.FieldObject fieldObjectNew = fieldNew.Get(fieldObjectOld.Mode);
                                             if (fieldObjectNew != null)
                                             {
                                                 fieldObjectNew.Mode = fieldObjectOld.Mode;
@@ -2332,8 +2332,8 @@ namespace CoreConversionManager
                                     {
                                         for (int k = 0; k < SADSearchField.FieldObjects.Count; k++)
                                         {
-                                            Field.FieldObject sadFO = SADSearchField.FieldObjects[k] as Field.FieldObject;
-                                            Field.FieldObject sadselfFO = SADField.FieldObjects[k] as Field.FieldObject;
+                                            Field.FieldObject sadFO = SADSearchField.FieldObjects[k];
+                                            Field.FieldObject sadselfFO = SADField.FieldObjects[k];
 
                                             sadselfFO.Mode = sadFO.Mode;
                                             sadselfFO.ShowZero = sadFO.ShowZero;

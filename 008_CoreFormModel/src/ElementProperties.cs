@@ -136,7 +136,7 @@ namespace CoreFormModel
             this.Padding = padding;
         }
 
-        public static String ColorToText(Brush brush) { return colorToTextBrushConverter.ConvertToString(brush) as String; }
+        public static String ColorToText(Brush brush) { return colorToTextBrushConverter.ConvertToString(brush); }
         public static Brush TextToColor(String text) { return colorToTextBrushConverter.ConvertFromString(text) as Brush; }
 
         /// <summary>

@@ -64,7 +64,7 @@ namespace CoreFormModel
             FormModel ret = new FormModel();
             for (int i = 0; i < Formlist.Count; i++)
             {
-                Form c = (Formlist[i] as Form).Copy() as Form;
+                Form c = (Formlist[i] as Form).Copy();
                 ret.Formlist.Add(c);
             }
             return ret;
@@ -126,7 +126,7 @@ namespace CoreFormModel
             {
                 // Removes only the first form that matches, and the break stops the loop.
                 // Duplicates with the same numbers stay, and a later call removes the next one.
-                Form f = (Form)formList[(System.Int32)i];
+                Form f = (Form)formList[i];
                 if (f.FormNo == formNo && f.MultNo == multNo)
                 {
                     formList.RemoveAt(i);
@@ -149,7 +149,7 @@ namespace CoreFormModel
         {
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (f.FormNo == formNo && f.MultNo == multNo)
                 {
                     return f;
@@ -225,7 +225,7 @@ namespace CoreFormModel
         {
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (f.SerieNo == serieNo && f.EnclNoInternal == enclNoI)
                 {
                     return f;
@@ -238,7 +238,7 @@ namespace CoreFormModel
         {
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (f.SerieNo == serieNo 
                     && f.EnclNoInternal == enclNoI
                     && formNo == f.FormNo
@@ -255,7 +255,7 @@ namespace CoreFormModel
         {
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (f.SerieNo == serieNo && f.EnclNoExternal == enclNoE)
                 {
                     return f;
@@ -269,7 +269,7 @@ namespace CoreFormModel
         {
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 // Matches only on FormNo, so the first copy in list order gives the answer
                 // whatever the copy number of the given form.
                 if(f.FormNo == form.FormNo) 
@@ -289,7 +289,7 @@ namespace CoreFormModel
         {
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (f.EnclNoInternal == enclNoI
                      && f.EnclNoExternal == enclNoE
                      && f.SerieNo == serieNo
@@ -312,7 +312,7 @@ namespace CoreFormModel
 
             for (; formList != null && i < formList.Count; i++)
             {
-                f = (Form)(formList[(System.Int32)i]);
+                f = (Form)(formList[i]);
                 if (f.FormNo == formNo)
                 {
                     f.MultNo = multNo;
@@ -329,7 +329,7 @@ namespace CoreFormModel
             long multNo = Int32.MaxValue;
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (formNo == f.FormNo
                          && multNo >= f.MultNo
                        )
@@ -349,7 +349,7 @@ namespace CoreFormModel
             long multNo = Int32.MinValue;
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (formNo == f.FormNo
                          && multNo <= f.MultNo
                        )
@@ -376,7 +376,7 @@ namespace CoreFormModel
             }
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (formNo == f.FormNo
                          && ret < f.MultNo
                          && f.MultNo < multNo
@@ -401,7 +401,7 @@ namespace CoreFormModel
 
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (formNo == f.FormNo
                          && f.MultNo < ret
                          && multNo < f.MultNo
@@ -433,7 +433,7 @@ namespace CoreFormModel
             long ret = Int32.MaxValue;
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo == f.SerieNo
                          && ret >= f.EnclNoInternal
                        )
@@ -450,7 +450,7 @@ namespace CoreFormModel
             long ret = Int32.MaxValue;
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo == f.SerieNo
                          && ret >= f.EnclNoExternal
                        )
@@ -468,7 +468,7 @@ namespace CoreFormModel
             long last = Int32.MinValue;
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo == f.SerieNo
                          && last <= f.EnclNoInternal
                        )
@@ -485,7 +485,7 @@ namespace CoreFormModel
             long last = Int32.MinValue;
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo == f.SerieNo
                          && last <= f.EnclNoExternal
                        )
@@ -507,7 +507,7 @@ namespace CoreFormModel
             }
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo == f.SerieNo
                          && ret < f.EnclNoInternal
                          && enclNoI > f.EnclNoInternal
@@ -528,7 +528,7 @@ namespace CoreFormModel
             }
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo == f.SerieNo
                          && ret < f.EnclNoExternal
                          && enclNoE > f.EnclNoExternal
@@ -553,7 +553,7 @@ namespace CoreFormModel
 
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo == f.SerieNo
                          && last > f.EnclNoInternal
                          && enclNoI < f.EnclNoInternal
@@ -575,7 +575,7 @@ namespace CoreFormModel
 
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo == f.SerieNo
                          && last > f.EnclNoExternal
                          && enclNoE < f.EnclNoExternal
@@ -593,7 +593,7 @@ namespace CoreFormModel
             long ret = Int32.MaxValue;
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (ret >= f.SerieNo)
                 {
                     ret = f.SerieNo;
@@ -609,7 +609,7 @@ namespace CoreFormModel
             long last = Int32.MinValue;
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (last <= f.SerieNo)
                 {
                     last = f.SerieNo;
@@ -631,7 +631,7 @@ namespace CoreFormModel
 
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo > f.SerieNo
                          && first < f.SerieNo
                        )
@@ -652,7 +652,7 @@ namespace CoreFormModel
 
             for (int i = 0; formList != null && i < formList.Count; i++)
             {
-                Form f = (Form)(formList[(System.Int32)i]);
+                Form f = (Form)(formList[i]);
                 if (serieNo < f.SerieNo
                          && last > f.SerieNo
                        )

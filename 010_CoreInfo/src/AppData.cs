@@ -314,7 +314,7 @@ namespace CoreInfo {
 					if (txtsplit[0] == name) {
 						// Takes everything after the first '=', so a value that itself holds '='
 						// comes back whole. For "a=b=c" the result is "b=c".
-						return ((string)saveList[i].ToString().Substring((txtsplit[0]).Length + 1));
+						return saveList[i].ToString().Substring((txtsplit[0]).Length + 1);
 					}
 				}
         	}
@@ -543,7 +543,7 @@ namespace CoreInfo {
 						}
 					}
 				}
-        		_contextButtonStatusList.Add((object)value);
+        		_contextButtonStatusList.Add(value);
 			}
 		}
 
@@ -573,7 +573,7 @@ namespace CoreInfo {
 	                    }
 	                }
 	            }
-	            _contextPopupButtonStatusList.Add((object) value);
+	            _contextPopupButtonStatusList.Add(value);
 	        }
 	    }
 	    /// <summary>
@@ -598,7 +598,7 @@ namespace CoreInfo {
 						}
 					}
 				}
-        		_appDataList.Add((object)value);
+        		_appDataList.Add(value);
 	        }
 	    }
 	    #region Nested type: Rakenskapsar

@@ -1046,7 +1046,7 @@ namespace CoreMain
                 // Encoded page number: formNo*1000 + (iPage-1)*5. For formNo 12 and page 3: (12
                 // 000 000 + 10 000) / 1000 = 12010. The division is exact. The Tag is a boxed
                 // Int64, which the (Int64) unboxing elsewhere requires.
-                TabItem0.Tag = (Int64)((formNo * 1000000 + (iPage - 1) * 5000) / 1000);
+                TabItem0.Tag = (formNo * 1000000 + (iPage - 1) * 5000) / 1000;
 
                 if (deltaForPages > 1)
                 {
@@ -3619,12 +3619,12 @@ namespace CoreMain
                     ScreenTip tmpScreenTip = new ScreenTip();
                     tmpScreenTip.Width = 450;
                     tmpScreenTip.Height = tmpCanvas.Height + 55;
-                    tmpScreenTip.Header = (object)tmpTextBlockScreenTipHeader;
-                    tmpScreenTip.Description = (object)tmpCanvas;
+                    tmpScreenTip.Header = tmpTextBlockScreenTipHeader;
+                    tmpScreenTip.Description = tmpCanvas;
                     tmpScreenTip.HorizontalContentAlignment = HorizontalAlignment.Left;
                     tmpScreenTip.HorizontalAlignment = HorizontalAlignment.Left;
 
-                    target.ToolTip = (object)tmpScreenTip;
+                    target.ToolTip = tmpScreenTip;
                     // 3 600 000 ms is one hour.
                     ToolTipService.SetShowDuration(target, 3600000);
                 }
@@ -4240,7 +4240,7 @@ namespace CoreMain
 
                 debugTimer = DateTime.MinValue;
 
-                System.Windows.Clipboard.SetData(System.Windows.DataFormats.Text, (Object)(stopMessage + ": " + result + " sekunder\n"));
+                System.Windows.Clipboard.SetData(System.Windows.DataFormats.Text, stopMessage + ": " + result + " sekunder\n");
 
                 CoreSharedResources.Dialogs.QuickMessage.Show(stopMessage + "\nDet gick " + result + " sekunder mellan kallningen av funktionerna Start och Stop.", result + " sekunder");
             }

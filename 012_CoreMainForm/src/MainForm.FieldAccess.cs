@@ -344,15 +344,15 @@ namespace CoreMainForm {
 				TextBox tb = ctrl as TextBox;
 
 				if (props.FontSize != -1) {
-					tb.FontSize = (double)props.FontSize;
+					tb.FontSize = props.FontSize;
 				}
 
 				if (props.Width != -1) {
-					tb.Width = (double)props.Width;
+					tb.Width = props.Width;
 				}
 
 				if (props.Height != -1) {
-					tb.Height = (double)props.Height;
+					tb.Height = props.Height;
 				}
 
 				if (props.TextAlignment != CoreSharedConstants.BL_TextAlignment.NULL) {
@@ -380,11 +380,11 @@ namespace CoreMainForm {
 				}
 
 				if (props.ForegroundColor != "") {
-					tb.Foreground = ElementProperties.TextToColor((string)props.ForegroundColor);
+					tb.Foreground = ElementProperties.TextToColor(props.ForegroundColor);
 				}
 
 				if (props.FontName != "") {
-					tb.FontFamily = new FontFamily((string)props.FontName);
+					tb.FontFamily = new FontFamily(props.FontName);
 				}
 
 				if (props.FontStyle != CoreSharedConstants.BL_FontStyle.NULL) {
@@ -399,7 +399,7 @@ namespace CoreMainForm {
 				if (props.FontWeight != -1) {
 					// WPF accepts only weights from 1 to 999 and throws
 					// ArgumentOutOfRangeException otherwise.
-					tb.FontWeight = FontWeight.FromOpenTypeWeight((int)props.FontWeight);
+					tb.FontWeight = FontWeight.FromOpenTypeWeight(props.FontWeight);
 				}
 
 				if (props.TextDecoration != null) {
@@ -421,7 +421,7 @@ namespace CoreMainForm {
 				}
 
 				if (props.BackgroundColor != "") {
-					tb.Background = ElementProperties.TextToColor((string)props.BackgroundColor);
+					tb.Background = ElementProperties.TextToColor(props.BackgroundColor);
 				}
 
 				tb.Padding = props.Padding;

@@ -209,7 +209,7 @@ namespace CoreMainForm
                 {
                     if (GetField(controlNo, multNo) < 100)
                     {
-                        SetField(controlNo, (double)(2000 + tmpValue), multNo);
+                        SetField(controlNo, 2000 + tmpValue, multNo);
                     }
                     else if (GetField(controlNo, multNo) > 9999)
                     {
@@ -475,13 +475,13 @@ namespace CoreMainForm
         /// </summary>
         public static long FormNoToControlNo(long formNo, long pageNo, long fieldNo)
         {
-            if ((long)(pageNo - (long)(formNo * 1000)) > 0)
+            if (pageNo - formNo * 1000 > 0)
             {
-                return (long)pageNo * 1000 + fieldNo;
+                return pageNo * 1000 + fieldNo;
             }
             else
             {
-                return ((long)formNo * 1000000) + fieldNo;
+                return formNo * 1000000 + fieldNo;
             }
         }
         public long FormNoToControlNo(long fieldNo)
@@ -622,7 +622,7 @@ namespace CoreMainForm
         {
             Form tempForm = FormModel.GetForm(formNo, multNo);
             if (tempForm != null)
-                return (long)tempForm.EnclNoInternal;
+                return tempForm.EnclNoInternal;
             return 0;
         }
 

@@ -702,7 +702,7 @@ namespace CoreMainForm
                 long controlNo = (long)clickedMenuItem.Tag;
                 // A tag of 0 is replaced with the form number times 1000000 plus the field number.
                 if (controlNo == 0)
-                    controlNo = FormNo * 1000000 + (long)ControlNoToFieldNo(clickedMenuItem.Tag.ToString());
+                    controlNo = FormNo * 1000000 + ControlNoToFieldNo(clickedMenuItem.Tag.ToString());
 
                 // Item names have the form "indexN", so Substring(5) yields N, and adding 1 gives
                 // a 1-based item number. Example: "index2" becomes 3.

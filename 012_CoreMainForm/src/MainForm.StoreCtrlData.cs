@@ -444,14 +444,14 @@ namespace CoreMainForm
                     // Canvas.GetLeft gives NaN when no left is set on the box. NaN never equals a
                     // stored number, so a stored Left on an unplaced box counts as changed. Top
                     // below works the same way.
-                    if (Canvas.GetLeft((UIElement)txtBox) != textField.ElementInfo.Left)
+                    if (Canvas.GetLeft(txtBox) != textField.ElementInfo.Left)
                     {
                         changed = true;
                     }
                 }
                 if (!changed && textField.ElementInfo.Top != null)
                 {
-                    if (Canvas.GetTop((UIElement)txtBox) != textField.ElementInfo.Top)
+                    if (Canvas.GetTop(txtBox) != textField.ElementInfo.Top)
                     {
                         changed = true;
                     }

@@ -33,7 +33,7 @@ namespace CoreMainForm
                 string[] nameArr = txtBox.Name.Split('_');
                 // Control names end with "_" and the field number, so the last part of the name is
                 // the field key. A name without a numeric last part makes long.Parse throw.
-                CoreFormModel.Field field = (CoreFormModel.Field)page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
+                CoreFormModel.Field field = page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
 
                 if (field != null)
                 {
@@ -255,7 +255,7 @@ namespace CoreMainForm
                 ActiproSoftware.Windows.Controls.Calendar.DateTimePicker dateTimePick = obj as ActiproSoftware.Windows.Controls.Calendar.DateTimePicker;
                 TextBox txtBox = MainCore.DateTimePicker_GetTextBox(dateTimePick);
                 string[] nameArr = dateTimePick.Name.Split('_');
-                CoreFormModel.Field field = (CoreFormModel.Field)page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
+                CoreFormModel.Field field = page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
 
                 if (field != null)
                 {
@@ -290,7 +290,7 @@ namespace CoreMainForm
             {
                 Neodynamic.WPF.BarcodeProfessional bcode = obj as Neodynamic.WPF.BarcodeProfessional;
                 string[] nameArr = bcode.Name.Split('_');
-                CoreFormModel.Field field = (CoreFormModel.Field)page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
+                CoreFormModel.Field field = page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
 
                 // Both the shown text and the encoded code follow the field text, and either one
                 // differing rewrites both.
@@ -304,7 +304,7 @@ namespace CoreMainForm
             {
                 Expander expander = obj as Expander;
                 string[] nameArr = expander.Name.Split('_');
-                CoreFormModel.Field field = (CoreFormModel.Field)page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
+                CoreFormModel.Field field = page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
 
                 // Update IsExpanded
                 if (field.GetCurrent().Value == 1)
@@ -367,7 +367,7 @@ namespace CoreMainForm
             {
                 CheckBox checkBox = obj as CheckBox;
                 string[] nameArr = checkBox.Name.Split('_');
-                CoreFormModel.Field field = (CoreFormModel.Field)page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
+                CoreFormModel.Field field = page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
 
                 if (field.GetCurrent().Value == 1)
                     checkBox.IsChecked = true;
@@ -378,7 +378,7 @@ namespace CoreMainForm
             {
                 RadioButton radioBtn = obj as RadioButton;
                 string[] nameArr = radioBtn.Name.Split('_');
-                CoreFormModel.Field field = (CoreFormModel.Field)page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
+                CoreFormModel.Field field = page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
 
                 if (field.GetCurrent().Value == 1)
                     radioBtn.IsChecked = true;
@@ -390,7 +390,7 @@ namespace CoreMainForm
                 RichTextBox richText = obj as RichTextBox;
 
                 string[] nameArr = richText.Name.Split('_');
-                CoreFormModel.Field field = (CoreFormModel.Field)page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
+                CoreFormModel.Field field = page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
 
                 string lf = "";
                 lf = lf + '\n';
@@ -427,7 +427,7 @@ namespace CoreMainForm
             {
                 ComboBox comboBox = obj as ComboBox;
                 string[] nameArr = comboBox.Name.Split('_');
-                CoreFormModel.Field field = (CoreFormModel.Field)page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
+                CoreFormModel.Field field = page.GetField(long.Parse(nameArr[nameArr.Length - 1]));
 
                 if (field != null)
                 {
@@ -539,43 +539,43 @@ namespace CoreMainForm
             else if (obj.GetType() == typeof(ActiproSoftware.Windows.Controls.Calendar.DateTimePicker))
             {
                 ActiproSoftware.Windows.Controls.Calendar.DateTimePicker datePicker = obj as ActiproSoftware.Windows.Controls.Calendar.DateTimePicker;
-                this.ControlNo = (string)datePicker.Name;
+                this.ControlNo = datePicker.Name;
                 this.FieldType = GetFieldType(datePicker.Tag.ToString());
             }
             else if (obj.GetType() == typeof(CheckBox))
             {
                 CheckBox checkBox = obj as CheckBox;
-                this.ControlNo = (string)checkBox.Name;
+                this.ControlNo = checkBox.Name;
                 this.FieldType = GetFieldType(checkBox.Tag.ToString());
             }
             else if (obj.GetType() == typeof(RadioButton))
             {
                 RadioButton radioBtn = obj as RadioButton;
-                this.ControlNo = (string)radioBtn.Name;                
+                this.ControlNo = radioBtn.Name;                
                 this.FieldType = GetFieldType(radioBtn.Tag.ToString());
             }
             else if (obj.GetType() == typeof(RichTextBox))
             {
                 RichTextBox richTextBox = obj as RichTextBox;
-                this.ControlNo = (string)richTextBox.Name;
+                this.ControlNo = richTextBox.Name;
                 this.FieldType = 7; // Rich editext box
             }
             else if (obj.GetType() == typeof(Expander))
             {
                 Expander expander = obj as Expander;
-                this.ControlNo = (string)expander.Name;
+                this.ControlNo = expander.Name;
                 this.FieldType = 8; // Expander box
             }
             else if (obj.GetType() == typeof(ComboBox))
             {
                 ComboBox comboBox = obj as ComboBox;
-                this.ControlNo = (string)comboBox.Name;
+                this.ControlNo = comboBox.Name;
                 this.FieldType = 9; // Combo box
             }
             else if (obj.GetType() == typeof(Neodynamic.WPF.BarcodeProfessional))
             {
                 Neodynamic.WPF.BarcodeProfessional bcode = obj as Neodynamic.WPF.BarcodeProfessional;
-                this.ControlNo = (string)bcode.Name;
+                this.ControlNo = bcode.Name;
                 this.FieldType = GetFieldType(bcode.Tag.ToString());
             }
 
@@ -609,7 +609,7 @@ namespace CoreMainForm
                 if (page != null)
                 {
                     long fieldNo = ControlNoToFieldNo(controlNo);
-                    field = (CoreFormModel.Field)page.GetField(fieldNo);
+                    field = page.GetField(fieldNo);
 
                     if (field != null)
                     {
@@ -641,7 +641,7 @@ namespace CoreMainForm
                 if (page != null)
                 {
                     long fieldNo = ControlNoToFieldNo(controlNo);
-                    field = (CoreFormModel.Field)page.GetField(fieldNo);
+                    field = page.GetField(fieldNo);
 
                     if (field != null)
                     {
@@ -1023,7 +1023,7 @@ namespace CoreMainForm
                 if (page != null)
                 {
                     long fieldNo = ControlNoToFieldNo(controlNo);
-                    field = (CoreFormModel.Field)page.GetField(fieldNo);
+                    field = page.GetField(fieldNo);
 
                     if (field != null)
                     {

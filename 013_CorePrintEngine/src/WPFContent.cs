@@ -591,14 +591,14 @@ namespace CorePrintEngine
                else if (fieldType == "D")
                {
                   // Decimal field format xxxxxxxx.al 00000000.50 negativa tal ska med minus
-                  var decimalPart = (field.GetCurrent().Value.HasValue == false) ? null : (double?)field.GetCurrent().Value - (int)field.GetCurrent().Value.Value;
+                  var decimalPart = (field.GetCurrent().Value.HasValue == false) ? null : field.GetCurrent().Value - (int)field.GetCurrent().Value.Value;
                   // The cast to int limits this to values within the Int32 range.
                   textBox.Text = (field.GetCurrent().Value.HasValue == false) ? "" : (decimalPart == 0) ? CoreCommonTypes.FormatString.ThousandSeparator(CoreCommonTypes.FormatString.SetNoOfDecimals(field.GetCurrent().Value.ToString(), 0)) : CoreCommonTypes.FormatString.ThousandSeparator(string.Format("{0:0.00}", field.GetCurrent().Value));
                }
                else if (fieldType == "F")
                {
                   // Finance field 1 = 1.00 0.666666666 = 0.6667 33.33 = 33.33 
-                  var decimalPart = (field.GetCurrent().Value.HasValue == false) ? null : (double?)field.GetCurrent().Value - (int)field.GetCurrent().Value.Value;
+                  var decimalPart = (field.GetCurrent().Value.HasValue == false) ? null : field.GetCurrent().Value - (int)field.GetCurrent().Value.Value;
                   // Whole numbers and null are handled as in the integer case.
                   if (field.GetCurrent().Value.HasValue == false || decimalPart == 0)
                   {

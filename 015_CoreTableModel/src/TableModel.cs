@@ -301,7 +301,7 @@ namespace CoreTableModel
                 returnList.Add("~<~");
                 for (int r = 0; r < dataTable.Rows.Count; r++)
                 {
-                    DataRow dataRow = dataTable.Rows[r] as DataRow;
+                    DataRow dataRow = dataTable.Rows[r];
                     returnList.Add("~<~");
                     for (int c = 0; c < dataRow.ItemArray.Length; c++)
                     {
