@@ -3259,13 +3259,13 @@ namespace CoreMain
             {
                 if (objList[i].GetType() == typeof(Polygon))
                 {
-                    Polygon triange = objList[i] as Polygon;
-                    if (triange.Tag != null && triange.Tag.ToString().StartsWith("Berakningshjalp"))
+                    Polygon triangle = objList[i] as Polygon;
+                    if (triangle.Tag != null && triangle.Tag.ToString().StartsWith("Berakningshjalp"))
                     {
-                        if (triange.Parent.GetType() == typeof(Canvas))
-                            (triange.Parent as Canvas).Children.Remove(triange);
-                        else if (triange.Parent.GetType() == typeof(Grid))
-                            (triange.Parent as Grid).Children.Remove(triange);
+                        if (triangle.Parent.GetType() == typeof(Canvas))
+                            (triangle.Parent as Canvas).Children.Remove(triangle);
+                        else if (triangle.Parent.GetType() == typeof(Grid))
+                            (triangle.Parent as Grid).Children.Remove(triangle);
                     }
                 }
             }
@@ -3298,22 +3298,22 @@ namespace CoreMain
             {
                 if (objList[i].GetType() == typeof(Polygon))
                 {
-                    Polygon triange = objList[i] as Polygon;
-                    if (triange.Tag != null && triange.Tag.ToString().StartsWith("Berakningshjalp"))
+                    Polygon triangle = objList[i] as Polygon;
+                    if (triangle.Tag != null && triangle.Tag.ToString().StartsWith("Berakningshjalp"))
                     {
-                        Int64 fieldNo = Int64.Parse(triange.Tag.ToString().Split(new[] { '_' })[1]);
+                        Int64 fieldNo = Int64.Parse(triangle.Tag.ToString().Split(new[] { '_' })[1]);
                         if (tmpFieldNo == fieldNo)
                         {
-                            if (triange.Parent.GetType() == typeof(Canvas))
+                            if (triangle.Parent.GetType() == typeof(Canvas))
                             {
-                                Canvas canvas = triange.Parent as Canvas;
-                                canvas.Children.Remove(triange);
+                                Canvas canvas = triangle.Parent as Canvas;
+                                canvas.Children.Remove(triangle);
                                 canvas.UpdateLayout();
                             }
-                            else if (triange.Parent.GetType() == typeof(Grid))
+                            else if (triangle.Parent.GetType() == typeof(Grid))
                             {
-                                Grid grid = triange.Parent as Grid;
-                                grid.Children.Remove(triange);
+                                Grid grid = triangle.Parent as Grid;
+                                grid.Children.Remove(triangle);
                                 grid.UpdateLayout();
                             }
 
@@ -3335,11 +3335,11 @@ namespace CoreMain
         {
             double width = 5;
 
-            Polygon triange = new Polygon();
+            Polygon triangle = new Polygon();
 
-            triange.Stroke = System.Windows.Media.Brushes.Black;
-            triange.Fill = System.Windows.Media.Brushes.Blue;
-            triange.StrokeThickness = 0.2;
+            triangle.Stroke = System.Windows.Media.Brushes.Black;
+            triangle.Fill = System.Windows.Media.Brushes.Blue;
+            triangle.StrokeThickness = 0.2;
             Point point0 = new Point(0, 0);
             Point point1 = new Point(-width, 0);
             Point point2 = new Point(0, width);
@@ -3348,33 +3348,33 @@ namespace CoreMain
             myPointCollection.Add(point0);
             myPointCollection.Add(point1);
             myPointCollection.Add(point2);
-            triange.Points = myPointCollection;
+            triangle.Points = myPointCollection;
 
             // Clicks and Tab keep going to the TextBox.
-            triange.IsHitTestVisible = false;
-            triange.Focusable = false;
+            triangle.IsHitTestVisible = false;
+            triangle.Focusable = false;
 
             if (target.Parent.GetType() == typeof(Canvas))
             {
                 Canvas canvas = target.Parent as Canvas;
-                canvas.Children.Add(triange);
+                canvas.Children.Add(triangle);
                 canvas.UpdateLayout();
             }
             else if (target.Parent.GetType() == typeof(Grid))
             {
                 Grid grid = target.Parent as Grid;
-                grid.Children.Add(triange);
+                grid.Children.Add(triangle);
                 grid.UpdateLayout();
             }
 
             String[] items = target.Name.Split(new[] { '_' });
             // RemoveBerakningshjalpUIElement reads the field number back from this tag.
-            triange.Tag = "Berakningshjalp_" + items[3];
+            triangle.Tag = "Berakningshjalp_" + items[3];
 
             double padding = 1;
 
-            Canvas.SetTop(triange, Canvas.GetTop(target) + padding);
-            Canvas.SetLeft(triange, Canvas.GetLeft(target) + target.Width - padding);
+            Canvas.SetTop(triangle, Canvas.GetTop(target) + padding);
+            Canvas.SetLeft(triangle, Canvas.GetLeft(target) + target.Width - padding);
 
 
             Int64 tmpFieldNo = Int64.Parse(items[3]);

@@ -112,7 +112,7 @@ namespace CoreMainForm
             {
                 if ((i % 2) == 0)
                 {
-                    tempNum = (sumsum(int.Parse(pnr[i].ToString()) * 2));
+                    tempNum = (SumOfDigits(int.Parse(pnr[i].ToString()) * 2));
                 }
                 else
                 {
@@ -147,10 +147,10 @@ namespace CoreMainForm
         }
 
         /// <summary>
-        /// Sums all the parts (when the number is bigger than 9, then sumsum(123) = 1 + 2 + 3)
+        /// Sums all the parts (when the number is bigger than 9, then SumOfDigits(123) = 1 + 2 + 3)
         /// (eq. f.ex 123 => 1 + 2 + 3 = 6)
         /// </summary>        
-        private int sumsum(int sum)
+        private int SumOfDigits(int sum)
         {
             string t = sum.ToString();
             int tempSum = 0;
@@ -464,7 +464,7 @@ namespace CoreMainForm
         public virtual int PreProcessEvents(long controlNo) {
             return 0; 
         }
-        public virtual int PostProcessEvenets(long controlNo) {
+        public virtual int PostProcessEvents(long controlNo) {
             return 0; 
         }
 

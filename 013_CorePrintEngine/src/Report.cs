@@ -807,7 +807,7 @@ namespace CorePrintEngine
         /// Completed is true only from the completion handlers; progress notifications pass false
         /// with a "level - number" status.
         /// </summary>
-        internal delegate void AsyncPrintChangeHandler(object printHelper, AsyncPrintEventArgs asycnInformation);
+        internal delegate void AsyncPrintChangeHandler(object printHelper, AsyncPrintEventArgs asyncInformation);
         internal event AsyncPrintChangeHandler OnAsyncPrintChange;
 
         #region Printing Methods

@@ -956,7 +956,7 @@ namespace CoreDataBase
 					myRegistry.SubKey = "Software\\BL\\BL Klient\\BL Klient Besk 2017\\databas\\anvandarnamn";
 					string anvName = myRegistry.Read("");
 					myRegistry.SubKey = "Software\\BL\\BL Klient\\BL Klient Besk 2017\\databas\\losenord";
-					string losEn = myRegistry.Read("");
+					string losenord = myRegistry.Read("");
                     myRegistry.SubKey = "Software\\BL\\BL Klient\\BL Klient Besk 2017\\databas\\server";
                     string server = myRegistry.Read("");
                     myRegistry.SubKey = "Software\\BL\\BL Klient\\BL Klient Besk 2017\\databas\\namn";
@@ -1031,7 +1031,7 @@ namespace CoreDataBase
                     myRegistry.SubKey = "Software\\BL\\BL Klient\\BL Klient Besk 2017\\databas\\anvandarnamn";
                     string anvName = myRegistry.Read("");
                     myRegistry.SubKey = "Software\\BL\\BL Klient\\BL Klient Besk 2017\\databas\\losenord";
-                    string losEn = myRegistry.Read("");
+                    string losenord = myRegistry.Read("");
                     myRegistry.SubKey = "Software\\BL\\BL Klient\\BL Klient Besk 2017\\databas\\server";
                     string server = myRegistry.Read("");
                     myRegistry.SubKey = "Software\\BL\\BL Klient\\BL Klient Besk 2017\\databas\\namn";
@@ -1045,7 +1045,7 @@ namespace CoreDataBase
 					SqlConnection sqlConnection = null;
                     // Windows authentication is used only when both the user name and the password
                     // are empty. If either is set, SQL login is used with both values.
-                    if (anvName == "" && losEn == "")
+                    if (anvName == "" && losenord == "")
                     {
                         sqlConnection = new SqlConnection("Server=" + server +
                             ";Database=" + namn +
@@ -1054,7 +1054,7 @@ namespace CoreDataBase
                     else 
                     {
                         sqlConnection = new SqlConnection("user id=" + anvName + ";" +
-                                                            "password=" + losEn + ";server=" + server + ";database=" + namn);
+                                                            "password=" + losenord + ";server=" + server + ";database=" + namn);
                     }
 
                     sqlConnection.Open();
