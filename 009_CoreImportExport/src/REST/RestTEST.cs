@@ -76,9 +76,9 @@ namespace CoreImportExport.REST
 
             http.ContentLength = bs.Length;
 
-            Stream streamre = http.GetRequestStream();
-            streamre.Write(bs, 0, bs.Length);
-            streamre.Close();
+            Stream requestStream = http.GetRequestStream();
+            requestStream.Write(bs, 0, bs.Length);
+            requestStream.Close();
 
             return GetResponse(http, encoding);
         }
