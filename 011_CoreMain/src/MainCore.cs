@@ -5494,8 +5494,7 @@ namespace CoreMain
 
         public virtual String GetTabItemToWorksheetText(Int64 formNo, Int64 multNo)
         {
-            String formText = "";
-            return formText;
+            return "";
         }
 
         /// <summary>

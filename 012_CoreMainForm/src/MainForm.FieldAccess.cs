@@ -526,9 +526,7 @@ namespace CoreMainForm {
 			// This reverses the text reference. If the name gives 3 and the worksheet part is "3",
 			// then (3,000,000 + 2 * 5000) / 1000 = 3010. Index 1 maps to the page at the start of
 			// that range.
-			long PageNo = ((WorkSheetNo * 1000000) + ((long.Parse(stringArray[2]) - 1) * 5000)) / 1000;
-
-			return PageNo;
+			return ((WorkSheetNo * 1000000) + ((long.Parse(stringArray[2]) - 1) * 5000)) / 1000;
 		}
 
 		public long GetControlNo(string[] stringArray) {
@@ -538,9 +536,7 @@ namespace CoreMainForm {
 			// FormatException on a non-numeric part.
 			long BasePageNo = (WorkSheetNo * 1000000) + ((long.Parse(stringArray[2]) - 1) * 5000);
 			long FieldNo = long.Parse(stringArray[3]);
-			long CtrlNo = BasePageNo + FieldNo;
-
-			return CtrlNo;
+			return BasePageNo + FieldNo;
 		}
 
 		/// <summary>

@@ -820,8 +820,7 @@ namespace CorePrintEngine
         /// <returns></returns>
         private XpsDocumentWriter GetPrintXpsDocumentWriter(PrintQueue pq)
         {
-            XpsDocumentWriter _xpsdw = PrintQueue.CreateXpsDocumentWriter(pq);
-            return _xpsdw;
+            return PrintQueue.CreateXpsDocumentWriter(pq);
         }
 
         #endregion

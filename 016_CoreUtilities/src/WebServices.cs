@@ -226,9 +226,7 @@ namespace CoreUtilities
                             string responseText = streamReader.ReadToEnd();
 
                             JavaScriptSerializer serializer = new JavaScriptSerializer();
-                            StatusResponseBS response_OK = serializer.Deserialize<StatusResponseBS>(responseText);
-
-                            return response_OK;
+                            return serializer.Deserialize<StatusResponseBS>(responseText);
                         }
 
                     case HttpStatusCode.InternalServerError:

@@ -166,9 +166,7 @@ namespace NORTAVEL.API.Clients
                     { ExportedByPropertyName, "!" + exportedBy },
                 };
 
-            List<NavetFileMeta> filesResult = GetFileList(service, cin, path, filterProperties);
-
-            return filesResult;
+            return GetFileList(service, cin, path, filterProperties);
         }
 
         /// <summary>
@@ -192,9 +190,7 @@ namespace NORTAVEL.API.Clients
                     { ImportedByPropertyName + importedBy, ImportedByPropertyValue },
                 };
 
-            List<NavetFileMeta> filesResult = GetFileList(service, cin, path, filterProperties);
-
-            return filesResult;
+            return GetFileList(service, cin, path, filterProperties);
         }
 
         /// <summary>
@@ -216,9 +212,7 @@ namespace NORTAVEL.API.Clients
                     { RejectedByPropertyName + rejectedBy, RejectedByPropertyValue },
                 };
 
-            List<NavetFileMeta> filesResult = GetFileList(service, cin, path, filterProperties);
-
-            return filesResult;
+            return GetFileList(service, cin, path, filterProperties);
         }
 
         /// <summary>
