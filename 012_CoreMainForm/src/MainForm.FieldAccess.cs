@@ -344,15 +344,15 @@ namespace CoreMainForm {
 				TextBox tb = ctrl as TextBox;
 
 				if (props.FontSize != -1) {
-					tb.FontSize = (double)props.FontSize;
+					tb.FontSize = props.FontSize;
 				}
 
 				if (props.Width != -1) {
-					tb.Width = (double)props.Width;
+					tb.Width = props.Width;
 				}
 
 				if (props.Height != -1) {
-					tb.Height = (double)props.Height;
+					tb.Height = props.Height;
 				}
 
 				if (props.TextAlignment != CoreSharedConstants.BL_TextAlignment.NULL) {
@@ -380,11 +380,11 @@ namespace CoreMainForm {
 				}
 
 				if (props.ForegroundColor != "") {
-					tb.Foreground = ElementProperties.TextToColor((string)props.ForegroundColor);
+					tb.Foreground = ElementProperties.TextToColor(props.ForegroundColor);
 				}
 
 				if (props.FontName != "") {
-					tb.FontFamily = new FontFamily((string)props.FontName);
+					tb.FontFamily = new FontFamily(props.FontName);
 				}
 
 				if (props.FontStyle != CoreSharedConstants.BL_FontStyle.NULL) {
@@ -399,7 +399,7 @@ namespace CoreMainForm {
 				if (props.FontWeight != -1) {
 					// WPF accepts only weights from 1 to 999 and throws
 					// ArgumentOutOfRangeException otherwise.
-					tb.FontWeight = FontWeight.FromOpenTypeWeight((int)props.FontWeight);
+					tb.FontWeight = FontWeight.FromOpenTypeWeight(props.FontWeight);
 				}
 
 				if (props.TextDecoration != null) {
@@ -421,7 +421,7 @@ namespace CoreMainForm {
 				}
 
 				if (props.BackgroundColor != "") {
-					tb.Background = ElementProperties.TextToColor((string)props.BackgroundColor);
+					tb.Background = ElementProperties.TextToColor(props.BackgroundColor);
 				}
 
 				tb.Padding = props.Padding;
@@ -526,9 +526,7 @@ namespace CoreMainForm {
 			// This reverses the text reference. If the name gives 3 and the worksheet part is "3",
 			// then (3,000,000 + 2 * 5000) / 1000 = 3010. Index 1 maps to the page at the start of
 			// that range.
-			long PageNo = ((WorkSheetNo * 1000000) + ((long.Parse(stringArray[2]) - 1) * 5000)) / 1000;
-
-			return PageNo;
+			return ((WorkSheetNo * 1000000) + ((long.Parse(stringArray[2]) - 1) * 5000)) / 1000;
 		}
 
 		public long GetControlNo(string[] stringArray) {
@@ -538,9 +536,7 @@ namespace CoreMainForm {
 			// FormatException on a non-numeric part.
 			long BasePageNo = (WorkSheetNo * 1000000) + ((long.Parse(stringArray[2]) - 1) * 5000);
 			long FieldNo = long.Parse(stringArray[3]);
-			long CtrlNo = BasePageNo + FieldNo;
-
-			return CtrlNo;
+			return BasePageNo + FieldNo;
 		}
 
 		/// <summary>
