@@ -32,7 +32,7 @@ namespace ContextPanel
         {
             if (WinSkattMain.Instance.ActiveForm != null)
             {
-                WinSkattEventManager.WinSkattEventManager.Instance.Undo(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo));
+                WinSkattEventManager.WinSkattEventManager.Instance.Undo(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo));
             }
         }
 
@@ -40,7 +40,7 @@ namespace ContextPanel
         {
             if (WinSkattMain.Instance.ActiveForm != null)
             {
-                WinSkattEventManager.WinSkattEventManager.Instance.Redo(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo));
+                WinSkattEventManager.WinSkattEventManager.Instance.Redo(WinSkattMain.Instance.FormModel.GetForm(WinSkattMain.Instance.ActiveForm.FormNo, WinSkattMain.Instance.ActiveForm.MultNo));
             }
         }
 
@@ -88,7 +88,7 @@ namespace ContextPanel
             // controls show the new totals.
             if (WinSkattMain.Instance.OnGuideSIEClick(sender, e) && WinSkattMain.Instance.ActiveForm.FormNo != 1L)
             {
-                ((FormControlEvent)(WinSkattFormWorksheet)WinSkattMain.Instance.ActiveForm).SumAll();
+                ((WinSkattFormWorksheet)WinSkattMain.Instance.ActiveForm).SumAll();
                 ((WinSkattFormWorksheet)WinSkattMain.Instance.ActiveForm).UpdateCtrls();
             }
         }
@@ -100,7 +100,7 @@ namespace ContextPanel
             // SruKontrollGoToForm reads those same two fields back for main form 102.
             WinSkattFormWorksheet worksheet = (WinSkattFormWorksheet)WinSkattMain.Instance.ActiveForm;
             long formNo = worksheet.FormNo;
-            long multNo = ((FormControlEvent)worksheet).MultNo;
+            long multNo = worksheet.MultNo;
             WinSkattMain.Instance.ShowForm(800L, 1L);
             ((WinSkattFormWorksheet)WinSkattMain.Instance.ActiveForm).SetField(800000004L, formNo, 1L, null);
             ((WinSkattFormWorksheet)WinSkattMain.Instance.ActiveForm).SetField(800000005L, multNo, 1L, null);
@@ -136,7 +136,7 @@ namespace ContextPanel
             }
             if (WinSkattMain.Instance.GetAktieKurser(button.Name.Contains("Historiska")))
             {
-                ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                WinSkattMain.Instance.ActiveForm.PreProcessForm();
             }
         }
 
@@ -168,7 +168,7 @@ namespace ContextPanel
             {
                 TaBortVardepapper.Open();
             }
-            ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+            WinSkattMain.Instance.ActiveForm.PreProcessForm();
         }
 
         private void Print(object sender, RoutedEventArgs e)
@@ -198,7 +198,7 @@ namespace ContextPanel
         {
             RibbonCheckBox checkBox = sender as RibbonCheckBox;
             long formNo = WinSkattMain.Instance.ActiveForm.FormNo;
-            long multNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+            long multNo = WinSkattMain.Instance.ActiveForm.MultNo;
             // Checking the box records "rbDoljNoll" as on for this form and copy; unchecking
             // removes the record. The form is then reprocessed so the new status takes effect.
             if (checkBox.IsChecked.Value)
@@ -209,13 +209,13 @@ namespace ContextPanel
             {
                 WinSkattMain.Instance.AppData.RemoveContextButtonStatus(formNo, multNo, "rbDoljNoll");
             }
-            ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+            WinSkattMain.Instance.ActiveForm.PreProcessForm();
         }
 
         private void Depaer(object sender, RoutedEventArgs e)
         {
             DepaDlg.Open();
-            ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+            WinSkattMain.Instance.ActiveForm.PreProcessForm();
         }
 
         private void KopSaljAktier(object sender, RoutedEventArgs e)
@@ -229,7 +229,7 @@ namespace ContextPanel
             AktierKopSaljDlg.Open();
             if (!AktierKopSaljDlg.Cancel)
             {
-                ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                WinSkattMain.Instance.ActiveForm.PreProcessForm();
             }
         }
 
@@ -349,7 +349,7 @@ namespace ContextPanel
             if (!JobbSkatteAvdrag.Cancel)
             {
                 WinSkattMain.Instance.ActiveForm.UpdateCtrls();
-                ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                WinSkattMain.Instance.ActiveForm.PreProcessForm();
             }
         }
 
@@ -361,7 +361,7 @@ namespace ContextPanel
         private void GetValuesFromNE_NEA_Click(object sender, RoutedEventArgs e)
         {
             WinSkattMain.Instance.ActiveForm.GetValuesFromNENEA();
-            ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+            WinSkattMain.Instance.ActiveForm.PreProcessForm();
             WinSkattMain.Instance.ActiveForm.UpdateCtrls();
         }
 
@@ -462,13 +462,13 @@ namespace ContextPanel
             // The K4 delete warning is turned off during the rebuild so replacing the rows does
             // not prompt for each one. It is turned back on at the end.
             WinSkattMain.Instance.ShowDeleteWarningK4 = false;
-            long multNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+            long multNo = WinSkattMain.Instance.ActiveForm.MultNo;
             ((WinSkattFormWorksheet)WinSkattMain.Instance.ActiveForm).MakeFromTransactions();
             // Only copy 1 is reprocessed and refreshed here. For form 225, linked totals are also
             // summed into form 102. Every path then shows copy 1 of the active form.
             if (multNo == 1L)
             {
-                ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                WinSkattMain.Instance.ActiveForm.PreProcessForm();
                 if (WinSkattMain.Instance.ActiveForm.FormNo == 225L)
                 {
                     WinSkattMain.Instance.ActiveForm.SumLinkedForms(102L, 225L, true);
@@ -493,11 +493,11 @@ namespace ContextPanel
                 return;
             }
             WinSkattMain.Instance.ShowDeleteWarningK4 = false;
-            long multNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+            long multNo = WinSkattMain.Instance.ActiveForm.MultNo;
             ((WinSkattFormWorksheet)WinSkattMain.Instance.CreateTemplateForm(272000L, batMultNo)).MakeK4FromBAT();
             if (multNo == 1L)
             {
-                ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                WinSkattMain.Instance.ActiveForm.PreProcessForm();
                 WinSkattMain.Instance.ActiveForm.UpdateCtrls();
             }
             else
@@ -522,7 +522,7 @@ namespace ContextPanel
             columns.Add("Förändring (%)");
             columns.Add("Snitt ansk.");
             long formNo = WinSkattMain.Instance.ActiveForm.FormNo;
-            long multNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+            long multNo = WinSkattMain.Instance.ActiveForm.MultNo;
             for (int i = 0; i < menu.Items.Count; i++)
             {
                 CheckBox checkBox = menu.Items[i] as CheckBox;
@@ -598,7 +598,7 @@ namespace ContextPanel
         {
             RibbonButton button = sender as RibbonButton;
             long formNo = WinSkattMain.Instance.ActiveForm.FormNo;
-            long multNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+            long multNo = WinSkattMain.Instance.ActiveForm.MultNo;
             // Toggles "rbK4Datum" for this form and copy, and sets the label to match the new
             // state.
             if (!WinSkattMain.Instance.AppData.GetContextButtonStatus(formNo, multNo, "rbK4Datum"))
@@ -669,7 +669,7 @@ namespace ContextPanel
             else if (radioButton != null)
             {
                 long formNo = WinSkattMain.Instance.ActiveForm.FormNo;
-                long multNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+                long multNo = WinSkattMain.Instance.ActiveForm.MultNo;
                 long selectedNo = long.Parse(radioButton.Tag.ToString());
                 // The radio choice is stored as on, and every other radio item's record is
                 // removed, so at most one choice stays recorded for this form and copy.
@@ -794,7 +794,7 @@ namespace ContextPanel
         private void FormManager_ContextButtonPressed(object sender, RoutedEventArgs e)
         {
             RibbonButton button = sender as RibbonButton;
-            long pageNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PageNo;
+            long pageNo = WinSkattMain.Instance.ActiveForm.PageNo;
             // The page number selects which of the four attachment-manager pages handles the
             // action. The first child of the last-clicked item's header panel is passed along as
             // its button. Afterwards the document is always marked dirty, even when no page
@@ -829,7 +829,7 @@ namespace ContextPanel
             {
                 toPrinter = false;
             }
-            long pageNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PageNo;
+            long pageNo = WinSkattMain.Instance.ActiveForm.PageNo;
             if (pageNo == 1000L)
             {
                 P_BILAGEHANTERARE_1_Init.GetActiveForm().PrintMarkedForms(toPrinter);
@@ -857,7 +857,7 @@ namespace ContextPanel
             {
                 toPrinter = false;
             }
-            long pageNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PageNo;
+            long pageNo = WinSkattMain.Instance.ActiveForm.PageNo;
             if (pageNo == 1000L)
             {
                 P_BILAGEHANTERARE_1_Init.GetActiveForm().PrintAllForms(toPrinter);
@@ -885,7 +885,7 @@ namespace ContextPanel
             {
                 toPrinter = false;
             }
-            long pageNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PageNo;
+            long pageNo = WinSkattMain.Instance.ActiveForm.PageNo;
             if (pageNo == 1000L)
             {
                 P_BILAGEHANTERARE_1_Init.GetActiveForm().PrintSelectedForms(toPrinter);
@@ -917,7 +917,7 @@ namespace ContextPanel
             }
             RibbonMenu menu = new RibbonMenu();
             long formNo = WinSkattMain.Instance.ActiveForm.FormNo;
-            long multNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+            long multNo = WinSkattMain.Instance.ActiveForm.MultNo;
             long itemNo = 1L;
             // Item numbers start at 1 and follow the order of the popup items. A Tag of "R" builds
             // single-choice radio buttons; any other Tag builds checkboxes. Each item shows its
@@ -968,7 +968,7 @@ namespace ContextPanel
                 popupButton = (radioButton.Parent as RibbonMenu).Parent as RibbonPopupButton;
             }
             long formNo = WinSkattMain.Instance.ActiveForm.FormNo;
-            long multNo = ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+            long multNo = WinSkattMain.Instance.ActiveForm.MultNo;
             long itemNo;
             bool keepOpen = true;
             if (checkBox != null)
@@ -1050,7 +1050,7 @@ namespace ContextPanel
         {
             WinSkattMain.Instance.ActiveForm.GetValuesFromINK2();
             WinSkattMain.Instance.ActiveForm.UpdateCtrls();
-            ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+            WinSkattMain.Instance.ActiveForm.PreProcessForm();
             e.Handled = true;
         }
 
@@ -1058,7 +1058,7 @@ namespace ContextPanel
         {
             WinSkattMain.Instance.ActiveForm.GetValuesFromINK1();
             WinSkattMain.Instance.ActiveForm.UpdateCtrls();
-            ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+            WinSkattMain.Instance.ActiveForm.PreProcessForm();
             e.Handled = true;
         }
 
@@ -1066,7 +1066,7 @@ namespace ContextPanel
         {
             if (WinSkattMain.Instance.ActiveForm.GetValuesFromK10())
             {
-                ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                WinSkattMain.Instance.ActiveForm.PreProcessForm();
                 WinSkattMain.Instance.ActiveForm.UpdateCtrls();
             }
             e.Handled = true;
@@ -1085,7 +1085,7 @@ namespace ContextPanel
                     for (int i = 0; i < WinSkattMain.Instance.ForetagListFAAB.Count; i++)
                     {
                         ForetagFAAB foretag = WinSkattMain.Instance.ForetagListFAAB[i];
-                        if (foretag.MultNo != ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo)
+                        if (foretag.MultNo != WinSkattMain.Instance.ActiveForm.MultNo)
                         {
                             foretag.IsActiveftg = false;
                         }

@@ -231,7 +231,7 @@ namespace Forms
                 return;
             }
             //To prevent possible errors with item removal after a failed call of postprocessform (unknown why it fails). 
-            if((object)GeneralFormsInit.P_BILAGEHANTERARE_2_Init.GetActiveForm() != null && (object)WinSkattMain.Instance.ActiveForm != null &&
+            if(GeneralFormsInit.P_BILAGEHANTERARE_2_Init.GetActiveForm() != null && WinSkattMain.Instance.ActiveForm != null &&
                 WinSkattMain.Instance.ActiveForm.FormNo == 1)
             {
                 GeneralFormsInit.P_BILAGEHANTERARE_2_Init.GetActiveForm().PostProcessForm();

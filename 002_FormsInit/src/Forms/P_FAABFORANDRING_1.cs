@@ -424,7 +424,7 @@ namespace Forms
             // Antal i bolaget från början... måste kollas håret så att stämmer även med sparat utd.utr för manuellt inmatade... annars plaffar
             double antal = 0;
             double kostnad = 0;
-            if ((object)WinSkattMainClass.WinSkattMain.Instance.GuideFaab != null)
+            if (WinSkattMainClass.WinSkattMain.Instance.GuideFaab != null)
             {
                 // The change table belongs to the company being edited, either the one open in the
                 // guide or the active company; the dialog edits that table directly and only
@@ -571,7 +571,7 @@ namespace Forms
         {
             bool shouldShow = false;
 
-            if ((object)WinSkattMainClass.WinSkattMain.Instance.GuideFaab != null)
+            if (WinSkattMainClass.WinSkattMain.Instance.GuideFaab != null)
             {
                 int isInt;
                 if (manuelInmatning)
@@ -827,16 +827,16 @@ namespace Forms
             headerClicked = e.OriginalSource as GridViewColumnHeader;
 
             // Bara om någon faktiskt klickats på... i en kolumn som vi sorterar på (inget annat heller)
-            if ((object)headerClicked != null && headerClicked.Column != null)
+            if (headerClicked != null && headerClicked.Column != null)
             {
                 string columnToSort = headerClicked.Column.Header.ToString();
-                if ((object)headerClicked != null && headerArray.IndexOf(columnToSort, 0) > -1)
+                if (headerClicked != null && headerArray.IndexOf(columnToSort, 0) > -1)
                 {
                     ListSortDirection direction;
 
 
                     // Om nya sorteras den fallande..
-                    if ((object)headerClicked != lastHeaderClicked)
+                    if (headerClicked != lastHeaderClicked)
                         direction = ListSortDirection.Descending;
                     else
                     {
@@ -948,7 +948,7 @@ namespace Forms
             TextBlock tblock1 = Canvas.FindName("FAABForandringarTbAntalSumma") as TextBlock;
 
             // Put the number of stock in the FAABMainClass...
-            if ((object)WinSkattMainClass.WinSkattMain.Instance.GuideFaab != null)
+            if (WinSkattMainClass.WinSkattMain.Instance.GuideFaab != null)
                 WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.AntalAktierNu = tblock1.Text;
             else if (WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB != null)
                 WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.AntalAktierNu = tblock1.Text;
@@ -958,7 +958,7 @@ namespace Forms
 
 
             // Om vi står i rätt blankett kör vi Ompostningen igen... av gamla vanan...
-            if ((object)WinSkattMainClass.WinSkattMain.Instance.ActiveForm != null && (WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 786000 || WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 787000))
+            if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm != null && (WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 786000 || WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 787000))
                 WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PreProcessForm();
 
 
@@ -978,7 +978,7 @@ namespace Forms
 
 
             // Sätt tabellen till kopian igen...
-            if ((object)WinSkattMainClass.WinSkattMain.Instance.GuideFaab != null)
+            if (WinSkattMainClass.WinSkattMain.Instance.GuideFaab != null)
                 WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.TableModel.SetTable("FaabForandring", MyMainDataTable);
             else if (WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB != null)
                 WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.TableModel.SetTable("FaabForandring", MyMainDataTable);

@@ -126,7 +126,7 @@ namespace GeneralFormsInit
 
             // Only the form currently active in the main window gets its lines marked for redraw
             // on expand or collapse.
-            if ((object)(WinSkattMainClass.WinSkattMain.Instance.ActiveForm) == (object)(ActiveForm))
+            if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm == ActiveForm)
             {
                 if (P_BILAGEHANTERARE_2.initialized)
                 {

@@ -118,7 +118,7 @@ namespace GeneralFormsInit
                 return;
 
             // Only the form active in the main window marks its lines for redraw.
-            if ((object)(WinSkattMainClass.WinSkattMain.Instance.ActiveForm) == (object)(ActiveForm))
+            if (WinSkattMain.Instance.ActiveForm == ActiveForm)
             {
                 if (P_BILAGEHANTERARE_3.initialized)
                 {

@@ -114,7 +114,7 @@ namespace GeneralFormsInit
                 return;
 
             // Only the form active in the main window marks its lines for redraw.
-            if ((object)(WinSkattMainClass.WinSkattMain.Instance.ActiveForm) == (object)(ActiveForm))
+            if (WinSkattMain.Instance.ActiveForm == ActiveForm)
             {
                 if (Forms.P_BILAGEHANTERARE_4.initialized)
                 {

@@ -51,13 +51,13 @@ namespace SkatteberakningDialogs
         {
             if (WinSkattMain.Instance.SkatteBerakning == null)
             {
-                if (((Window)WinSkattMain.Instance.MainWindow).OwnedWindows.Count == 0)
+                if (WinSkattMain.Instance.MainWindow.OwnedWindows.Count == 0)
                 {
-                    Owner = (Window)WinSkattMain.Instance.MainWindow;
+                    Owner = WinSkattMain.Instance.MainWindow;
                 }
                 else
                 {
-                    Owner = ((Window)WinSkattMain.Instance.MainWindow).OwnedWindows[((Window)WinSkattMain.Instance.MainWindow).OwnedWindows.Count - 1];
+                    Owner = WinSkattMain.Instance.MainWindow.OwnedWindows[WinSkattMain.Instance.MainWindow.OwnedWindows.Count - 1];
                 }
             }
             else

@@ -373,7 +373,7 @@ namespace SkatteberakningDialogs
             
             WinSkattMain.Instance.CreateForm(988, 1);
             Form form = WinSkattMain.Instance.FormModel.GetForm(988, 1);
-            ((FormControlEvent)WinSkattMain.Instance.CreateTemplateForm(form.GetFirstPageNo(), form.MultNo)).PreProcessForm();
+            WinSkattMain.Instance.CreateTemplateForm(form.GetFirstPageNo(), form.MultNo).PreProcessForm();
             printForms.Add(form);
             
             WinSkattMain.Instance.Print(printForms, true, true, false);

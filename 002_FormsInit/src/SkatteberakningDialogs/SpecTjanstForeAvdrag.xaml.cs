@@ -80,7 +80,7 @@ namespace SkatteberakningDialogs
             // dialog that is already open.
             if (WinSkattMain.Instance.SkatteBerakning.OwnedWindows.Count == 0)
             {
-                this.Owner = (Window)WinSkattMain.Instance.SkatteBerakning;
+                this.Owner = WinSkattMain.Instance.SkatteBerakning;
             }
             else
             {

@@ -54,14 +54,14 @@ namespace SkatteberakningDialogs
             Top = tmpWindow.Top + tmpWindow.ActualHeight / 2 - 117.5;
             Left = tmpWindow.Left + tmpWindow.ActualWidth / 2 - 165.8;
 
-            GeneralDialogFunctions.DialogZoomManager.Instance.Initialize(this as Window);
+            GeneralDialogFunctions.DialogZoomManager.Instance.Initialize(this);
 
             Cancel = true;
         }
 
         private void WindowLoaded(object sender, RoutedEventArgs e)
         {
-            DialogInitializeManager.Add(this as Window);
+            DialogInitializeManager.Add(this);
         }
 
         private void WindowInitialized(object sender, EventArgs e)
@@ -103,7 +103,7 @@ namespace SkatteberakningDialogs
             // fresh snapshot.
             AddDefaultValues = true;
 
-            GeneralDialogFunctions.DialogZoomManager.Instance.Deinitialize(this as Window);
+            GeneralDialogFunctions.DialogZoomManager.Instance.Deinitialize(this);
         }
 
 

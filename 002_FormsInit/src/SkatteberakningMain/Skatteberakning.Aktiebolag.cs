@@ -630,15 +630,14 @@ namespace SkatteberakningMain
                 tempMultNoChoosen = long.Parse(tempSplitString[1]);
 
             // The active form is refreshed only when it is form 846 with the same multiple-form
-            // number, and the chosen attachment name does not contain "INK2". The cast to
-            // FormControlEvent assumes the active form has that type.
+            // number, and the chosen attachment name does not contain "INK2".
             if ((winSkattMain.ActiveForm != null)
                 && winSkattMain.ActiveForm.FormNo == 846
-                && tempMultNoChoosen == ((FormControlEvent)winSkattMain.ActiveForm).MultNo
+                && tempMultNoChoosen == winSkattMain.ActiveForm.MultNo
                 && !tempSplitString[0].Contains("INK2")
                 )
             {
-                ((FormControlEvent)winSkattMain.ActiveForm).PreProcessForm();
+                winSkattMain.ActiveForm.PreProcessForm();
                 // PreProcessForm runs before UpdateCtrls, so the controls show the values that
                 // were just processed.
                 winSkattMain.ActiveForm.UpdateCtrls();

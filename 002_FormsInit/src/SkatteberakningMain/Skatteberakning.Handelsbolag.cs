@@ -232,9 +232,9 @@ namespace SkatteberakningMain {
             // untouched.
             if (((WinSkattMainClass.WinSkattMain.Instance.ActiveForm != null) 
                         && ((WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 846) 
-                        && (multNoBlankettDel == ((CoreMainForm.FormControlEvent)(WinSkattMainClass.WinSkattMain.Instance.ActiveForm)).MultNo)))) {
+                        && (multNoBlankettDel == WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo)))) {
                 if (!blankettNrDel[0].Contains("INK4")) {
-                    ((CoreMainForm.FormControlEvent)(WinSkattMainClass.WinSkattMain.Instance.ActiveForm)).PreProcessForm();
+                    WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PreProcessForm();
                     WinSkattMainClass.WinSkattMain.Instance.ActiveForm.UpdateCtrls();
                 }
             }

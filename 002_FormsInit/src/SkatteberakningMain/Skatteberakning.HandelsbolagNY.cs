@@ -280,11 +280,10 @@ namespace SkatteberakningMain
                 indexNoInk = long.Parse(inkTagVersion[1]);
             }
             // The open form 846 is refreshed only when it is the same instance as the chosen
-            // attachment and the choice is not an INK4R/INK4S one. The cast assumes form 846 is
-            // always a FormControlEvent.
-            if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm != null && WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 846 && indexNoInk == ((CoreMainForm.FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).MultNo  && !inkTagVersion[0].Contains("INK4"))
+            // attachment and the choice is not an INK4R/INK4S one.
+            if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm != null && WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 846 && indexNoInk == WinSkattMainClass.WinSkattMain.Instance.ActiveForm.MultNo  && !inkTagVersion[0].Contains("INK4"))
             {
-                ((CoreMainForm.FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PreProcessForm();
                 WinSkattMainClass.WinSkattMain.Instance.ActiveForm.UpdateCtrls();
             }
         }

@@ -117,7 +117,7 @@ namespace SkatteberakningMain
                     WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 235 ||
                     WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == 220))
                 {
-                    ((CoreMainForm.FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                    WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PreProcessForm();
                     WinSkattMainClass.WinSkattMain.Instance.ActiveForm.UpdateCtrls();
                 }
 

@@ -188,7 +188,7 @@ namespace SkatteberakningMain
                 // The check that the form exists, using the active form's own multiple number,
                 // guards against acting on an instance that has already been removed while it is
                 // still referenced as active.
-                if (WinSkattMain.Instance.ActiveForm != null && WinSkattMain.Instance.ActiveForm.FormNo == 410 && WinSkattMain.Instance.ActiveForm.FormExist(410, ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo))
+                if (WinSkattMain.Instance.ActiveForm != null && WinSkattMain.Instance.ActiveForm.FormNo == 410 && WinSkattMain.Instance.ActiveForm.FormExist(410, WinSkattMain.Instance.ActiveForm.MultNo))
                 {
                     // Both sides go through StringToLong, so formatting differences in the stored
                     // year, such as spaces, still compare equal to 2018.
@@ -223,7 +223,7 @@ namespace SkatteberakningMain
                     }
                     // Controls are refreshed only when page 410000 is showing, because other pages
                     // do not display this field.
-                    if (((FormControlEvent)WinSkattMain.Instance.ActiveForm).PageNo == 410000)
+                    if (WinSkattMain.Instance.ActiveForm.PageNo == 410000)
                     {
                         WinSkattMain.Instance.ActiveForm.UpdateCtrls();
                     }
@@ -235,7 +235,7 @@ namespace SkatteberakningMain
                 // controls show the recomputed values.
                 if (WinSkattMain.Instance.ActiveForm != null && WinSkattMain.Instance.ActiveForm.FormNo == 335)
                 {
-                    ((FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                    WinSkattMain.Instance.ActiveForm.PreProcessForm();
                     WinSkattMain.Instance.ActiveForm.UpdateCtrls();
                 }
             }

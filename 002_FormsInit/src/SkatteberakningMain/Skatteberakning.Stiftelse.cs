@@ -738,9 +738,9 @@ namespace SkatteberakningMain
 
 			// The open form 846 is processed again and its controls refreshed only when its
 			// instance number matches the stored one and the stored name does not contain "INK3".
-			if (WinSkattMain.Instance.ActiveForm != null && WinSkattMain.Instance.ActiveForm.FormNo == 846 && mult == ((CoreMainForm.FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo && !checkList[0].Contains("INK3")) 
+			if (WinSkattMain.Instance.ActiveForm != null && WinSkattMain.Instance.ActiveForm.FormNo == 846 && mult == WinSkattMain.Instance.ActiveForm.MultNo && !checkList[0].Contains("INK3")) 
 			{
-				((CoreMainForm.FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+				WinSkattMain.Instance.ActiveForm.PreProcessForm();
 
 				WinSkattMain.Instance.ActiveForm.UpdateCtrls();
 			}

@@ -460,11 +460,11 @@ namespace SkatteberakningMain
                         // Only form 409 stores the year inside a longer text. Substring(9, 4)
                         // takes the four characters at indexes 9 to 12, so the field must be at
                         // least 13 characters long or an ArgumentOutOfRangeException is thrown.
-                        return FormatString.StringToLong(WinSkattMain.Instance.AnyForm.GetXField(409000001L, ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo).Substring(9, 4));
+                        return FormatString.StringToLong(WinSkattMain.Instance.AnyForm.GetXField(409000001L, WinSkattMain.Instance.ActiveForm.MultNo).Substring(9, 4));
                     case 1:
                         // Forms 409 and 410 read the instance given by the active form's MultNo.
                         // Forms 411 and 415 always read instance 1.
-                        return FormatString.StringToLong(WinSkattMain.Instance.AnyForm.GetXField(410000001L, ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo));
+                        return FormatString.StringToLong(WinSkattMain.Instance.AnyForm.GetXField(410000001L, WinSkattMain.Instance.ActiveForm.MultNo));
                     case 6:
                         return FormatString.StringToLong(WinSkattMain.Instance.AnyForm.GetXField(415000050L, 1));
                     case 2:
@@ -568,7 +568,7 @@ namespace SkatteberakningMain
                         // Form 409 always wins for the company types, whatever the year.
                         if (WinSkattMain.Instance.ActiveForm.FormNo == 409)
                         {
-                            return "4313 - " + ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+                            return "4313 - " + WinSkattMain.Instance.ActiveForm.MultNo;
                         }
                         switch (typeOfBerakning)
                         {
@@ -598,7 +598,7 @@ namespace SkatteberakningMain
                     {
                         if (WinSkattMain.Instance.ActiveForm.FormNo == 409)
                         {
-                            return "4313 - " + ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+                            return "4313 - " + WinSkattMain.Instance.ActiveForm.MultNo;
                         }
                         switch (typeOfBerakning)
                         {
@@ -632,7 +632,7 @@ namespace SkatteberakningMain
                                 // Form 410 returns "4314 - " plus MultNo; for example, MultNo 3
                                 // gives "4314 - 3".
                                 if (setElement)
-                                    return "4314 - " + ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+                                    return "4314 - " + WinSkattMain.Instance.ActiveForm.MultNo;
                                 else
                                     return "";
                             case 415:
@@ -664,7 +664,7 @@ namespace SkatteberakningMain
                         {
                             case 410:
                                 if (setElement)
-                                    return "4314 - " + ((FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo;
+                                    return "4314 - " + WinSkattMain.Instance.ActiveForm.MultNo;
                                 else
                                     return "";
                             case 415:

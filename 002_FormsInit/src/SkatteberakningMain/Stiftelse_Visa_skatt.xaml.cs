@@ -796,10 +796,10 @@ namespace SkatteberakningMain
             if((WinSkattMain.Instance.ActiveForm != null)
                 &&
                 ((WinSkattMain.Instance.ActiveForm.FormNo == 846) 
-                    && (tmpBLIndex == ((CoreMainForm.FormControlEvent)WinSkattMain.Instance.ActiveForm).MultNo))
+                    && (tmpBLIndex == WinSkattMain.Instance.ActiveForm.MultNo))
                     && !arrTemp[0].Contains("INK3"))
             {
-                ((CoreMainForm.FormControlEvent)WinSkattMain.Instance.ActiveForm).PreProcessForm();
+                WinSkattMain.Instance.ActiveForm.PreProcessForm();
                 WinSkattMain.Instance.ActiveForm.UpdateCtrls();
             }
         }

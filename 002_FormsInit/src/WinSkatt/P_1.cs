@@ -391,7 +391,7 @@ namespace WinSkatt {
         if (oldSum != GetField(102005080) && FormExist(660, 0)) {
 
           Form blanketten660 = FormModel.GetForm(660, 1);
-          FormControlEvent workSheet660 = WinSkattMain.Instance.CreateTemplateForm(blanketten660.GetFirstPageNo(), blanketten660.MultNo) as FormControlEvent;
+          FormControlEvent workSheet660 = WinSkattMain.Instance.CreateTemplateForm(blanketten660.GetFirstPageNo(), blanketten660.MultNo);
 
           workSheet660.PreProcessForm();
           workSheet660.SumAll();
@@ -417,7 +417,7 @@ namespace WinSkatt {
           }
 
         }
-        Button rbSkatteanalys = ((FrameworkElement)WinSkattMain.Instance.MainWindow).FindName("rbSkatteanalys") as Button;
+        Button rbSkatteanalys = WinSkattMain.Instance.MainWindow.FindName("rbSkatteanalys") as Button;
 
 
         // Any K8B amount disables the analysis button and deletes form 759 multiple 1 without
@@ -1417,7 +1417,7 @@ namespace WinSkatt {
         if (oldSum != GetField(102000960, 1) && FormExist(660, 0)) {
 
           Form blanketten660 = FormModel.GetForm(660, 1);
-          FormControlEvent workSheet660 = WinSkattMain.Instance.CreateTemplateForm(blanketten660.GetFirstPageNo(), blanketten660.MultNo) as FormControlEvent;
+          FormControlEvent workSheet660 = WinSkattMain.Instance.CreateTemplateForm(blanketten660.GetFirstPageNo(), blanketten660.MultNo);
 
 
           workSheet660.PreProcessForm();

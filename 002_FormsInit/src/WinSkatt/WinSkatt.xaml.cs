@@ -624,7 +624,7 @@ namespace WinSkatt
 		private void Button_Loaded(object sender, RoutedEventArgs e) {
 			// The button Tag must hold the "P_" form key. A null Tag throws in ToString.
 			ActiproSoftware.Windows.Controls.Ribbon.Controls.Button control = sender as ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
-			string tag = ((FrameworkElement)control).Tag.ToString();
+			string tag = control.Tag.ToString();
 			if (TempMenuItemList(tag)) {
 				// These three tags get an explanatory tooltip while disabled. ShowOnDisabled is
 				// needed because WPF hides tooltips on disabled controls by default.
@@ -634,9 +634,9 @@ namespace WinSkatt
 					ToolTipService.SetShowOnDisabled(control, true);
 					ToolTipService.SetPlacement(control, System.Windows.Controls.Primitives.PlacementMode.Mouse);
 				}
-				((UIElement)control).IsEnabled = false;
+				control.IsEnabled = false;
 			} else {
-				((UIElement)control).IsEnabled = true;
+				control.IsEnabled = true;
 				// On enable, the tooltip is cleared so a button reloaded after being disabled does
 				// not keep the old text.
 				ToolTipService.SetShowOnDisabled(control, false);

@@ -711,7 +711,7 @@ namespace WinSkatt
 
         public string GetDataFolder()
         {
-            string dataFolder = new ModifyRegistry { BaseRegistryKey = Registry.CurrentUser, SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data" }.Read("data") as string;
+            string dataFolder = new ModifyRegistry { BaseRegistryKey = Registry.CurrentUser, SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data" }.Read("data");
             if (dataFolder == null)
             {
                 dataFolder = "";
@@ -1075,7 +1075,7 @@ namespace WinSkatt
             List<string> list = new List<string> { "filnamn1", "filnamn2", "filnamn3", "filnamn4" };
             for (int i = 0; i < list.Count; i++)
             {
-                if ((registry.Read(list[i]) != null) && (registry.Read(list[i]) as string == targetPath))
+                if ((registry.Read(list[i]) != null) && (registry.Read(list[i]) == targetPath))
                 {
                     registry.Write(list[i], null);
                     break;

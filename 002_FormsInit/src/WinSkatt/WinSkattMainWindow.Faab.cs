@@ -129,25 +129,25 @@ namespace WinSkatt {
             // 144.
             switch (mainForm) {
             case 102:
-                checklistForm = (long)143;
+                checklistForm = 143;
                 break;
             case 135:
-                checklistForm = (long)144;
+                checklistForm = 144;
                 break;
             case 182:
-                checklistForm = (long)144;
+                checklistForm = 144;
                 break;
             case 140:
-                checklistForm = (long)147;
+                checklistForm = 147;
                 break;
             case 190:
-                checklistForm = (long)146;
+                checklistForm = 146;
                 break;
             case 214:
-                checklistForm = (long)146;
+                checklistForm = 146;
                 break;
             case 217:
-                checklistForm = (long)147;
+                checklistForm = 147;
                 break;
             }
             // A checklist is skipped when it is already the active form, so clicking again does

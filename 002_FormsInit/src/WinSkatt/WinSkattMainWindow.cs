@@ -369,10 +369,10 @@ namespace WinSkatt
             // fractions of the primary screen size, then the window state as a number. Example:
             // "0.1_0.1_0.8_0.8_0" on a 1920x1080 screen gives a window at 192,108 sized 1536x864.
             // Fewer than five parts throws.
-            if (mr.Read("DLG" + ((int)5).ToString()) != null)
+            if (mr.Read("DLG" + 5.ToString()) != null)
             {
                 this.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
-                string[] valueStrings = mr.Read("DLG" + ((int)5).ToString()).Split(new char[] { '_' });
+                string[] valueStrings = mr.Read("DLG" + 5.ToString()).Split(new char[] { '_' });
                 var screenWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
                 var screenHeight = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
 

@@ -218,7 +218,7 @@ namespace WinSkattConversionManager
 
                 for (int j = 0; j < table.Count; j++)
                 {
-                    List<object> row = table[j] as List<object>;
+                    List<object> row = table[j];
 
                     for (int k = 0; k < row.Count; k++)
                     {

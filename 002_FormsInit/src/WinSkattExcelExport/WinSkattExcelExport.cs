@@ -69,7 +69,7 @@ namespace WinSkattExcelExport
                 {
                     for (int j = 0; j < WorksheetInfo_Manager.WorksheetInfoObjects[i].pages.Count; ++j)
                     {
-                        if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == WorksheetInfo_Manager.WorksheetInfoObjects[i].formNo && ((CoreMainForm.FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).PageNo == WorksheetInfo_Manager.WorksheetInfoObjects[i].pages[j].pageNo)
+                        if (WinSkattMainClass.WinSkattMain.Instance.ActiveForm.FormNo == WorksheetInfo_Manager.WorksheetInfoObjects[i].formNo && WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PageNo == WorksheetInfo_Manager.WorksheetInfoObjects[i].pages[j].pageNo)
                         {
                             for (int m = 0; m < WorksheetInfo_Manager.WorksheetInfoObjects[i].pages[j].columns.Count; ++m)
                             {
@@ -143,7 +143,7 @@ namespace WinSkattExcelExport
                         bool found = false;
                         for (int j = 0; j < WorksheetInfo_Manager.WorksheetInfoObjects[i].pages.Count; ++j)
                         {
-                            if (WorksheetInfo_Manager.WorksheetInfoObjects[i].pages[j].pageNo == ((CoreMainForm.FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).PageNo)
+                            if (WorksheetInfo_Manager.WorksheetInfoObjects[i].pages[j].pageNo == WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PageNo)
                             {
                                 // The page's lists are replaced as a whole, so guides removed from
                                 // the canvas also disappear from the file.
@@ -169,7 +169,7 @@ namespace WinSkattExcelExport
                         if (found == false)
                         {
                             WorksheetInfoManager.WorksheetInfo.InfoPage newPage = new WorksheetInfoManager.WorksheetInfo.InfoPage();
-                            newPage.pageNo = ((CoreMainForm.FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).PageNo;
+                            newPage.pageNo = WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PageNo;
                             WorksheetInfo_Manager.WorksheetInfoObjects[i].pages.Add(newPage);
 
                             for (int m = 0; m < columsList.Count; ++m)
@@ -197,7 +197,7 @@ namespace WinSkattExcelExport
                     WorksheetInfo_Manager.WorksheetInfoObjects.Add(newInfopage);
 
                     WorksheetInfoManager.WorksheetInfo.InfoPage newPage = new WorksheetInfoManager.WorksheetInfo.InfoPage();
-                    newPage.pageNo = ((CoreMainForm.FormControlEvent)WinSkattMainClass.WinSkattMain.Instance.ActiveForm).PageNo;
+                    newPage.pageNo = WinSkattMainClass.WinSkattMain.Instance.ActiveForm.PageNo;
                     newInfopage.pages.Add(newPage);
 
                     for (int m = 0; m < columsList.Count; ++m)
@@ -455,7 +455,7 @@ namespace WinSkattExcelExport
 
             for (int i = 0; i < possibleColumns.Count; ++i)
             {
-                double procent = (double)possibleColumns[i].numOfElements / (double)count;
+                double procent = possibleColumns[i].numOfElements / (double)count;
 
                 // Positions holding under 5% of all text elements (7% on worksheet pages) are
                 // dropped as stray. Example: of 40 elements, a position with 2 is exactly 5%, so

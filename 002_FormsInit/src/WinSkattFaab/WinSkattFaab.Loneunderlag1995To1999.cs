@@ -20,9 +20,7 @@ namespace WinSkattFaab
             }
             else
             {
-                // The cast to object matches the other zero writes; it is kept as written rather
-                // than changed to the plain literal used at line 29.
-                WinSkattMain.Instance.AnyForm.SetField(774010015L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774010015L, 0, mult);
             }
             if (WinSkattMain.Instance.AnyForm.GetField(774010004L, mult) > 0 && WinSkattMain.Instance.AnyForm.GetField(774010005L, mult) > 0)
             {
@@ -44,7 +42,7 @@ namespace WinSkattFaab
             // it reaches 774010009, this discards the value set at line 17 or 21.
             if (WinSkattMain.Instance.AnyForm.GetField(774010011L, mult) >= WinSkattMain.Instance.AnyForm.GetField(774010009L, mult))
             {
-                WinSkattMain.Instance.AnyForm.SetField(774010015L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774010015L, 0, mult);
             }
             // 774010016 is 13.88 percent of 774010015, for example 100000 gives 13880.
             WinSkattMain.Instance.AnyForm.SetField(774010016L, WinSkattMain.Instance.AnyForm.GetField(774010015L, mult) * 0.1388, mult);
@@ -56,7 +54,7 @@ namespace WinSkattFaab
             }
             else
             {
-                WinSkattMain.Instance.AnyForm.SetField(774010017L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774010017L, 0, mult);
             }
             // This reverses the rate at line 39, for example 13880 / 0.1388 = 100000. When line 46
             // wrote zero, the result is zero.
@@ -117,7 +115,7 @@ namespace WinSkattFaab
             else
             {
                 // When neither condition holds, the result is zero even if 774015017 is positive.
-                WinSkattMain.Instance.AnyForm.SetField(774015019L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774015019L, 0, mult);
             }
         }
         private static void SumNLoneunderlag1997(long mult)
@@ -128,7 +126,7 @@ namespace WinSkattFaab
             }
             else
             {
-                WinSkattMain.Instance.AnyForm.SetField(774020011L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774020011L, 0, mult);
             }
             // The same steps as in 1996 follow, with 363000 as the threshold.
             WinSkattMain.Instance.AnyForm.SetField(774020012L, 363000L, mult);
@@ -156,7 +154,7 @@ namespace WinSkattFaab
             }
             else
             {
-                WinSkattMain.Instance.AnyForm.SetField(774020019L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774020019L, 0, mult);
             }
         }
 
@@ -168,7 +166,7 @@ namespace WinSkattFaab
             }
             else
             {
-                WinSkattMain.Instance.AnyForm.SetField(774025011L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774025011L, 0, mult);
             }
             // The same steps as in 1996 follow, with 364000 as the threshold.
             WinSkattMain.Instance.AnyForm.SetField(774025012L, 364000L, mult);
@@ -196,7 +194,7 @@ namespace WinSkattFaab
             }
             else
             {
-                WinSkattMain.Instance.AnyForm.SetField(774025019L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774025019L, 0, mult);
             }
         }
 
@@ -208,7 +206,7 @@ namespace WinSkattFaab
             }
             else
             {
-                WinSkattMain.Instance.AnyForm.SetField(774030011L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774030011L, 0, mult);
             }
             // 1999 keeps the 1998 threshold of 364000, both here and in the test at the else-if.
             WinSkattMain.Instance.AnyForm.SetField(774030012L, 364000L, mult);
@@ -236,7 +234,7 @@ namespace WinSkattFaab
             }
             else
             {
-                WinSkattMain.Instance.AnyForm.SetField(774030019L, (object)0, mult);
+                WinSkattMain.Instance.AnyForm.SetField(774030019L, 0, mult);
             }
         }
     }

@@ -262,9 +262,8 @@ namespace WinSkattInfo
       List<Object> saveListFast = new List<object>();
       for (int i = 0; i < _rakenArList.Count; i++)
       {
-        // Each fiscal year serialises itself; the cast assumes Rakenskapsar.GetAsSaveList returns
-        // a List<Object>.
-        saveListFast.Add((List<Object>)_rakenArList[i].GetAsSaveList());
+        // Each fiscal year serialises itself.
+        saveListFast.Add(_rakenArList[i].GetAsSaveList());
       }
       saveList.Add(saveListFast);
       saveList.Add("~>~"); // End of RakenArList
@@ -275,14 +274,14 @@ namespace WinSkattInfo
       saveListFast = new List<object>();
       // Each entry must be an object[] of {long, long, string, bool}. The explicit casts throw
       // InvalidCastException on any other shape, and FromSaveList rebuilds exactly this layout.
-      for (int i = 0; i < ((List<object>)_contextButtonStatusList).Count; i++)
+      for (int i = 0; i < _contextButtonStatusList.Count; i++)
       {
         List<Object> saveListContextConf = new List<object>();
         saveListContextConf.Add("~<~"); // Start of ContextConfigItem
 
         // Each item gets its own "~<~"…"~>~" wrapper around its four values, giving four string
         // fields in a fixed order that FromSaveList reads by position.
-        object[] cbs = (object[])((List<object>)_contextButtonStatusList)[i];
+        object[] cbs = (object[])_contextButtonStatusList[i];
         long configValue1 = (long)cbs[0];
         long configValue2 = (long)cbs[1];
         String configValue3 = (String)cbs[2];
@@ -305,12 +304,12 @@ namespace WinSkattInfo
       saveListFast = new List<object>();
       // Popup entries carry five fields {long, long, string, long, bool}; the extra long sits in
       // the fourth position.
-      for (int i = 0; i < ((List<object>)_contextPopupButtonStatusList).Count; i++)
+      for (int i = 0; i < _contextPopupButtonStatusList.Count; i++)
       {
         List<Object> saveListContextPopupConf = new List<object>();
         saveListContextPopupConf.Add("~<~"); // Start of ContextConfigItem
 
-        object[] cbs = (object[])((List<object>)_contextPopupButtonStatusList)[i];
+        object[] cbs = (object[])_contextPopupButtonStatusList[i];
         long configValue1 = (long)cbs[0];
         long configValue2 = (long)cbs[1];
         String configValue3 = (String)cbs[2];
@@ -532,7 +531,7 @@ namespace WinSkattInfo
 
         // Rebuilds the same {long, long, string, bool} object[] shape that GetAsSaveList casts to.
         object[] configArray = new object[] { configValue1, configValue2, configValue3, configValue4 };
-        ((List<object>)_contextButtonStatusList).Add(configArray);
+        _contextButtonStatusList.Add(configArray);
       }
 
       // Also appended without clearing, the same as the context button list.
@@ -549,7 +548,7 @@ namespace WinSkattInfo
         // Five-element layout matching the popup save format; the fourth element is a long, not a
         // bool.
         object[] configArray = new object[] { configValue1, configValue2, configValue3, configValue4, configValue5 };
-        ((List<object>)_contextPopupButtonStatusList).Add(configArray);
+        _contextPopupButtonStatusList.Add(configArray);
       }
 
       

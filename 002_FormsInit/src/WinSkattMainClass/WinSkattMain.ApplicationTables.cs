@@ -327,7 +327,7 @@ namespace WinSkattMainClass
             _arrayAvskrivningsbilagor1 = new ArrayList();
             // The ribbon button is looked up by name in the main window; if no element of that
             // name and type exists the result is null and setting IsEnabled below throws.
-            var rpbAvskrivningsbilagor = ((FrameworkElement)MainWindow).FindName("rpbAvskrivningsbilagor") as PopupButton;
+            var rpbAvskrivningsbilagor = MainWindow.FindName("rpbAvskrivningsbilagor") as PopupButton;
             if (!WinSkattMain.Instance.LicensePrivat)
             {
                 rpbAvskrivningsbilagor.IsEnabled = true;

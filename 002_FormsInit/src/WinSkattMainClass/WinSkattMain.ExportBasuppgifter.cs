@@ -404,7 +404,7 @@ namespace WinSkattMainClass
         public void SendFile()
         {
             // Spara dolun med allt
-            var saveList = ((MainCore)Instance).GetSaveList(false);
+            var saveList = Instance.GetSaveList(false);
             ModifyRegistry reg = new ModifyRegistry();
             reg.BaseRegistryKey = Microsoft.Win32.Registry.CurrentUser;
             reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data";

@@ -240,7 +240,7 @@ namespace WinSkattMainClass
         }
         // The K10 instance is the one on the active form; FÅAB fields are read with the company's
         // own MultNo instead.
-        long multNo = ((FormControlEvent)Instance.ActiveForm).MultNo;
+        long multNo = Instance.ActiveForm.MultNo;
         string orgNr ="";
         string orgNr1 = "";
         string orgNr2 = "";
@@ -435,7 +435,7 @@ namespace WinSkattMainClass
           // The K10 base data is recalculated after all fields are set. Then the form is
           // preprocessed, and the controls are refreshed last so they show the final values.
           Instance.ActiveForm.GrunddataK10 ();
-          ((FormControlEvent)Instance.ActiveForm).PreProcessForm ();
+          Instance.ActiveForm.PreProcessForm ();
           Instance.ActiveForm.UpdateCtrls ();
         }        
       }
@@ -801,7 +801,7 @@ namespace WinSkattMainClass
           }
           else
           {
-            metaData = ((List<object>)FileSerializer.Deserialize(fileFrom, false, true))[0] as List<object>;
+            metaData = FileSerializer.Deserialize(fileFrom, false, true)[0] as List<object>;
             pNo = BasInfo.GetValueByName("_personNo", metaData);
             mName = BasInfo.GetValueByName("_name", metaData) ;
             company = BasInfo.GetValueByName("_customNo", metaData) ;            

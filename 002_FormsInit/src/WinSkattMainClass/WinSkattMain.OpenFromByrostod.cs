@@ -205,7 +205,7 @@ namespace WinSkattMainClass
                     object clientAPIKeyCloud;
                     // Cloud files without a "clientAPIKey" property are skipped. The first file
                     // whose property equals the key is chosen.
-                    if (((Dictionary<string, object>)files[i].properties).TryGetValue("clientAPIKey", out clientAPIKeyCloud))
+                    if (files[i].properties.TryGetValue("clientAPIKey", out clientAPIKeyCloud))
                     {
                         if (clientAPIKeyCloud.ToString() == ClientKeyBS)
                         {
@@ -830,7 +830,7 @@ namespace WinSkattMainClass
 
                     case Key.Left:
                         {
-                            TabControl formTabCtrl = Instance.GetActiveTabCtrl() as TabControl;
+                            TabControl formTabCtrl = Instance.GetActiveTabCtrl();
 
                             // Left and Right act only on the main "form_tab" control.
                             if (formTabCtrl != null && formTabCtrl.Name == "form_tab")
@@ -897,7 +897,7 @@ namespace WinSkattMainClass
 
                     case Key.Right:
                         {
-                            TabControl formTabCtrl = Instance.GetActiveTabCtrl() as TabControl;
+                            TabControl formTabCtrl = Instance.GetActiveTabCtrl();
 
                             if (formTabCtrl != null && formTabCtrl.Name == "form_tab")
                             {

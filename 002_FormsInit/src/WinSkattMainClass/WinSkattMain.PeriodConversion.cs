@@ -156,7 +156,7 @@ namespace WinSkattMainClass
         {
             for (int j = 0; j < fromField.FieldObjects.Count; j++)
             {
-                CoreFormModel.Field.FieldObject fromFieldObject = fromField.FieldObjects[j] as CoreFormModel.Field.FieldObject;
+                CoreFormModel.Field.FieldObject fromFieldObject = fromField.FieldObjects[j];
                 CoreFormModel.Field.FieldObject toFieldObject = ToField.Get(fromFieldObject.Mode);
                 if (toFieldObject != null)
                 {

@@ -46,7 +46,7 @@ namespace WinSkattMainClass
             // Reordering is only considered when the printer's own settings are used or A3 duplex
             // is set to something other than its zero value; otherwise the document passes through
             // unchanged.
-            if (minorVariablesObject.Anvand_skrivarens_installningar || (int)pageDetailsObject.A3_Duplex != 0)
+            if (minorVariablesObject.Anvand_skrivarens_installningar || pageDetailsObject.A3_Duplex != 0)
             {
                 FixedDocument fixedDocument = new FixedDocument();
                 FixedPage child = tmpFixedDocument.Pages[0].Child;

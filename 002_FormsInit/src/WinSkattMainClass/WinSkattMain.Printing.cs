@@ -342,7 +342,7 @@ namespace WinSkattMainClass
                             }
                             try
                             {
-                                fd.PrintTicket = newPt as PrintTicket;
+                                fd.PrintTicket = newPt;
                                 if (doubleCheck || WinSkattMain.Instance.IsDotNetFrameWork45)
                                 {
                                     this.PrintHelper.PrintDocument(fd, localPrintQueue, "", false);

@@ -437,7 +437,7 @@ namespace WinSkattMainClass
             // empty. Each dialog is taken out of the list before Close is called.
             for (var i = 0; i < Instance.PreviewDlgList.Count; i++, i--)
             {
-                tmpPrevDialog = Instance.PreviewDlgList[i] as PreviewDialog;
+                tmpPrevDialog = Instance.PreviewDlgList[i];
                 Instance.PreviewDlgList.RemoveAt(i);
                 if (tmpPrevDialog != null) tmpPrevDialog.Close();
             }

@@ -511,11 +511,11 @@ namespace WinSkattMainClass
 			}
 			if (WinSkattCloudManager.Instance.IsConnected())
 			{
-				list = WinSkattCloudManager.Instance.GetLoadListFromCloud(fileName, ".sk7") as List<object>;
+				list = WinSkattCloudManager.Instance.GetLoadListFromCloud(fileName, ".sk7");
 			}
 			else
 			{
-				list = FileSerializer.Deserialize(fileName) as List<object>;
+				list = FileSerializer.Deserialize(fileName);
 				var success = true;
 				if (success) success = list != null;
 				if (!success)
@@ -657,7 +657,7 @@ namespace WinSkattMainClass
 				// The progress counter starts at 0 here and at 1 in the local check.
 				LoadingDlg.SetCurrentElement(cnt++);
 				var properties = dirInfo[i].properties;
-				var loadList = WinSkattCloudManager.Instance.GetLoadListFromCloud(dirInfo[i].name, ".sk7", true) as List<object>;
+				var loadList = WinSkattCloudManager.Instance.GetLoadListFromCloud(dirInfo[i].name, ".sk7", true);
 				if (loadList != null)
 				{
 					var formModel = new FormModel();
@@ -717,7 +717,7 @@ namespace WinSkattMainClass
 		{
 			List<object> loadList = null;
 
-			loadList = FileSerializer.Deserialize(fileName) as List<object>;
+			loadList = FileSerializer.Deserialize(fileName);
 
 			// A non-short-circuit & is used, so both operands are evaluated.
 			if (loadList != null & doConversion) loadList = GetLoadList(loadList);

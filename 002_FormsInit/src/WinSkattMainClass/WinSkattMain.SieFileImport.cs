@@ -763,7 +763,7 @@ namespace WinSkattMainClass
 
                         if (Instance.ActiveForm != null && Instance.ActiveForm.FormNo == formNo)
                         {
-                            ((FormControlEvent)(WinSkattFormWorksheet)Instance.ActiveForm).SumAll();
+                            ((WinSkattFormWorksheet)Instance.ActiveForm).SumAll();
                             ((WinSkattFormWorksheet)Instance.ActiveForm).UpdateCtrls();
                         }
                     }
@@ -857,13 +857,13 @@ namespace WinSkattMainClass
 
                                 if (Instance.ActiveForm != null && Instance.ActiveForm.FormNo == formNo)
                                 {
-                                    ((FormControlEvent)(WinSkattFormWorksheet)Instance.ActiveForm).SumAll();
+                                    ((WinSkattFormWorksheet)Instance.ActiveForm).SumAll();
                                     ((WinSkattFormWorksheet)Instance.ActiveForm).UpdateCtrls();
                                 }
                             }
                             else if (Instance.ActiveForm != null && ((bne && Instance.ActiveForm.FormNo == 647) || (bn6 && Instance.ActiveForm.FormNo == 585)))
                             {
-                                ((FormControlEvent)(WinSkattFormWorksheet)Instance.ActiveForm).SumAll();
+                                ((WinSkattFormWorksheet)Instance.ActiveForm).SumAll();
                                 ((WinSkattFormWorksheet)Instance.ActiveForm).UpdateCtrls();
                             }
                         }

@@ -285,7 +285,7 @@ namespace WinSkattMainClass
                     // When connected, the load list comes from the cloud and the local ImportFile
                     // call is skipped. If the cloud returns null, objectList stays null and
                     // nothing is imported.
-                    objectList = WinSkatt.WinSkattCloudManager.Instance.GetLoadListFromCloud(importFranFil.openPath, ".sk7", true) as List<object>;
+                    objectList = WinSkatt.WinSkattCloudManager.Instance.GetLoadListFromCloud(importFranFil.openPath, ".sk7", true);
                     if (objectList != null)
                         objectList = WinSkattMain.Instance.GetLoadList(objectList, false);
                 }

@@ -58,7 +58,7 @@ namespace WinSkattMainClass
             {
                 // Each declaration type fills only its own group. For example, P3 leaves groups 1,
                 // 2 and 4 empty, and only the default branch fills groups 1 to 4 together.
-                switch ((DeclarationType)GetTypeOfDeclaration())
+                switch (GetTypeOfDeclaration())
                 {
                     case DeclarationType.P1:
 
@@ -180,7 +180,7 @@ namespace WinSkattMainClass
             {
                 // The switch fills only groups 1, 2, 3, 5 and 6. The 2110B to 2199 group is added
                 // after it, based on the declaration type.
-                switch ((DeclarationType)GetTypeOfDeclaration())
+                switch (GetTypeOfDeclaration())
                 {
 
 
@@ -320,7 +320,7 @@ namespace WinSkattMainClass
                 // may have left the button disabled.
                 pb.IsEnabled = (true);
 
-                switch ((DeclarationType)GetTypeOfDeclaration())
+                switch (GetTypeOfDeclaration())
                 {
                     // P1 is the only case, apart from default, that fills group 1 (NE, NEA, 2150),
                     // group 2 (N3A) and group 6 (2196).
