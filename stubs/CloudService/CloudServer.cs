@@ -1,6 +1,6 @@
 // Stand-in for the maker's cloud file service (sign-in, permissions, shared files and their
 // properties), which can't be had. An HttpListener on 127.0.0.1 serves the REST calls of the
-// commands in 001_NORTAVELAPI and keeps files, folders and properties in a local folder:
+// commands in src/NORTAVEL/API and keeps files, folders and properties in a local folder:
 // <folder>/files/<service>/<cin>/<path> and, beside them, <folder>/properties/.../<path>.json.
 // Sign-in accepts only the user and password it is started with; it has one company (cin).
 // The invoice (Crediflow) calls are not served: they answer 404.

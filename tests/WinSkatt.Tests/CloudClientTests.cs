@@ -13,7 +13,7 @@ using Xunit;
 namespace WinSkatt.Tests
 {
     /// <summary>
-    /// The cloud client (001_NORTAVELAPI) against the stand-in file service on loopback.
+    /// The cloud client (src/NORTAVEL/API) against the stand-in file service on loopback.
     /// </summary>
     public class CloudClientTests : IDisposable
     {

@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds the encrypted .pg1 tables under 002_FormsInit/src/Resources from the plain text below,
+# Builds the encrypted .pg1 tables under src/Resources from the plain text below,
 # encrypted with the program's own CoreUtilities.FileUtilities.EncryptFile (the file format's DES;
 # fixed key and IV, so two runs give the same bytes). Run from anywhere on a checkout; it builds
 # WinSkatt.csproj first if bin/Debug/net48/WinSkatt.exe is missing.
@@ -52,8 +52,8 @@ pg1() {
 # An SRU file's amounts are already signed as the boxes are, so _<name>_k.pg1 drops the "-".
 sru() {
   sed -e 's/[[:space:]]*#.*$//' -e '/^$/d' > "$work/sru"
-  pg1 "002_FormsInit/src/Resources/SRU/_$1.pg1" < "$work/sru"
-  sed -e 's/=-/=/' "$work/sru" | pg1 "002_FormsInit/src/Resources/SRU/_$1_k.pg1"
+  pg1 "src/Resources/SRU/_$1.pg1" < "$work/sru"
+  sed -e 's/=-/=/' "$work/sru" | pg1 "src/Resources/SRU/_$1_k.pg1"
 }
 
 # INK2R (form 183, every other fiscal year: P4). Page 1 is the balance sheet, in the form's order:
@@ -302,7 +302,7 @@ TXT
 # cells Column1..Column3 fill the SruIndelning table's Kontointervall ("a-b" or one account), SRU1
 # and SRU2 ("0": none). The INK2 template serves main forms 135 and 182 (GetPathToMall), by BAS
 # account class onto the INK2R codes of _R2P4 above.
-pg1 "002_FormsInit/src/Resources/XML/Konto SRU/SRU Aktiebolag mfl INK2.pg1" <<'TXT'
+pg1 "src/Resources/XML/Konto SRU/SRU Aktiebolag mfl INK2.pg1" <<'TXT'
 <?xml version="1.0" encoding="utf-8"?>
 <SruIndelning>
 <Row><Column1>1000-1079</Column1><Column2>7201</Column2><Column3>0</Column3></Row>
@@ -489,10 +489,10 @@ TXT
 # that lands in a 4DU box to SRUImport4DU, which writes its text into the next empty identity box
 # (40, 50 ... 190) whatever box the table names: so only the identity 8100 is mapped, to the first
 # row's; the amounts, 7050 and the dates would land there as identities.
-pg1 002_FormsInit/src/Resources/SRU/_4DU_k.pg1 <<'TXT'
+pg1 src/Resources/SRU/_4DU_k.pg1 <<'TXT'
 SRUKOD8100=P_4DU_1_40;
 TXT
-pg1 002_FormsInit/src/Resources/SRU/_4DUP4_k.pg1 <<'TXT'
+pg1 src/Resources/SRU/_4DUP4_k.pg1 <<'TXT'
 SRUKOD8100=P_4DUP4_1_40;
 TXT
 
@@ -664,8 +664,8 @@ ne_proposals() {
 ROWS
   echo '</SruIndelning>'
 }
-ne_proposals NE | pg1 "002_FormsInit/src/Resources/XML/Konto SRU/SRU Enskild firma NE.pg1"
-ne_proposals K1 | pg1 "002_FormsInit/src/Resources/XML/Konto SRU/SRU Förenklad K1 NE.pg1"
+ne_proposals NE | pg1 "src/Resources/XML/Konto SRU/SRU Enskild firma NE.pg1"
+ne_proposals K1 | pg1 "src/Resources/XML/Konto SRU/SRU Förenklad K1 NE.pg1"
 
 # ---- K-forms, T-forms and the INK1 attachments ----
 # A private person's SRU file is always period P4 (WinSkattMain.GetPeriod), and SRUParser adds "P4" to
@@ -674,7 +674,7 @@ ne_proposals K1 | pg1 "002_FormsInit/src/Resources/XML/Konto SRU/SRU Förenklad 
 # and _<name>P4_k.pg1 beside them.
 sru_p4() {
   tee "$work/p4" | sru "$1"
-  sed -e 's/[[:space:]]*#.*$//' -e '/^$/d' -e 's/=-/=/' "$work/p4" | pg1 "002_FormsInit/src/Resources/SRU/_$1P4_k.pg1"
+  sed -e 's/[[:space:]]*#.*$//' -e '/^$/d' -e 's/=-/=/' "$work/p4" | pg1 "src/Resources/SRU/_$1P4_k.pg1"
 }
 
 # K4 (form 225). Page 1 is section A: nine rows of seven boxes from 8 (antal, beteckning,
@@ -957,7 +957,7 @@ TXT
 # Conversions/<name>.pg1: the conversion scripts ConversionManager.Conversion reads, one for each
 # HandleConversion call in WinSkattConversionManager. The first non-empty line names the type; no
 # code names a field that moves in them, so each converts all (every old value is copied).
-pg1 002_FormsInit/src/Resources/Other/postnr.pg1 <<'TXT'
+pg1 src/Resources/Other/postnr.pg1 <<'TXT'
 10012;STOCKHOLM
 10333;STOCKHOLM
 17194;SOLNA
@@ -973,7 +973,7 @@ for conversion in "2013.3.104 - 2013.4.101" "NR BILAGOR 2013.5.107 - 2013.10.101
   "2015.2.101 - 2015.3.101" "2015.4.101 - 2015.5.101" "NR BILAGOR 2015.5.103 - 2016.1.101" \
   "2016.1.102 - 2016.2.101" "2016.3.102 - 2016.4.101" "NR BILAGOR 2016.5.102 - 2017.1.101" \
   "2017.3.101 - 2017.4.101" "2017.5.101 - 2017.6.101"; do
-pg1 "002_FormsInit/src/Resources/Textfiles/Conversions/$conversion.pg1" <<'TXT'
+pg1 "src/Resources/Textfiles/Conversions/$conversion.pg1" <<'TXT'
 CONVERTALL
 TXT
 done
