@@ -495,12 +495,12 @@ namespace SkatteberakningDialogs
             // Top centres Height + Width/2 on the primary screen height. With Width 470, Height
             // 568 and a 1080 screen, (1080 - 803) / 2 gives 138.5. If the screen is not taller
             // than the window, Top stays 8.
-            double plutt = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
-            double pltt = (this.Height) + (this.Width / 2);
+            double screenHeight = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
+            double centredHeight = (this.Height) + (this.Width / 2);
             Top = 8;
-            if (plutt > this.Height)
+            if (screenHeight > this.Height)
             {
-                Top = (plutt - pltt) / 2;
+                Top = (screenHeight - centredHeight) / 2;
             }
             this.UpdateLayout();
         }

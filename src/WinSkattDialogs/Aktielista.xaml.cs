@@ -261,11 +261,11 @@ namespace WinSkattDialogs
 
 		private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
 		{
-			TextBox havtb = sender as TextBox;
-			if (havtb == null)
+			TextBox textBox = sender as TextBox;
+			if (textBox == null)
 				return;
 
-			String txt = havtb.Text;
+			String txt = textBox.Text;
 
 			// Empty text clears the filter and shows every row.
 			if (txt.Length != 0)
@@ -278,7 +278,7 @@ namespace WinSkattDialogs
 				{
 					// A filter that cannot be parsed clears the search box and the filter, so no
 					// exception reaches the user.
-					havtb.Text = "";
+					textBox.Text = "";
 					((DataTable)AktieList.DataContext).DefaultView.RowFilter = "";
 				}
 			}

@@ -2022,7 +2022,7 @@ namespace WinSkattDialogs
                 {
                     if (forms[i].FormNo == 102 && !report.text.Contains("Förtryckt"))
                     {
-                        CoreFormModel.Form e7622 = WinSkattMainClass.WinSkattMain.Instance.CreateForm(103, 1);
+                        CoreFormModel.Form form103 = WinSkattMainClass.WinSkattMain.Instance.CreateForm(103, 1);
                         // The worksheet is set up only temporarily to run PreProcessForm and
                         // UpdateCtrls on the new form, then released with CleanTemporary.
                         WinSkattFormWorksheet bil_802_ws = WinSkattFormWorksheet.SetupTemporary(new WinSkattFormWorksheet(103000, 1));
@@ -2031,7 +2031,7 @@ namespace WinSkattDialogs
                         WinSkattFormWorksheet.CleanTemporary(bil_802_ws);
 
                         forms.RemoveAt(i);
-                        forms.Insert(i, e7622);
+                        forms.Insert(i, form103);
                         break;
                     }
                     else if (forms[i].FormNo == 205 && !report.text.Contains("Förtryckt"))
