@@ -105,7 +105,7 @@ public class P_1150 : WinSkattFormWorksheet
         long pageNo = 525000101;
         long end = 525000312;
         // The rate is entered as a percent, so 25 becomes 0.25.
-        double anpst = GetField(525000100) / 100;
+        double avskrSats = GetField(525000100) / 100;
         // Per-row warnings are suppressed while the loop runs, and restored afterwards.
         showNormalWarning = false;
         // There are 22 rows, each 10 fields wide, with starts 525000101, 525000111, … up to
@@ -117,7 +117,7 @@ public class P_1150 : WinSkattFormWorksheet
             // write-off.
             SetField(pageNo + 5, CTMath.PosValue(GetField(pageNo + 3) - GetField(pageNo + 4)));
             
-            SetThisYearsAvskr(pageNo + 5, anpst, allowLess);
+            SetThisYearsAvskr(pageNo + 5, avskrSats, allowLess);
             // This runs after the write-off is set, so it uses the updated +7.
             SetField(pageNo + 8, CTMath.PosValue(GetField(pageNo + 5) - GetField(pageNo + 6) - GetField(pageNo + 7)));
             pageNo += 10;
@@ -163,14 +163,14 @@ public class P_1150 : WinSkattFormWorksheet
         // There are 26 rows, each 8 fields wide, with starts 525005010 up to 525005210.
         long pageNo = 525005010;
         long end = 525005211;
-        double anpst = GetField(525005008) / 100;
+        double avskrSats = GetField(525005008) / 100;
 
         while (pageNo < end)
         {
             // Field +4 is derived from +3 with the factor 0.75 before the write-off is calculated
             // from it.
             ConstMultiply(pageNo + 4, pageNo + 3, 0.75);
-            SetThisYearsAvskrPage2(pageNo + 4, anpst, allowLess);
+            SetThisYearsAvskrPage2(pageNo + 4, avskrSats, allowLess);
             SetField(pageNo + 7, CTMath.PosValue(GetField(pageNo + 3) - GetField(pageNo + 5) - GetField(pageNo + 6)));
             pageNo += 8;
         }

@@ -215,14 +215,14 @@ public class P_BAAHB : CommonWinSkattFunctions.WinSkattFormWorksheet {
 
         bool found = false;
         long field = 0;
-        long datafield = 0;
+        long prevMultNo = 0;
         long multNo = GetMultNo();
-        datafield = GetPrevMultNoInForm(548,multNo);
-        if (datafield != 0) {
+        prevMultNo = GetPrevMultNoInForm(548,multNo);
+        if (prevMultNo != 0) {
             // Find the last line with data for Försålda tillgångar
             field = 548005209;
             while (!found && (field >= 548005001)) {
-                if (GetXField(field,datafield).Length != 0) {
+                if (GetXField(field,prevMultNo).Length != 0) {
                     found = true;
                 }
                 field -= 8;
@@ -233,14 +233,14 @@ public class P_BAAHB : CommonWinSkattFunctions.WinSkattFormWorksheet {
             // row. Its count and value then overwrite the first row, which is marked IB.
             if(
             (FormatString.DoubleToBool(CTMath.PosValue(field))) &&
-            (GetXField(field,datafield).Length != 0) &&
-            (GetXField(field,datafield) == GetXField(548005001, multNo))) {
+            (GetXField(field,prevMultNo).Length != 0) &&
+            (GetXField(field,prevMultNo) == GetXField(548005001, multNo))) {
                 // Update IB
-                SetField(548005001,GetXField(field,datafield));
-                SetField(548005002,GetXField(field+1,datafield));
+                SetField(548005001,GetXField(field,prevMultNo));
+                SetField(548005002,GetXField(field+1,prevMultNo));
                 SetField(548005003,"IB");
-                SetField(548005004,GetField(field+4,datafield));
-                SetField(548005006,GetField(field+6,datafield));
+                SetField(548005004,GetField(field+4,prevMultNo));
+                SetField(548005006,GetField(field+6,prevMultNo));
             }
         }
     }
@@ -248,23 +248,23 @@ public class P_BAAHB : CommonWinSkattFunctions.WinSkattFormWorksheet {
         // This function makes sure that sums of fields are added properly. "Summa anskaffningsvärde" kr
 
         // Do the calculations
-        long product = 0;
+        long diff = 0;
         double tempB6 = GetField(548000444); // C14-C17!
         double tempB7 = GetField(548000445); // C15-C18!
         // For every row with a number, the difference of the first two fields goes to +3 when
         // positive and to +4 otherwise. Both are stored as positive amounts. Rows with a zero
         // number keep their old values.
         for (long i = 548000010; i <= 548000066; i+=7) { // k-sum
-            product = 0;
+            diff = 0;
             if(GetField(i) != 0) {
                 // The casts truncate the fields to whole numbers before subtracting.
-                product = (long)GetField(i) - (long)GetField(i+1);
-                if(product > 0) {
-                    SetField(i+3,CTMath.AbsValue(product));
+                diff = (long)GetField(i) - (long)GetField(i+1);
+                if(diff > 0) {
+                    SetField(i+3,CTMath.AbsValue(diff));
                     SetField(i+4,0);
                 }
                 else {
-                    SetField(i+4,CTMath.AbsValue(product));
+                    SetField(i+4,CTMath.AbsValue(diff));
                     SetField(i+3,0);
                 }
             }
@@ -273,17 +273,17 @@ public class P_BAAHB : CommonWinSkattFunctions.WinSkattFormWorksheet {
         SetField(548000201,GetLoopValues(548000011,548000067,7));
         SetField(548000153,GetLoopValues(548000013,548000069,7));
         SetField(548000154,GetLoopValues(548000014,548000070,7));
-        product = 0;
+        diff = 0;
         for (long i = 548000073; i <= 548000108; i+=7) { // m-sum
-            product = 0;
+            diff = 0;
             if(GetField(i) != 0) {
-                product = (long)GetField(i) - (long)GetField(i+1);
-                if(product > 0) {
-                    SetField(i+3,CTMath.AbsValue(product));
+                diff = (long)GetField(i) - (long)GetField(i+1);
+                if(diff > 0) {
+                    SetField(i+3,CTMath.AbsValue(diff));
                     SetField(i+4,0);
                 }
                 else {
-                    SetField(i+4,CTMath.AbsValue(product));
+                    SetField(i+4,CTMath.AbsValue(diff));
                     SetField(i+3,0);
                 }
             }

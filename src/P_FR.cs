@@ -45,7 +45,7 @@ public class P_FR : CommonWinSkattFunctions.WinSkattFormWorksheet
             string isin = GetXField(controlNo + controlOffset);
             bool ACFieldsSet = false;
             // The dividend is calculated only while status 4 of rbHamtaVardenFranBilaga is unset.
-            bool UtdelningFaotsAndraHandSet = !IsStatusChanged("rbHamtaVardenFranBilaga", 4);
+            bool HamtaAktieutdelning = !IsStatusChanged("rbHamtaVardenFranBilaga", 4);
             bool SetUtdskatt = IsStatusChanged("rbHamtaVardenFranBilaga", 1);
             // A designation of at least 19 characters starting with '1' and with a dot at position
             // 18 has every dot replaced by a space before the share-list lookup, so the search
@@ -69,7 +69,7 @@ public class P_FR : CommonWinSkattFunctions.WinSkattFormWorksheet
                     }
                     else if (controlNo < 265005199)
                     {
-                        if (UtdelningFaotsAndraHandSet)
+                        if (HamtaAktieutdelning)
                         {
                             if (!IsUserChangedField(controlNo + 2))
                             {
@@ -108,7 +108,7 @@ public class P_FR : CommonWinSkattFunctions.WinSkattFormWorksheet
                         }
                         else if (controlNo < 265005199)
                         {
-                            if (UtdelningFaotsAndraHandSet)
+                            if (HamtaAktieutdelning)
                             {
                                 if (!IsUserChangedField(controlNo + 2))
                                 {

@@ -302,7 +302,7 @@ public class P_K10 : WinSkattFormWorksheet
         SetField(205005005, WinSkattMain.Instance.BasInfo.PersonNo);
         double myPrevBSK_PAGE2_GIVRTOT = GetField(205005052);
         double myPrevAmountOwnDist = GetField(205005064);
-        long MyBarav = 59300;
+        long MyInkomstbasbelopp = 59300;
 
         SetField(205005006, GetField(205000306));
         double BSK_PAGE1_DBBEL_TOT = 0;
@@ -356,7 +356,7 @@ public class P_K10 : WinSkattFormWorksheet
             {
                 // 59300 * 9.6 = 569280. Reaching either this or 205015013 qualifies the amount,
                 // but it is still used only when 205015004 is ticked.
-                if ((GetField(205015010) >= GetField(205015013)) || GetField(205015010) >= MyBarav * 9.6)
+                if ((GetField(205015010) >= GetField(205015013)) || GetField(205015010) >= MyInkomstbasbelopp * 9.6)
                 {
                     if (IsXSet(205015004) == true)
                     {
@@ -733,13 +733,13 @@ public class P_K10 : WinSkattFormWorksheet
     {
         SetField(205015005, WinSkattMain.Instance.BasInfo.PersonNo);
 
-        long MyBarav = 59300;
+        long MyInkomstbasbelopp = 59300;
 
         if (GetField(205015010) != 0 && GetField(205015011) != 0)
         {
             // For example, 205015011 = 1000000 gives 50000 + 59300 * 6 = 405800. This is 0 unless
             // both inputs are non-zero.
-            SetField(205015013, GetField(205015011) * 0.05 + (MyBarav * 6));
+            SetField(205015013, GetField(205015011) * 0.05 + (MyInkomstbasbelopp * 6));
         }
         else
         {
@@ -821,7 +821,7 @@ public class P_K10 : WinSkattFormWorksheet
             if (!IsAnythingInFields(GetMultNo(), 205015003, 205015010))
             {
                 // 6 * 59300 / 0.95 = 374526.3..., rounded down to 374526.
-                SetField(205015170, CTMath.RoundDown(6 * MyBarav / 0.95));
+                SetField(205015170, CTMath.RoundDown(6 * MyInkomstbasbelopp / 0.95));
             }
             else
             {

@@ -30,9 +30,9 @@ public class QUADETIX : WinSkattFormWorksheet
         //------------------------------
         string iar;
         string inkomst_ar_start = string.Empty;
-        string phase = string.Empty;
+        string slrAr = string.Empty;
 
-        // The income-year string is read twice; an empty value leaves inkomst_ar_start and phase
+        // The income-year string is read twice; an empty value leaves inkomst_ar_start and slrAr
         // empty, so the later year comparison and SLR lookup fall back to their defaults.
         if (GetXField(595000007) != "")
         {
@@ -67,10 +67,10 @@ public class QUADETIX : WinSkattFormWorksheet
 
             SetField(595000036, noOfMonth * 100);
   
-            // Characters 2-3 of the start part select the SLR year, so "2016..." gives phase "16";
+            // Characters 2-3 of the start part select the SLR year, so "2016..." gives slrAr "16";
             // the results of the next two lines are discarded and only keep their exceptions if
             // the string is too short.
-            phase = result[0].Substring(2, 2);
+            slrAr = result[0].Substring(2, 2);
             result[1].Substring(2, 2);
             FormatString.StringToLong(iar.Substring(13));
         }
@@ -84,33 +84,33 @@ public class QUADETIX : WinSkattFormWorksheet
         // SLR
         //------------------------------
         var slr = 0.34;
-        // An unmatched phase keeps slr at 0.34, the same value as phase "17".
+        // An unmatched slrAr keeps slr at 0.34, the same value as slrAr "17".
         var minSlr = 0.0;
-        if (phase == "14")
+        if (slrAr == "14")
         {
             slr = 2.01;
         }
         else
-        if (phase == "15")
+        if (slrAr == "15")
         {
             slr = 1.62;
         }
         else
-        if (phase == "16")
+        if (slrAr == "16")
         {
             slr = 0.58;
         }
         else
-        if (phase == "17")
+        if (slrAr == "17")
         {
             slr = 0.34;
         } else
-        if (phase == "18")
+        if (slrAr == "18")
         {
             slr = 0.51;
         }
 
-        // The floor of 0.5 means phase "17" (0.34) is stored as 0.5 in 595000054, while phase "14"
+        // The floor of 0.5 means slrAr "17" (0.34) is stored as 0.5 in 595000054, while slrAr "14"
         // keeps 2.01.
         minSlr = CTMath.MaxValue(slr, 0.5);
 

@@ -328,13 +328,13 @@ namespace Forms {
       double lastTotalKr = 0;
       //Ifall aktiekode är ifylld kollar vi på saldot
       string aktiekod = GetXField(controlNo - 7);
-      string intakktiekod;
+      string radAktiekod;
       long adressFrom = 545005008;
       long adressTo = 545005216;
       if ((aktiekod.Length != 0)) {
         if (controlNo > adressFrom) {
-          intakktiekod = GetXField(controlNo - 15);
-          if ((intakktiekod == aktiekod)) {
+          radAktiekod = GetXField(controlNo - 15);
+          if ((radAktiekod == aktiekod)) {
             lastTotalNo = GetField(controlNo - 11);
             lastTotalKr = GetField(controlNo - 9);
           } //End If
@@ -344,13 +344,13 @@ namespace Forms {
         // The loop stops before the last row, so the row at 545005216 is handled separately below.
         if (controlNo < adressTo) {
           controlNo += 8;
-          intakktiekod = GetXField(controlNo - 7);
-          while (((intakktiekod == aktiekod) && (controlNo < adressTo))) {
+          radAktiekod = GetXField(controlNo - 7);
+          while (((radAktiekod == aktiekod) && (controlNo < adressTo))) {
             lastTotalNo = GetField(controlNo - 11);
             lastTotalKr = GetField(controlNo - 9);
             UpdateOneRow(controlNo, lastTotalNo, lastTotalKr);
             controlNo += 8;
-            intakktiekod = GetXField(controlNo - 7);
+            radAktiekod = GetXField(controlNo - 7);
           }
         }
         if (((controlNo == adressTo) && ((GetXField(controlNo - 7)) == aktiekod) && ((GetXField(controlNo - 15)) == aktiekod))) {

@@ -308,7 +308,7 @@ namespace Forms
             // The old totals are captured before recalculating, so form 185 is only refreshed when
             // the total balance or the closing balance really changes.
             double fBalans = GetField(Field50_15);
-            double fOutby = GetField(Field50_35);
+            double fUtgaendeBalans = GetField(Field50_35);
 
             SetDefaultValue(Field50_24Debit, Field50_16Credit, CTMath.PosValue(GetField(Ctrl50_2Debit)));
             // Each earlier-year reversal defaults to what is left of the total reversal in
@@ -339,7 +339,7 @@ namespace Forms
             SetField(Field50_35, SumFields(Field50_30, Field50_31, Field50_32, Field50_33, Field50_34, Field50_52Debit, Field50_62Debit));
             // Comparing doubles exactly means any change at all, however small, triggers the
             // refresh of form 185.
-            if ((fBalans != GetField(Field50_15)) || (fOutby != GetField(Field50_35)))
+            if ((fBalans != GetField(Field50_15)) || (fUtgaendeBalans != GetField(Field50_35)))
             {
                 if (FormExist(185, 1))
                 {
