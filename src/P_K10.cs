@@ -302,7 +302,7 @@ public class P_K10 : WinSkattFormWorksheet
         SetField(205005005, WinSkattMain.Instance.BasInfo.PersonNo);
         double myPrevBSK_PAGE2_GIVRTOT = GetField(205005052);
         double myPrevAmountOwnDist = GetField(205005064);
-        long MyInkomstbasbelopp = 59300;
+        long MyInkomstbasbelopp = WinSkattConstants.Constants.INKOMSTBASBELOPP_2016;
 
         SetField(205005006, GetField(205000306));
         double BSK_PAGE1_DBBEL_TOT = 0;
@@ -733,7 +733,7 @@ public class P_K10 : WinSkattFormWorksheet
     {
         SetField(205015005, WinSkattMain.Instance.BasInfo.PersonNo);
 
-        long MyInkomstbasbelopp = 59300;
+        long MyInkomstbasbelopp = WinSkattConstants.Constants.INKOMSTBASBELOPP_2016;
 
         if (GetField(205015010) != 0 && GetField(205015011) != 0)
         {
