@@ -4499,16 +4499,16 @@ namespace CoreMain
                 #region Validate chars
 
                 //Special characters
-                bool israversDivide = key == Key.D7 && (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift)) || key == Key.Divide;
-                bool israversMultiply = key == Key.D8 && (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift));
-                bool israversPow = key == Key.D9 && (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift));
+                bool isDivide = key == Key.D7 && (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift)) || key == Key.Divide;
+                bool isOpenParenthesis = key == Key.D8 && (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift));
+                bool isCloseParenthesis = key == Key.D9 && (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift));
                 bool isTimes = key == Key.Oem2 && (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift)) || key == Key.Multiply;
                 bool isDecimal = key == Key.Oem1 && (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift));
                 // Keys that arrive as DeadCharProcessed are let through so that characters
                 // composed from dead keys can be typed.
                 bool isDeadCharProcessed = key == Key.DeadCharProcessed;
 
-                if (israversDivide | isTimes | israversMultiply | israversPow | isDecimal | isDeadCharProcessed)
+                if (isDivide | isTimes | isOpenParenthesis | isCloseParenthesis | isDecimal | isDeadCharProcessed)
                     return true;
 
                 //Numeric for 1-0

@@ -620,7 +620,7 @@ namespace WinSkatt {
       // Summeringsblanketter
       //------------------------------------------------
       public void GetValuesFromSumBilagor() {
-        double y08biten = 0;
+        double y08 = 0;
         double y09 = 0;
         double y10 = 0;
         double y11 = 0;
@@ -637,7 +637,7 @@ namespace WinSkatt {
           // A 540 multiple feeds at most one bucket. The first checked mark in the order A, B, C,
           // D wins.
           if (IsXSet(540000008, mult540S)) {
-            y08biten += GetField(540000077, mult540S);
+            y08 += GetField(540000077, mult540S);
             sikA = false;
           }
           else if (IsXSet(540000011, mult540S)) {
@@ -661,11 +661,11 @@ namespace WinSkatt {
           // Form 542 combines a kind mark (090/091/092/095) with a column mark (093 picks 078, 094
           // picks 079). Only the first matching pair counts.
           if (IsXSet(542000090, mult542S) && IsXSet(542000093, mult542S)) {
-            y08biten += GetField(542000078, mult542S);
+            y08 += GetField(542000078, mult542S);
             sikA = false;
           }
           else if (IsXSet(542000090, mult542S) && IsXSet(542000094, mult542S)) {
-            y08biten += GetField(542000079, mult542S);
+            y08 += GetField(542000079, mult542S);
             sikA = false;
           }
           else if (IsXSet(542000091, mult542S) && IsXSet(542000093, mult542S)) {
@@ -700,7 +700,7 @@ namespace WinSkatt {
           SetField(102000014, y11);
 
         if (!sikA)
-          SetField(102000016, y08biten);
+          SetField(102000016, y08);
 
         if (!sikC)
           SetField(102000018, y10);

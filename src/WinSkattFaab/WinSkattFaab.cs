@@ -97,10 +97,10 @@ namespace WinSkattFaab
             // manual amounts seed the row before the loop. Otherwise the start year comes from the
             // purchase date and no seed amounts are used.
             string stringAr = "";
-            double antalSalt = 0;
+            double dittAntalAktier = 0;
             double omkostnadsbelopp = 0;
             double utdelningsutrymme = 0;
-            double nuAntalSalt = 0;
+            double nuAntalAktier = 0;
             bool isManuellt = false;
             DataTable tab = null;
 
@@ -111,15 +111,15 @@ namespace WinSkattFaab
                     isManuellt = true;
                     stringAr = WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.ManuellIngangInkomstAr;
 
-                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.ManuellIngangDittAntalAktier, out antalSalt);
+                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.ManuellIngangDittAntalAktier, out dittAntalAktier);
                     double.TryParse(WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.ManuellIngangOmkostnadsbelopp, out omkostnadsbelopp);
                     double.TryParse(WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.ManuellIngangUtdelningsutrymme, out utdelningsutrymme);
-                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.ManuellIngangTotaltAntalAktier, out nuAntalSalt);
+                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.ManuellIngangTotaltAntalAktier, out nuAntalAktier);
                 }
                 else
                 {
                     stringAr = WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.KopDatumAktier;
-                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.KopArAntalAktierTotalt, out nuAntalSalt);
+                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.KopArAntalAktierTotalt, out nuAntalAktier);
                 }
 
                 tab = WinSkattMainClass.WinSkattMain.Instance.GuideFaab.ftg.TableModel.GetTable("FaabUtdelningsBerakning");
@@ -131,15 +131,15 @@ namespace WinSkattFaab
                     isManuellt = true;
                     stringAr = WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.ManuellIngangInkomstAr;
 
-                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.ManuellIngangDittAntalAktier, out antalSalt);
+                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.ManuellIngangDittAntalAktier, out dittAntalAktier);
                     double.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.ManuellIngangOmkostnadsbelopp, out omkostnadsbelopp);
                     double.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.ManuellIngangUtdelningsutrymme, out utdelningsutrymme);
-                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.ManuellIngangTotaltAntalAktier, out nuAntalSalt);
+                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.ManuellIngangTotaltAntalAktier, out nuAntalAktier);
                 }
                 else
                 {
                     stringAr = WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.KopDatumAktier;
-                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.KopArAntalAktierTotalt, out nuAntalSalt);
+                    double.TryParse(WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.KopArAntalAktierTotalt, out nuAntalAktier);
                 }
 
                 tab = WinSkattMainClass.WinSkattMain.Instance.ActiveForetagFAAB.TableModel.GetTable("FaabUtdelningsBerakning");
@@ -198,7 +198,7 @@ namespace WinSkattFaab
                     drOut[1] = (firstYear - 1).ToString();
                     drOut[11] = utdelningsutrymme;
                     drOut[12] = omkostnadsbelopp;
-                    drOut[15] = antalSalt;
+                    drOut[15] = dittAntalAktier;
 
 
                     tab.Rows.Add(drOut);
@@ -296,13 +296,13 @@ namespace WinSkattFaab
                         // The same variable first holds the share count used for the standard
                         // amount (column 15), then the total share count (column 16). The order of
                         // the two writes matters.
-                        nuAntalSalt = GetAntalAktierSchablon(loopYear, isManuellt, isStartYear, antalSalt);
+                        nuAntalAktier = GetAntalAktierSchablon(loopYear, isManuellt, isStartYear, dittAntalAktier);
 
-                        drOut[15] = nuAntalSalt;
+                        drOut[15] = nuAntalAktier;
 
-                        nuAntalSalt = GetAntalAktierTotalt(loopYear);
+                        nuAntalAktier = GetAntalAktierTotalt(loopYear);
 
-                        drOut[16] = nuAntalSalt;
+                        drOut[16] = nuAntalAktier;
 
                         // Column 17 is computed from this row's acquisition and share columns, so
                         // it must follow columns 3 and 13 to 16.

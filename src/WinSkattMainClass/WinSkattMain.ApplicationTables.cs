@@ -260,11 +260,11 @@ namespace WinSkattMainClass
             // The Depa column is matched with LIKE and no wildcards, so this finds only a row
             // whose name is exactly the default account name; a renamed default row would make a
             // second one be added.
-            string fuskSelect = "Depa LIKE 'Värdepappersdepå'";
+            string criteria = "Depa LIKE 'Värdepappersdepå'";
 
             // Adds the default account only when it is missing, so calling this repeatedly never
             // creates duplicates.
-            if (table.Select(fuskSelect, "").Length == 0)
+            if (table.Select(criteria, "").Length == 0)
             {
                 System.Data.DataRow dr = table.NewRow();
                 // Index 1 is the "Depa" column in the order set up by CreateDepaer; reordering

@@ -70,19 +70,19 @@ namespace WinSkattMainClass
                     }
                     else if (Forms.P_BILAGEHANTERARE.GetFatherFormNo(mainFormNo, currentFormNo).Count > 0)
                     {
-                        // GetFatherFormNo replaces fathermulti with the next father up the chain
+                        // GetFatherFormNo replaces fatherFormNo with the next father up the chain
                         // on each call and returns false at the top. Every father on the way is
                         // created. Only the first, nearest father is kept as the link target.
                         bool isfirst = true;
-                        long fathermulti = formNo;
-                        while (ApplicationInfo.FormInfo.GetFatherFormNo(ref fathermulti, mainFormNo))
+                        long fatherFormNo = formNo;
+                        while (ApplicationInfo.FormInfo.GetFatherFormNo(ref fatherFormNo, mainFormNo))
                         {
                             if (isfirst)
                             {
-                                currentFormNo = fathermulti;
+                                currentFormNo = fatherFormNo;
                                 isfirst = false;
                             }
-                            CreateForm(fathermulti, 1);
+                            CreateForm(fatherFormNo, 1);
                         }
                         // currentFormNo still equals formNo when the loop never ran. In that case
                         // no Link is set.

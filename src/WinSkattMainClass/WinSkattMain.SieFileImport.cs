@@ -793,7 +793,7 @@ namespace WinSkattMainClass
                 Mouse.SetCursor(Cursors.Wait);
                 var  file = wgSIE.filNamn;
                 long formNo;
-                var  lfrivari               = wgSIE.cB_Arsbokslut.IsChecked == true;
+                var  importIsArsbokslut     = wgSIE.cB_Arsbokslut.IsChecked == true;
                 var  bas96                  = wgSIE.cB_Bas96.IsChecked == true;
                 var  bn6                    = wgSIE.cB_BN6.IsChecked == true;
                 var  bne                    = wgSIE.cB_BNE.IsChecked == true;
@@ -838,9 +838,9 @@ namespace WinSkattMainClass
                         }
 
                         // RUN
-                        if (Instance.DoImport(sieImport, file, formNo, lfrivari, bas96, bn6, bne))
+                        if (Instance.DoImport(sieImport, file, formNo, importIsArsbokslut, bas96, bn6, bne))
                         {
-                            ((WinSkattAppData)this.AppData).IsForenklatArsbokslut = !lfrivari;
+                            ((WinSkattAppData)this.AppData).IsForenklatArsbokslut = !importIsArsbokslut;
 
                             LoadSruIndelning("");
 
