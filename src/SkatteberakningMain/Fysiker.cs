@@ -1067,7 +1067,7 @@ namespace SkatteberakningMain
         {
             double pensionsUnderlag = 0;
             double pensionsUnderlagAnstallning = 0;
-            double pensionsUnderlagFormaga = 0;
+            double pensionsUnderlagAnnatForvarv = 0;
 
             bool maxPensUnderlag = false;
             double kvarPensUnderlag = 0;
@@ -1104,18 +1104,18 @@ namespace SkatteberakningMain
             if (!maxPensUnderlag)
             {
                 if (pFormTemp > kvarPensUnderlag)
-                    pensionsUnderlagFormaga = kvarPensUnderlag;
+                    pensionsUnderlagAnnatForvarv = kvarPensUnderlag;
                 else
-                    pensionsUnderlagFormaga = pFormTemp;
+                    pensionsUnderlagAnnatForvarv = pFormTemp;
             }
 
-            pensionsUnderlag = pensionsUnderlagAnstallning + pensionsUnderlagFormaga;
+            pensionsUnderlag = pensionsUnderlagAnstallning + pensionsUnderlagAnnatForvarv;
 
             // kod120 income is part of the capped base but carries no fee, so it is taken off
             // before the fee. HUNDRA_AVRUNDNING is added before rounding down to 100.
             long temp1 = (long)(indata.PENSIONSAVGIFT * CTMath.PosValue(pensionsUnderlagAnstallning - indata.kod120));
             utdata.pensionsAvgiftAnstallning = CTMath.RoundDown(100, temp1 + indata.HUNDRA_AVRUNDNING);
-            long temp2 = (long)(indata.PENSIONSAVGIFT * pensionsUnderlagFormaga);
+            long temp2 = (long)(indata.PENSIONSAVGIFT * pensionsUnderlagAnnatForvarv);
             utdata.pensionsAvgiftAnnatForvarv = CTMath.RoundDown(100, temp2 + indata.HUNDRA_AVRUNDNING);
 
             // A total income below the basic-deduction weight times the base amount gives a zero
@@ -1124,20 +1124,20 @@ namespace SkatteberakningMain
             {
                 pensionsUnderlag = 0;
                 pensionsUnderlagAnstallning = 0;
-                pensionsUnderlagFormaga = 0;
+                pensionsUnderlagAnnatForvarv = 0;
             }
             if (WinSkattMain.Instance.AnyForm.IsPensionarGamlaSystemet(""))
             {
                 pensionsUnderlag = 0;
                 pensionsUnderlagAnstallning = 0;
-                pensionsUnderlagFormaga = 0;
+                pensionsUnderlagAnnatForvarv = 0;
             }
 
             if (indata.Gd || indata.dodsbo || indata.dodsbo1991EllerTidigare)
             {
                 pensionsUnderlag = 0;
                 pensionsUnderlagAnstallning = 0;
-                pensionsUnderlagFormaga = 0;
+                pensionsUnderlagAnnatForvarv = 0;
             }
 
             pensionsUnderlag = CTMath.RoundDown(100, pensionsUnderlag);
@@ -1153,7 +1153,7 @@ namespace SkatteberakningMain
                 // 997–1000 stays in the separate employment and other-work fields.
                 temp1 = (long)(indata.PENSIONSAVGIFT * CTMath.PosValue(pensionsUnderlagAnstallning - indata.kod120));
                 utdata.pensionsAvgift = CTMath.RoundDown(100, temp1 + indata.HUNDRA_AVRUNDNING);
-                temp2 = (long)(indata.PENSIONSAVGIFT * pensionsUnderlagFormaga);
+                temp2 = (long)(indata.PENSIONSAVGIFT * pensionsUnderlagAnnatForvarv);
                 utdata.pensionsAvgift += CTMath.RoundDown(100, temp2 + indata.HUNDRA_AVRUNDNING);
             }
 
@@ -1832,22 +1832,22 @@ namespace SkatteberakningMain
                 else
                 {
                     double myUnderlagLagre = 0;
-                    double myUnderlagHore = 0;
+                    double myUnderlagHogre = 0;
 
                     // Above 7.5 base amounts of income, the part over that level pays the maximum
                     // sickness rate rather than the chosen one.
                     if (indata.MAX_SJUKFORSAKRINGS_PROCENT_NY != indata.sjukforsakringsProcent_NY && (indata.aktivNVH + indata.annatForvarvsArbete + indata.inkomstUtanSjukpenning > 7.5 * indata.BASBELOPP))
                     {
                         myUnderlagLagre = CTMath.PosValue(7.5 * indata.BASBELOPP - indata.inkomstUtanSjukpenning);
-                        myUnderlagHore = indata.aktivNVH + indata.annatForvarvsArbete - myUnderlagLagre;
+                        myUnderlagHogre = indata.aktivNVH + indata.annatForvarvsArbete - myUnderlagLagre;
                     }
                     else
                     {
                         myUnderlagLagre = underlag;
-                        myUnderlagHore = 0;
+                        myUnderlagHogre = 0;
                     }
 
-                    utdata.sjukforsakringsAvgift = CTMath.RoundDown(myUnderlagLagre * indata.sjukforsakringsProcent_NY / 100 + myUnderlagHore * indata.MAX_SJUKFORSAKRINGS_PROCENT_NY / 100);
+                    utdata.sjukforsakringsAvgift = CTMath.RoundDown(myUnderlagLagre * indata.sjukforsakringsProcent_NY / 100 + myUnderlagHogre * indata.MAX_SJUKFORSAKRINGS_PROCENT_NY / 100);
                 }
 
                 utdata.efterlevandeAvgift = CTMath.RoundDown(underlag * indata.efterlevandeProcent / 100);
@@ -2098,9 +2098,9 @@ namespace SkatteberakningMain
                 double myAggregat = indata.passivNVH + indata.underlagPensionsPremieSkatt + indata.underlagPensionskostnader;
 
                 myAggregat = myAggregat * indata.LONESKATTS_PROCENT / 100;
-                double lonegrundlaggandeAterstoderSkatt = indata.aktivNVH_Pensionarer * indata.LONEAVGIFT_PROCENT_PENSIONARER / 100;
+                double loneavgiftPensionarer = indata.aktivNVH_Pensionarer * indata.LONEAVGIFT_PROCENT_PENSIONARER / 100;
 
-                utdata.loneSkatt = myMin + CTMath.RoundDown(1, myAggregat + lonegrundlaggandeAterstoderSkatt);
+                utdata.loneSkatt = myMin + CTMath.RoundDown(1, myAggregat + loneavgiftPensionarer);
 
                 if (!IsPensionarGamlaSystemet() && !indata.helAldersPension && IsPensionar())
                 {

@@ -191,24 +191,24 @@ namespace SkatteberakningMain
                 WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(375000159, -CTMath.AbsValue(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000159, 1)), 1);//Forseningsavgift beraknad 
             }
             #endregion XBRL changes
-            double others159 = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000159, 1);//Forseningsavgift
+            double forseningsavgift = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000159, 1);//Forseningsavgift
             // The remaining tax equals final tax minus deduction minus supplementary payments plus
             // 375000069. A negative result means excess tax.
             double temptotal = WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000201, 1) - WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000032, 1) - temp2 + WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000069, 1);//Skattereduktion sparat uppdrag
             // The amount to pay is the remaining tax minus the late fee. For example, 1 000 -
             // (-200) gives 1 200 to pay.
-            double temp3 = temptotal - others159;
+            double temp3 = temptotal - forseningsavgift;
             // The signs are captured before the Abs calls, because only these flags keep the
             // direction once the stored amounts become magnitudes.
             bool temp4 = temptotal >= 0;
             bool temp5 = temp3 >= 0;
             temptotal = CTMath.AbsValue(temptotal);
-            others159 = CTMath.AbsValue(others159);
+            forseningsavgift = CTMath.AbsValue(forseningsavgift);
             temp3 = CTMath.AbsValue(temp3);
             // 375000040, 375000042 and 375000044 hold absolute values only. Direction lives in the
             // label fields 375000053 and 375000052.
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(375000040, temptotal, 1);//Kvarstaende skatt
-            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(375000042, others159, 1);//Overskjutande skatt
+            WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(375000042, forseningsavgift, 1);//Overskjutande skatt
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(375000044, temp3, 1);//Att ska betalas
             HB_LoneskattNY.Text = WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000016, 1));
             HB_AvkastningsskattNY.Text = WinSkattForm.FormatInput(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(375000012, 1));

@@ -565,13 +565,13 @@ namespace WinSkattDialogs
 
                 CoreUtilities.ModifyRegistry modifyRegistry = WinSkattMainClass.WinSkattMain.Instance.GetRegistry("Software\\BL\\BL Skatt\\BL Skatt besk 2017\\installningar");
 
-                string programFrankingMachine = null;
+                string savedPrinter = null;
                 // The default is written only when nothing is saved yet and a default queue
                 // exists, so a user's earlier choice is never overwritten here.
                 if (modifyRegistry.Read("Skrivare") == null && defaultname != "")
                     modifyRegistry.Write("Skrivare", defaultname);
 
-                programFrankingMachine = modifyRegistry.Read("Skrivare");
+                savedPrinter = modifyRegistry.Read("Skrivare");
 
                 bool printerExist = false;
                 System.Printing.PrintQueueCollection printQueues = server.GetPrintQueues(new[] { System.Printing.EnumeratedPrintQueueTypes.Local, System.Printing.EnumeratedPrintQueueTypes.Connections });
@@ -587,7 +587,7 @@ namespace WinSkattDialogs
                         {
                             cbSkrivare.Items.Add(printer.FullName);
 
-                            if (printer.FullName == programFrankingMachine)
+                            if (printer.FullName == savedPrinter)
                             {
                                 // Setting SelectedItem raises cbSkrivare_SelectionChanged. The
                                 // saved value equals the selection there, so no settings are
