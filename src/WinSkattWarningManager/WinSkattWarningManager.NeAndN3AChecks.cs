@@ -57,9 +57,9 @@ namespace WinSkattWarningManager
                     messageList.Add(new FormMessage(messageType, briefDesc, fullDesc, WinSkattMain.Instance.AnyForm.FormModel.GetForm(196, n3ANo), 196000033));
                 }
 
-                string fromfhInt = FormatString.StringToLong(
+                string n3AFromInt = FormatString.StringToLong(
                         WinSkattMain.Instance.AnyForm.GetXField(196000008, n3ANo).Replace("-", "")).ToString();
-                string fromkvotInt = FormatString.StringToLong(
+                string n3AToInt = FormatString.StringToLong(
                         WinSkattMain.Instance.AnyForm.GetXField(196000009, n3ANo).Replace("-", "")).ToString();
 
                 n3ANo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(n3AId, n3ANo);

@@ -15,9 +15,9 @@ namespace WinSkattWarningManager {
 		private static void CheckPensionsPremier(ref List<FormMessage> messageList)
 		{
 			double pensionsPremierN = 0;
-			double grndInkTjmPmieNini = 0;
+			double grndInkN = 0;
 			double pensionsPremierNE = 0;
-			double grndInkNENErs = 0;
+			double grndInkNE = 0;
 			double avdragBpn = 0;
 			double totPensAvdrag = 0;
 
@@ -28,7 +28,7 @@ namespace WinSkattWarningManager {
 				// The base for the 35% test adds 187005066, 187005062 and 187005063, so the
 				// premium itself is part of the base. For example, 100 000 + 20 000 + 0 gives a
 				// base of 120 000 and a limit of 42 000, so a premium of 20 000 passes.
-				grndInkTjmPmieNini		+= WinSkattMain.Instance.AnyForm.GetField(187005066, multNo) + WinSkattMain.Instance.AnyForm.GetField(187005062, multNo) + WinSkattMain.Instance.AnyForm.GetField(187005063, multNo);
+				grndInkN		+= WinSkattMain.Instance.AnyForm.GetField(187005066, multNo) + WinSkattMain.Instance.AnyForm.GetField(187005062, multNo) + WinSkattMain.Instance.AnyForm.GetField(187005063, multNo);
                 multNo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(187, multNo);
             }
 			
@@ -36,7 +36,7 @@ namespace WinSkattWarningManager {
 			// The premium is tested against 35% of that base or against the fixed 448 000;
 			// exceeding either one raises the warning. With no 187 forms both sums are 0 and
 			// nothing is flagged.
-			if (pensionsPremierN > (CTMath.PosValue(grndInkTjmPmieNini) * 0.35) || pensionsPremierN > 448000)
+			if (pensionsPremierN > (CTMath.PosValue(grndInkN) * 0.35) || pensionsPremierN > 448000)
 			{
 				string warningType		= "Varning";
 				string warningText		= "Du har gjort ett större avdrag än 35% av näringsinkomsten eller över 10 prisbasbelopp";
@@ -53,11 +53,11 @@ namespace WinSkattWarningManager {
 				pensionsPremierNE	+= WinSkattMain.Instance.AnyForm.GetField(196000026, multNo);
                 // The same rule is applied to the 196 forms. Here the base has four fields, and it
                 // includes the premium field 196000026.
-                grndInkNENErs		+= WinSkattMain.Instance.AnyForm.GetField(196000045, multNo) + WinSkattMain.Instance.AnyForm.GetField(196000026, multNo) + WinSkattMain.Instance.AnyForm.GetField(196000027, multNo) + WinSkattMain.Instance.AnyForm.GetField(196000048, multNo);
+                grndInkNE		+= WinSkattMain.Instance.AnyForm.GetField(196000045, multNo) + WinSkattMain.Instance.AnyForm.GetField(196000026, multNo) + WinSkattMain.Instance.AnyForm.GetField(196000027, multNo) + WinSkattMain.Instance.AnyForm.GetField(196000048, multNo);
                 multNo = WinSkattMain.Instance.AnyForm.GetNextMultNoInForm(196, multNo);
             }
 			
-			if (pensionsPremierNE > (CTMath.PosValue(grndInkNENErs) * 0.35) || pensionsPremierNE > 448000)
+			if (pensionsPremierNE > (CTMath.PosValue(grndInkNE) * 0.35) || pensionsPremierNE > 448000)
 			{
 				string warningType		= "Varning";
 				string warningText		= "Du har gjort ett större avdrag än 35% av näringsinkomsten eller över 10 prisbasbelopp";

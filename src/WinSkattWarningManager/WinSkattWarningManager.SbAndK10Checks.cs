@@ -175,8 +175,8 @@ namespace WinSkattWarningManager {
                 }
 
                 // More than 10 years
-                double antalArFastredigenT = WinSkattMain.Instance.AnyForm.GetField(900000046, 1) + WinSkattMain.Instance.AnyForm.GetField(900000047, 1);
-                if (antalArFastredigenT > 10) {
+                double antalFordelningsarT = WinSkattMain.Instance.AnyForm.GetField(900000046, 1) + WinSkattMain.Instance.AnyForm.GetField(900000047, 1);
+                if (antalFordelningsarT > 10) {
                     messageType = "Varning";
                     message = "Du har angett fler än 10 fördelningsår.";
                     helpText = "Vid särskild beräkning med ackumulerad inkomst får du maximalt använda dig av 10 år totalt.\nSkatteberäkningen tar bara hänsyn till maximalt 10 år trots att du angett fler år.";
@@ -186,8 +186,8 @@ namespace WinSkattWarningManager {
             // The same 10-year check is repeated for form 910. It runs even when form 900 is
             // missing.
             if (WinSkattMain.Instance.AnyForm.FormExist(910, 1) && WinSkattMain.Instance.AnyForm.GetMainForm() == 102) {
-                double antalArFastredigenMT = WinSkattMain.Instance.AnyForm.GetField(910000046, 1) + WinSkattMain.Instance.AnyForm.GetField(910000047, 1);
-                if (antalArFastredigenMT > 10) {
+                double antalFordelningsarMT = WinSkattMain.Instance.AnyForm.GetField(910000046, 1) + WinSkattMain.Instance.AnyForm.GetField(910000047, 1);
+                if (antalFordelningsarMT > 10) {
                     messageType = "Varning";
                     message = "Du har angett fler än 10 fördelningsår.";
                     helpText = "Vid särskild beräkning med ackumulerad inkomst får du maximalt använda dig av 10 år totalt.\nSkatteberäkningen tar bara hänsyn till maximalt 10 år trots att du angett fler år.";
@@ -203,25 +203,25 @@ namespace WinSkattWarningManager {
 
             long i = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(205);
             long ii = WinSkattMain.Instance.AnyForm.GetLastMultNoInForm(205);
-            int tmpCountFofyra = 0;
-            bool tmpFoundFirstFofyraForm = false;
+            int tmpCountForenkling = 0;
+            bool tmpFoundFirstForenklingForm = false;
 
             // Check if some other company (than the company having Förenklingsregeln chosen) has also chosen Förenklingsregeln
             if (i != ii) {
                 while (i != 0) {
                     if (WinSkattMain.Instance.AnyForm.IsXSet(205000007, i)) {
-                        tmpCountFofyra++;
-                        if (!tmpFoundFirstFofyraForm) {
+                        tmpCountForenkling++;
+                        if (!tmpFoundFirstForenklingForm) {
                             // ii is reused to hold the first K10 that uses the simplification
                             // rule. The error message is attached to that form.
                             ii = i;
-                            tmpFoundFirstFofyraForm = true;
+                            tmpFoundFirstForenklingForm = true;
                         }
                     }
 
                     // The error is raised as soon as a second form with the rule is found. The
                     // break keeps it to a single message, however many forms use the rule.
-                    if (tmpCountFofyra > 1) {
+                    if (tmpCountForenkling > 1) {
                         messageType = "Fel";
                         message = "Du har använt dig av Förenklingsregeln på mer än en K10-blankett";
                         helpText = "Beräkning enligt Förenklingsregeln (sida 1 K10) får endast göras på ett bolag.\nI övriga bolag måste årets gränsbelopp beräknas enligt huvudregeln som finns på sidan 2.";
@@ -276,8 +276,8 @@ namespace WinSkattWarningManager {
                 // This only runs when a relative's personal number is filled in and a salary above
                 // zero is given. An empty number or zero salary skips the check.
                 if (WinSkattMain.Instance.AnyForm.GetXField(205015002, i).Length > 0 && WinSkattMain.Instance.AnyForm.GetField(205015003, i) > 0) {
-                    double totalugn1, totalugn2;
-                    double varuppgekontant = WinSkattMain.Instance.AnyForm.GetField(205015003, i);
+                    double lonekrav1, lonekrav2;
+                    double narstaendeLon = WinSkattMain.Instance.AnyForm.GetField(205015003, i);
                     long aretsfbb = 59300;
                     double totalkontant = WinSkattMain.Instance.AnyForm.GetField(205015125, i);
 
@@ -285,14 +285,14 @@ namespace WinSkattWarningManager {
                     // total cash pay, or 9.6 times 59300. For example, total pay of 1,000,000
                     // gives 355,800 + 50,000 = 405,800. That is below 569,280, so 405,800 is used,
                     // and a relative's salary under it warns.
-                    totalugn1 = 6 * aretsfbb + 0.05 * totalkontant;
-                    totalugn2 = aretsfbb * 9.6;
-                    totalugn1 = CTMath.MinValue(totalugn1, totalugn2);
+                    lonekrav1 = 6 * aretsfbb + 0.05 * totalkontant;
+                    lonekrav2 = aretsfbb * 9.6;
+                    lonekrav1 = CTMath.MinValue(lonekrav1, lonekrav2);
 
-                    if (varuppgekontant < totalugn1) {
+                    if (narstaendeLon < lonekrav1) {
                         messageType = "Varning";
                         message = "Kontrollera att närstående klarar lönekravet";
-                        helpText = "Du har angett att närstående har en lön på " + varuppgekontant + " kr och att totala kontanta ersättningen under " + (FormatString.StringToDouble("2017") - 1) + " är " + WinSkattMain.Instance.AnyForm.GetField(205015125, i) + " kr.\nOm lönekravet beräknas på samma belopp klarar inte närstående kravet. Kontrollera detta och om närstående inte klarar lönekravet ta bort dennes personnummer vid punkt D1.";
+                        helpText = "Du har angett att närstående har en lön på " + narstaendeLon + " kr och att totala kontanta ersättningen under " + (FormatString.StringToDouble("2017") - 1) + " är " + WinSkattMain.Instance.AnyForm.GetField(205015125, i) + " kr.\nOm lönekravet beräknas på samma belopp klarar inte närstående kravet. Kontrollera detta och om närstående inte klarar lönekravet ta bort dennes personnummer vid punkt D1.";
                         messageList.Add(new FormMessage(messageType, message, helpText, WinSkattMain.Instance.AnyForm.FormModel.GetForm(205, i), 205015002));
                     }
                 }
