@@ -278,7 +278,7 @@ namespace WinSkattWarningManager {
                 if (WinSkattMain.Instance.AnyForm.GetXField(205015002, i).Length > 0 && WinSkattMain.Instance.AnyForm.GetField(205015003, i) > 0) {
                     double lonekrav1, lonekrav2;
                     double narstaendeLon = WinSkattMain.Instance.AnyForm.GetField(205015003, i);
-                    long aretsfbb = 59300;
+                    long aretsfbb = WinSkattConstants.Constants.INKOMSTBASBELOPP_2016;
                     double totalkontant = WinSkattMain.Instance.AnyForm.GetField(205015125, i);
 
                     // The requirement is the lower of two values: six times 59300 plus 5% of the
