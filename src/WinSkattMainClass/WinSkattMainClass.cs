@@ -336,8 +336,7 @@ namespace WinSkattMainClass
             this.DocSettings = new WinSkattDocSettings();
             this.AppData = new WinSkattAppData();
             ApplicationInfo.FormInfo = new FormInfo();
-            // The name carries the program version, so it has to be changed together with each
-            // release.
+            // The name carries the program version (Constants.PROGRAM_NAME).
             ApplicationInfo.PROGRAM_NAME = WinSkattConstants.Constants.PROGRAM_NAME;
             // The program folder is the folder of the WPF resource assembly, not the current
             // working directory, so it stays the same however the program is started.
