@@ -77,6 +77,9 @@ namespace WinSkattMainClass
                         {
                             if (dlg.PrintQueue.FullName.Contains("BL Information"))
                             {
+                                // The documents are already merged into fd (the later ones emptied),
+                                // so the file export below takes fd alone.
+                                precalculatedDocument = new List<FixedDocument> { fd };
                                 XpsPrintHelper.printChoice = PrintChoice.PDF;
                             }
                             else
