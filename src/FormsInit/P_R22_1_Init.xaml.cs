@@ -6,6 +6,7 @@ using WorksheetInit;
 using CoreEventManager;
 using CoreInfo;
 using WinSkattMainClass;
+using WinSkatt.Guides.VerktygInstallningar;
 
 namespace FormsInit
 {
@@ -42,7 +43,11 @@ namespace FormsInit
 
         public void CanvasUnloaded(object sender, RoutedEventArgs e)
         {
-            // This page checks no settings dialog, so its form is always released on unload.
+            // The form is kept while the settings dialog is open, so it is not released by an
+            // unload during that time.
+            if (GuideInstallningar.isDialogOpen)
+                return;
+
             _form = GeneralFunctions.OnUnloaded(_form) as P_R22_1;
         }
 
