@@ -557,9 +557,10 @@ namespace SkatteberakningMain
                         while (TR != 0)
                         {
                             // The year is taken from four characters starting at index 9 of the
-                            // field, that is characters 9 to 12. The field must therefore hold at
-                            // least 13 characters.
-                            tempYear = CoreCommonTypes.FormatString.StringToLong(WinSkattMain.Instance.AnyForm.GetXField(409000001, TR).Substring(9, 4));
+                            // field, that is characters 9 to 12. A field shorter than 13
+                            // characters gives year 0, so that instance sets neither year.
+                            string period = WinSkattMain.Instance.AnyForm.GetXField(409000001, TR);
+                            tempYear = period.Length >= 13 ? CoreCommonTypes.FormatString.StringToLong(period.Substring(9, 4)) : 0;
                             if (tempYear == Int64.Parse("2017") || tempYear == Int64.Parse("2016"))
                             {
                                 year1 = tempYear;

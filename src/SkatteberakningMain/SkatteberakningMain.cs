@@ -458,9 +458,10 @@ namespace SkatteberakningMain
                 {
                     case 0:
                         // Only form 409 stores the year inside a longer text. Substring(9, 4)
-                        // takes the four characters at indexes 9 to 12, so the field must be at
-                        // least 13 characters long or an ArgumentOutOfRangeException is thrown.
-                        return FormatString.StringToLong(WinSkattMain.Instance.AnyForm.GetXField(409000001L, WinSkattMain.Instance.ActiveForm.MultNo).Substring(9, 4));
+                        // takes the four characters at indexes 9 to 12; a field shorter than 13
+                        // characters gives 0.
+                        string period = WinSkattMain.Instance.AnyForm.GetXField(409000001L, WinSkattMain.Instance.ActiveForm.MultNo);
+                        return period.Length >= 13 ? FormatString.StringToLong(period.Substring(9, 4)) : 0;
                     case 1:
                         // Forms 409 and 410 read the instance given by the active form's MultNo.
                         // Forms 411 and 415 always read instance 1.
