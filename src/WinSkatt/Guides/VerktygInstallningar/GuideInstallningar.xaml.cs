@@ -300,6 +300,9 @@ namespace WinSkatt.Guides.VerktygInstallningar
 					
 				}
 				file = null;
+				cbChooseR2Value.SelectedIndex = int.Parse(SIESettings[4]);
+				cbChooseR4Value.SelectedIndex = int.Parse(SIESettings[5]);
+				cbChooseNENEAValue.SelectedIndex = int.Parse(SIESettings[6]);
 				
 			}
 			catch (IOException io)
@@ -1020,7 +1023,8 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			tbAvrundaSIE.Text = reg.Read("tbavrundasie");
 			// The stored value is "index;tag". Only the index is used, and a missing value throws
 			// because Read returns null. The rounding combos are filled in WindowLoaded, which
-			// runs after this, so the index is applied to a combo that is still empty.
+			// runs after this, so the index set here on the still empty combo does not hold; the
+			// saved index is kept in SIESettings and WindowLoaded applies it once the combos are filled.
 			string[] split = reg.Read("cbchooser2value").Split(';');
 			cbChooseR2Value.SelectedIndex = int.Parse(split[0]);
 			split = reg.Read("cbchooser4value").Split(';');
@@ -1031,9 +1035,9 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			SIESettings.Add((cbAvrundaSIE.IsChecked == true) ? "1" : "0");
 			SIESettings.Add(tbWarnIfHigher.Text);
 			SIESettings.Add(tbAvrundaSIE.Text);
-			SIESettings.Add(cbChooseR2Value.SelectedIndex.ToString());
-			SIESettings.Add(cbChooseR4Value.SelectedIndex.ToString());
-			SIESettings.Add(cbChooseNENEAValue.SelectedIndex.ToString());
+			SIESettings.Add(reg.Read("cbchooser2value").Split(';')[0]);
+			SIESettings.Add(reg.Read("cbchooser4value").Split(';')[0]);
+			SIESettings.Add(split[0]);
 
 			cbAutomCalculateTax.IsChecked = reg.Read("cbautomcalculatetax") == "1" ? true : false;
 			cbTomFormogenhet.IsChecked = reg.Read("cbtomformogenhet") == "1" ? true : false;
