@@ -103,14 +103,10 @@ namespace WinSkattDialogs
 
         private void Ok(object sender, RoutedEventArgs e)
         {
-            if (ForetagFAABList.SelectedItem != null)
-            {
-                // With no row selected ftg keeps whatever it held before, yet Cancel still becomes
-                // false. Callers see "not cancelled" together with the previous selection, or
-                // null.
-                ftg = ForetagFAABList.SelectedItem as ForetagFAAB;
-            }
-            Cancel = false;
+            // With no row selected there is no company to report, so ftg becomes null and the
+            // dialog reports cancel rather than a company left over from an earlier dialog.
+            ftg = ForetagFAABList.SelectedItem as ForetagFAAB;
+            Cancel = ftg == null;
             Close();
         }
 
