@@ -182,13 +182,10 @@ namespace WinSkattDialogs
             if (FAABManuellRegistreringInkomstAr.Text != "" && inkomstAr > Int32.Parse("2017"))
             {
 
-                // A message of type Ok cannot return Cancel, so the dialog warns and then
-                // continues to save the late year.
-                if (QuickMessage.Show("Startåret får ej vara efter 2017", "Felaktigt startår", QuickMessage.Type.Ok, QuickMessage.Image.Icon, false, "") == QuickMessage.ReturnValue.Cancel)
-                {
-                    e.Handled = true;
-                    return;
-                }
+                // A late year is never saved: the dialog warns and stays open for correction.
+                QuickMessage.Show("Startåret får ej vara efter 2017", "Felaktigt startår", QuickMessage.Type.Ok, QuickMessage.Image.Icon, false, "");
+                e.Handled = true;
+                return;
             }
             // The order matters: the values are stored first, then the document is marked dirty,
             // and then WinSkattFaab.Sum recalculates from the stored figures.
