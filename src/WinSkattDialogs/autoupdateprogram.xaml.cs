@@ -74,7 +74,7 @@ namespace WinSkattDialogs
         {
             try
             {
-                var response = CreateHttpRequest("http://apigateway.example/softwareupdates/bls2017").GetResponse() as HttpWebResponse;
+                var response = CreateHttpRequest("https://apigateway.example/softwareupdates/bls2017").GetResponse() as HttpWebResponse;
                 switch (response.StatusCode)
                 {
                     case HttpStatusCode.OK:
@@ -162,10 +162,16 @@ namespace WinSkattDialogs
                         QuickMessage.Show("Kunde inte skapa den mapp dit hämtning sker");
                     }
                     destFolder = destFolder + "\\BLSsetup.exe";
+                    // The installer is run once downloaded, so it is fetched only over HTTPS.
+                    Uri wpfInstallerUri;
+                    if (!Uri.TryCreate(url, UriKind.Absolute, out wpfInstallerUri) || wpfInstallerUri.Scheme != Uri.UriSchemeHttps)
+                    {
+                        QuickMessage.Show("Det inträffade ett oförutsett fel, försök igen senare.");
+                        return;
+                    }
                     tbHamta.Visibility = Visibility.Visible;
                     pbHamta.Visibility = Visibility.Visible;
                     WebClient webClient = new WebClient();
-                    Uri wpfInstallerUri = new Uri(url);
                     webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(WebClientDownloadProgressChanged);
                     webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(WebClientDownloadCompleted);
                     webClient.DownloadFileAsync(wpfInstallerUri, destFolder);
