@@ -136,6 +136,13 @@ namespace WinSkattDialogs
 
         private void WebClientDownloadCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                pbHamta.Visibility = Visibility.Hidden;
+                tbHamta.Visibility = Visibility.Hidden;
+                QuickMessage.Show("Det inträffade ett oförutsett fel, försök igen senare.");
+                return;
+            }
             pbHamta.Visibility = Visibility.Hidden;
             tbHamta.Text = "Hämtning klar!";
             btnOK.Content = "Installera version";
