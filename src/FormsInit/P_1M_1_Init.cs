@@ -51,8 +51,9 @@ namespace FormsInit
 
         public void CanvasUnloaded(object sender, RoutedEventArgs e)
         {
-            // This page has no dialog check, so unloading always hands the form to the release
-            // helper.
+            // While the settings guide dialog is open, the unload is ignored and the form is kept.
+            if (WinSkatt.Guides.VerktygInstallningar.GuideInstallningar.isDialogOpen) return;
+
             form = GeneralFunctions.OnUnloaded(form) as Forms.P_1M_1;
         }
 

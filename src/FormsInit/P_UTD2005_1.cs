@@ -94,7 +94,9 @@ namespace FormsInit
     }
     public void CanvasUnloaded(object sender, System.Windows.RoutedEventArgs e)
     {
-      // Unlike the other pages, the form is released even while the settings guide dialog is open.
+      // While the settings guide dialog is open, the unload is ignored and the form is kept.
+      if (WinSkatt.Guides.VerktygInstallningar.GuideInstallningar.isDialogOpen) return;
+
       form = GeneralFunctions.OnUnloaded(form) as P_UTD2005_1;
     }
 

@@ -55,7 +55,9 @@ namespace FormsInit
         }
         public void CanvasUnloaded(object sender, RoutedEventArgs e)
         {
-            // The form is released on every unload, even while the settings guide dialog is open.
+            // While the settings guide dialog is open, the unload is ignored and the form is kept.
+            if (WinSkatt.Guides.VerktygInstallningar.GuideInstallningar.isDialogOpen) return;
+
             form = GeneralFunctions.OnUnloaded(form) as Forms.P_K10M_2;
         }
         #endregion

@@ -101,8 +101,9 @@ namespace FormsInit
         #region Events
         public void CanvasUnloaded(object sender, RoutedEventArgs e)
         {
-		    // Unlike the sibling pages, this page releases its form on every unload, even while a
-		    // settings dialog is open.
+		    // While the settings guide dialog is open, the unload is ignored and the form is kept.
+		    if (WinSkatt.Guides.VerktygInstallningar.GuideInstallningar.isDialogOpen) return;
+
 		    form = GeneralFunctions.OnUnloaded(form) as P_K10M_4;
 		}
 		#endregion
