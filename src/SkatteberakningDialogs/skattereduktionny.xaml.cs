@@ -133,7 +133,8 @@ namespace SkatteberakningDialogs
         /// </summary>
         public void Initialize(bool enableControls, int typeOfBerakning)
         {
-     
+            // WindowClosed clears these again. Setting them up twice attaches nothing twice.
+            SetupEvents();
             TypeOfBerakning = typeOfBerakning;
             controlsEnabled = enableControls;
             switch (typeOfBerakning)
