@@ -164,9 +164,9 @@ namespace SkatteberakningMain
 				long MNo = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(IMfNo);
 				while (MNo != 0)
 				{
-					// The year is read from characters 9 to 12 of the field. Substring throws
-					// ArgumentOutOfRangeException if the value is shorter than 13 characters.
-					String XYear = WinSkattMain.Instance.AnyForm.GetXField(409000001, MNo).Substring(9, 4);
+					// The year is read from characters 9 to 12 of the field. A value shorter than 13
+					// characters is padded with blanks, so it matches no year.
+					String XYear = WinSkattMain.Instance.AnyForm.GetXField(409000001, MNo).PadRight(13).Substring(9, 4);
 					if (XYear == "2017" || XYear == "2016")
 					{
 						ComboBoxItem MenuItem = new ComboBoxItem();
@@ -241,7 +241,7 @@ namespace SkatteberakningMain
 				long MNo = WinSkattMain.Instance.AnyForm.GetFirstMultNoInForm(IMfNo);
 				while (MNo != 0)
 				{
-					String XYear = WinSkattMain.Instance.AnyForm.GetXField(409000001, MNo).Substring(9, 4);
+					String XYear = WinSkattMain.Instance.AnyForm.GetXField(409000001, MNo).PadRight(13).Substring(9, 4);
 					if (XYear == "2017" || XYear == "2016")
 					{
 						ComboBoxItem MenuItem = new ComboBoxItem();
@@ -316,7 +316,7 @@ namespace SkatteberakningMain
 
 				while (MNo != 0)
 				{
-					String XYear = WinSkattMain.Instance.AnyForm.GetXField(409000001, MNo).Substring(9, 4);
+					String XYear = WinSkattMain.Instance.AnyForm.GetXField(409000001, MNo).PadRight(13).Substring(9, 4);
 					if ((XYear == "2017" || XYear == "2016"))
 					{
 						ComboBoxItem MenuItem = new ComboBoxItem();
