@@ -130,9 +130,9 @@ public class P_2707 : WinSkattFormWorksheet
             SetField(383010143, GetField(383010141));
         }
 
-        // 383010132 appears in both sums, so it is counted toward each total.
+        // The second total takes the proportional part 383010143 from the last row.
         double SumAll1 = SumFields(383010022, 383010032, 383010042, 383010052, 383010062, 383010072, 383010082, 383010092, 383010102, 383010112, 383010132, 383010142);
-        double SumAll2 = SumFields(383010033, 383010053, 383010073, 383010093, 383010113, 383010132);
+        double SumAll2 = SumFields(383010033, 383010053, 383010073, 383010093, 383010113, 383010143);
 
         // The first total is limited by the page 2 cap in 383005070.
         SetField(383010202, CTMath.MinValue(GetField(383005070), SumAll1));
