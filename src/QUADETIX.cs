@@ -359,6 +359,28 @@ public class QUADETIX : WinSkattFormWorksheet
                     SetField(595000195, "2016-11-30");
                 }
             }
+            else if (iar == "18")
+            {
+                if (xma <= 631)
+                {
+                    if (!IsUserChangedField(controlNo))
+                    {
+                        SetField(controlNo, 1.25);
+                    }
+
+                    SetField(595000195, "2016-11-30");
+                }
+                else if (xma > 631 && xma <= 1231)
+                {
+                    if (!IsUserChangedField(controlNo))
+                    {
+                        // 0.75 + SLR 0.49 (SLR_NEXT_YEAR) is below the 1.25 floor, as in 2017.
+                        SetField(controlNo, 1.25);
+                    }
+
+                    SetField(595000195, "2017-11-30");
+                }
+            }
         }
         else
         {
