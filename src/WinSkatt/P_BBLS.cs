@@ -474,17 +474,15 @@ namespace WinSkatt
                 // is part of the reversal.
                 dataIn2.minskningExpansionsmedel = GetField(660000046);
                 dataIn2.okningExpansionsmedel = GetField(660000048);
-                dataIn2.allmannaAvdrag = GetField(660005012);
-                physICCS2.Compute();
-
-                // The general deduction for the second run is copied from the first only after
-                // Compute has used 660005012. On the first pass the calculation therefore sees the
-                // old value.
+                // The general deduction for the second run is copied from the first before
+                // Compute uses 660005012.
                 if (!IsUserChangedField(660005012))
                 {
                     SetField(660005012, GetField(660005011));
                     SetUserChangedField(660005012, false);
                 }
+                dataIn2.allmannaAvdrag = GetField(660005012);
+                physICCS2.Compute();
 
                 // Pensionavgiften ska minskas 75 procent
                 if (GetXField(660000017) != "X")
