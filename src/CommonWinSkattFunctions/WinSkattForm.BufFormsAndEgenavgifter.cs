@@ -811,7 +811,8 @@ namespace CommonWinSkattFunctions
 
         /// <summary>
         /// Sets the same defaults as the two-argument passive overload, but with no death-year
-        /// override. The personal number used here is read from BasInfo.
+        /// override. The personal number used here is read from the field pNrCNo; an empty field
+        /// falls back to BasInfo in the checks.
         /// </summary>
         public void SetDefaultEgenavgiftsProcentOneFieldPassiv(long pNrCNo, long passivCNo, long procentCNo, bool thisYear)
         {
@@ -821,7 +822,7 @@ namespace CommonWinSkattFunctions
             bool aUndantagPension = false;
             bool aUngdom = false;
 
-            string pNr = WinSkattMain.Instance.BasInfo.PersonNo;
+            string pNr = GetXField(pNrCNo);
 
             if (thisYear)
             {
