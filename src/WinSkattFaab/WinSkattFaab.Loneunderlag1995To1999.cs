@@ -12,16 +12,6 @@ namespace WinSkattFaab
         /// </summary>
         private static void SumLoneunderlag1995(long mult)
         {
-            if (WinSkattMain.Instance.AnyForm.GetField(774010014L, mult) > 0 && WinSkattMain.Instance.AnyForm.GetField(774010013L, mult) > 0)
-            {
-                // This reads 774010012 before line 33 overwrites it in this run, so it uses
-                // whatever value the field held when the method was entered.
-                WinSkattMain.Instance.AnyForm.SetField(774010015L, 0.10 * WinSkattMain.Instance.AnyForm.GetField(774010013L, mult) / WinSkattMain.Instance.AnyForm.GetField(774010014L, mult) * WinSkattMain.Instance.AnyForm.GetField(774010012L, mult), mult);
-            }
-            else
-            {
-                WinSkattMain.Instance.AnyForm.SetField(774010015L, 0, mult);
-            }
             if (WinSkattMain.Instance.AnyForm.GetField(774010004L, mult) > 0 && WinSkattMain.Instance.AnyForm.GetField(774010005L, mult) > 0)
             {
                 // The left-to-right order divides first, so 774010004 = 3 and 774010005 = 4 with
@@ -37,9 +27,18 @@ namespace WinSkattFaab
             WinSkattMain.Instance.AnyForm.SetField(774010007L, 357000L, mult);
             WinSkattMain.Instance.AnyForm.SetField(774010008L, CTMath.PosValue(WinSkattMain.Instance.AnyForm.GetField(774010001L, mult) - WinSkattMain.Instance.AnyForm.GetField(774010002L, mult) + WinSkattMain.Instance.AnyForm.GetField(774010006L, mult) - WinSkattMain.Instance.AnyForm.GetField(774010007L, mult)), mult);
             WinSkattMain.Instance.AnyForm.SetField(774010012L, WinSkattMain.Instance.AnyForm.GetField(774010008L, mult), mult);
+            if (WinSkattMain.Instance.AnyForm.GetField(774010014L, mult) > 0 && WinSkattMain.Instance.AnyForm.GetField(774010013L, mult) > 0)
+            {
+                // This reads 774010012 as set just above in this run.
+                WinSkattMain.Instance.AnyForm.SetField(774010015L, 0.10 * WinSkattMain.Instance.AnyForm.GetField(774010013L, mult) / WinSkattMain.Instance.AnyForm.GetField(774010014L, mult) * WinSkattMain.Instance.AnyForm.GetField(774010012L, mult), mult);
+            }
+            else
+            {
+                WinSkattMain.Instance.AnyForm.SetField(774010015L, 0, mult);
+            }
             WinSkattMain.Instance.AnyForm.SetField(774010011L, WinSkattMain.Instance.AnyForm.GetField(774010010L, mult) * 1.5, mult);
             // 774010011 is one and a half times 774010010, for example 200000 gives 300000. When
-            // it reaches 774010009, this discards the value set at line 17 or 21.
+            // it reaches 774010009, this discards the 774010015 value set above.
             if (WinSkattMain.Instance.AnyForm.GetField(774010011L, mult) >= WinSkattMain.Instance.AnyForm.GetField(774010009L, mult))
             {
                 WinSkattMain.Instance.AnyForm.SetField(774010015L, 0, mult);
