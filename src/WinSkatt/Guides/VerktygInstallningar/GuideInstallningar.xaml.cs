@@ -487,7 +487,6 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			pathToExternFolderAll = reg.Read("backupexternall") != null ? reg.Read("backupexternall") : "";
 			if (pathToExternFolderAll != null && pathToExternFolderAll.Length > 0)
 			{
-				pathToExternFolderAll = pathToExternFolderAll.Replace("\\\\", "\\");
 				if (pathToExternFolderAll.Length > 65)
 				{
 					tBoxPathExternFolderAll.Text = GetShortName(pathToExternFolderAll);
@@ -496,6 +495,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 				{
 					tBoxPathExternFolderAll.Text = pathToExternFolderAll;
 				}
+				tBoxPathExternFolderAll.Text = tBoxPathExternFolderAll.Text.Replace("\\\\", "\\");
 			}
 			else
 			{
