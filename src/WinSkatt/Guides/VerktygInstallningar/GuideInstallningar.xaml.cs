@@ -1264,7 +1264,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			}
 			string path = OpenFileDlg(pathToInternFolder);
 			reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data";
-			pathToFiles = reg.Read("data");
+			pathToFiles = reg.Read("data") ?? pathToFiles;
 			// A backup folder inside the document folder is not accepted. Its path is not written
 			// here, but it still shows in the box below and is saved from the field on Next. The
 			// fixed subfolder name is added when it is missing, and the folder is created at once.
@@ -1307,7 +1307,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			}
 			string path = OpenFileDlg(pathToExternFolder);
 			reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data";
-			pathToFiles = reg.Read("data");
+			pathToFiles = reg.Read("data") ?? pathToFiles;
 			if (!path.Contains(pathToFiles) && path != "")
 			{
 				if (!path.Contains("Extern Säkerhetskopiering"))
@@ -1347,7 +1347,7 @@ namespace WinSkatt.Guides.VerktygInstallningar
 			}
 			string path = OpenFileDlg(pathToExternFolderAll);
 			reg.SubKey = @"Software\BL\BL Skatt\BL Skatt besk 2017\mappar\data";
-			pathToFiles = reg.Read("data");
+			pathToFiles = reg.Read("data") ?? pathToFiles;
 			if (!path.Contains(pathToFiles) && path != "")
 			{
 				// The check and the appended name use a lower-case "säkerhetskopiering", while the
