@@ -407,6 +407,11 @@ namespace WinSkattDialogs
             // keeps the previous start and end points.
             double number = 0.0;
 
+            // A user edit of the angle drops the start and end points kept from the loaded brush,
+            // so the typed angle sets them from then on.
+            if (IsInitializing == false)
+                LinearColorPointsLoaded = false;
+
             if (double.TryParse(LinearColorAngle.Text, out number))
             {
                 if (number > 360)
@@ -467,6 +472,9 @@ namespace WinSkattDialogs
         private double LinearColor_EndPointX;
         private double LinearColor_EndPointY;
         private double LinearColor_Opacity;
+        // Set while the start and end points are the ones read from the loaded brush. The angle
+        // box then only shows an angle and does not replace them until the user edits it.
+        private bool LinearColorPointsLoaded;
 
         private void UpdateLinearColorFeedback()
         {
@@ -494,7 +502,7 @@ namespace WinSkattDialogs
 
             if (LinearColor1.IsChecked == true && LinearColor2.IsChecked == true && LinearColor3.IsChecked == true)
             {
-                if (LinearColorAngle.Text != "")
+                if (LinearColorAngle.Text != "" && !LinearColorPointsLoaded)
                 {
                     // The two-colour constructor is used only to turn the typed angle into start
                     // and end points; its colours are discarded. Example: an angle of 90 gives a
@@ -528,9 +536,10 @@ namespace WinSkattDialogs
             }
             else if (LinearColor1.IsChecked == true && LinearColor2.IsChecked == true)
             {
-                // When the angle box is empty, the start and end points kept from the loaded brush
-                // or the last valid angle are reused unchanged.
-                if (LinearColorAngle.Text != "")
+                // When the angle box is empty, or the points are still those of the loaded brush,
+                // the start and end points kept from the loaded brush or the last valid angle are
+                // reused unchanged.
+                if (LinearColorAngle.Text != "" && !LinearColorPointsLoaded)
                 {
                     LinearGradientBrush tempLinear = new LinearGradientBrush(LinearColor1.Value.Value, LinearColor2.Value.Value, double.Parse(LinearColorAngle.Text));
                     LinearColor_StartPointX = tempLinear.StartPoint.X;
@@ -684,6 +693,7 @@ namespace WinSkattDialogs
             RadialColor_RadiusY = defaultRadial.RadiusY;
             RadialColor1_Offset = defaultRadial.GradientStops[0].Offset;
             RadialColor2_Offset = defaultRadial.GradientStops[1].Offset;
+            LinearColorPointsLoaded = false;
 
             if (currentFocus.Type == "Ribbon")
                 tempKeyValue = WinSkattMain.Instance.ThemeManager.ResourceKeyRibbonValues[currentFocus.Index];
@@ -711,6 +721,7 @@ namespace WinSkattDialogs
                 LinearColor_EndPointX = tempBrush.EndPoint.X;
                 LinearColor_EndPointY = tempBrush.EndPoint.Y;
                 LinearColor_Opacity = tempBrush.Opacity;
+                LinearColorPointsLoaded = true;
 
                 if (tempBrush.GradientStops.Count == 2)
                 {
