@@ -948,21 +948,11 @@ namespace WinSkattFaab
         }
 
         /// <summary>
-        /// Same rule for 1994, with 352000 as the fixed deduction and 0.1586 as the factor. Here
-        /// field 15 is computed before field 12 is set, so it reads the value field 12 held before
-        /// this call.
+        /// Same rule for 1994, with 352000 as the fixed deduction and 0.1586 as the factor. Field 15
+        /// is computed right after field 12 is set, so it reads the value set in this call.
         /// </summary>
         private static void SumLoneunderlag1994(long mult)
         {
-            if (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005014, mult) > 0 && WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005013, mult) > 0)
-            {
-                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(774005015, 0.1 * WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005013, mult) / WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005014, mult) * WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005012, mult), mult);
-            }
-            else
-            {
-                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(774005015, 0, mult);
-            }
-
             if (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005004, mult) > 0 && WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005005, mult) > 0)
             {
                 WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(774005006, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005004, mult) / WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005005, mult) * WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005003, mult), mult);
@@ -975,6 +965,14 @@ namespace WinSkattFaab
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(774005007, 352000L, mult);
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(774005008, CTM.PosValue(WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005001, mult) - WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005002, mult) + WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005006, mult) - WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005007, mult)), mult);
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(774005012, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005008, mult), mult);
+            if (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005014, mult) > 0 && WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005013, mult) > 0)
+            {
+                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(774005015, 0.1 * WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005013, mult) / WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005014, mult) * WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005012, mult), mult);
+            }
+            else
+            {
+                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(774005015, 0, mult);
+            }
             WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(774005011, WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005010, mult) * 1.5, mult);
 
             if (WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005011, mult) >= WinSkattMainClass.WinSkattMain.Instance.AnyForm.GetField(774005009, mult))
