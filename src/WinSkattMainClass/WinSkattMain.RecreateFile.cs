@@ -276,12 +276,12 @@ namespace WinSkattMainClass
                     }
                     // The municipal part is the total rate minus the church and burial fees. For
                     // example, 32.50 - 1.00 - 0.25 = 31.25. The church fee applies only if
-                    // Instance.AppData, not tmpAppData, marks membership.
+                    // tmpAppData, the file being converted, marks membership.
                     double kA = KommunSkatt.Skattesats.StringToDouble();
                     double chA = KommunSkatt.KyrkoAvgift.StringToDouble();
                     double bA = KommunSkatt.Begravningsavgift.StringToDouble();
                     ((WinSkattAppData)tmpAppData).KommunSkatt = kA - chA - bA;
-                    ((WinSkattAppData)tmpAppData).ForsamlingsSkatt = ((WinSkattAppData)Instance.AppData).MedlemISvenskaKyrkan ? chA : 0;
+                    ((WinSkattAppData)tmpAppData).ForsamlingsSkatt = ((WinSkattAppData)tmpAppData).MedlemISvenskaKyrkan ? chA : 0;
                     ((WinSkattAppData)tmpAppData).BegravningsSkatt = bA;
                     ((WinSkattAppData)tmpAppData).Forsamling = KommunSkatt.Forsamling;
                 }
