@@ -146,6 +146,10 @@ namespace WinSkattMainClass
 					}
 					else ftg.ManuellIngang = (false);
 
+					ftg.Substansunderlag = _wgFaab.tbSubstansunderlag.Text;
+					ftg.AlternativtFVarde = _wgFaab.tbSubstansAlternativtFVarde.Text;
+					ftg.KapUnderlagForeKorr = _wgFaab.tBoxEKUnderlag.Text;
+					ftg.EK93ManuellAktier = (bool) _wgFaab.cBoxEKManuellAktier.IsChecked;
 					ftg.IsActiveftg = true;
 
 					// For an existing company, the opening transaction is found by its date and
