@@ -673,8 +673,8 @@ namespace WinSkatt
             loadList.Insert(2, appData);
             loadList.RemoveAt(4);
             loadList.Insert(4, tableModel);
-            // The load list is passed so the "faab" flag is taken from slot 5 of the converted
-            // file rather than from the open document.
+            // The load list is passed so the "faab" and "vardepapper" flags are taken from the
+            // converted file rather than from the open document.
             this.SetCurrentFileProperties(ref filePropertiesFromBackslashAsSeparator, basInfo, appData, loadList, formModel);
             base.SetBaseFolderOverride("");
             // The file is saved under the new name first, and its properties are set afterwards,
@@ -865,10 +865,42 @@ namespace WinSkatt
                 }
             }
             base.SetFilePropertyValue(fileProperties, "faab", positiveStr);
+            // "vardepapper" is "1" when a depot has transactions and form 750 exists: in the open
+            // document when openList is null, otherwise in the file's own tables (slot 4) and
+            // formModel.
             string vardepapper = "0";
-            if (WinSkattMain.Instance.HasVardePapper())
+            if (openList == null)
             {
-                vardepapper = "1";
+                if (WinSkattMain.Instance.HasVardePapper())
+                {
+                    vardepapper = "1";
+                }
+            }
+            else if ((openList.Count > 4) && (formModel != null) && (formModel.GetForm(750, 1) != null))
+            {
+                TableModel tableModel = openList[4] as TableModel;
+                if ((tableModel == null) && (openList[4] is List<object>))
+                {
+                    tableModel = new TableModel();
+                    tableModel.FromSaveList(openList[4] as List<object>);
+                }
+                System.Data.DataTable depa = (tableModel != null) ? tableModel.GetTable("Depa") : null;
+                System.Data.DataTable transaktioner = (tableModel != null) ? tableModel.GetTable("Transaktioner") : null;
+                if ((depa != null) && (transaktioner != null))
+                {
+                    foreach (System.Data.DataRow depaRow in depa.Rows)
+                    {
+                        // Transactions name a depot as "name percent%", or "name" when it has no percent.
+                        string depaName = (depaRow[0].ToString() != "") ? (depaRow[1] + " " + depaRow[0] + "%") : depaRow[1].ToString();
+                        foreach (System.Data.DataRow transRow in transaktioner.Rows)
+                        {
+                            if (transRow[9].ToString() == depaName)
+                            {
+                                vardepapper = "1";
+                            }
+                        }
+                    }
+                }
             }
             base.SetFilePropertyValue(fileProperties, "vardepapper", vardepapper);
             // The main form number is mapped to a short code: 102 gives "1", 135 gives "2", 182
