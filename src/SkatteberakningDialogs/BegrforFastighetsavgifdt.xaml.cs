@@ -226,14 +226,15 @@ namespace SkatteberakningDialogs
                 OldBox1Value = Box1.IsChecked;
                 OldBox2Value = Box2.IsChecked;
                 AddDefaultValues = false;
+                // Only the opening call puts focus on the first box; the reruns from
+                // TextBox_LostFocus leave it in the box the user moved to.
+                Text1.Focus();
             }
 
             // Printing needs an open tax calculation, so the button stays disabled when there is
             // none.
             if (SkatteberakningMain.Skatteberakning.Instance == null)
                 Print.IsEnabled = false;
-
-            Text1.Focus();
         }
 
         /// <summary>
