@@ -20,12 +20,12 @@ namespace SkatteberakningMain
         /// </summary>
         private void HandeslbolagNYSummering()
         {
-            // Creating the form sets it to manual right away, so the first run never prefills;
-            // prefill happens only after the user switches the mode back to automatic.
+            // Creating the form puts it in automatic mode (375000005 = 0), as form 370 does, so the
+            // first run already prefills from the chosen attachment.
             if (!WinSkattMainClass.WinSkattMain.Instance.AnyForm.FormExist(375, 1))
             {
                 WinSkattMainClass.WinSkattMain.Instance.CreateForm(375, 1);
-                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(375000005, 1, 1);//Manuell
+                WinSkattMainClass.WinSkattMain.Instance.AnyForm.SetField(375000005, 0, 1);//Automatisk
                 if (HBNYChooseBilaga.SelectedItem != null)
                 {
                     // The chosen-attachment text in 375000003 drives every later branch: "INK4" in
