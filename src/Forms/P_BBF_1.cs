@@ -278,6 +278,10 @@ namespace Forms
                 }
                 SetField(700000009 + adder, yearPrice);
             }
+            else
+            {
+                SetZeroField(700000009 + adder);
+            }
             fringePrice = GetField(700000009 + adder);
             SetField(700000085 + adder, rateLastYear * 100);
             SetReadOnlyOnControl(700000085 + adder, true, true);
