@@ -928,10 +928,10 @@ namespace Forms
 
                 DisconnectChildren(child, preferedPlace);
 
-                // Each child is removed during the forward loop, so the next sibling moves into
-                // index i and the loop passes over it; callers repeat the call until parent has no
-                // children left.
+                // Removing the child moves the next sibling into index i, so the index is stepped
+                // back to visit it; the recursive call above thereby empties each child too.
                 parent.Items.Remove(child);
+                i--;
                 Form childObject = P_BILAGEHANTERARE.GetElementObject(GetButton(child)).Form;
                 TreeViewItem_Forms1.Items.Insert(preferedPlace, child);
                 P_BILAGEHANTERARE.SortObjects();
