@@ -431,10 +431,11 @@ namespace Forms
 
                 case 3000664: // Dödsår
                     string dodsAr = GetXField(controlNo);
-                    // The year must lie between 1900 and 2099 inclusive. An out-of-range value is
-                    // cleared before the taxes are recalculated, because that calculation depends
-                    // on this year.
-                    if (dodsAr != "" && (int.Parse(dodsAr) < 1900 || int.Parse(dodsAr) > 2099))
+                    int dodsArNo;
+                    // The year must lie between 1900 and 2099 inclusive. An out-of-range or
+                    // non-numeric value is cleared before the taxes are recalculated, because that
+                    // calculation depends on this year.
+                    if (dodsAr != "" && (!int.TryParse(dodsAr, out dodsArNo) || dodsArNo < 1900 || dodsArNo > 2099))
                     {
                         CoreSharedResources.Dialogs.QuickMessage.Show("Felaktigt årtal angivet. Godkända år är 1900-2099");
                         SetField(controlNo, null);
