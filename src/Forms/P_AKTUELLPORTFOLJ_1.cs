@@ -571,8 +571,8 @@ namespace Forms
 
             if (column != null)
             {
-                // The comparers compare the formatted text, not numbers, so the numeric columns
-                // sort by string order of their thousand-separated values.
+                // The numeric columns are compared by the value of their formatted text, so the
+                // thousand separators do not decide the order; an empty value counts as 0.
                 string header = column.Header.ToString();
 
                 if (header == "Beteckning")
@@ -586,21 +586,21 @@ namespace Forms
                 {
                     tmpList.Sort(delegate(VardepapperCollectionObject obj0, VardepapperCollectionObject obj1)
                     {
-                        return obj0.Aktuelltantal.CompareTo(obj1.Aktuelltantal);
+                        return FormatString.StringToDouble(obj0.Aktuelltantal).CompareTo(FormatString.StringToDouble(obj1.Aktuelltantal));
                     });
                 }
                 else if (header == "Anskaffningspris")
                 {
                     tmpList.Sort(delegate(VardepapperCollectionObject obj0, VardepapperCollectionObject obj1)
                     {
-                        return obj0.Anskaffningspris.CompareTo(obj1.Anskaffningspris);
+                        return FormatString.StringToDouble(obj0.Anskaffningspris).CompareTo(FormatString.StringToDouble(obj1.Anskaffningspris));
                     });
                 }
                 else if (header == "Marknadsvärde")
                 {
                     tmpList.Sort(delegate(VardepapperCollectionObject obj0, VardepapperCollectionObject obj1)
                     {
-                        return obj0.Marknadsvarde.CompareTo(obj1.Marknadsvarde);
+                        return FormatString.StringToDouble(obj0.Marknadsvarde).CompareTo(FormatString.StringToDouble(obj1.Marknadsvarde));
                     });
                 }
                 else if (header == "Datum för senaste kurs")
@@ -614,21 +614,21 @@ namespace Forms
                 {
                     tmpList.Sort(delegate(VardepapperCollectionObject obj0, VardepapperCollectionObject obj1)
                     {
-                        return obj0.Forandringkr.CompareTo(obj1.Forandringkr);
+                        return FormatString.StringToDouble(obj0.Forandringkr).CompareTo(FormatString.StringToDouble(obj1.Forandringkr));
                     });
                 }
                 else if (header == "Förändring (%)")
                 {
                     tmpList.Sort(delegate(VardepapperCollectionObject obj0, VardepapperCollectionObject obj1)
                     {
-                        return obj0.Forandringprocent.CompareTo(obj1.Forandringprocent);
+                        return FormatString.StringToDouble(obj0.Forandringprocent).CompareTo(FormatString.StringToDouble(obj1.Forandringprocent));
                     });
                 }
                 else if (header == "Snitt ansk.")
                 {
                     tmpList.Sort(delegate(VardepapperCollectionObject obj0, VardepapperCollectionObject obj1)
                     {
-                        return obj0.Genomsnitt_ansk.CompareTo(obj1.Genomsnitt_ansk);
+                        return FormatString.StringToDouble(obj0.Genomsnitt_ansk).CompareTo(FormatString.StringToDouble(obj1.Genomsnitt_ansk));
                     });
                 }
                 // The list is reversed for Ascending. Descending keeps the comparer's order.
