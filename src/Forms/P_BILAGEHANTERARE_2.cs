@@ -1088,14 +1088,15 @@ namespace Forms
             {
                 preferedPlace = 0;
             }
-            // Removing tmpItem shifts the next child into index i, which is then skipped on this
-            // pass. Callers repeat the call until Items is empty.
+            // Removing tmpItem shifts the next child into index i, so the index is stepped back to
+            // visit it; the recursive call thereby empties each child too.
             for (int i = 0; i < parent.Items.Count; i++)
             {
                 TreeViewItem tmpItem = parent.Items[i] as TreeViewItem;
                 (GetElementObject(GetButton(tmpItem))).Form.RemoveAllLinks();
                 DisconnectChildren(tmpItem, preferedPlace);
                 parent.Items.Remove(tmpItem);
+                i--;
                 if (CheckLinkedForms((GetElementObject(GetButton(tmpItem))).Form))
                 {
                     TreeViewItem_Forms1.Items.Insert(preferedPlace, tmpItem);

@@ -1126,6 +1126,8 @@ namespace Forms
                 DisconnectChildren(child, preferedPlace);
 
                 parent.Items.Remove(child);
+                // The next sibling moved into index i, so the index is stepped back to visit it.
+                i--;
 
                 Form form = GetElementObject(GetButton(child)).Form;
                 TreeViewItem_Forms1.Items.Insert(preferedPlace, child);
